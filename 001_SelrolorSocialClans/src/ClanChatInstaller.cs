@@ -1,0 +1,11 @@
+using Zenject;
+
+namespace Selrolor.Social.Clans
+{
+    public class ClanChatInstaller : MonoInstaller<ClanListInstaller>
+    {
+        public override void InstallBindings()
+        {
+        }
+    }
+}

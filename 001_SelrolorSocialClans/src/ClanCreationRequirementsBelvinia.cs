@@ -1,0 +1,9 @@
+using UnityEngine;
+using Selrolor.UI;
+
+namespace Selrolor.Social.Clans
+{
+    public class ClanCreationRequirementsBelvinia : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Threading;
+
+namespace Selrolor.Social.Clans
+{
+	public class IdempotencyUniqueIdGenerator
+	{
+		public static string UtcNowTicks {
+			get {
+				long original, now;
+				do {
+					original = lastTimeStamp;
+					long utcNow = DateTime.UtcNow.Ticks;
+					now = Math.Max(utcNow, original + 1);
+				} while (Interlocked.CompareExchange (ref lastTimeStamp, now, original) != original);
+				return now.ToString();
+			}
+		}
+
+		private static long lastTimeStamp = DateTime.UtcNow.Ticks;
+	}
+}

@@ -1,0 +1,6 @@
+namespace Selrolor.Social
+{
+    using Selrolor.UI;
+
+    public class LocationCarousel : TwoButtonsTextCarousel<Location> { }
+}

@@ -1,0 +1,14 @@
+public class IOSExternal
+{
+    public static void ClearLocalNotificationsIOS()
+    {
+    }
+
+    public static void CancelLocalNotificationsIOS()
+    {
+    }
+
+    public static void CancelLocalNotificationsByBodyIOS(string notificationBody)
+    {
+    }
+}

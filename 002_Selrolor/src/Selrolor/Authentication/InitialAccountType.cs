@@ -1,0 +1,9 @@
+using Belvinia.Entities;
+
+namespace Selrolor.Authentication
+{
+    public enum InitialAccountType
+    {
+        TemporaryAccount = 0
+    }
+}

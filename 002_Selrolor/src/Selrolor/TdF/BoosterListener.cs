@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Selrolor.TdF
+{
+    public interface BoosterListener
+    {
+        void OnBoosterChange();
+    }
+}

@@ -1,0 +1,5 @@
+namespace fastJSONModBelvinia
+{
+    public delegate string Serialize(object data);
+    public delegate object Deserialize(string data);
+}
