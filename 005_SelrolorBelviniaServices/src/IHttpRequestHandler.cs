@@ -51,5 +51,6 @@ namespace Selrolor.Belvinia
 		string GetResponseHeader(string name);
 
 		IEnumerator Send();
+		void Abort();
 	}
 }

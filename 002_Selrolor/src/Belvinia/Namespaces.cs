@@ -1,0 +1,3 @@
+// The old SDK's namespaces, still imported by files that use nothing of them.
+namespace Belvinia.Entities {}
+namespace Belvinia.Services {}

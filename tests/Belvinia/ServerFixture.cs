@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using System.IO;
+using Selrolor.Belvinia;
+using Selrolor.Belvinia.ServerStandIn;
+using Selrolor.Belvinia.Services;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Selrolor.Tests
+{
+	/// The server stand-in, started in-process on a free loopback port with the project's data/, and the SDK
+	/// pointed at it as the game points it: through the BELVINIA_URL setting's form.
+	public class ServerFixture : IDisposable
+	{
+		public const string ApplicationId = "selrolor";
+		public BelviniaServer Server { get; private set; }
+		public string Url { get; private set; }
+
+		public static string RepositoryRoot
+		{
+			get
+			{
+				var folder = AppContext.BaseDirectory;
+				while (!File.Exists(Path.Combine(folder, "Selrolor.csproj")))
+					folder = Path.GetDirectoryName(folder);
+				return folder;
+			}
+		}
+
+		public ServerFixture()
+		{
+			Server = new BelviniaServer(Path.Combine(RepositoryRoot, "data"));
+			Url = Server.Start();
+			Reset();
+		}
+
+		/// A new device: no saved temporary account, the SDK made anew.
+		public void Reset()
+		{
+			PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "selrolor-tests-" + Guid.NewGuid().ToString("N"), "playerprefs.json");
+			Registry.Configure(Url + "/" + ApplicationId);
+		}
+
+		/// Runs a coroutine to its end as the frame loop does: nested coroutines run in turn.
+		public static void Run(IEnumerator routine)
+		{
+			var started = DateTime.UtcNow;
+			var stack = new System.Collections.Generic.Stack<IEnumerator>();
+			stack.Push(routine);
+			while (stack.Count > 0)
+			{
+				if (DateTime.UtcNow - started > TimeSpan.FromSeconds(30))
+					throw new TimeoutException("coroutine did not end");
+				var top = stack.Peek();
+				if (!top.MoveNext())
+					stack.Pop();
+				else if (top.Current is IEnumerator)
+					stack.Push((IEnumerator)top.Current);
+			}
+		}
+
+		/// Sends a request and returns its result; the request must succeed.
+		public static T Send<T>(IRequest<T> request)
+		{
+			Run(request.Send());
+			Assert.True(request.IsFinished);
+			Assert.True(request.IsSuccessful, request.Error == null ? null : request.Error.ToString());
+			return request.Result;
+		}
+
+		/// Sends a request that must fail, and returns its error.
+		public static Exception Fail<T>(IRequest<T> request)
+		{
+			Run(request.Send());
+			Assert.False(request.IsSuccessful);
+			return request.Error;
+		}
+
+		public void Dispose()
+		{
+			Server.Stop();
+		}
+	}
+}
