@@ -44,22 +44,30 @@ namespace Selrolor.Tests
 			Registry.Configure(Url + "/" + ApplicationId);
 		}
 
-		/// Runs a coroutine to its end as the frame loop does: nested coroutines run in turn.
+		/// Runs a coroutine to its end on the engine's frame loop, as a MonoBehaviour of the game runs it.
 		public static void Run(IEnumerator routine)
 		{
-			var started = DateTime.UtcNow;
-			var stack = new System.Collections.Generic.Stack<IEnumerator>();
-			stack.Push(routine);
-			while (stack.Count > 0)
+			bool done = false;
+			var host = new GameObject("coroutines").AddComponent<CoroutineHost>();
+			host.StartCoroutine(Track(routine, () => done = true));
+			bool finished = Engine.RunUntil(() =>
 			{
-				if (DateTime.UtcNow - started > TimeSpan.FromSeconds(30))
-					throw new TimeoutException("coroutine did not end");
-				var top = stack.Peek();
-				if (!top.MoveNext())
-					stack.Pop();
-				else if (top.Current is IEnumerator)
-					stack.Push((IEnumerator)top.Current);
-			}
+				if (!done)
+					System.Threading.Thread.Sleep(1);
+				return done;
+			}, 20000);
+			UnityEngine.Object.Destroy(host.gameObject);
+			Assert.True(finished, "coroutine did not end");
+		}
+
+		private static IEnumerator Track(IEnumerator routine, Action finished)
+		{
+			yield return routine;
+			finished();
+		}
+
+		private class CoroutineHost : MonoBehaviour
+		{
 		}
 
 		/// Sends a request and returns its result; the request must succeed.

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's logging (Debug, ILogger, LogType): writes to the console.
+// Stand-in for UnityEngine's logging (Debug, ILogger, LogType): writes to the console and raises Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -26,6 +26,9 @@ namespace UnityEngine
                 Console.Out.WriteLine(line);
             else
                 Console.Error.WriteLine(line);
+            Exception exception = message as Exception;
+            Application.RaiseLog(exception != null ? exception.GetType().Name + ": " + exception.Message : Convert.ToString(message),
+                exception != null ? exception.StackTrace : "", logType);
         }
     }
 
@@ -46,6 +49,16 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             unityLogger.Log(LogType.Error, message);
+        }
+
+        public static void LogErrorFormat(string format, params object[] args)
+        {
+            unityLogger.Log(LogType.Error, string.Format(format, args));
+        }
+
+        public static void LogException(Exception exception)
+        {
+            unityLogger.Log(LogType.Exception, exception);
         }
     }
 }
