@@ -145,6 +145,7 @@ namespace Selrolor.Belvinia.ServerStandIn
 				if (S(profile, "application_id") == null) profile["application_id"] = c.App;
 				profile["created"] = profile["updated"] = Now();
 				Insert("profiles", profile);
+				ApplyProfileTemplate(S(profile, "id"), S(c.Body, "profile_template") ?? "default");
 				return Created(profile, Url("profiles", S(profile, "application_id"), S(profile, "id")));
 			}
 			if (c.Is("PUT", 1))
@@ -170,6 +171,20 @@ namespace Selrolor.Belvinia.ServerStandIn
 		}
 
 		/// <summary>join.inventory embeds the profile's inventory as "inventory".</summary>
+		/// <summary>
+		/// A new profile starts with the items of its template's inventory template (the "default" profile template
+		/// when the request names none).
+		/// </summary>
+		private void ApplyProfileTemplate(string profileId, string templateLabel)
+		{
+			var template = Resource(templateLabel, null, "ProfileTemplate");
+			var inventoryTemplate = template == null ? null : Resource(S(template, "content.inventory_template"), null, "InventoryTemplate");
+			if (inventoryTemplate == null) return;
+			var items = D(Inventory(profileId), "properties.items");
+			foreach (var pair in D(inventoryTemplate, "content"))
+				items[pair.Key] = pair.Value;
+		}
+
 		private Dictionary<string, object> WithInventory(Dictionary<string, object> profile, Call c)
 		{
 			if (c.Param("join.inventory") == null) return profile;

@@ -63,6 +63,7 @@ namespace Selrolor.Tests.Belvinia
 			var rider = NewPlayer("Rider");
 			var accountId = Registry.SessionProvider.Session.AccountId;
 			Assert.Equal(accountId, rider.AccountId);
+			Assert.Equal(1000u, Coins(rider));
 
 			Assert.Equal("Rider", Send(Registry.ProfileRequestFactory.PrepareGetProfileRequest(rider.Id)).Name);
 			Send(Registry.ProfileRequestFactory.PrepareUpdateProfileRequest(rider.Id,
@@ -139,13 +140,6 @@ namespace Selrolor.Tests.Belvinia
 			Assert.Equal(2, Send(Registry.ClanRequestFactory.PrepareGetClanMembersRequest(clan.Id)).Count);
 		}
 
-		private static Profile RichPlayer(string name, uint coins)
-		{
-			var player = NewPlayer(name);
-			Send(Registry.InventoryRequestFactory.PrepareAddToInventoryRequest(player.Id, new ItemsCollection { { "C_SOFT", coins } }, NewKey()));
-			return player;
-		}
-
 		private static uint Coins(Profile player)
 		{
 			return Send(Registry.InventoryRequestFactory.PrepareGetInventoryRequest(player.Id)).Items["C_SOFT"];
@@ -154,14 +148,14 @@ namespace Selrolor.Tests.Belvinia
 		[Fact]
 		public void S5_InventoryExchangeAndTransactions()
 		{
-			var player = RichPlayer("Buyer", 500);
+			var player = NewPlayer("Buyer");
 			Send(Registry.InventoryRequestFactory.PrepareRemoveFromInventoryRequest(player.Id, new ItemsCollection { { "C_SOFT", 100 } }, NewKey()));
 			var modified = Send(Registry.InventoryRequestFactory.PrepareModifyInventoryRequest(new ModificationOrder
 			{
 				ProfileId = player.Id, IdempotencyId = NewKey(),
 				ToAdd = new ItemsCollection { { "C_TrainConfig_Sprint", 1 } }, ToRemove = new ItemsCollection { { "C_SOFT", 50 } }
 			}));
-			Assert.Equal(350u, modified.Items["C_SOFT"]);
+			Assert.Equal(850u, modified.Items["C_SOFT"]);
 
 			var buy = BuyOrder.CreatePackageBuyOrder();
 			buy.ProfileId = player.Id;
@@ -172,7 +166,7 @@ namespace Selrolor.Tests.Belvinia
 			Send(Registry.ExchangeRequestFactory.PrepareSellRequest(sell, NewKey()));
 
 			var inventory = Send(Registry.InventoryRequestFactory.PrepareGetInventoryRequest(player.Id));
-			Assert.Equal(240u, inventory.Items["C_SOFT"]);
+			Assert.Equal(740u, inventory.Items["C_SOFT"]);
 			Assert.Equal(2u, inventory.Items["C_TrainConfig_Sprint"]);
 			var types = Send(Registry.TransactionRequestFactory.PrepareGetPlayersTransactionsRequest(player.Id)).Select(t => t.Type).ToList();
 			Assert.Contains("Buy", types);
@@ -182,26 +176,26 @@ namespace Selrolor.Tests.Belvinia
 		[Fact]
 		public void S6_ItemUpgrades()
 		{
-			var player = RichPlayer("Trainer", 100);
+			var player = NewPlayer("Trainer");
 			var upgradePrice = new UpgradePrice { Price = new Price { { "C_SOFT", 20 } }, BaseSpeedupPrice = new Price { { "C_SOFT", 10 } }, DurationSeconds = 60 };
 			var upgrade = Send(Registry.ItemUpgradeRequestFactory.PrepareStartUpgradeRequest(
 				new UpgradeOrder { ProfileId = player.Id, ItemLabel = "C_TrainConfig_Sprint", UpgradePrice = upgradePrice }, NewKey()));
 			Assert.Equal(60, (upgrade.EndDate - upgrade.StartDate).TotalSeconds, 0);
-			Assert.Equal(80u, Coins(player));
+			Assert.Equal(980u, Coins(player));
 
 			var criteria = new Criteria();
 			criteria.SetFieldFilter(ItemUpgradeFields.ProfileId, player.Id);
 			Assert.Single(Send(Registry.ItemUpgradeRequestFactory.PrepareGetOngoingItemUpgradesRequest(criteria)));
 			Assert.IsType<PlatformException>(Fail(Registry.ItemUpgradeRequestFactory.PrepareFinishUpgradeRequest(upgrade.Id)));
 			Send(Registry.ItemUpgradeRequestFactory.PrepareSpeedupUpgradeRequest(upgrade.Id, new Price { { "C_SOFT", 10 } }));
-			Assert.True(Coins(player) >= 70u && Coins(player) < 80u);
+			Assert.InRange(Coins(player), 970u, 979u);
 			Assert.Equal(1u, Send(Registry.InventoryRequestFactory.PrepareGetInventoryRequest(player.Id)).Items["C_TrainConfig_Sprint"]);
 		}
 
 		[Fact]
 		public void S7_GachaDraws()
 		{
-			var player = RichPlayer("Gambler", 300);
+			var player = NewPlayer("Gambler");
 			var single = Send(Registry.GachaRequestFactory.PrepareDrawRequest(new DrawParameters
 			{
 				IdempotencyId = NewKey(), ProfileId = player.Id, GachaName = "BasicGacha",
@@ -245,7 +239,7 @@ namespace Selrolor.Tests.Belvinia
 			Send(Registry.AchievementRequestFactory.PrepareUpdateAchievementProgressRequest(player.Id, "WinThreeRaces", 3));
 			Assert.Equal(3u, Send(Registry.AchievementRequestFactory.PrepareGetAchievementProgressRequest(player.Id)).Progress["WinThreeRaces"]);
 			Send(Registry.AchievementRequestFactory.PrepareClaimAchievementsRewardsRequest(player.Id, new[] { "WinThreeRaces" }, NewKey()));
-			Assert.Equal(150u, Coins(player));
+			Assert.Equal(1150u, Coins(player));
 		}
 
 		[Fact]
