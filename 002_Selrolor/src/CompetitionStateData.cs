@@ -362,7 +362,7 @@ public class CompetitionStateData
     {
         if (StaticData.CompetitionId == 1002)
         {
-            Singleton<Selrolor.TdF.SocialManager>.Instance.ReportAchievement(ChallengeType.TDF_COMPETITION_FINISHED);
+            Singleton<SocialManager>.Instance.ReportAchievement(ChallengeType.TDF_COMPETITION_FINISHED);
         }
 
         progressData.Started = false;
@@ -630,7 +630,7 @@ public class CompetitionStateData
     {
         if (progressData.RestDayEnabled)
         {
-            Selrolor.Helpers.AssertError(currentSelectedID >= 0 && currentSelectedID < PlayerTeam.Cyclists.Count, "CompetitionStateData::ReplaceCyclist - wrong selected ID: "+ currentSelectedID + ", cyclists count in the team: " + PlayerTeam.Cyclists.Count);
+            Helpers.AssertError(currentSelectedID >= 0 && currentSelectedID < PlayerTeam.Cyclists.Count, "CompetitionStateData::ReplaceCyclist - wrong selected ID: "+ currentSelectedID + ", cyclists count in the team: " + PlayerTeam.Cyclists.Count);
             CyclistData oldCyclist = PlayerTeam.Cyclists[currentSelectedID];
 
             if (newCyclist != null && Singleton<PlayerInventory>.Instance.BoughtCyclistsIds.Contains(newCyclist.StaticData.CyclistId))

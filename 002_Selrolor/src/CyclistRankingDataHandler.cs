@@ -91,11 +91,11 @@ public class CyclistRankingDataHandler
 							
 							if (cyclist.IsPlayerCyclist)
 							{
-                                bool isGameInGameTutorial = ((Singleton<GameDataManager>.Instance.MultiplayerStateData.IsPlayingHeadToHeadMode && GameplayController.Instance.IsMultiplayer) && Singleton<Tutorial.TutorialController>.Instance.CurrentTutorialData != null);
+                                bool isGameInGameTutorial = ((Singleton<GameDataManager>.Instance.MultiplayerStateData.IsPlayingHeadToHeadMode && GameplayController.Instance.IsMultiplayer) && Singleton<TutorialController>.Instance.CurrentTutorialData != null);
 
                                 if (isGameInGameTutorial)
                                 {
-                                    TutorialData tutorialData = Singleton<Tutorial.TutorialController>.Instance.CurrentTutorialData;
+                                    TutorialData tutorialData = Singleton<TutorialController>.Instance.CurrentTutorialData;
                                     if (tutorialData != null && tutorialData.StaticData.TutorialType == TutorialType.ONE_ON_ONE && tutorialData.CurrentStep <= 4)
                                     {
                                         tutorialData.NextStep();

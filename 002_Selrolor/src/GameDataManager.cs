@@ -9,7 +9,7 @@ using Selrolor.Belvinia.Entities;
 using TdF;
 using TdF.Player;
 using TdF.UI;
-using TdF.ResourcesManagement;
+using FenvaLin.ResourcesManagement;
 using TdF.Localization;
 
 public class GameDataManager : Singleton<GameDataManager> 

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using TMPro;
 using GameAnalyticsSDK;
 using Selrolor.Belvinia.Entities;
-using FenvaLin.Player;
-using FenvaLin.Localization;
+using TdF.Player;
+using TdF.Localization;
 using FenvaLin.ResourcesManagement.Loading;
 using Tutorial;
 
@@ -75,7 +75,7 @@ public class HeadToHeadLeaguesScreen : AbstractScreen
 	{
 		Singleton<BelviniaManager>.Instance.SetCurrentHeadToHeadRival(null);
 		Setup();
-		((FENVALINScreenManager)ScreenManager.Instance).topUI.RefreshClanGoal();
+		((TDFScreenManager)ScreenManager.Instance).topUI.RefreshClanGoal();
 	}
 
 	// Update is called once per frame

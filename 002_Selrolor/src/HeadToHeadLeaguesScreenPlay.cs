@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Selrolor.Belvinia.Entities;
-using FenvaLin.Localization;
+using TdF.Localization;
 using FenvaLin.ResourcesManagement.Loading;
 
 public class HeadToHeadLeaguesScreenPlay : MonoBehaviour

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine;
-using FenvaLin.Player;
+using TdF.Player;
 
 public class HeadToHeadLeaguesScreenRivals : MonoBehaviour
 {

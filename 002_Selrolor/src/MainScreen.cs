@@ -88,7 +88,7 @@ public class MainScreen : AbstractScreen
 
 		this.leaguesButton.Setup(delegate {
 			if(global::TdF.Player.PlayerInventory.IsOneOneOneAvailable()){
-				((global::ScreenManager.Instance as global::TDFScreenManager).LeaguesScreen as Selrolor.TdF.HeadToHeadLeaguesScreen).Refresh();
+				((global::ScreenManager.Instance as global::TDFScreenManager).LeaguesScreen as HeadToHeadLeaguesScreen).Refresh();
 
 				global::ScreenManager.Instance.Change((global::ScreenManager.Instance as global::TDFScreenManager).LeaguesScreen);
 			}
@@ -252,12 +252,12 @@ public class MainScreen : AbstractScreen
 													long etapeIdToSelect = etapeData != null ? etapeData.StaticData.EtapeId : competitionData.EtapesDataList[0].StaticData.EtapeId;
 													competitionData.SelectedEtapeId = etapeIdToSelect;
 												}
-												Singleton<global::TdF.Tutorial.TutorialController>.Instance.SetCurrentTutorial(currentTutorialData);
+												Singleton<global::TutorialController>.Instance.SetCurrentTutorial(currentTutorialData);
 												SceneRedirector.LoadScene("Gameplay", "gameplay-scene");
 											});
 										}
 										else {
-											Singleton<global::TdF.Tutorial.TutorialController>.Instance.SetCurrentTutorial(currentTutorialData);
+											Singleton<global::TutorialController>.Instance.SetCurrentTutorial(currentTutorialData);
 											SceneRedirector.LoadScene("Gameplay", "gameplay-scene");
 										}
 									}				

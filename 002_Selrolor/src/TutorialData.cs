@@ -83,7 +83,7 @@ public class TutorialData
 
         if (this.IsFinished() && this.tutorialFinishedCallback != null) {
             this.tutorialFinishedCallback();
-            Tutorial.TutorialController.Instance.SetCurrentTutorial(null);
+            TutorialController.Instance.SetCurrentTutorial(null);
             TdF.Player.PlayerProfile.Instance.SaveTutorialStateData(null, true);
         }
     }

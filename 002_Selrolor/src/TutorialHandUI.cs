@@ -37,7 +37,7 @@ public class TutorialHandUI : MonoBehaviour
                 return;
             }
         
-            TutorialData data = Tutorial.TutorialController.Instance.CurrentTutorialData;
+            TutorialData data = TutorialController.Instance.CurrentTutorialData;
             if (data != null && data.StaticData.TutorialType == this.tutorialTypeToActivate && data.CurrentStep == this.tutorialStepToActivate) {
 
                 if (this.animationComponent != null && !this.animationComponent.isPlaying) {

@@ -1,6 +1,4 @@
-namespace Tutorial
-{
-    public class TutorialController : Singleton<TutorialController>
+    public partial class TutorialController : Singleton<TutorialController>
     {
         public TutorialController() : base() { }
 
@@ -22,4 +20,3 @@ namespace Tutorial
             this.CurrentTutorialData = data;
         }
     }
-}

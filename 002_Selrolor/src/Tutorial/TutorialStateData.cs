@@ -1,5 +1,5 @@
 using System;
-namespace Tutorial
+namespace TdF.Tutorial
 {
 	using System.Collections;
 	using System.Collections.Generic;

@@ -1,9 +1,9 @@
 using UnityEngine;
-using FenvaLin.Shop;
+using TdF.Shop;
 using Selrolor.Belvinia;
 using Selrolor.FenvaLin;
 using Selrolor.Belvinia.Entities;
-using FenvaLin.ResourcesManagement;
+using TdF.ResourcesManagement;
 using Selrolor.TrackingSystem;
 using GameAnalyticsSDK;
 
@@ -57,7 +57,7 @@ namespace Selrolor.FenvaLin
                     {
                         Singleton<BelviniaManager>.Instance.InvalidateIAPTransaction(transactionId);
                         GameAnalytics.NewErrorEvent(GAErrorSeverity.Warning, "IAP - Invalidating started transaction FROM granted claim popup: " + transactionId);
-                        Singleton<ServiceLocator.ServiceLocator>.Instance.Logging.Log(Selrolor.Belvinia.Logging.LoggingCategory.IAP, Selrolor.Belvinia.Logging.LoggingPiority.WARNING, "IAP - Invalidating started transaction FROM granted claim popup: " + transactionId);
+                        Singleton<Selrolor.TdF.ServiceLocator>.Instance.Logging.Log(Selrolor.TdF.LoggingCategory.IAP, Selrolor.TdF.LoggingPiority.WARNING, "IAP - Invalidating started transaction FROM granted claim popup: " + transactionId);
                     }
                 });
             }
@@ -72,9 +72,9 @@ namespace Selrolor.FenvaLin
             ShopPackItem storePackItem = Singleton<ItemDatabase>.Instance.GetStarterPackShopItem();
             if (purchaseData != null && purchaseData.package != null && purchaseData.package.Label != null && purchaseData.package.Label.Equals(storePackItem.IAPLabel))
             {
-                ((ScreenManager.Instance as FENVALINScreenManager)).refreshUI();
+                ((ScreenManager.Instance as TDFScreenManager)).refreshUI();
 
-                PacksController packsController = ((ScreenManager.Instance as FENVALINScreenManager).ShopScreen as ShopScreen).pageView.contentList.Find(c => c.label.Equals("packs")).container.GetComponent<PacksController>();
+                PacksController packsController = ((ScreenManager.Instance as TDFScreenManager).ShopScreen as ShopScreen).pageView.contentList.Find(c => c.label.Equals("packs")).container.GetComponent<PacksController>();
                 if (packsController != null)
                 {
                     packsController.PackPurchaseComplete(storePackItem, purchaseData.package);
@@ -106,9 +106,9 @@ namespace Selrolor.FenvaLin
             }
             else
             {
-                Singleton<global::FenvaLin.Player.PlayerInventory>.Instance.LoadPlayerInventory(() =>
+                Singleton<global::TdF.Player.PlayerInventory>.Instance.LoadPlayerInventory(() =>
                 {
-                    ((ScreenManager.Instance as FENVALINScreenManager)).refreshUI();
+                    ((ScreenManager.Instance as TDFScreenManager)).refreshUI();
                     Helpers.ShowWaitingPopup(false);
                 }, (ex) =>
                 {
@@ -124,7 +124,7 @@ namespace Selrolor.FenvaLin
             if (ex != null)
                 Debug.LogError(ex.ToString());
 
-            Singleton<ServiceLocator.ServiceLocator>.Instance.Logging.Log(Selrolor.Belvinia.Logging.LoggingCategory.IAP, Selrolor.Belvinia.Logging.LoggingPiority.ERROR, "IAP claim - error, invalidating transaction");
+            Singleton<Selrolor.TdF.ServiceLocator>.Instance.Logging.Log(Selrolor.TdF.LoggingCategory.IAP, Selrolor.TdF.LoggingPiority.ERROR, "IAP claim - error, invalidating transaction");
 
             if (purchaseData != null && purchaseData.transaction != null)
                 Singleton<BelviniaManager>.Instance.InvalidateIAPTransaction(purchaseData.transaction.Id);

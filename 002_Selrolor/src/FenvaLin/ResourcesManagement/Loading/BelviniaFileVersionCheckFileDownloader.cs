@@ -6,7 +6,6 @@ using Selrolor.Authentication;
 using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
 using FenvaLin.FileManagement;
-using FenvaLin.Helpers;
 using FenvaLin.Messaging;
 using FenvaLin.ResourcesManagement.Handlers;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using Selrolor.Belvinia;
 using Selrolor.Belvinia.Services;
 using FenvaLin.FileManagement;
-using FenvaLin.Helpers;
 using FenvaLin.Messaging.Command;
 using FenvaLin.ResourcesManagement.Handlers;
 using UnityEngine;

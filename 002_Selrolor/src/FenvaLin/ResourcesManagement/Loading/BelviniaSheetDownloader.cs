@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Helpers;
 using FenvaLin.FileManagement;
 using FenvaLin.ResourcesManagement.Handlers;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Helpers;
 using FenvaLin.FileManagement;
 using FenvaLin.ResourcesManagement.Handlers;
 using UnityEngine;

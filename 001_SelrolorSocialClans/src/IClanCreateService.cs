@@ -1,0 +1,9 @@
+using System;
+
+namespace Selrolor.Social.Clans
+{
+    public interface IClanCreateService
+    {
+        void TryToCreateAClan(ClanBasicInfo _clanBasicInfo, Action<string> _onCreationRequestCallback);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Selrolor.Social.Clans
+{
+    public interface IClanInfoGetter
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Selrolor.Social.Clans
+{
+    public interface IClanLogoListener
+    {
+        void OnClanLogoChanged(ClanLogoInfo _clanLogoInfo);
+    }
+}

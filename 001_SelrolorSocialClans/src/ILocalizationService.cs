@@ -1,0 +1,7 @@
+namespace Selrolor.Social.Clans
+{
+    public interface ILocalizationService
+    {
+        string GetTranslationByKey(int _key);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Selrolor.Social.Clans
+{
+    public interface IUpdateCurrencyUI
+    {
+        void RemoveClanCostOnTheCurrencyUI();
+    }
+}

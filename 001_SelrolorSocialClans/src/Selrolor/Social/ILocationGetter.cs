@@ -1,0 +1,8 @@
+namespace Selrolor.Social
+{
+    public interface ILocationGetter
+    {
+        Location[] GetLocations();
+        int GetCurrentLocationArrayIndex();
+    }
+}

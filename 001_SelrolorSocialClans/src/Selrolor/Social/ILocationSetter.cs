@@ -1,0 +1,10 @@
+using System;
+
+namespace Selrolor.Social
+{
+    public interface ILocationSetter
+    {
+        void AddListener(Action<string> _onLocationChanged);
+        void RemoveListener(Action<string> _onLocationChanged);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Selrolor.UI
+{
+    public interface IPopup
+    {
+        void Show(string _message);
+    }
+}

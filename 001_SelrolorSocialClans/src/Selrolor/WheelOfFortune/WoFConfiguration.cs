@@ -1,0 +1,6 @@
+namespace Selrolor.WheelOfFortune
+{
+	public class WoFConfiguration
+	{
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using UIManager;
+using UnityEngine;
+
+/// <summary>
+/// A modal of the menus: an object under the screen manager, active while it is open, over the current screen.
+/// </summary>
+public abstract class AbstractModalController : MonoBehaviour, IInteractiveElement
+{
+	public Action confirmCallback;
+
+	public virtual void Open(UnityEngine.Object param = null)
+	{
+		TransitionIn();
+	}
+
+	public virtual void Close(UnityEngine.Object param = null)
+	{
+		TransitionOut();
+	}
+
+	/// <summary>
+	/// The player confirmed: the callback runs and the modal closes.
+	/// </summary>
+	public virtual void onConfirm()
+	{
+		Action callback = confirmCallback;
+		Close();
+		if (callback != null)
+			callback();
+	}
+
+	public virtual void TransitionIn()
+	{
+		Enable();
+		transform.SetAsLastSibling();
+	}
+
+	public virtual void TransitionOut(IInteractiveElement _nextScreen = null, List<Action> callbacks = null)
+	{
+		Disable();
+		if (callbacks != null)
+		{
+			for (int i = 0; i < callbacks.Count; i++)
+				callbacks[i]();
+		}
+	}
+
+	public void Enable()
+	{
+		gameObject.SetActive(true);
+	}
+
+	public void Disable()
+	{
+		gameObject.SetActive(false);
+	}
+
+	public Canvas getContainer()
+	{
+		return GetComponentInParent<Canvas>();
+	}
+}

@@ -1,0 +1,384 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Selrolor.Belvinia;
+using Selrolor.Belvinia.Entities;
+using Selrolor.Belvinia.Services;
+using FenvaLin.ResourcesManagement;
+using TdF.Player;
+using UnityEngine;
+
+/// <summary>
+/// The game's calls to the Belvinia server that are not the player's own data: settings, leagues and head-to-head rivals.
+/// </summary>
+public class BelviniaManager : Singleton<BelviniaManager>
+{
+	public static bool ADDITIONAL_LOGIN_ENABLED = false;
+
+	private const string CyclistStatisticsFileLabel = "CyclistStatistics";
+	private const string InvalidatedIAPTransactionsKey = "BELVINIA_INVALIDATED_IAP_TRANSACTIONS";
+	private const int BestLeaguePlayersCount = 50;
+	private const int MaxRivalsAwaitingTheirTurn = 10;
+	private const int HeadToHeadMatchHours = 24;
+	private static readonly string[] RivalProfileFields = { "name", "properties" };
+
+	private LeagueLeaderboard mainLeagueLeaderboard;
+	private PlayerLeagueInfo playerLeague;
+	private List<Score> playerLeagueGroupScores = new List<Score>();
+	private List<Score> bestLeaguePlayersScores = new List<Score>();
+	private bool leaguesDataInitialized;
+	private bool leaguesDataLoading;
+
+	private readonly List<HeadToHeadRivalData> rivals = new List<HeadToHeadRivalData>();
+	private HeadToHeadRivalData currentHeadToHeadRival;
+	private bool headToHeadDataInitialized;
+
+	private Dictionary<int, Dictionary<string, object>> cyclistStatistics = new Dictionary<int, Dictionary<string, object>>();
+
+	private string PlayerProfileId
+	{
+		get { return Singleton<PlayerProfile>.Instance.GetProfile().Id; }
+	}
+
+	#region Errors
+	public void HandleErrors(Exception ex, Action<Exception> errorCallback = null)
+	{
+		Debug.LogWarning("BelviniaManager::HandleErrors - " + (ex != null ? ex.ToString() : "unknown error"));
+		if (errorCallback != null)
+		{
+			errorCallback(ex);
+		}
+	}
+	#endregion
+
+	#region Settings
+	public void GetAdditionalLoginSettings(Action<IList<Setting>> onSuccess, Action<Exception> onFail)
+	{
+		StartCoroutine(GetSettings("ADDI_LOG_SETTING", onSuccess, onFail));
+	}
+
+	public void GetClubSettings(Action<IList<Setting>> onSuccess, Action<Exception> onFail)
+	{
+		StartCoroutine(GetSettings("CLUB_SETTING_TDF_CLUBS_ENABLED", onSuccess, onFail));
+	}
+
+	private IEnumerator GetSettings(string label, Action<IList<Setting>> onSuccess, Action<Exception> onFail)
+	{
+		Criteria criteria = new Criteria();
+		criteria.SetFieldFilter(ResourceFields.Label, label);
+		IRequest<IList<Setting>> request = Registry.SettingResourceRequestFactory.PrepareGetResourcesRequest(criteria);
+		yield return request.Send();
+		if (request.IsSuccessful)
+		{
+			onSuccess(request.Result);
+		}
+		else
+		{
+			HandleErrors(request.Error, onFail);
+		}
+	}
+	#endregion
+
+	#region Cyclists
+	/// <summary>
+	/// Reads the cyclists' statistics file (a JSON array of rows with a CyclistId) into rows by cyclist id.
+	/// </summary>
+	public void LoadCyclistStatisticsData()
+	{
+		StartCoroutine(LoadCyclistStatisticsDataCoroutine());
+	}
+
+	private IEnumerator LoadCyclistStatisticsDataCoroutine()
+	{
+		IRequest<FileHandler> resourceRequest = Registry.FileResourceRequestFactory.PrepareGetResourceByLabelRequest(CyclistStatisticsFileLabel);
+		yield return resourceRequest.Send();
+		if (!resourceRequest.IsSuccessful)
+		{
+			HandleErrors(resourceRequest.Error);
+			yield break;
+		}
+		IBinaryDownloadRequest download = Registry.ExternalDownloadRequestFactory.PrepareDownloadBinaryRequest(resourceRequest.Result.Path);
+		yield return download.Send();
+		if (!download.IsSuccessful)
+		{
+			HandleErrors(download.Error);
+			yield break;
+		}
+		Dictionary<int, Dictionary<string, object>> statistics = new Dictionary<int, Dictionary<string, object>>();
+		foreach (object row in JSONUtility.DeserializeMany(BelviNiaFilesDecoder.ContentToText(download.Result)))
+		{
+			Dictionary<string, object> data = row as Dictionary<string, object>;
+			if (data != null && data.ContainsKey("CyclistId"))
+			{
+				statistics[Convert.ToInt32(data["CyclistId"])] = data;
+			}
+		}
+		cyclistStatistics = statistics;
+	}
+	#endregion
+
+	#region Leagues
+	/// <summary>
+	/// Loads the leagues, the player's league and season, the league leaderboard, the player's group and the best players.
+	/// </summary>
+	public void SetupLeagues()
+	{
+		if (!leaguesDataLoading)
+		{
+			StartCoroutine(SetupLeaguesCoroutine());
+		}
+	}
+
+	private IEnumerator SetupLeaguesCoroutine()
+	{
+		leaguesDataLoading = true;
+		string profileId = PlayerProfileId;
+
+		IRequest<LeaguesConfiguration> configurationRequest = Registry.LeaguesRequestFactory.PrepareGetLeaguesConfigurationRequest();
+		yield return configurationRequest.Send();
+		IRequest<PlayerLeagueInfo> leagueRequest = Registry.LeaguesRequestFactory.PrepareGetCurrentLeagueRequest(profileId);
+		yield return leagueRequest.Send();
+		IRequest<LeagueLeaderboard> leaderboardRequest = Registry.LeaguesRequestFactory.PrepareGetLeagueLeaderboardRequest();
+		yield return leaderboardRequest.Send();
+		IRequest<IList<Score>> groupRequest = Registry.LeaguesRequestFactory.PrepareGetScoresRequest(profileId, RivalProfileFields);
+		yield return groupRequest.Send();
+
+		IRequest[] requests = { configurationRequest, leagueRequest, leaderboardRequest, groupRequest };
+		IRequest failed = requests.FirstOrDefault(r => !r.IsSuccessful);
+		if (failed != null)
+		{
+			leaguesDataLoading = false;
+			HandleErrors(failed.Error);
+			yield break;
+		}
+
+		ScoreFilteringParameters bestParameters = new ScoreFilteringParameters();
+		bestParameters.LeaderboardId = leaderboardRequest.Result.Id;
+		bestParameters.Limit = BestLeaguePlayersCount;
+		bestParameters.WithProfileData = RivalProfileFields;
+		IRequest<IList<Score>> bestRequest = Registry.ScoreRequestFactory.PrepareGetScoresRequest(bestParameters);
+		yield return bestRequest.Send();
+		leaguesDataLoading = false;
+		if (!bestRequest.IsSuccessful)
+		{
+			HandleErrors(bestRequest.Error);
+			yield break;
+		}
+
+		Singleton<GameDataManager>.Instance.LeagueInfoList = configurationRequest.Result.Content.Leagues.OrderBy(l => l.MinRating).ToList();
+		playerLeague = leagueRequest.Result;
+		if (playerLeague.Name != Singleton<PlayerProfile>.Instance.GetLeagueInternalName())
+		{
+			// The player's league is kept in the profile, where the clan's members read each other's.
+			Singleton<PlayerProfile>.Instance.SetProperty("LeagueInternalName", playerLeague.Name);
+			Singleton<PlayerProfile>.Instance.UpdateProfile();
+		}
+		mainLeagueLeaderboard = leaderboardRequest.Result;
+		playerLeagueGroupScores = groupRequest.Result.ToList();
+		bestLeaguePlayersScores = bestRequest.Result.ToList();
+		leaguesDataInitialized = true;
+	}
+
+	public bool AllLeaguesDataInitialized()
+	{
+		return leaguesDataInitialized;
+	}
+
+	public LeagueLeaderboard GetMainLeagueLeaderboard()
+	{
+		return mainLeagueLeaderboard;
+	}
+
+	public League GetPlayerLeague()
+	{
+		return playerLeague;
+	}
+
+	public List<Score> GetPlayerLeagueGroupScores()
+	{
+		return playerLeagueGroupScores;
+	}
+
+	public List<Score> GetBestLeaguePlayersScores()
+	{
+		return bestLeaguePlayersScores;
+	}
+
+	/// <summary>
+	/// When the player's league season is over, loads the leagues again (the new season, the player's new league).
+	/// </summary>
+	public void CheckLeagueSeasonEnd()
+	{
+		if (leaguesDataInitialized && playerLeague != null && playerLeague.SeasonEndDate <= ServerTime.Now)
+		{
+			leaguesDataInitialized = false;
+			SetupLeagues();
+		}
+	}
+
+	private string LeagueNameForRating(int rating)
+	{
+		List<League> leagues = Singleton<GameDataManager>.Instance.LeagueInfoList;
+		League league = leagues.LastOrDefault(l => l.MinRating <= rating) ?? leagues.FirstOrDefault();
+		return league != null ? league.Name : null;
+	}
+	#endregion
+
+	#region Head to head
+	public void SetupHeadToHead()
+	{
+		rivals.RemoveAll(r => r.MatchData.ExpirationDate <= ServerTime.Now);
+		currentHeadToHeadRival = null;
+		headToHeadDataInitialized = true;
+	}
+
+	public bool AllHeadToHeadDataInitialized()
+	{
+		return headToHeadDataInitialized;
+	}
+
+	public List<HeadToHeadRivalData> GetCurrentRivalsData()
+	{
+		rivals.RemoveAll(r => r.MatchData.ExpirationDate <= ServerTime.Now);
+		return new List<HeadToHeadRivalData>(rivals);
+	}
+
+	public int GetHeadToHeadMatchesAwaiting()
+	{
+		return rivals.Count(r => r.MatchData.IsPlayerTurn());
+	}
+
+	public bool ShouldBlockNewHeadToHeadRivals()
+	{
+		return rivals.Count(r => !r.MatchData.IsPlayerTurn() && r.MatchData.ExpirationDate > ServerTime.Now) >= MaxRivalsAwaitingTheirTurn;
+	}
+
+	public void SetCurrentHeadToHeadRival(HeadToHeadRivalData rival)
+	{
+		currentHeadToHeadRival = rival;
+	}
+
+	public HeadToHeadRivalData GetCurrentHeadToHeadRival()
+	{
+		return currentHeadToHeadRival;
+	}
+
+	/// <summary>
+	/// The player has played his turn against the rival: the match waits for the rival until it expires.
+	/// </summary>
+	public void PlayRivalStarted(HeadToHeadRivalData rival)
+	{
+		if (rival == null)
+			return;
+		rival.MatchData.PlayerPlayed = true;
+		rival.MatchData.ExpirationDate = ServerTime.Now.AddHours(HeadToHeadMatchHours);
+		if (!rivals.Contains(rival))
+		{
+			rivals.Add(rival);
+		}
+	}
+
+	/// <summary>
+	/// A match's result popup comes from the match's end (gameplay); no result is waiting until one has been played here.
+	/// </summary>
+	public void SetupHeadToHeadResultPopupIfNeeded()
+	{
+	}
+
+	/// <summary>
+	/// Finds a rival among the players of the player's league (and, unless forceSameLeague, the best players of all leagues);
+	/// forceEasy takes the one with the fewest fans. With nobody to play against, a made-up player of the league is the rival.
+	/// </summary>
+	public void SelectNewRival(Action<HeadToHeadRivalData> onRivalSelected, string leagueInternalName, bool forceSameLeague, bool forceEasy)
+	{
+		StartCoroutine(SelectNewRivalCoroutine(onRivalSelected, leagueInternalName, forceSameLeague, forceEasy));
+	}
+
+	private IEnumerator SelectNewRivalCoroutine(Action<HeadToHeadRivalData> onRivalSelected, string leagueInternalName, bool forceSameLeague, bool forceEasy)
+	{
+		string profileId = PlayerProfileId;
+		List<Score> candidates = new List<Score>();
+		IRequest<IList<Score>> request = Registry.LeaguesRequestFactory.PrepareGetScoresRequest(profileId, RivalProfileFields);
+		yield return request.Send();
+		if (request.IsSuccessful)
+		{
+			candidates.AddRange(request.Result);
+		}
+		else
+		{
+			HandleErrors(request.Error);
+		}
+		if (!forceSameLeague)
+		{
+			candidates.AddRange(bestLeaguePlayersScores);
+		}
+		candidates.RemoveAll(s => s.ProfileId == profileId || s.Profile == null || rivals.Exists(r => r.ProfileId == s.ProfileId));
+
+		HeadToHeadRivalData rival;
+		if (candidates.Count > 0)
+		{
+			Score score = forceEasy ? candidates.OrderBy(s => s.Value ?? 0).First() : candidates[UnityEngine.Random.Range(0, candidates.Count)];
+			rival = RivalFromScore(score);
+		}
+		else
+		{
+			rival = MadeUpRival(leagueInternalName, forceEasy);
+		}
+		onRivalSelected(rival);
+	}
+
+	private HeadToHeadRivalData RivalFromScore(Score score)
+	{
+		IDictionary<string, object> properties = score.Profile.Properties ?? new Dictionary<string, object>();
+		HeadToHeadRivalData rival = new HeadToHeadRivalData();
+		rival.ProfileId = score.ProfileId;
+		rival.Name = properties.ContainsKey("UniqueTeamName") ? Convert.ToString(properties["UniqueTeamName"]) : score.Profile.Name;
+		rival.FacebookId = properties.ContainsKey("FacebookId") ? Convert.ToString(properties["FacebookId"]) : null;
+		rival.Nationality = properties.ContainsKey("Nationality") ? Convert.ToString(properties["Nationality"]) : string.Empty;
+		rival.Jersey = IntProperty(properties, "Jersey");
+		rival.TeamRating = IntProperty(properties, "TeamRating");
+		rival.BikeLevel = IntProperty(properties, "BikeLevel");
+		rival.FansCount = score.Value ?? 0;
+		rival.LeagueInternalName = LeagueNameForRating(rival.FansCount);
+		return rival;
+	}
+
+	private static int IntProperty(IDictionary<string, object> properties, string key)
+	{
+		object value;
+		return properties.TryGetValue(key, out value) && value != null ? Convert.ToInt32(value) : 0;
+	}
+
+	private HeadToHeadRivalData MadeUpRival(string leagueInternalName, bool easy)
+	{
+		GameDataManager data = Singleton<GameDataManager>.Instance;
+		League league = data.LeagueInfoList.Find(l => l.Name == leagueInternalName);
+		HeadToHeadRivalData rival = new HeadToHeadRivalData();
+		rival.Name = data.TournamentsFakePlayerList[UnityEngine.Random.Range(0, data.TournamentsFakePlayerList.Count)].Name;
+		rival.Nationality = data.FlagsStaticDataList.Count > 0 ? data.FlagsStaticDataList[UnityEngine.Random.Range(0, data.FlagsStaticDataList.Count)] : string.Empty;
+		rival.Jersey = data.JerseysStaticDataList.Count > 0 ? data.JerseysStaticDataList[UnityEngine.Random.Range(0, data.JerseysStaticDataList.Count)].JerseyDataId : 0;
+		rival.TeamRating = easy ? UnityEngine.Random.Range(10, 40) : UnityEngine.Random.Range(30, 99);
+		rival.BikeLevel = easy ? UnityEngine.Random.Range(1, 5) : UnityEngine.Random.Range(3, 30);
+		rival.LeagueInternalName = leagueInternalName;
+		rival.FansCount = league != null ? league.MinRating + UnityEngine.Random.Range(0, 100) : UnityEngine.Random.Range(0, 100);
+		return rival;
+	}
+	#endregion
+
+	#region IAP
+	/// <summary>
+	/// Records a started purchase's transaction as not to be delivered (kept in PlayerPrefs).
+	/// </summary>
+	public void InvalidateIAPTransaction(string transactionId)
+	{
+		string invalidated = PlayerPrefs.GetString(InvalidatedIAPTransactionsKey, string.Empty);
+		if (!invalidated.Split(',').Contains(transactionId))
+		{
+			PlayerPrefs.SetString(InvalidatedIAPTransactionsKey, invalidated.Length == 0 ? transactionId : invalidated + "," + transactionId);
+			PlayerPrefs.Save();
+		}
+		Debug.LogWarning("BelviniaManager::InvalidateIAPTransaction - " + transactionId);
+	}
+	#endregion
+}

@@ -1,0 +1,36 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Selrolor.Belvinia;
+using Selrolor.Belvinia.Entities;
+using Selrolor.Belvinia.Services;
+using TdF.Player;
+using TdF.ResourcesManagement;
+
+/// <summary>The player's bike upgrades: Belvinia item upgrades of the "BikeUpgrade_" items.</summary>
+public class BikeManager : Singleton<BikeManager>
+{
+	private List<ItemUpgrade> ongoingUpgrades = new List<ItemUpgrade>();
+
+	public void LoadData()
+	{
+		Coroutiner.StartCoroutine(LoadOngoingUpgrades());
+	}
+
+	private IEnumerator LoadOngoingUpgrades()
+	{
+		Criteria criteria = new Criteria();
+		criteria.SetFieldFilter(ItemUpgradeFields.ProfileId, Singleton<PlayerProfile>.Instance.GetProfile().Id);
+		var request = Registry.ItemUpgradeRequestFactory.PrepareGetOngoingItemUpgradesRequest(criteria);
+		yield return request.Send();
+
+		if (request.IsSuccessful)
+		{
+			ongoingUpgrades = request.Result.Where(u => u.ItemLabel.StartsWith(BikeUpgradeItem.LABEL_PREFIX)).ToList();
+		}
+		else
+		{
+			Singleton<BelviniaManager>.Instance.HandleErrors(request.Error);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Runs coroutines for code that is not a MonoBehaviour, on an object kept across scenes.
+/// </summary>
+public static class Coroutiner
+{
+	private class CoroutinerBehaviour : MonoBehaviour
+	{
+	}
+
+	private static CoroutinerBehaviour runner;
+
+	public static Coroutine StartCoroutine(IEnumerator routine)
+	{
+		if (!runner)
+		{
+			GameObject go = new GameObject("Coroutiner");
+			Object.DontDestroyOnLoad(go);
+			runner = go.AddComponent<CoroutinerBehaviour>();
+		}
+		return runner.StartCoroutine(routine);
+	}
+}

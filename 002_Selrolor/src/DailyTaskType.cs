@@ -1,0 +1,6 @@
+public enum DailyTaskType
+{
+	PLAY_X_CAREER,
+	COLLECT_X_SOFT_CURRENCY,
+	COLLECT_X_BIKE_PARTS
+}

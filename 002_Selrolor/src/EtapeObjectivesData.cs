@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+/// <summary>The objectives of one stage and how far the player got with them.</summary>
+public class EtapeObjectivesData
+{
+	public EtapeData EtapeDataReference;
+	public List<CompetitionObjectivesSingleData> Objectives = new List<CompetitionObjectivesSingleData>();
+
+	public EtapeObjectivesData(EtapeData etapeData)
+	{
+		EtapeDataReference = etapeData;
+	}
+
+	public void Reset()
+	{
+		for (int i = 0; i < Objectives.Count; i++)
+		{
+			Objectives[i].CurrentValue = 0;
+		}
+	}
+}

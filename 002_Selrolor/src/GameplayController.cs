@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GameplayController : MonoBehaviour
+{
+	public static GameplayController Instance;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+
+public class CyclistAIObjectiveStaticData
+{
+}
+
+public class CareerTweetData
+{
+}
+
+public class BikePartMarketData
+{
+}
+
+public class MarketTimeLimitations
+{
+}
+
+public class CustomMessageData
+{
+}
+
+public class DailyRewardData
+{
+	public List<DailyExtraRewardData> ExtraRewards = new List<DailyExtraRewardData>();
+}
+
+public class DailyExtraRewardData
+{
+}
+
+public class PromotionTriggerStaticData
+{
+	public PromotionWhenToStart WhenToStart;
+	public int PlayerLevelRequired;
+	public int PromotionId;
+}
+
+public class PromotionStaticData
+{
+	public int Id;
+	public string PriceIAPDefault;
+	public float DurationInHours;
+}
+
+public class DailyTasksStaticData
+{
+}
+
+public class RateAppConditionStaticData
+{
+	public RateAppConditionType ConditionType;
+	public int RequiredValue;
+	public int DaysBetweenPopups;
+}
+
+public class SimpleDataStaticData
+{
+	public string Key;
+	public string ValueString;
+	public float ValueFloat;
+	public int ValueInt;
+}

@@ -1,0 +1,3 @@
+namespace TdF.Events { }
+namespace TdF.DataManagement { }
+namespace TdF.UI { }

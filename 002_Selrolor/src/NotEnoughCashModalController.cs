@@ -1,0 +1,42 @@
+using TdF.Localization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Tells the player that the currency or the stamina for what he tapped is missing.
+/// </summary>
+public class NotEnoughCashModalController : AbstractModalController
+{
+	public enum CashModalType
+	{
+		CASH,
+		STAMINA
+	}
+
+	[SerializeField] private TextMeshProUGUI titleLabel;
+	[SerializeField] private TextMeshProUGUI descriptionLabel;
+	[SerializeField] private Button confirmButton;
+	[SerializeField] private Button closeButton;
+
+	void Awake()
+	{
+		confirmButton.onClick.AddListener(onConfirm);
+		closeButton.onClick.AddListener(delegate { Close(); });
+	}
+
+	public void SetModalType(CashModalType type = CashModalType.STAMINA)
+	{
+		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
+		if (type == CashModalType.CASH)
+		{
+			titleLabel.text = localization.GetLocalizedString("ID_NOT_ENOUGH_CASH_TITLE");
+			descriptionLabel.text = localization.GetLocalizedString("ID_NOT_ENOUGH_CASH_DESCRIPTION");
+		}
+		else
+		{
+			titleLabel.text = localization.GetLocalizedString("ID_NOT_ENOUGH_STAMINA_TITLE");
+			descriptionLabel.text = localization.GetLocalizedString("ID_NOT_ENOUGH_STAMINA_DESCRIPTION");
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>The promotions the player has had, with the time each started.</summary>
+public class PromotionHistory
+{
+	private Dictionary<int, long> startedPromotions = new Dictionary<int, long>();
+
+	public bool WasPromotionStarted(int promotionId)
+	{
+		return startedPromotions.ContainsKey(promotionId);
+	}
+
+	public void AddPromotionStarted(int promotionId, DateTime time)
+	{
+		startedPromotions[promotionId] = time.Ticks;
+	}
+
+	public string SaveToJSON()
+	{
+		Hashtable data = new Hashtable();
+		foreach (var pair in startedPromotions)
+		{
+			data[pair.Key.ToString()] = pair.Value.ToString();
+		}
+		return MiniJSON.JsonEncode(data);
+	}
+
+	public void LoadFromJSON(string json)
+	{
+		Hashtable data = json != null ? MiniJSON.JsonDecode(json) as Hashtable : null;
+		if (data != null)
+		{
+			foreach (DictionaryEntry entry in data)
+			{
+				startedPromotions[int.Parse(entry.Key.ToString())] = long.Parse(entry.Value.ToString());
+			}
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>The game's sound effects by id ("Sounds/" + id); the player can switch them off.</summary>
+public class SoundManager : Singleton<SoundManager>
+{
+	private const string SOUND_ON_KEY = "SoundOn";
+
+	public bool SoundOn
+	{
+		get { return PlayerPrefs.GetInt(SOUND_ON_KEY, 1) == 1; }
+		set { PlayerPrefs.SetInt(SOUND_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
+	}
+
+	/// <summary>The clips are blank placeholders here: the clip is loaded, and nothing is heard.</summary>
+	public void PlaySound(string soundId, bool loop = false)
+	{
+		if (SoundOn)
+		{
+			AudioClip clip = Resources.Load<AudioClip>("Sounds/" + soundId);
+			if (clip == null)
+			{
+				Debug.LogWarning("SoundManager::PlaySound - no sound " + soundId);
+			}
+		}
+	}
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace TdF.Player
+{
+	public class PlayerStateData
+	{
+		private const int TEAM_SETS = 5;
+
+		public int Level = 1;
+		public int LastPlayedCompetitionId = -1;
+		public bool ShouldBeSaved;
+
+		public float IAPAnalyticsSumOfPurchases;
+		public int IAPAnalyticsSentForDay = -1;
+		public float totalMoneySpentOnIAPs;
+
+		public List<TeamData> TeamDataList = new List<TeamData>();
+		public List<PromotionData> CurrentPlayerPromotions = new List<PromotionData>();
+
+		private int tourTickets;
+		private long lastTicketRefillTicks;
+
+		public PlayerStateData()
+		{
+			tourTickets = Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets;
+			lastTicketRefillTicks = ServerTime.Now.Ticks;
+			for (int i = 0; i < TEAM_SETS; i++)
+			{
+				TeamDataList.Add(new TeamData(null, true));
+			}
+		}
+
+		/// <summary>Stamina: one ticket comes back every RefillTimeInSeconds, up to MaxTickets.</summary>
+		public int TourTickets
+		{
+			get
+			{
+				TicketsStaticData tickets = Singleton<GameDataManager>.Instance.TourTicketStaticData;
+				if (tourTickets >= tickets.MaxTickets || tickets.RefillTimeInSeconds <= 0)
+				{
+					lastTicketRefillTicks = ServerTime.Now.Ticks;
+				}
+				else
+				{
+					long refillTicks = TimeSpan.FromSeconds(tickets.RefillTimeInSeconds).Ticks;
+					long refills = (ServerTime.Now.Ticks - lastTicketRefillTicks) / refillTicks;
+					if (refills > 0)
+					{
+						tourTickets = (int)Math.Min(tickets.MaxTickets, tourTickets + refills);
+						lastTicketRefillTicks += refills * refillTicks;
+						ShouldBeSaved = true;
+					}
+				}
+				return tourTickets;
+			}
+		}
+
+		public void ConsumeTourTicket(int amount, bool save)
+		{
+			tourTickets = Math.Max(0, TourTickets - amount);
+			ShouldBeSaved = true;
+			Singleton<Selrolor.TdF.ServiceLocator>.Instance.PlayerBehaviour.StaminaSpent(amount);
+			if (save)
+			{
+				Singleton<PlayerProfile>.Instance.SavePlayerStateData();
+			}
+		}
+
+		/// <summary>Ends the promotions whose time is over and starts those triggered at this moment that the player never had.</summary>
+		public void CheckForPromotions(Action callback, PromotionWhenToStart whenToStart)
+		{
+			DateTime now = ServerTime.Now;
+			int ended = CurrentPlayerPromotions.RemoveAll(p => p.PromotionEndTime <= now);
+			bool started = false;
+
+			foreach (PromotionTriggerStaticData trigger in Singleton<GameDataManager>.Instance.PromotionsTriggersStaticDataList)
+			{
+				if (trigger.WhenToStart == whenToStart && Level >= trigger.PlayerLevelRequired
+				    && !Singleton<PlayerProfile>.Instance.PromotionHistory.WasPromotionStarted(trigger.PromotionId))
+				{
+					new PromotionData().StartPromotion(trigger.PromotionId, false);
+					started = true;
+				}
+			}
+
+			if (ended > 0 || started)
+			{
+				Singleton<PlayerProfile>.Instance.SavePromotionHistoryData(false);
+				Singleton<PlayerProfile>.Instance.SavePlayerStateData(callback, true);
+			}
+			else if (callback != null)
+			{
+				callback();
+			}
+		}
+
+		#region Save / load
+
+		public string SaveToJSON()
+		{
+			ArrayList teams = new ArrayList();
+			foreach (TeamData team in TeamDataList)
+			{
+				teams.Add(team.SaveToJson());
+			}
+			ArrayList promotions = new ArrayList();
+			foreach (PromotionData promotion in CurrentPlayerPromotions)
+			{
+				Hashtable entry = new Hashtable();
+				entry["Id"] = promotion.StaticData.Id;
+				entry["End"] = promotion.PromotionEndTime.Ticks.ToString();
+				promotions.Add(entry);
+			}
+
+			Hashtable data = new Hashtable();
+			data["Level"] = Level;
+			data["Tickets"] = TourTickets;
+			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
+			data["LastCompetition"] = LastPlayedCompetitionId;
+			data["IAPSum"] = IAPAnalyticsSumOfPurchases;
+			data["IAPDay"] = IAPAnalyticsSentForDay;
+			data["IAPTotal"] = totalMoneySpentOnIAPs;
+			data["Teams"] = teams;
+			data["Promotions"] = promotions;
+			return MiniJSON.JsonEncode(data);
+		}
+
+		public void LoadFromJSON(string json)
+		{
+			Hashtable data = json != null ? MiniJSON.JsonDecode(json) as Hashtable : null;
+			if (data == null)
+			{
+				return;
+			}
+
+			Level = Convert.ToInt32(data["Level"]);
+			tourTickets = Convert.ToInt32(data["Tickets"]);
+			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
+			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
+			IAPAnalyticsSumOfPurchases = Convert.ToSingle(data["IAPSum"]);
+			IAPAnalyticsSentForDay = Convert.ToInt32(data["IAPDay"]);
+			totalMoneySpentOnIAPs = Convert.ToSingle(data["IAPTotal"]);
+
+			IList teams = (IList)data["Teams"];
+			for (int i = 0; i < teams.Count && i < TeamDataList.Count; i++)
+			{
+				TeamDataList[i].LoadFromJson(teams[i].ToString());
+			}
+
+			CurrentPlayerPromotions.Clear();
+			foreach (Hashtable entry in (IList)data["Promotions"])
+			{
+				PromotionData promotion = new PromotionData(Convert.ToInt32(entry["Id"]), new DateTime(long.Parse(entry["End"].ToString())));
+				if (promotion.StaticData != null)
+				{
+					CurrentPlayerPromotions.Add(promotion);
+				}
+			}
+		}
+
+		#endregion
+	}
+}

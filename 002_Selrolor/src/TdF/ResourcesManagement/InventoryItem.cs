@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Selrolor.Belvinia.Entities;
+
+namespace TdF.ResourcesManagement
+{
+	/// <summary>An item the player can own, as the Belvinia Item resource of its label describes it.</summary>
+	public class InventoryItem
+	{
+		public string label;
+		public Item belviniaItem;
+
+		public InventoryItem(Item item)
+		{
+			belviniaItem = item;
+			label = item.Label;
+		}
+
+		/// <summary>The alternative prices of the item (any one of them buys it).</summary>
+		public IList<Price> Prices
+		{
+			get
+			{
+				return belviniaItem.Content != null && belviniaItem.Content.Price != null ? belviniaItem.Content.Price : new List<Price>();
+			}
+		}
+
+		/// <summary>The number after the last '_' of the label ("TeamSlot_2" is 2).</summary>
+		protected int NumberFromLabel()
+		{
+			return int.Parse(label.Substring(label.LastIndexOf('_') + 1));
+		}
+	}
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Selrolor.Belvinia;
+using Selrolor.Belvinia.Entities;
+using Selrolor.Belvinia.Services;
+
+namespace TdF.ResourcesManagement
+{
+	/// <summary>Every item of the game, read from the Belvinia Item resources; the label tells the item's kind.</summary>
+	public class ItemDatabase : Singleton<ItemDatabase>
+	{
+		private const uint PAGE_SIZE = 100;
+
+		private Dictionary<string, InventoryItem> items = new Dictionary<string, InventoryItem>();
+
+		/// <summary>Reads all Item resources. Run it (as a coroutine) after the session is created and before the inventory is loaded.</summary>
+		public IEnumerator LoadDatabase(Action onSuccess = null, Action<Exception> onFail = null)
+		{
+			Dictionary<string, InventoryItem> loaded = new Dictionary<string, InventoryItem>();
+			uint offset = 0;
+			while (true)
+			{
+				Criteria criteria = new Criteria();
+				criteria.Limit = PAGE_SIZE;
+				criteria.Offset = offset;
+				var request = Registry.ItemResourceRequestFactory.PrepareGetResourcesRequest(criteria);
+				yield return request.Send();
+
+				if (!request.IsSuccessful)
+				{
+					Singleton<BelviniaManager>.Instance.HandleErrors(request.Error, onFail);
+					yield break;
+				}
+				foreach (Item item in request.Result)
+				{
+					loaded[item.Label] = CreateInventoryItem(item);
+				}
+				if (request.Result.Count < PAGE_SIZE)
+				{
+					break;
+				}
+				offset += PAGE_SIZE;
+			}
+			items = loaded;
+
+			if (onSuccess != null)
+			{
+				onSuccess();
+			}
+		}
+
+		private static InventoryItem CreateInventoryItem(Item item)
+		{
+			string label = item.Label;
+			if (label.StartsWith(CyclistItem.LABEL_PREFIX))
+				return new CyclistItem(item);
+			if (label.StartsWith(BikePartItem.LABEL_PREFIX))
+				return new BikePartItem(item);
+			if (label.StartsWith(BikeUpgradeItem.LABEL_PREFIX))
+				return new BikeUpgradeItem(item);
+			if (label.StartsWith(BoosterItem.LABEL_PREFIX))
+				return new BoosterItem(item);
+			if (label.StartsWith(ShopPackItem.LABEL_PREFIX))
+				return new ShopPackItem(item);
+			return new InventoryItem(item);
+		}
+
+		public InventoryItem GetItem(string label)
+		{
+			InventoryItem item;
+			return label != null && items.TryGetValue(label, out item) ? item : null;
+		}
+
+		public CyclistItem GetCyclistItemByID(int cyclistId)
+		{
+			return GetItem(CyclistItem.LABEL_PREFIX + cyclistId) as CyclistItem;
+		}
+
+		/// <summary>The team slot items ("TeamSlot_N"), by the number of slots they give.</summary>
+		public List<InventoryItem> GetTeamSlotsList()
+		{
+			return GetSlotsList("TeamSlot_");
+		}
+
+		/// <summary>The training slot items ("TrainingSlots_N"), by the number of slots they give.</summary>
+		public List<InventoryItem> GetTrainingSlotsList()
+		{
+			return GetSlotsList("TrainingSlots_");
+		}
+
+		private List<InventoryItem> GetSlotsList(string prefix)
+		{
+			return items.Values.Where(i => i.label.StartsWith(prefix))
+				.OrderBy(i => Convert.ToInt32(i.belviniaItem.Properties["slots"])).ToList();
+		}
+
+		public ShopPackItem GetStarterPackShopItem()
+		{
+			return GetItem(ShopPackItem.STARTER_PACK_LABEL) as ShopPackItem;
+		}
+	}
+}

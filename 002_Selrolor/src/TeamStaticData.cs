@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+public class JerseyStaticData
+{
+	public int JerseyDataId;
+	public int Cost;
+}
+
+public class CyclistStaticData
+{
+	public int CyclistId;
+	public string Name;
+}
+
+public class TeamStaticData
+{
+	public int TeamId;
+	public string Name;
+	public JerseyStaticData Jersey;
+	public List<CyclistStaticData> Cyclists = new List<CyclistStaticData>();
+}

@@ -1,0 +1,55 @@
+using Selrolor.TdF;
+using TdF.Player;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// The bar over the menus: the player's currencies, level and stamina, and the clan goal under way.
+/// </summary>
+public class TopUI : MonoBehaviour
+{
+	[SerializeField] private TextMeshProUGUI softCurrencyLabel;
+	[SerializeField] private TextMeshProUGUI hardCurrencyLabel;
+	[SerializeField] private TextMeshProUGUI levelLabel;
+	[SerializeField] private TextMeshProUGUI staminaLabel;
+	[SerializeField] private TextMeshProUGUI clanGoalLabel;
+
+	private float refreshTimer;
+
+	void OnEnable()
+	{
+		refresh();
+		RefreshClanGoal();
+	}
+
+	void Update()
+	{
+		// Stamina comes back with time.
+		refreshTimer -= Time.unscaledDeltaTime;
+		if (refreshTimer <= 0f)
+		{
+			refreshTimer = 1f;
+			refresh();
+		}
+	}
+
+	public void refresh()
+	{
+		softCurrencyLabel.text = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount.ToString();
+		hardCurrencyLabel.text = Singleton<PlayerInventory>.Instance.HardCurrencyAmount.ToString();
+		PlayerStateData playerState = Singleton<GameDataManager>.Instance.PlayerStateData;
+		levelLabel.text = playerState.Level.ToString();
+		staminaLabel.text = playerState.TourTickets.ToString();
+	}
+
+	public void RefreshClanGoal()
+	{
+		ClanGoalHistory history = Singleton<PlayerProfile>.Instance.ClanGoalHistory;
+		ClanGoalData goal = history != null ? history.History.Find(g => g.CurrentSprintEndTime > ServerTime.Now) : null;
+		clanGoalLabel.gameObject.SetActive(goal != null);
+		if (goal != null)
+		{
+			clanGoalLabel.text = goal.CurrentFansThisSprintWholeClan + " / " + goal.GoalFansToReachWholeClan;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Starts the Belvinia server stand-in on a free loopback port and the game's host pointed at it (BELVINIA_URL);
+# the host reads show / tap PATH / type PATH TEXT / wait SECONDS / quit on stdin. Arguments go to the host. The stand-in
+# keeps its data in memory, so the device's save (PlayerPrefs, files) is a new temporary folder for each run.
+set -eu
+cd "$(dirname "$0")/.."
+dotnet build -v q -nologo stubs/BelviniaServer/BelviniaServer.csproj >/dev/null
+dotnet build -v q -nologo host/Host.csproj >/dev/null
+port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
+dotnet stubs/BelviniaServer/bin/Debug/net10.0/BelviniaServer.dll --port "$port" --data data </dev/null >/dev/null &
+server=$!
+trap 'kill $server 2>/dev/null' EXIT
+for _ in $(seq 50); do (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.1; done
+save=$(mktemp -d)
+trap 'kill $server 2>/dev/null; rm -rf "$save"' EXIT
+BELVINIA_URL="http://127.0.0.1:$port/selrolor" dotnet host/bin/Debug/net10.0/Host.dll --save "$save" "$@"
