@@ -42,6 +42,26 @@ public class CyclistData
 		IsAdditionalRankingJerseyWearer = false;
 	}
 
+	public string Name
+	{
+		get { return StaticData.Name; }
+	}
+
+	public float StatFlatEaseWithTraining
+	{
+		get { return StaticData.StatFlatEase; }
+	}
+
+	public float StatMountainEaseWithTraining
+	{
+		get { return StaticData.StatMountainEase; }
+	}
+
+	public bool IsLeader()
+	{
+		return TeamData != null && TeamData.Leader == this;
+	}
+
 	public CyclistData Clone(TeamData teamData)
 	{
 		CyclistData clone = (CyclistData)MemberwiseClone();

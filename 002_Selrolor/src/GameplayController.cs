@@ -8,4 +8,10 @@ public class GameplayController : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	/// <summary>The stage raced: the one selected in the selected career competition.</summary>
+	public EtapeData GetCorrectEtapeData()
+	{
+		return Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().GetSelectedEtapeData();
+	}
 }

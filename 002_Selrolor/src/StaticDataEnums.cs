@@ -12,7 +12,8 @@ public enum JerseyType
 	SPRINT_RANKING_JERSEY = 2,
 	MOUNTAIN_RANKING_JERSEY = 3,
 	ADDITIONAL_RANKING_JERSEY = 4,
-	TEAM_JERSEY = 5
+	TEAM_JERSEY = 5,
+	NORMAL = 6
 }
 
 public enum LeagueCategory
@@ -81,4 +82,74 @@ public enum CareerObjectiveType
 	OBJECTIVE_TUTORIAL_1,
 	OBJECTIVE_TUTORIAL_2,
 	OBJECTIVE_TUTORIAL_3
+}
+
+/// <summary>Road tiles: the first seven in the order of MapRoadType_TMXMapping's TMX values.</summary>
+public enum MapRoadType
+{
+	FLAT,
+	LIGHT_ASC,
+	LIGHT_DESC,
+	HARD_ASC,
+	HARD_DESC,
+	SECOND_TYPE_OF_ROAD_BEGINING,
+	SECOND_TYPE_OF_ROAD_ENDING,
+	LIGHT_ASC_BEGIN,
+	LIGHT_ASC_END,
+	LIGHT_DESC_BEGIN,
+	LIGHT_DESC_END,
+	HARD_ASC_BEGIN,
+	HARD_ASC_END,
+	HARD_DESC_BEGIN,
+	HARD_DESC_END
+}
+
+public enum CyclistType
+{
+	UNKNOWN = 0,
+	SPRINTER = 1,
+	CLIMBER = 2,
+	ROULEUR = 3,
+	BAROUDEUR = 4
+}
+
+/// <summary>A stage's gates: start and finish lines, restock zones, intermediate sprints and the summits by mountain category.</summary>
+public enum EtapeGateType
+{
+	GATE_TYPE_START_LINE = 0,
+	GATE_TYPE_FINISH_LINE = 1,
+	GATE_TYPE_RESTOCK = 2,
+	GATE_TYPE_SPRINT = 3,
+	GATE_TYPE_MOUNTAIN_CATEGORY_4 = 4,
+	GATE_TYPE_MOUNTAIN_CATEGORY_3 = 5,
+	GATE_TYPE_MOUNTAIN_CATEGORY_2 = 6,
+	GATE_TYPE_MOUNTAIN_CATEGORY_1 = 7,
+	GATE_TYPE_MOUNTAIN_HORS_CATEGORIE = 8
+}
+
+public enum EtapeType
+{
+	ETAPE_NORMAL = 0,
+	ETAPE_TIME_TRIAL = 1,
+	ETAPE_TEAM_TIME_TRIAL = 2,
+	ETAPE_TUTORIAL = 3
+}
+
+public enum EtapeSubType
+{
+	NORMAL_FLAT = 1,
+	NORMAL_BUMPY = 2,
+	NORMAL_MOUNTAIN = 3,
+	CLOBBERSTONE = 4,
+	TIME_TRIAL = 5,
+	TEAM_TIME_TRIAL = 6
+}
+
+/// <summary>The rules a competition follows (points, bonus seconds, jerseys' colours); its int value is the competition's raw type.</summary>
+public enum CompetitionType
+{
+	TOUR_DE_FRANCE_RULES_COMPETITION = 0,
+	ITALY_RULES_COMPETITION = 1,
+	VUELTA_A_ESPANA_RULES_COMPETITION = 2,
+	TOUR_DE_FRANCE = TOUR_DE_FRANCE_RULES_COMPETITION
 }

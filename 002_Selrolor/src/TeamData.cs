@@ -10,6 +10,7 @@ public class TeamData
 	public bool IsHeadToHeadRival;
 	public int JerseyId;
 	public float Strength;
+	public string MultiplayerOpponentName;
 	public List<CyclistData> Cyclists = new List<CyclistData>();
 
 	private CyclistData leader;
@@ -49,6 +50,27 @@ public class TeamData
 			}
 			return leader;
 		}
+	}
+
+	public string Name
+	{
+		get { return StaticData != null ? StaticData.Name : MultiplayerOpponentName ?? string.Empty; }
+	}
+
+	public JerseyStaticData Jersey
+	{
+		get { return Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.JerseyDataId == JerseyId); }
+	}
+
+	/// <summary>The team's worth: its riders' flat and mountain skills, times its strength when the competition sets one.</summary>
+	public float GetValue()
+	{
+		float value = 0f;
+		for (int i = 0; i < Cyclists.Count; i++)
+		{
+			value += Cyclists[i].StatFlatEaseWithTraining + Cyclists[i].StatMountainEaseWithTraining;
+		}
+		return Strength > 0f ? value * Strength : value;
 	}
 
 	public void ResetCache()

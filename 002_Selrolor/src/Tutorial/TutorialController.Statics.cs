@@ -18,6 +18,31 @@ public enum GlobalTutorialStep
 
 public partial class TutorialController
 {
+	public static bool INGAME_TUTORIAL_I
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.INGAME_I); }
+	}
+
+	public static bool INGAME_TUTORIAL_II
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.INGAME_II); }
+	}
+
+	public static bool INGAME_TUTORIAL_III
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.INGAME_III); }
+	}
+
+	public static bool INGAME_TUTORIAL_V
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.INGAME_V); }
+	}
+
+	public static bool OUTGAME_TUTORIAL_II
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_II); }
+	}
+
 	public static bool OUTGAME_TUTORIAL_III
 	{
 		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_III); }
