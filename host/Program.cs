@@ -31,6 +31,7 @@ public static class Program
 
 		Engine.RegisterScene("StartScene", StartScene.Setup);
 		Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
+		Engine.RegisterScene("Gameplay", GameplayScene.Setup);
 		SceneManager.LoadScene("StartScene");
 
 		var commands = new BlockingCollection<string>();
@@ -144,6 +145,8 @@ public static class Program
 		if (button != null)
 			line += button.IsInteractable() ? " [button]" : " [button, not interactable]";
 		Console.WriteLine(line);
+		if (go.GetComponent<Cyclist>() != null)
+			return; // a rider's sprites
 		for (int i = 0; i < go.transform.childCount; i++)
 			Print(go.transform.GetChild(i).gameObject, depth + 1);
 	}

@@ -11,4 +11,10 @@ public class Controller : Singleton<Controller>
 	{
 		get { return Mathf.Max(Screen.width, Screen.height) >= HDMinScreenSize; }
 	}
+
+	/// <summary>Small (SD) screens get a lightened race: fewer riders drawn in full, fewer effects.</summary>
+	public bool ShouldOptimizePerformance
+	{
+		get { return !QualityHD; }
+	}
 }

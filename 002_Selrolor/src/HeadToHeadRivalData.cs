@@ -21,6 +21,8 @@ public class HeadToHeadMatchData
 {
 	public bool PlayerPlayed;
 	public DateTime ExpirationDate = DateTime.MaxValue;
+	public bool GameplaySetupIsMountain;
+	public float GameplaySetupStageLength;
 
 	public bool IsPlayerTurn()
 	{

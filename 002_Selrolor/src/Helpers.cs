@@ -23,6 +23,31 @@ public static class Helpers
 		waitingPopup.SetActive(show);
 	}
 
+	/// <summary>How the rider's skill for the road he is on (mountain skill uphill, flat skill elsewhere) speeds him up: 0.75 to 1.25.</summary>
+	public static float GetCorrectSkillSetSpeedModificator(Cyclist cyclist)
+	{
+		return 0.75f + 0.5f * GetRoadSkill(cyclist);
+	}
+
+	/// <summary>How the rider's skill for the road lowers what his effort costs: 1.25 to 0.75.</summary>
+	public static float GetCorrectSkillSetEnergyModificator(Cyclist cyclist)
+	{
+		return 1.25f - 0.5f * GetRoadSkill(cyclist);
+	}
+
+	private static float GetRoadSkill(Cyclist cyclist)
+	{
+		float skill = cyclist.IsGoingUpHill() ? cyclist.Data.StatMountainEaseWithTraining : cyclist.Data.StatFlatEaseWithTraining;
+		return Mathf.Clamp01(skill / Globals.MAX_CYCLIST_SKILL_RATING);
+	}
+
+	/// <summary>Green at 0, through yellow, to red at 1 (reversed: red to green).</summary>
+	public static Color GetColorForPercentage(float percentage, bool reversed)
+	{
+		float value = Mathf.Clamp01(reversed ? 1f - percentage : percentage);
+		return new Color(Mathf.Min(1f, value * 2f), Mathf.Min(1f, (1f - value) * 2f), 0f);
+	}
+
 	public static void AssertError(bool condition, string message)
 	{
 		if (!condition)

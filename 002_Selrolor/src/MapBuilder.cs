@@ -20,6 +20,7 @@ public static class MapBuilder
 		}
 
 		Map map = new Map(etapeData, roadTypes);
+		Singleton<PrefabDatabase>.Instance.GetPrefab("MapSpritesReferences_" + Singleton<GameDataManager>.Instance.AvailableEnvironments[0]);
 		GameObject root = new GameObject("Map");
 		map.RoadParent = new GameObject("Road");
 		map.RoadParent.transform.SetParent(root.transform, false);

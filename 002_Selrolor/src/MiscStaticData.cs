@@ -1,7 +1,25 @@
 using System.Collections.Generic;
 
+/// <summary>An objective the AI can give a team, possible on a stage when its preconditions (AIManager's) hold.</summary>
 public class CyclistAIObjectiveStaticData
 {
+	public CyclistAIObjectiveType Type;
+	private List<AIPreCondition> preConditions;
+
+	public void AddPreCondition(AIPreCondition preCondition)
+	{
+		preConditions.Add(preCondition);
+	}
+
+	public bool IsPossible(TeamData team, EtapeData etapeData, int index)
+	{
+		if (preConditions == null)
+		{
+			preConditions = new List<AIPreCondition>();
+			AIManager.CreatePreConditions(this);
+		}
+		return preConditions.TrueForAll(p => p.Validate(team, this, etapeData, index));
+	}
 }
 
 public class CareerTweetData

@@ -15,6 +15,7 @@ public class MultiplayerStateData
 
 	public int SelectedTeamNumber;
 	public TeamData SelectedTeam;
+	public List<TeamData> CurrentMultiplayerOpponents = new List<TeamData>();
 
 	private List<int> seenEventIds = new List<int>();
 	private Dictionary<string, int> gamesStartedToReport = new Dictionary<string, int>();

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using FenvaLin.ResourcesManagement;
+using Selrolor.TdF;
 using Selrolor.WheelOfFortune;
 
 /// <summary>

@@ -11,6 +11,24 @@ public class SoundManager : Singleton<SoundManager>
 		set { PlayerPrefs.SetInt(SOUND_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
 	}
 
+	public string CurrentMusic { get; private set; }
+
+	/// <summary>Stops the music (over fadeTime seconds), then calls back.</summary>
+	public void StopAllMusics(float fadeTime, System.Action callback)
+	{
+		CurrentMusic = null;
+		if (callback != null)
+		{
+			callback();
+		}
+	}
+
+	public void PlayMusic(string musicId, bool loop, float volume)
+	{
+		CurrentMusic = musicId;
+		Resources.Load<AudioClip>("Music/" + musicId);
+	}
+
 	/// <summary>The clips are blank placeholders here: the clip is loaded, and nothing is heard.</summary>
 	public void PlaySound(string soundId, bool loop = false)
 	{

@@ -30,6 +30,7 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
+	public AbstractScreen TeamManagment;
 	public AbstractModalController RateAppModal;
 
 	void Start()
@@ -59,6 +60,13 @@ public class TDFScreenManager : ScreenManager
 	{
 		topUI.refresh();
 		topUI.RefreshClanGoal();
+	}
+
+	public void ShowServerErrorPopup()
+	{
+		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
+		ConfirmModal.Setup(localization.GetLocalizedString("ID_SERVER_ERROR_TITLE"), localization.GetLocalizedString("ID_SERVER_ERROR_DESCRIPTION"),
+			localization.GetLocalizedString("ID_OK"), string.Empty, null, true, false, true, true);
 	}
 
 	public void CheckBelviniaMaintenance()

@@ -54,7 +54,7 @@ public class TeamData
 
 	public string Name
 	{
-		get { return StaticData != null ? StaticData.Name : MultiplayerOpponentName ?? string.Empty; }
+		get { return StaticData != null ? StaticData.Name : MultiplayerOpponentName ?? Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_YOUR_TEAM"); }
 	}
 
 	public JerseyStaticData Jersey

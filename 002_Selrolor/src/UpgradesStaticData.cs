@@ -21,12 +21,17 @@ public class StaffLevelStaticData
 	public float Effect;
 }
 
+/// <summary>An action the player can level up, and the effects of each level.</summary>
 public class ActionLevelingStaticData
 {
+	public CyclistActionType ActionType;
+	public List<ActionLevelStaticData> LevelsList = new List<ActionLevelStaticData>();
 }
 
-public class BoosterStaticData
+public class ActionLevelStaticData
 {
+	public List<int> EffectParamsValuesList = new List<int>();
+	public float PriceSpeedUpMultiplier = 1f;
 }
 
 public class UpgradeSlotRequirementsStaticData

@@ -5,3 +5,11 @@ namespace Facebook.MiniJSON
     {
     }
 }
+
+// The Facebook SDK's Facebook.Unity namespace: imported by the race, nothing of it is called there.
+namespace Facebook.Unity
+{
+    static class FB
+    {
+    }
+}

@@ -33,6 +33,7 @@ namespace Selrolor.Tests.Game
 			Engine.Reset();
 			Engine.RegisterScene("StartScene", StartScene.Setup);
 			Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
+			Engine.RegisterScene("Gameplay", GameplayScene.Setup);
 		}
 
 		private static MainScreen Boot()

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Selrolor.FenvaLin
+namespace Selrolor.TdF
 {
     public class ActionLevelingData {
         public ActionLevelingStaticData StaticData;

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using FenvaLin.ResourcesManagement;
+using TdF.ResourcesManagement;
 using Selrolor.Belvinia.Entities;
-using FenvaLin.Player;
+using TdF.Player;
 using GameAnalyticsSDK;
 
-namespace Selrolor.FenvaLin
+namespace Selrolor.TdF
 {
     public class BoostersManager : Singleton<BoostersManager>
     {
@@ -119,8 +119,8 @@ namespace Selrolor.FenvaLin
                         System.Action<bool> pricePayed = (bool ok) => {
                             if (ok)
                             {
-                                ((FENVALINScreenManager)ScreenManager.Instance).topUI.refresh();
-								((TeamManagmentScreen)((FENVALINScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
+                                ((TDFScreenManager)ScreenManager.Instance).topUI.refresh();
+								((TeamManagmentScreen)((TDFScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
 
 								Helpers.ShowWaitingPopup(false);
 
@@ -137,11 +137,11 @@ namespace Selrolor.FenvaLin
                             else
                             {
                                 Debug.LogError ("BuyBoostersError - with payment");
-                                ((FENVALINScreenManager)ScreenManager.Instance).topUI.refresh();
-								((TeamManagmentScreen)((FENVALINScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
+                                ((TDFScreenManager)ScreenManager.Instance).topUI.refresh();
+								((TeamManagmentScreen)((TDFScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
 
 								Helpers.ShowWaitingPopup(false);
-								((FENVALINScreenManager)ScreenManager.Instance).ShowServerErrorPopup();
+								((TDFScreenManager)ScreenManager.Instance).ShowServerErrorPopup();
 
                                 if (errorCallback != null)
                                 {
@@ -166,11 +166,11 @@ namespace Selrolor.FenvaLin
                         (Exception ex) =>
                         {
                             Debug.LogError ("BuyBoostersError: " + (ex != null ? ex.ToString () : "(exception is null)"));
-                            ((FENVALINScreenManager)ScreenManager.Instance).topUI.refresh();
-							((TeamManagmentScreen)((FENVALINScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
+                            ((TDFScreenManager)ScreenManager.Instance).topUI.refresh();
+							((TeamManagmentScreen)((TDFScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
 
 							Helpers.ShowWaitingPopup(false);
-							((FENVALINScreenManager)ScreenManager.Instance).ShowServerErrorPopup();
+							((TDFScreenManager)ScreenManager.Instance).ShowServerErrorPopup();
 
                             if (errorCallback != null)
                             {

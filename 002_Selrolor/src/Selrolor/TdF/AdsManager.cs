@@ -7,6 +7,14 @@ namespace Selrolor.TdF
 	{
 		private bool initialized;
 
+		/// <summary>Races played since the player last watched a rewarded ad; short races (head-to-head, daily) count as half.</summary>
+		public float GameplaysSinceLastReward { get; private set; }
+
+		public void IncreaseGameplaysSinceLastReward(bool shortGameplay, bool reset)
+		{
+			GameplaysSinceLastReward = reset ? 0f : GameplaysSinceLastReward + (shortGameplay ? 0.5f : 1f);
+		}
+
 		public void Init()
 		{
 			if (initialized)

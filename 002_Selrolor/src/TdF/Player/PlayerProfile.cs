@@ -239,6 +239,25 @@ namespace TdF.Player
 			SaveJSON(PLAYER_STATE_KEY, PlayerStateData.SaveToJSON(), callback, save);
 		}
 
+		/// <summary>Saves the player's data (and the multiplayer state with it); onFail is called if the server refuses.</summary>
+		public void SavePlayerStateData(Action callback, bool save, Action<Exception> onFail, bool saveMultiplayerStateData)
+		{
+			if (saveMultiplayerStateData)
+			{
+				SaveMultiplayerStateData(null, false);
+			}
+			PlayerStateData.ShouldBeSaved = false;
+			profile.Properties[PLAYER_STATE_KEY] = PlayerStateData.SaveToJSON();
+			if (save)
+			{
+				UpdateProfile(callback, onFail);
+			}
+			else if (callback != null)
+			{
+				callback();
+			}
+		}
+
 		public void LoadMultiplayerStateData(bool resetData)
 		{
 			MultiplayerStateData = new MultiplayerStateData();
@@ -462,6 +481,11 @@ namespace TdF.Player
 			return true;
 		}
 
+		public void SetBoostersUsedCount()
+		{
+			SetProperty(BOOSTERS_USED_COUNTER, GetPropertyAsInt(BOOSTERS_USED_COUNTER, 0) + 1);
+		}
+
 		public int GetBoostersUsedCount()
 		{
 			return GetPropertyAsInt("Last" + BOOSTERS_USED_COUNTER, 0);
@@ -480,6 +504,33 @@ namespace TdF.Player
 		public int GetDailyTasksFinishedCount()
 		{
 			return GetPropertyAsInt("Last" + DAILY_TASKS_COUNTER, 0);
+		}
+
+		#endregion
+
+		#region Race settings
+
+		public bool GetAutoplayEnabled()
+		{
+			return GetPropertyAsInt("Autoplay", 0) == 1;
+		}
+
+		public void SetAutoplayEnabled(bool enabled)
+		{
+			SetProperty("Autoplay", enabled ? 1 : 0);
+			UpdateProfile();
+		}
+
+		/// <summary>The booster the player put in that slot (1 to 3) for his races.</summary>
+		public Selrolor.TdF.BoosterType GetSelectedBooster(int slot)
+		{
+			return (Selrolor.TdF.BoosterType)GetPropertyAsInt("SelectedBooster" + slot, 0);
+		}
+
+		public void SetSelectedBooster(int slot, Selrolor.TdF.BoosterType booster)
+		{
+			SetProperty("SelectedBooster" + slot, (int)booster);
+			UpdateProfile();
 		}
 
 		#endregion

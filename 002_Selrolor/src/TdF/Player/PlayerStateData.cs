@@ -9,6 +9,9 @@ namespace TdF.Player
 		private const int TEAM_SETS = 5;
 
 		public int Level = 1;
+		public int XP;
+		public int GameplaysCount;
+		public int GameplaysWonCount;
 		public int LastPlayedCompetitionId = -1;
 		public bool ShouldBeSaved;
 
@@ -68,6 +71,28 @@ namespace TdF.Player
 			}
 		}
 
+		/// <summary>Experience raises the player's level as the levels' table says (total XP for each next level).</summary>
+		public void AddXP(int amount)
+		{
+			XP += amount;
+			int[] required = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
+			while (Level - 1 < required.Length && XP >= required[Level - 1])
+			{
+				Level++;
+			}
+			ShouldBeSaved = true;
+		}
+
+		public void HandleGameplay(bool won)
+		{
+			GameplaysCount++;
+			if (won)
+			{
+				GameplaysWonCount++;
+			}
+			ShouldBeSaved = true;
+		}
+
 		/// <summary>Ends the promotions whose time is over and starts those triggered at this moment that the player never had.</summary>
 		public void CheckForPromotions(Action callback, PromotionWhenToStart whenToStart)
 		{
@@ -116,6 +141,9 @@ namespace TdF.Player
 
 			Hashtable data = new Hashtable();
 			data["Level"] = Level;
+			data["XP"] = XP;
+			data["Gameplays"] = GameplaysCount;
+			data["GameplaysWon"] = GameplaysWonCount;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -136,6 +164,9 @@ namespace TdF.Player
 			}
 
 			Level = Convert.ToInt32(data["Level"]);
+			XP = Convert.ToInt32(data["XP"]);
+			GameplaysCount = Convert.ToInt32(data["Gameplays"]);
+			GameplaysWonCount = Convert.ToInt32(data["GameplaysWon"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);

@@ -7,8 +7,11 @@ namespace TdF.ResourcesManagement
 	{
 		public const string LABEL_PREFIX = "Booster_";
 
+		public Selrolor.TdF.BoosterType BoosterType;
+
 		public BoosterItem(Item item) : base(item)
 		{
+			BoosterType = (Selrolor.TdF.BoosterType)NumberFromLabel();
 		}
 	}
 }

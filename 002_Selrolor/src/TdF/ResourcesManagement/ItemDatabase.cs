@@ -79,6 +79,11 @@ namespace TdF.ResourcesManagement
 		}
 
 		/// <summary>The team slot items ("TeamSlot_N"), by the number of slots they give.</summary>
+		public List<BoosterItem> GetBoosterItemsList()
+		{
+			return items.Values.OfType<BoosterItem>().ToList();
+		}
+
 		public List<InventoryItem> GetTeamSlotsList()
 		{
 			return GetSlotsList("TeamSlot_");

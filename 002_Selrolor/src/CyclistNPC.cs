@@ -1,0 +1,4 @@
+/// <summary>A rider of another team.</summary>
+public class CyclistNPC : Cyclist
+{
+}

@@ -1,0 +1,82 @@
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The Gameplay scene: the race's controller and the prefabs it instantiates and looks into (the race UI, and a rider with
+/// the parts his handlers find), kept under an inactive holder as the scene keeps them; the rest are the engine's blanks.
+/// </summary>
+public static class GameplayScene
+{
+	public static void Setup()
+	{
+		GameObject root = new GameObject("Gameplay");
+		GameObject prefabs = Child(root, "Prefabs");
+		prefabs.SetActive(false);
+		GameplayController controller = root.AddComponent<GameplayController>();
+		Wire(controller, "GameplayUIPrefab", SetupGameplayUI(prefabs));
+		Wire(controller, "CyclistPrefab", SetupCyclist(prefabs));
+	}
+
+	static GameObject SetupGameplayUI(GameObject prefabs)
+	{
+		GameObject ui = Child(prefabs, "GameplayUI");
+		GameplayUI gameplayUI = ui.AddComponent<GameplayUI>();
+		// The action selection sits in the panel that the race hides once the player's riders are done.
+		gameplayUI.ActionSelection.transform.SetParent(Child(ui, "Actions").transform, false);
+		((RectTransform)gameplayUI.OverlayUI.MiniMap.transform).sizeDelta = new Vector2(600f, 120f);
+		return ui;
+	}
+
+	static GameObject SetupCyclist(GameObject prefabs)
+	{
+		GameObject cyclist = Child(prefabs, "Cyclist");
+		Add<CyclistAnimationMain>(cyclist, "Container/Animation/Main").gameObject.AddComponent<Renderer>();
+		Add<CyclistAnimationJersey>(cyclist, "Container/Animation/Jersey").gameObject.AddComponent<Renderer>();
+		Add<Animator>(cyclist, "Container/Animation/Outline");
+		Add<SpriteRenderer>(cyclist, "Container/Shadow/Sprite");
+		Path(cyclist, "Container/Shadow/LeaderIndicator");
+		Add<SpriteRenderer>(cyclist, "Container/EffortIndicator/Sprite");
+		Add<Animation>(cyclist, "Container/TrailsConteiner");
+		foreach (string trail in new[] { "Sprite0", "Sprite1", "Sprite2" })
+			Add<SpriteRenderer>(cyclist, "Container/TrailsConteiner/Trail/" + trail);
+		Add<CyclistPointsAquiredAnimation>(cyclist, "Container/PointsAquiredAnimation");
+		Add<ParticleSystem>(cyclist, "Container/MoraleParticles");
+		Add<ParticleSystem>(cyclist, "Container/EnergySpendingParticleAnimation");
+		Add<SpriteRenderer>(cyclist, "Container/PlayerCyclistGlow/Glow");
+		return cyclist;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	// The object at that path under root, made as needed.
+	static GameObject Path(GameObject root, string path)
+	{
+		GameObject go = root;
+		foreach (string name in path.Split('/'))
+		{
+			Transform child = go.transform.Find(name);
+			go = child != null ? child.gameObject : Child(go, name);
+		}
+		return go;
+	}
+
+	static T Add<T>(GameObject root, string path) where T : Component
+	{
+		return Path(root, path).AddComponent<T>();
+	}
+
+	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
+	static void Wire(Component owner, string fieldName, GameObject value)
+	{
+		FieldInfo field = owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		GameObject blank = field.GetValue(owner) as GameObject;
+		if (blank != null && blank != value)
+			Object.DestroyImmediate(blank);
+		field.SetValue(owner, value);
+	}
+}
