@@ -17,6 +17,5 @@ public class StrategyObjective
 public enum GoalType
 {
 	LowerTimeDifferenceAfterToday,
-	GatherSprintPoints,
 	GatherMountainPoints
 }
