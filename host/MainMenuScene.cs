@@ -21,6 +21,7 @@ public static class MainMenuScene
 		Wire(screenManager, "ShopScreen", SetupShopScreen(root));
 		Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>();
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
+		ClanScenes.SetupHub(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

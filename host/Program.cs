@@ -31,6 +31,7 @@ public static class Program
 
 		Engine.RegisterScene("StartScene", StartScene.Setup);
 		Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
+		ClanScenes.Register();
 		SceneManager.LoadScene("StartScene");
 
 		var commands = new BlockingCollection<string>();

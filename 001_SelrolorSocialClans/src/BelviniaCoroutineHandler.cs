@@ -117,7 +117,7 @@ namespace Selrolor.Social.Clans
 
 							for (int m = 0; m < _members.Count; m++)
 							{
-								if (_members[m].MemberName.Equals(tempProfiles[p].Name))
+								if (_members[m].MemberID.Equals(tempProfiles[p].Id))
 								{
 									profileAlreadyInflated = true;
 									break;
@@ -149,7 +149,7 @@ namespace Selrolor.Social.Clans
 			else
 			{
 				Registry.Log.Log("tdf2017_belvinia", LogSeverity.Error, getMembersScores.IsSuccessful ? getAllMembers.Error.Message : getMembersScores.Error.Message);
-				_members = null;
+				_members.Add(null);
 				_membersProfiles = null;
 			}
 		}
@@ -306,7 +306,7 @@ namespace Selrolor.Social.Clans
 		{
 			//GREAT_BUT_HEAVY - we get clan members copy of the clan object, but does the belvinia GetClans situation
 			Criteria clanCriteria = new Criteria();
-			clanCriteria.SetFieldFilter(ProfileFields.Id, _clanID);
+			clanCriteria.SetFieldFilter(ClanFields.Id, _clanID);
 			clanCriteria.Limit = 1;
 
 			var getClan = Registry.ClanRequestFactory.PrepareGetClansRequest(clanCriteria) ;
@@ -326,7 +326,7 @@ namespace Selrolor.Social.Clans
 
 				yield return StartCoroutine(GetClanMembers(tempClan.Id, clanMembers, _membersProfiles, additionalProfileFields)) ;
 
-				if (clanMembers == null)
+				if (clanMembers.Contains(null))
 				{
 					if (_onClanInfoReceived != null)
 					{
@@ -395,7 +395,7 @@ namespace Selrolor.Social.Clans
 		{
 			//GREAT_BUT_HEAVY - we get clan members copy of the clan object, but does the belvinia GetClans situation
 			Criteria clanCriteria = new Criteria();
-			clanCriteria.SetFieldFilter(ProfileFields.Id, _clanID);
+			clanCriteria.SetFieldFilter(ClanFields.Id, _clanID);
 			clanCriteria.Limit = 1;
 
 			var getClan = Registry.ClanRequestFactory.PrepareGetClansRequest(clanCriteria) ;
@@ -445,7 +445,7 @@ namespace Selrolor.Social.Clans
 
 			yield return StartCoroutine(GetClanMembers(_clanID, clanMembers, _membersProfiles, additionalProfileFields)) ;
 
-			if (clanMembers == null)
+			if (clanMembers.Contains(null))
 			{
 				if (_onMembersReceived != null)
 				{
@@ -461,7 +461,7 @@ namespace Selrolor.Social.Clans
 		/*
 		 * 	This functions brings a batch of 100 clan scores from Belvinia and returns them in a list.
 		 */
-		public IEnumerator GetSomeClansScoresFromBelvinia(int _first, Action<List<Score>, int, bool> _onBelviniaScoresReceived)
+		public IEnumerator GetSomeClansScoresFromBelvinia(int _first, Action<List<ClanScore>, int, bool> _onBelviniaScoresReceived)
 		{
 			var getClansScores =  Registry.ClanLeaderboardRequestFactory.PrepareGetClanScoresRequest(100) ;
 
@@ -471,7 +471,7 @@ namespace Selrolor.Social.Clans
 			{
 				if (_onBelviniaScoresReceived != null)
 				{
-					_onBelviniaScoresReceived(getClansScores.Result as List<Score>, _first, true);
+					_onBelviniaScoresReceived(getClansScores.Result as List<ClanScore>, _first, true);
 				}
 			} 
 			else 
@@ -606,10 +606,7 @@ namespace Selrolor.Social.Clans
 				else 
 				{
 					var tProfile = getProfile.Result;
-					tProfile.Properties = new Dictionary<string, object>()
-					{
-						{ "LeagueLevel", 0}
-					};
+					tProfile.Properties["LeagueLevel"] = 0;
 
 					IRequest<bool?> getUpdateProfile = null;
 					try
@@ -735,7 +732,7 @@ namespace Selrolor.Social.Clans
 
 					yield return StartCoroutine(GetClanMembers(currentClanID, clanMembers, _membersProfiles, additionalProfileFields));
 
-					if (clanMembers != null)
+					if (!clanMembers.Contains(null))
 					{
 						if (_onClanMembersInfoReceived != null)
 						{

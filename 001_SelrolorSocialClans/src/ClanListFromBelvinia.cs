@@ -44,7 +44,7 @@ namespace Selrolor.Social.Clans {
 								}
 								break;
 							case FilterParameter.TrophyCount:
-								clanCriteria.SetPropertyFilter (FilterParameter.TrophyCount.ToString (), filter.value,GetOperator (filter.comparer),Selrolor.Belvinia.PropertyCastTypes.Integer);	
+								clanCriteria.SetPropertyFilter (ClanConstants.CLAN_REQUIRED_TROPHIES_KEY, filter.value,GetOperator (filter.comparer),Selrolor.Belvinia.PropertyCastTypes.Integer);	
 								break;
 						}
 					}
@@ -80,7 +80,7 @@ namespace Selrolor.Social.Clans {
 							}
 							break;
 						case FilterParameter.TrophyCount:
-							clanCriteria.SetPropertyFilter (FilterParameter.TrophyCount.ToString (), filter.value,GetOperator (filter.comparer),Selrolor.Belvinia.PropertyCastTypes.Integer);	
+							clanCriteria.SetPropertyFilter (ClanConstants.CLAN_REQUIRED_TROPHIES_KEY, filter.value,GetOperator (filter.comparer),Selrolor.Belvinia.PropertyCastTypes.Integer);	
 							break;
 					}
 				}

@@ -105,7 +105,7 @@ namespace Selrolor.Social.Clans
                         int x = i % dimension;
                         int y = i / dimension;
                         int width = atlasTexture.width / dimension;
-                        slicedSprites[i] = Sprite.Create(atlasTexture, new Rect(x * width, y * width, width, width), new Vector2(x * width + width * 0.5f, y * width + width * 0.5f));
+                        slicedSprites[i] = Sprite.Create(atlasTexture, new Rect(x * width, y * width, width, width), new Vector2(0.5f, 0.5f));
                     }
                     SetLogos(slicedSprites);
                 }

@@ -10,6 +10,7 @@ namespace Selrolor.Social.Clans
         MemberProfile,
         Progress,
         LocationSelection,
-        LogoSelection
+        LogoSelection,
+        AdvancedSearch
     }
 }

@@ -28,7 +28,7 @@ namespace Selrolor.Social.Clans
       MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance.StartCoroutine(MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance.GetSomeClansScoresFromBelvinia(_first, OnBelviniaClansScoresReceived));
     }
 
-    private void OnBelviniaClansScoresReceived(List<Score> _scores, int _first, bool _isSuccessful)
+    private void OnBelviniaClansScoresReceived(List<ClanScore> _scores, int _first, bool _isSuccessful)
     {
       if (!_isSuccessful)
       {

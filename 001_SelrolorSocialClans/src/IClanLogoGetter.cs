@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Selrolor.Social.Clans
 {
@@ -7,5 +8,7 @@ namespace Selrolor.Social.Clans
         bool AreLogosReady();
         void LoadLogos(Action<bool> _onLogosLoaded);
         void GetDefaultLogo(Action<ClanLogoInfo> _onDefaultLogoReceived);
+        void GetLogo(int _logoID, Action<Sprite> _onLogoReceived);
+        void GetLogos(Action<ClanLogoInfo[]> _onLogosReceived);
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections;
 using Selrolor.Belvinia.Services;
 using Selrolor.FenvaLin;
+using Selrolor.WheelOfFortune.Examples;
 using TdF.Localization;
 using UnityEngine.SceneManagement;
 
@@ -29,6 +30,7 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen CareerScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
+	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractModalController RateAppModal;
 

@@ -111,8 +111,10 @@ namespace Selrolor.Belvinia.Services
 				message.Headers.TryAddWithoutValidation(header.Key, header.Value);
 
 			var exchange = Exchange(message, cancellation.Token);
-			while (!exchange.Wait(5))
+			// As a web request of the engine, the answer comes on a later frame, never the one that sent it.
+			do
 				yield return null;
+			while (!exchange.Wait(5));
 		}
 
 		private async Task Exchange(HttpRequestMessage message, CancellationToken token)

@@ -172,12 +172,14 @@ namespace Selrolor.Belvinia.ServerStandIn
 
 		/// <summary>join.inventory embeds the profile's inventory as "inventory".</summary>
 		/// <summary>
-		/// A new profile starts with the items of its template's inventory template (the "default" profile template
-		/// when the request names none).
+		/// A new profile starts with its template's properties and the items of its template's inventory template (the
+		/// "default" profile template when the request names none).
 		/// </summary>
 		private void ApplyProfileTemplate(string profileId, string templateLabel)
 		{
 			var template = Resource(templateLabel, null, "ProfileTemplate");
+			foreach (var pair in D(template, "content.properties") ?? new Dictionary<string, object>())
+				D(Must("profiles", profileId), "properties")[pair.Key] = pair.Value;
 			var inventoryTemplate = template == null ? null : Resource(S(template, "content.inventory_template"), null, "InventoryTemplate");
 			if (inventoryTemplate == null) return;
 			var items = D(Inventory(profileId), "properties.items");

@@ -22,6 +22,9 @@ namespace UnityEngine
         static readonly List<Behaviour> s_AwakeQueue = new List<Behaviour>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static string s_PendingScene;
+        // Additive loads (true) and unloads (false), in the order asked; the scene whose objects are being made while it loads additively.
+        static readonly List<KeyValuePair<string, bool>> s_PendingAdditive = new List<KeyValuePair<string, bool>>();
+        static string s_AdditiveScene;
         static bool s_LoadingScene;
 
         internal static string ActiveSceneName = "";
@@ -98,6 +101,8 @@ namespace UnityEngine
             s_SceneOperations.Clear();
             s_AwakeQueue.Clear();
             s_PendingScene = null;
+            s_PendingAdditive.Clear();
+            s_AdditiveScene = null;
             s_LoadingScene = false;
             ActiveSceneName = "";
             Time.Reset();
@@ -111,6 +116,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
+            go.m_Scene = s_AdditiveScene ?? ActiveSceneName;
             s_Objects.Add(go);
         }
 
@@ -557,33 +563,70 @@ namespace UnityEngine
 
         // ---- scenes ----
 
-        internal static bool RequestSceneLoad(string name, AsyncOperation operation)
+        internal static bool RequestSceneLoad(string name, AsyncOperation operation, bool additive = false)
         {
             if (!s_Scenes.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings (no Engine.RegisterScene for it).");
                 return false;
             }
-            s_PendingScene = name;
+            if (additive)
+                s_PendingAdditive.Add(new KeyValuePair<string, bool>(name, true));
+            else
+                s_PendingScene = name;
             if (operation != null)
                 s_SceneOperations.Add(operation);
             return true;
         }
 
-        // At the end of the frame: the old scene's objects go (not those kept with DontDestroyOnLoad), the setup builds the new one,
-        // then its objects wake up (ordered by [DefaultExecutionOrder], so a SceneContext injects before the others' Awake).
+        internal static void RequestSceneUnload(string name, AsyncOperation operation)
+        {
+            s_PendingAdditive.Add(new KeyValuePair<string, bool>(name, false));
+            s_SceneOperations.Add(operation);
+        }
+
+        // At the end of the frame: for a single load, the old scenes' objects go (not those kept with DontDestroyOnLoad) and the setup
+        // builds the new one; then the additive loads (the setup adds its objects) and unloads (the scene's objects go) asked.
         static void RunSceneLoad()
         {
-            if (s_PendingScene == null)
+            if (s_PendingScene == null && s_PendingAdditive.Count == 0)
                 return;
             string name = s_PendingScene;
             s_PendingScene = null;
-            foreach (GameObject root in Roots())
+            if (name != null)
             {
-                if (!root.m_DontDestroyOnLoad && !root.m_Destroyed)
-                    DestroyGameObject(root);
+                foreach (GameObject root in Roots())
+                {
+                    if (!root.m_DontDestroyOnLoad && !root.m_Destroyed)
+                        DestroyGameObject(root);
+                }
+                ActiveSceneName = name;
+                SetupScene(name);
             }
-            ActiveSceneName = name;
+            foreach (KeyValuePair<string, bool> pending in s_PendingAdditive.ToArray())
+            {
+                s_PendingAdditive.Remove(pending);
+                if (!pending.Value)
+                {
+                    foreach (GameObject root in Roots())
+                    {
+                        if (root.m_Scene == pending.Key && !root.m_DontDestroyOnLoad && !root.m_Destroyed)
+                            DestroyGameObject(root);
+                    }
+                    continue;
+                }
+                s_AdditiveScene = pending.Key;
+                SetupScene(pending.Key);
+                s_AdditiveScene = null;
+            }
+            foreach (AsyncOperation operation in s_SceneOperations.ToArray())
+                operation.Complete();
+            s_SceneOperations.Clear();
+        }
+
+        // The setup, then its objects wake up (ordered by [DefaultExecutionOrder], so a SceneContext injects before the others' Awake).
+        static void SetupScene(string name)
+        {
             s_LoadingScene = true;
             try
             {
@@ -606,9 +649,6 @@ namespace UnityEngine
                 if (!b.m_Destroyed && b.gameObject.activeInHierarchy)
                     Activate(b);
             }
-            foreach (AsyncOperation operation in s_SceneOperations.ToArray())
-                operation.Complete();
-            s_SceneOperations.Clear();
         }
 
         static int ExecutionOrder(Behaviour b)

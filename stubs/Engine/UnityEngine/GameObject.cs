@@ -11,6 +11,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_DontDestroyOnLoad;
         // Assets (Resources.Load) are outside every scene: no callbacks, not found, only instantiated.
         [NonSerialized] internal bool m_IsAsset;
+        // The scene the object was made in (a root's scene is its tree's).
+        [NonSerialized] internal string m_Scene;
         [NonSerialized] Transform m_Transform;
 
         public string tag = "Untagged";

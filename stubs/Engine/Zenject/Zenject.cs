@@ -280,7 +280,7 @@ namespace Zenject
         }
     }
 
-    // On Awake (before the other scene objects' Awake when the scene is set up): runs its installers, then injects every MonoBehaviour of the scene.
+    // On Awake (before the other scene objects' Awake when the scene is set up): runs its installers, then injects every MonoBehaviour of its scene.
     [DefaultExecutionOrder(-9999)]
     public class SceneContext : MonoBehaviour
     {
@@ -303,7 +303,7 @@ namespace Zenject
                 installer.Install(Container);
             foreach (GameObject root in Engine.Roots())
             {
-                if (root.m_DontDestroyOnLoad)
+                if (root.m_DontDestroyOnLoad || root.m_Scene != transform.root.gameObject.m_Scene)
                     continue;
                 foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
                 {

@@ -1,3 +1,4 @@
+using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,8 +18,15 @@ namespace Selrolor.UI
         int min;
         int max;
         int increment;
+        int currentElement;
 
-        public int CurrentElement { get; private set; }
+        public Action<int> onElementChange;
+
+        public int CurrentElement
+        {
+            get { return currentElement; }
+            set { Show(value); }
+        }
 
         public void SetLimits(int _min, int _max, int _increment)
         {
@@ -42,17 +50,26 @@ namespace Selrolor.UI
 
         void OnPreviousClick()
         {
-            Show(Mathf.Max(min, CurrentElement - increment));
+            Change(Mathf.Max(min, CurrentElement - increment));
         }
 
         void OnNextClick()
         {
-            Show(Mathf.Min(max, CurrentElement + increment));
+            Change(Mathf.Min(max, CurrentElement + increment));
+        }
+
+        void Change(int _value)
+        {
+            Show(_value);
+            if (onElementChange != null)
+            {
+                onElementChange(_value);
+            }
         }
 
         void Show(int _value)
         {
-            CurrentElement = _value;
+            currentElement = _value;
             valueText.text = _value.ToString();
         }
     }

@@ -1,4 +1,5 @@
 using TdF.Localization;
+using Selrolor.WheelOfFortune.Examples;
 using UnityEngine;
 
 namespace Selrolor.TdF

@@ -578,6 +578,10 @@ namespace TdF.Player
 			if (CreateClan.ClanCreationCallback == null) {
 				CreateClan.ClanCreationCallback += ResetClanGoalHistory;
 			}
+
+			if (ClanDetailController.OnJoinedNewClan == null) {
+				ClanDetailController.OnJoinedNewClan += ResetClanGoalHistory;
+			}
 		}
 
 		private void ResetClanGoalHistory()

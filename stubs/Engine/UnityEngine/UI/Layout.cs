@@ -9,6 +9,7 @@ namespace UnityEngine.UI
         public bool horizontal = true;
         public bool vertical = true;
         public float decelerationRate = 0.135f;
+        public float verticalNormalizedPosition = 1f;
     }
 
     public abstract class LayoutGroup : UIBehaviour

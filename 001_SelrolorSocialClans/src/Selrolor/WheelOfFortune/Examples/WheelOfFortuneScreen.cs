@@ -6,7 +6,7 @@ using System;
 namespace Selrolor.WheelOfFortune.Examples
 {
     [RequireComponent(typeof(WheelOfFortune))]
-    public class WheelOfFortuneScreen : MonoBehaviour, ISpinEventsHandler
+    public class WheelOfFortuneScreen : AbstractScreen, ISpinEventsHandler
     {
         [SerializeField] private WoFWheelView WheelView;
         [SerializeField] private TwoStatesButton SpinWheelButton;
@@ -70,6 +70,11 @@ namespace Selrolor.WheelOfFortune.Examples
 
         private void Awake()
         {
+            Init();
+        }
+
+        public void Init()
+        {
             if (wheelController == null)
                 wheelController = GetComponent<WheelOfFortune>();
             var configs = configsProvider.GetWheelOfFortuneConfigs();
@@ -106,6 +111,12 @@ namespace Selrolor.WheelOfFortune.Examples
         {
             BuyTokenButton.SetIsLoading(true);
             paymentHandler.BuySingleSpinToken(RefreshUIAfterBuyingTokenSuccessful, RefreshUIAfterBuyingTokenFailure);
+        }
+
+        public void PurchaseTokenPack(Action _onPurchased)
+        {
+            BuyTokenButton.SetIsLoading(true);
+            paymentHandler.BuySingleSpinToken(() => { RefreshUIAfterBuyingTokenSuccessful(); if (_onPurchased != null) _onPurchased(); }, RefreshUIAfterBuyingTokenFailure);
         }
 
         public void RemoveAllStoredData()

@@ -1,0 +1,7 @@
+namespace Selrolor.Social.Clans
+{
+    public static class ClanLogoManager
+    {
+        public static ClanLogoNotifier Notifier = new ClanLogoNotifier();
+    }
+}

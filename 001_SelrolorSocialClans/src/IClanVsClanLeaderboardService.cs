@@ -1,0 +1,8 @@
+using Selrolor.UI;
+
+namespace Selrolor.Social.Clans
+{
+    public interface IClanVsClanLeaderboardService : IServiceListDataProvider
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Selrolor.WheelOfFortune
+{
+	public interface ISpinEventsHandler
+	{
+		void OnSpinStarted();
+		void OnSpinFailure();
+		void OnSpinFinished();
+	}
+}

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Selrolor.Social;
+using Selrolor.Social.Clans;
+using Selrolor.TdF;
+using Selrolor.UI;
+using Selrolor.WheelOfFortune.Examples;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Zenject;
+
+/// <summary>
+/// The clans' scenes, one per ClanView ("Clan" + view), each with its scene context, the view's installer and controller and a
+/// close button, loaded over the MainMenu scene; the project context with the game's ClansInstaller; and the hub's Clubs tile,
+/// Wheel of Fortune button and wheel screen.
+/// </summary>
+public static class ClanScenes
+{
+	public static void Register()
+	{
+		Engine.RegisterScene("ClanList", delegate { SetupList(View<ClanListInstaller>(ClanView.List)); });
+		Engine.RegisterScene("ClanAdvancedSearch", delegate { SetupAdvancedSearch(View<ClanAdvancedSearchInstaller>(ClanView.AdvancedSearch)); });
+		Engine.RegisterScene("ClanDetail", delegate { SetupDetail(View<ClanDetailInstaller>(ClanView.Detail)); });
+		Engine.RegisterScene("ClanChat", delegate { SetupChat(View<ClanChatInstaller>(ClanView.Chat)); });
+		Engine.RegisterScene("ClanCreate", delegate { SetupCreate(View<ClanCreateInstaller>(ClanView.Create)); });
+		Engine.RegisterScene("ClanLogoSelection", delegate { Logos(View<ClanLogoSelectionInstaller>(ClanView.LogoSelection)); });
+		Engine.RegisterScene("ClanLocationSelection", delegate { Locations(View<ClanLocationSelectionInstaller>(ClanView.LocationSelection)); });
+		Engine.RegisterScene("ClanMemberProfile", delegate { SetupMemberProfile(View<ClanMemberProfileInstaller>(ClanView.MemberProfile)); });
+		Engine.RegisterScene("ClanVsClanLeaderboard", delegate { SetupLeaderboard(View<MonoInstaller>(ClanView.VsClanLeaderboard)); });
+		Engine.RegisterScene("ClanProgress", delegate { Child(View<ClanProgressInstaller>(ClanView.Progress), "Progress").AddComponent<ClanProgressController>(); });
+	}
+
+	/// <summary>The hub's Clubs tile and Wheel of Fortune button, and the wheel's screen.</summary>
+	public static void SetupHub(GameObject root, TDFScreenManager screenManager)
+	{
+		Transform clubs = screenManager.MainScreen.transform.Find("ClubsTile");
+		GameObject clubsLock = clubs.Find("Locked").gameObject;
+		clubs.gameObject.AddComponent<Image>();
+		// While the lock shows, it covers the tile.
+		clubs.gameObject.AddComponent<Button>().onClick.AddListener(delegate {
+			if (!clubsLock.activeSelf)
+				ClanSystem.LoadView(ClanView.List);
+		});
+
+		GameObject wheelTile = screenManager.MainScreen.transform.Find("WheelOfFortuneTile").gameObject;
+		wheelTile.AddComponent<Image>();
+		WheelOfFortuneButton wheelButton = wheelTile.AddComponent<WheelOfFortuneButton>();
+		wheelTile.AddComponent<Button>().onClick.AddListener(wheelButton.OnButtonPressed);
+
+		WheelOfFortuneScreen wheel = Child(root, "WheelOfFortuneScreen").AddComponent<WheelOfFortuneScreen>();
+		TwoStatesButton(wheel, "SpinWheelButton", "SpinButton", wheel.OnSpinButtonPressed);
+		TwoStatesButton(wheel, "BuyTokenButton", "BuyTokenButton", wheel.OnBuySpinTokenPressed);
+		TwoStatesButton(wheel, "ClaimRewardButton", "ClaimButton", wheel.OnClaimRewardPressed);
+		Wire(screenManager, "WheelOfFortuneScreen", wheel);
+	}
+
+	// The button, its loader beside it and its label.
+	static void TwoStatesButton(WheelOfFortuneScreen wheel, string field, string name, UnityAction onClick)
+	{
+		object twoStates = Field(wheel, field).GetValue(wheel);
+		Button button = AddButton(wheel.gameObject, name, onClick);
+		GameObject loader = Child(wheel.gameObject, name + "Loader");
+		loader.SetActive(false);
+		Set(twoStates, "Button", button);
+		Set(twoStates, "Loader", loader);
+		Set(twoStates, "Label", Child(button.gameObject, "Label").AddComponent<Text>());
+	}
+
+	// The view's root: its scene context with the view's installer (installed after the project context's), and its close button.
+	static GameObject View<TInstaller>(ClanView view) where TInstaller : MonoInstaller
+	{
+		ProjectContext project = ProjectContext.Instance;
+		if (project.GetComponent<ClansInstaller>() == null)
+		{
+			ClansInstaller clans = project.gameObject.AddComponent<ClansInstaller>();
+			project.Installers.Add(clans);
+			Get<PopupFadingAnimation>(clans, "popup").gameObject.SetActive(false);
+		}
+		GameObject root = new GameObject("Clan" + view);
+		SceneContext context = root.AddComponent<SceneContext>();
+		if (typeof(TInstaller) != typeof(MonoInstaller))
+			context.Installers = new MonoInstaller[] { root.AddComponent<TInstaller>() };
+		AddButton(root, "CloseButton", delegate { ClanSystem.CloseView(view); });
+		return root;
+	}
+
+	static void SetupList(GameObject root)
+	{
+		ClanListController list = Child(root, "Clans").AddComponent<ClanListController>();
+		Scroller(list, "ClanBriefList", Prefab<ClanBriefView>("ClanBrief"));
+		OnClick(list, "ClanLeaderboardButton", delegate { ClanSystem.LoadView(ClanView.VsClanLeaderboard); });
+		AddButton(root, "AdvancedSearchButton", delegate { ClanSystem.LoadView(ClanView.AdvancedSearch); });
+		// Creating a clan is offered to a player without one; the player's own clan to a member.
+		InClanActivation(root, AddButton(root, "CreateButton", delegate { ClanSystem.LoadView(ClanView.Create); }), false);
+		InClanActivation(root, AddButton(root, "MyClanButton", delegate { ClanSystem.LoadView(ClanView.Chat); }), true);
+	}
+
+	static void InClanActivation(GameObject root, Button button, bool shownInAClan)
+	{
+		button.gameObject.SetActive(false);
+		ConditionalOnPlayerInAClanActivation activation = Child(root, button.name + "Activation").AddComponent<ConditionalOnPlayerInAClanActivation>();
+		Wire(activation, "gameObjectToHandle", button.gameObject);
+		Set(activation, "activate", shownInAClan);
+	}
+
+	static void SetupAdvancedSearch(GameObject root)
+	{
+		Child(root, "AdvancedSearch").AddComponent<ClanAdvancedSearchController>();
+		AddButton(root, "ListButton", delegate { ClanSystem.LoadView(ClanView.List); });
+	}
+
+	static void SetupDetail(GameObject root)
+	{
+		ClanDetailController detail = Child(root, "Detail").AddComponent<ClanDetailController>();
+		Button join = Get<Button>(detail, "JoinButton");
+		join.gameObject.SetActive(false);
+		ConditionalOnPlayerInAClanActivation joinActivation = Get<ConditionalOnPlayerInAClanActivation>(detail, "joinButtonActivator");
+		joinActivation.enabled = false;
+		Wire(joinActivation, "gameObjectToHandle", join.gameObject);
+
+		ClanMemberListController members = Get<ClanMemberListController>(detail, "memberList");
+		ClanMemberListElementView member = Prefab<ClanMemberListElementView>("ClanMember");
+		Get<Button>(member, "kickOutButton").gameObject.SetActive(false);
+		Get<Image>(member, "pendingKickImage").gameObject.SetActive(false);
+		Wire(members, "memberListElementPrefab", member);
+
+		ClanKickOutConfirmationPopup kickOut = Get<ClanKickOutConfirmationPopup>(detail, "kickOutPanel");
+		kickOut.gameObject.SetActive(false);
+		Get<Button>(detail, "confirmKickoutButton").transform.SetParent(kickOut.transform, false);
+		Get<Button>(detail, "cancelKickoutButton").transform.SetParent(kickOut.transform, false);
+	}
+
+	static void SetupChat(GameObject root)
+	{
+		ClanChatController chat = Child(root, "Chat").AddComponent<ClanChatController>();
+		ClanChatMessageView message = Prefab<ClanChatMessageView>("ClanChatMessage");
+		Get<Component>(message, "title").transform.SetParent(Get<Component>(message, "titleContainer").transform, false);
+		Get<Component>(message, "timeAgo").transform.SetParent(Get<Component>(message, "timeAgoContainer").transform, false);
+		Scroller(chat, "ClanChatList", message);
+		Get<Component>(chat, "abandonClanText").transform.SetParent(Get<Component>(chat, "LeaveButton").transform, false);
+		GameObject cannotClose = Get<GameObject>(chat, "cannotCloseClanPopup");
+		cannotClose.SetActive(false);
+		Get<Component>(chat, "cannotCloseClanConfirmationButton").transform.SetParent(cannotClose.transform, false);
+	}
+
+	static void SetupCreate(GameObject root)
+	{
+		CreateClan create = Child(root, "Create").AddComponent<CreateClan>();
+		OnClick(create, "browseClanLogosButton", delegate { ClanSystem.LoadView(ClanView.LogoSelection, true); });
+		AddButton(create.gameObject, "BrowseLocationsButton", delegate { ClanSystem.LoadView(ClanView.LocationSelection, true); });
+		AddButton(root, "ListButton", delegate { ClanSystem.LoadView(ClanView.List); });
+	}
+
+	static void Logos(GameObject root)
+	{
+		ClanLogoSelection logos = Child(root, "Logos").AddComponent<ClanLogoSelection>();
+		Wire(logos, "clanLogoButtonPrefab", ButtonPrefab<ClanLogoButton>("ClanLogo"));
+	}
+
+	static void Locations(GameObject root)
+	{
+		ClanLocationSelection locations = Child(root, "Locations").AddComponent<ClanLocationSelection>();
+		Wire(locations, "clanLocationButtonPrefab", ButtonPrefab<ClanLocationButton>("ClanLocation"));
+	}
+
+	static void SetupMemberProfile(GameObject root)
+	{
+		Child(root, "Profile").AddComponent<ClanMemberProfileController>();
+		Get<PopupFadingAnimation>(root.GetComponent<ClanMemberProfileInstaller>(), "popup").gameObject.SetActive(false);
+	}
+
+	static void SetupLeaderboard(GameObject root)
+	{
+		ClanVsClanLeaderboardController leaderboard = Child(root, "Leaderboard").AddComponent<ClanVsClanLeaderboardController>();
+		Scroller(leaderboard, "clanScoreList", Prefab<ClanScoreListElementView>("ClanScore"));
+	}
+
+	// ---- the scenes' wiring ----
+
+	static T Prefab<T>(string name) where T : Component
+	{
+		return Resources.Load<T>(name);
+	}
+
+	// A prefab that is itself its button.
+	static T ButtonPrefab<T>(string name) where T : Component
+	{
+		T prefab = Prefab<T>(name);
+		if (prefab.GetComponent<Button>() == null)
+			Wire(prefab, "button", prefab.gameObject.AddComponent<Button>());
+		return prefab;
+	}
+
+	static void Scroller(Component owner, string field, BScrollElementView prefab)
+	{
+		Wire(Get<DynamicScrollerController>(owner, field), "elementPrefab", prefab);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static Button AddButton(GameObject parent, string name, UnityAction onClick)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<Image>();
+		Button button = go.AddComponent<Button>();
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	static void OnClick(Component owner, string buttonField, UnityAction onClick)
+	{
+		Get<Button>(owner, buttonField).onClick.AddListener(onClick);
+	}
+
+	static FieldInfo Field(object owner, string fieldName)
+	{
+		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+	}
+
+	static T Get<T>(Component owner, string fieldName)
+	{
+		return (T)Field(owner, fieldName).GetValue(owner);
+	}
+
+	static void Set(object owner, string fieldName, object value)
+	{
+		Field(owner, fieldName).SetValue(owner, value);
+	}
+
+	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
+	static void Wire(Component owner, string fieldName, UnityEngine.Object value)
+	{
+		UnityEngine.Object blank = Field(owner, fieldName).GetValue(owner) as UnityEngine.Object;
+		if (blank != null && blank != value)
+			UnityEngine.Object.DestroyImmediate(blank is Component ? ((Component)blank).gameObject : blank);
+		Set(owner, fieldName, value);
+	}
+}
