@@ -122,7 +122,8 @@ public static class ClanScenes
 		Wire(joinActivation, "gameObjectToHandle", join.gameObject);
 
 		ClanMemberListController members = Get<ClanMemberListController>(detail, "memberList");
-		ClanMemberListElementView member = Prefab<ClanMemberListElementView>("ClanMember");
+		// The row the list copies, in the scene; the list hides it.
+		ClanMemberListElementView member = Child(members.gameObject, "ClanMember").AddComponent<ClanMemberListElementView>();
 		Get<Button>(member, "kickOutButton").gameObject.SetActive(false);
 		Get<Image>(member, "pendingKickImage").gameObject.SetActive(false);
 		Wire(members, "memberListElementPrefab", member);

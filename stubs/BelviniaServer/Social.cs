@@ -167,12 +167,13 @@ namespace Selrolor.Belvinia.ServerStandIn
 			clan["members_count"] = (long)Members(clan).Count();
 		}
 
-		/// <summary>The owner's role passes to the oldest member; an empty clan is deleted.</summary>
+		/// <summary>The member's score on the clan's own leaderboard goes with him; the owner's role passes to the oldest member; an empty clan is deleted.</summary>
 		private void Leave(Dictionary<string, object> clan, string profileId)
 		{
 			var member = Members(clan).FirstOrDefault(m => S(m, "profile_id") == profileId);
 			if (member == null) throw Fail.NotFound("Profile " + profileId + " is not a member of clan " + S(clan, "id"));
 			All("clan_members").Remove(member);
+			All("scores").RemoveAll(s => S(s, "leaderboard_id") == S(clan, "id") && S(s, "profile_id") == profileId);
 			var rest = Members(clan).ToList();
 			clan["members_count"] = (long)rest.Count;
 			if (rest.Count == 0) DeleteClan(clan);

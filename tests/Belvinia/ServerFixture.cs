@@ -30,9 +30,13 @@ namespace Selrolor.Tests
 			}
 		}
 
-		public ServerFixture()
+		public ServerFixture() : this(Path.Combine(RepositoryRoot, "data"))
 		{
-			Server = new BelviniaServer(Path.Combine(RepositoryRoot, "data"));
+		}
+
+		protected ServerFixture(string dataDirectory)
+		{
+			Server = new BelviniaServer(dataDirectory);
 			Url = Server.Start();
 			Reset();
 		}
