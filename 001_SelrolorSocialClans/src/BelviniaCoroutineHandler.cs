@@ -504,6 +504,7 @@ namespace Selrolor.Social.Clans
 
 			if (getClans.IsSuccessful) 
 			{
+				(getClans.Result as List<Clan>).RemoveAll(clan => filterOutIDs.Contains(clan.Id));
 				//we are saving the ids which were gotten before
 				for (int i = 0; i < getClans.Result.Count; i++)
 				{

@@ -63,7 +63,6 @@ namespace ExitGames.Client.Photon.Chat
         string m_UserId;
 
         public ChatState State { get; private set; }
-        public int OnlineStatus { get; private set; }
 
         public ChatClient(IChatClientListener listener)
         {
@@ -132,9 +131,9 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
+        // No friends list here: nobody is told.
         public bool SetOnlineStatus(int status)
         {
-            OnlineStatus = status;
             return State == ChatState.ConnectedToFrontEnd;
         }
 
