@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
 using System.Reflection;
-using Selrolor.Social;
 using Selrolor.Social.Clans;
 using Selrolor.TdF;
 using Selrolor.UI;
 using Selrolor.WheelOfFortune.Examples;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
