@@ -31,9 +31,7 @@ namespace Selrolor.Tests.Game
 		private static void NewProcess()
 		{
 			Engine.Reset();
-			Engine.RegisterScene("StartScene", StartScene.Setup);
-			Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
-			Engine.RegisterScene("Gameplay", GameplayScene.Setup);
+			Program.RegisterScenes();
 		}
 
 		private static MainScreen Boot()
