@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// The MainMenu scene: the screen manager with the hub and the screens it opens, wired as the scene wires them;
 /// the rest of each screen is the blanks the engine makes for its serialized references.
 /// </summary>
-public static class MainMenuScene
+public static partial class MainMenuScene
 {
 	public static void Setup()
 	{
@@ -19,6 +19,7 @@ public static class MainMenuScene
 		Wire(screenManager, "MainScreen", SetupMainScreen(root, screenManager));
 		Wire(screenManager, "LeaguesScreen", SetupLeaguesScreen(root));
 		Wire(screenManager, "ShopScreen", SetupShopScreen(root));
+		SetupCareerScreens(root, screenManager);
 		Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>();
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
 	}

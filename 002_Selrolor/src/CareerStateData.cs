@@ -49,6 +49,24 @@ public class CareerStateData
 		return Competitions.Find(c => c.StaticData.CompetitionId == competitionId);
 	}
 
+	public CompetitionStaticData FindCompetitionStaticData(int competitionId)
+	{
+		CompetitionStateData competition = FindCompetition(competitionId);
+		return competition != null ? competition.StaticData : null;
+	}
+
+	/// <summary>How much harder the career is in the player's season: the season's row of the difficulties sheet, the last row after it.</summary>
+	public static float GetSeasonDifficultyMultiplier()
+	{
+		List<float> difficulties = Singleton<GameDataManager>.Instance.CareerSeasonsDifficultiesList;
+		if (difficulties == null || difficulties.Count == 0)
+		{
+			return 1f;
+		}
+		int season = Singleton<PlayerProfile>.Instance.GetSeasonNumber();
+		return difficulties[System.Math.Min(season, difficulties.Count) - 1];
+	}
+
 	/// <summary>The competition after the given one in the season; after the last one, the first one (a new season).</summary>
 	public CompetitionStateData FindNextCompetition(int competitionId)
 	{

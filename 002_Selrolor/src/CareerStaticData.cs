@@ -17,6 +17,13 @@ public class CompetitionStaticData
 	public List<int> RestDaysList = new List<int>();
 	public List<int> ParticipatingTeamsIdList = new List<int>();
 	public List<float> ParticipatingTeamsOverridenStrengthsList = new List<float>();
+	public bool IsActive;
+	public List<LeagueCategory> AllowedRiders = new List<LeagueCategory>();
+	public int RecommendedTeamRating;
+	public int RecommendedBikeLevel;
+	public string LogoImageAssetBundle;
+	public string LogoImageName;
+	public string BoxImageName;
 
 	public void InitializeDependencies()
 	{

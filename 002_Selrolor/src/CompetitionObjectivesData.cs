@@ -15,6 +15,12 @@ public class CompetitionObjectivesData
 		get { return Objectives.FindAll(o => o.CurrentValue >= o.TargetValue).Count; }
 	}
 
+	/// <summary>The competition's objectives give stars, not rewards: nothing waits here to be claimed.</summary>
+	public bool IsThereAnythingToClaim()
+	{
+		return false;
+	}
+
 	public void Reset()
 	{
 		for (int i = 0; i < Objectives.Count; i++)

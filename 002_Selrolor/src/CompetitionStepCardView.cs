@@ -4,7 +4,7 @@ using TdF;
 using TdF.Localization;
 using TdF.Player;
 using TdF.ResourcesManagement;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -162,7 +162,7 @@ public class CompetitionStepCardView : MonoBehaviour {
         int visibleStarsCount = lvl1progressData.GetCompetitionProgressInt(stateData.StaticData.CompetitionId);
         
 		for (int i = 0; i < performanceStars.Count; i++) {
-			if (visibleStarsCount >= 5) {
+			if (visibleStarsCount > i) {
 				performanceStars[i].fill();
 			}
 			else {

@@ -22,4 +22,20 @@ public static class Coroutiner
 		}
 		return runner.StartCoroutine(routine);
 	}
+
+	public static void CallMethodWithDelay(System.Action method, float delay)
+	{
+		StartCoroutine(CallAfter(method, new WaitForSeconds(delay)));
+	}
+
+	public static void CallMethodWithDelayUnscaled(System.Action method, float delay)
+	{
+		StartCoroutine(CallAfter(method, new WaitForSecondsRealtime(delay)));
+	}
+
+	private static IEnumerator CallAfter(System.Action method, object wait)
+	{
+		yield return wait;
+		method();
+	}
 }

@@ -5,6 +5,7 @@ public class EtapeObjectivesData
 {
 	public EtapeData EtapeDataReference;
 	public List<CompetitionObjectivesSingleData> Objectives = new List<CompetitionObjectivesSingleData>();
+	public bool Claimed;
 
 	public EtapeObjectivesData(EtapeData etapeData)
 	{
@@ -17,5 +18,17 @@ public class EtapeObjectivesData
 		{
 			Objectives[i].CurrentValue = 0;
 		}
+		Claimed = false;
+	}
+
+	public bool IsAchieved()
+	{
+		return Objectives.TrueForAll(o => o.CurrentValue >= o.TargetValue);
+	}
+
+	/// <summary>The stage's objective reached and its rewards not taken yet.</summary>
+	public bool IsThereAnythingToClaim()
+	{
+		return IsAchieved() && !Claimed;
 	}
 }

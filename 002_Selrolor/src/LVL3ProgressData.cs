@@ -43,6 +43,12 @@ public class LVL3ProgressData
 		return replacedCyclistsIds.ToArray();
 	}
 
+	public bool IsThereAnythingToClaim()
+	{
+		return (ObjectivesData != null && ObjectivesData.IsThereAnythingToClaim())
+			|| (StageObjectivesData != null && StageObjectivesData.Exists(o => o.IsThereAnythingToClaim()));
+	}
+
 	public string SaveToJSON()
 	{
 		Hashtable data = new Hashtable();
@@ -53,6 +59,18 @@ public class LVL3ProgressData
 		data["Etape"] = CurrentEtapeId.ToString();
 		data["Replaced"] = new ArrayList(replacedCyclistsIds);
 		data["Teams"] = new ArrayList(TourTeamsJson);
+		if (StageObjectivesData != null)
+		{
+			ArrayList stageObjectives = new ArrayList();
+			foreach (EtapeObjectivesData stageObjective in StageObjectivesData)
+			{
+				Hashtable objective = new Hashtable();
+				objective["Values"] = new ArrayList(stageObjective.Objectives.ConvertAll(o => o.CurrentValue));
+				objective["Claimed"] = stageObjective.Claimed;
+				stageObjectives.Add(objective);
+			}
+			data["StageObjectives"] = stageObjectives;
+		}
 		return MiniJSON.JsonEncode(data);
 	}
 
@@ -77,6 +95,17 @@ public class LVL3ProgressData
 		foreach (object team in (IList)data["Teams"])
 		{
 			TourTeamsJson.Add(team.ToString());
+		}
+		IList stageObjectives = data["StageObjectives"] as IList;
+		for (int i = 0; stageObjectives != null && StageObjectivesData != null && i < stageObjectives.Count && i < StageObjectivesData.Count; i++)
+		{
+			Hashtable objective = (Hashtable)stageObjectives[i];
+			IList values = (IList)objective["Values"];
+			for (int j = 0; j < values.Count && j < StageObjectivesData[i].Objectives.Count; j++)
+			{
+				StageObjectivesData[i].Objectives[j].CurrentValue = Convert.ToInt32(values[j]);
+			}
+			StageObjectivesData[i].Claimed = Convert.ToBoolean(objective["Claimed"]);
 		}
 	}
 }

@@ -16,6 +16,8 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmModalController ConfirmModal;
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
+	public ConfirmTeamModal ConfirmTeamModal;
+	public CareerResultsPopup CareerResultsPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 
 	public AbstractScreen currentScreen { get; private set; }

@@ -27,6 +27,7 @@ public class TDFScreenManager : ScreenManager
 	public TopUI topUI;
 	public MainScreen MainScreen;
 	public AbstractScreen CareerScreen;
+	public AbstractScreen StageScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;

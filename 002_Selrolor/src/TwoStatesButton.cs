@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A tab's button: selected (its mark shown, not tappable) or not.
+/// A tab's button: selected (its mark shown, not tappable) or not. As a toggle, it flips between its first
+/// state (active) and the other one.
 /// </summary>
 [RequireComponent(typeof(Button))]
 public class TwoStatesButton : MonoBehaviour
@@ -24,6 +25,34 @@ public class TwoStatesButton : MonoBehaviour
 	{
 		selectedState.SetActive(false);
 		button.interactable = true;
+	}
+
+	public bool active { get; private set; }
+
+	public void Reset()
+	{
+		active = true;
+		selectedState.SetActive(false);
+	}
+
+	public void Toggle()
+	{
+		active = !active;
+		selectedState.SetActive(!active);
+	}
+
+	/// <summary>A step already passed: marked, and tappable to go back to it.</summary>
+	public void ActiveTab()
+	{
+		selectedState.SetActive(true);
+		button.interactable = true;
+	}
+
+	/// <summary>A step not reached yet.</summary>
+	public void InactiveTab()
+	{
+		selectedState.SetActive(false);
+		button.interactable = false;
 	}
 
 	public Vector3 GetButtonPosition(out float widthOfRectangle)

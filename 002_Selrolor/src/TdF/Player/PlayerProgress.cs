@@ -31,6 +31,10 @@ namespace TdF.Player
 			if (!lvl3ProgressData.TryGetValue(competitionId, out data))
 			{
 				data = new LVL3ProgressData(competitionId);
+				// The objectives are the competition's; the profile keeps how far the player got with them.
+				CompetitionStateData competition = Singleton<GameDataManager>.Instance.CareerStateData.FindCompetition(competitionId);
+				data.ObjectivesData = competition.Objectives;
+				data.StageObjectivesData = competition.StageObjectives;
 				data.LoadFromJSON(Singleton<PlayerProfile>.Instance.GetPropertyAsString(LVL3_KEY_PREFIX + competitionId));
 				lvl3ProgressData[competitionId] = data;
 			}
