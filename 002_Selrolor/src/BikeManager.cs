@@ -12,6 +12,21 @@ public class BikeManager : Singleton<BikeManager>
 {
 	private List<ItemUpgrade> ongoingUpgrades = new List<ItemUpgrade>();
 
+	/// <summary>What the count bike parts of a stage's reward may be: count parts of each kind, at the first level.</summary>
+	public static List<BikePartItemReward> GetAllPossibleRewards(int count)
+	{
+		List<BikePartItemReward> rewards = new List<BikePartItemReward>();
+		foreach (BikePartType type in System.Enum.GetValues(typeof(BikePartType)))
+		{
+			BikePartItem part = Singleton<ItemDatabase>.Instance.GetItem(BikePartItem.LABEL_PREFIX + type + "_1") as BikePartItem;
+			if (count > 0 && part != null)
+			{
+				rewards.Add(new BikePartItemReward { Item = part, Quantity = count });
+			}
+		}
+		return rewards;
+	}
+
 	public void LoadData()
 	{
 		Coroutiner.StartCoroutine(LoadOngoingUpgrades());

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using Selrolor.Belvinia.Entities;
+using TdF.Player;
+using TdF.ResourcesManagement;
 
 /// <summary>The objectives of one stage and how far the player got with them.</summary>
 public class EtapeObjectivesData
@@ -46,15 +50,49 @@ public class EtapeObjectivesData
 		Claimed = false;
 	}
 
-	public bool IsAchieved()
-	{
-		return Objectives.TrueForAll(o => o.CurrentValue >= o.TargetValue);
-	}
-
 	/// <summary>The stage's objective reached and its rewards not taken yet.</summary>
 	public bool IsThereAnythingToClaim()
 	{
 		return IsAchieved() && !Claimed;
+	}
+
+	/// <summary>The bike parts won with the objective: drawn once it is reached, among the possible ones.</summary>
+	public List<BikePartItemReward> SelectedBikeRewards
+	{
+		get
+		{
+			int count = EtapeDataReference.StaticData.ObjectivesStaticData.RewardBikeCount;
+			if (selectedBikeRewards.Count == 0 && count > 0 && IsAchieved())
+			{
+				List<BikePartItemReward> possible = BikeManager.GetAllPossibleRewards(1);
+				for (int i = 0; i < count && possible.Count > 0; i++)
+				{
+					BikePartItemReward part = possible[UnityEngine.Random.Range(0, possible.Count)];
+					BikePartItemReward selected = selectedBikeRewards.Find(r => r.Item == part.Item);
+					if (selected != null)
+						selected.Quantity++;
+					else
+						selectedBikeRewards.Add(new BikePartItemReward { Item = part.Item, Quantity = 1 });
+				}
+			}
+			return selectedBikeRewards;
+		}
+	}
+	private List<BikePartItemReward> selectedBikeRewards = new List<BikePartItemReward>();
+
+	/// <summary>Gives the stage's rewards, coins and bike parts, to the player.</summary>
+	public void Claim(Action callback)
+	{
+		ItemsCollection parts = new ItemsCollection();
+		foreach (BikePartItemReward part in SelectedBikeRewards)
+		{
+			parts.Add(part.Item.label, (uint)part.Quantity);
+		}
+		Claimed = true;
+		PlayerInventory inventory = Singleton<PlayerInventory>.Instance;
+		inventory.AddCurrencies(EtapeDataReference.StaticData.ObjectivesStaticData.RewardSoftCurrency, 0, delegate {
+			inventory.AddItems(parts, delegate { callback(); });
+		});
 	}
 
 	/// <summary>Records the player's race: his best stage rank (1 is the winner) and the points his riders gathered.</summary>
