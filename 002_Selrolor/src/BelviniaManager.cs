@@ -116,6 +116,21 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		}
 		cyclistStatistics = statistics;
 	}
+
+	/// <summary>The cyclist's row of the statistics file; null if he has none.</summary>
+	public Dictionary<string, object> GetCyclistStatisticsData(int cyclistId)
+	{
+		Dictionary<string, object> statistics;
+		return cyclistStatistics.TryGetValue(cyclistId, out statistics) ? statistics : null;
+	}
+
+	/// <summary>The items whose label holds the given text (training levels, upgrade slots...), read page by page.</summary>
+	public void LoadTrainingStaticData(string label, Action<IList<Item>> onSuccess, Action<Exception> onFail)
+	{
+		StartCoroutine(new BelviniaTrainingRequests().LoadStaticDataCoroutine(label, onSuccess, delegate(Exception ex) {
+			HandleErrors(ex, onFail);
+		}));
+	}
 	#endregion
 
 	#region Leagues

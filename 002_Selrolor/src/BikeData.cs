@@ -1,6 +1,6 @@
 using UnityEngine;
-using FenvaLin.ResourcesManagement;
-using Selrolor.FenvaLin;
+using TdF.ResourcesManagement;
+using Selrolor.TdF;
 
 public class BikeData
 {

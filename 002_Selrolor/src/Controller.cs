@@ -7,6 +7,13 @@ public class Controller : Singleton<Controller>
 	/// <summary>
 	/// High-definition assets ("hd" bundle variants) for large screens, "sd" otherwise.
 	/// </summary>
+	/// <summary>Makes sure the game's data is loaded, for a scene opened before the boot loaded it.</summary>
+	public void InitCheck()
+	{
+		Singleton<GameDataManager>.Instance.Load();
+		Singleton<GameDataManager>.Instance.LoadDynamicData();
+	}
+
 	public bool QualityHD
 	{
 		get { return Mathf.Max(Screen.width, Screen.height) >= HDMinScreenSize; }

@@ -5,11 +5,11 @@ using System;
 using DG.Tweening;
 using Selrolor.Belvinia.Protocol;
 using Selrolor.Belvinia.Entities;
-using Selrolor.TdF.Localization;
-using Selrolor.TdF.ResourcesManagement;
-using Selrolor.TdF.ResourcesManagement.Loading;
+using TdF.Localization;
+using TdF.ResourcesManagement;
+using FenvaLin.ResourcesManagement.Loading;
 using Selrolor.TdF.Logging;
-using Selrolor.TdF.Player;
+using TdF.Player;
 using TMPro;
 using Selrolor.TdF;
 

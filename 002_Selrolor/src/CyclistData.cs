@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using TdF.ResourcesManagement;
 
 /// <summary>A cyclist in a team, with his state in the current competition.</summary>
 public class CyclistData
@@ -22,6 +23,8 @@ public class CyclistData
 	public bool IsAdditionalRankingJerseyWearer;
 	public bool IsPlayerSelectedLeader;
 
+	private TrainingBenefits predefinedTrainingData;
+
 	public CyclistData(CyclistStaticData staticData, TeamData teamData)
 	{
 		StaticData = staticData;
@@ -40,6 +43,58 @@ public class CyclistData
 		IsSprintRankingJerseyWearer = false;
 		IsMountainRankingJerseyWearer = false;
 		IsAdditionalRankingJerseyWearer = false;
+	}
+
+	public string Name
+	{
+		get { return StaticData.Name; }
+	}
+
+	public float StatFlatEaseWithTraining
+	{
+		get { return StaticData.StatFlatEase + (TrainingData != null ? TrainingData.FlatBenefit : 0f); }
+	}
+
+	public float StatMountainEaseWithTraining
+	{
+		get { return StaticData.StatMountainEase + (TrainingData != null ? TrainingData.MountainBenefit : 0f); }
+	}
+
+	/// <summary>The rider's training level and its benefits: set for a shown card, else the player's training of him.</summary>
+	public TrainingBenefits TrainingData
+	{
+		get { return predefinedTrainingData ?? Singleton<TrainingManager>.Instance.GetCurrentBenefitsForCyclist(StaticData.CyclistId); }
+	}
+
+	/// <summary>The player's bike upgrades of his rider; riders of other teams ride a bike of level 1.</summary>
+	public BikeData BikeData
+	{
+		get { return TeamData == null || TeamData.IsPlayerTeam ? new BikeData(CyclistItem.LABEL_PREFIX + StaticData.CyclistId) : new BikeData(null, true); }
+	}
+
+	public void SetPredefinedTrainingData(TrainingBenefits benefits)
+	{
+		predefinedTrainingData = benefits;
+	}
+
+	/// <summary>The rating on the card: the mean of the flat and mountain skills with training.</summary>
+	public float GetOverallValue()
+	{
+		return (StatFlatEaseWithTraining + StatMountainEaseWithTraining) / 2f;
+	}
+
+	public int GetOverallValueAsInt()
+	{
+		return UnityEngine.Mathf.RoundToInt(GetOverallValue());
+	}
+
+	/// <summary>Riding in a career competition under way other than the selected one, so not free for it.</summary>
+	public bool IsBusyWithTour()
+	{
+		CareerStateData career = Singleton<GameDataManager>.Instance.CareerStateData;
+		CompetitionStateData selected = career.GetSelectedCompetition();
+		return career.Competitions.Exists(c => c != selected && c.IsInProgress && c.PlayerTeam != null
+			&& c.PlayerTeam.Cyclists.Exists(r => r.StaticData.CyclistId == StaticData.CyclistId));
 	}
 
 	public CyclistData Clone(TeamData teamData)

@@ -292,6 +292,7 @@ public class GameDataManager : Singleton<GameDataManager>
 			Singleton<PlayerProfile>.Instance.LoadPlayerStateData(false);
 			Singleton<BelviniaManager>.Instance.LoadCyclistStatisticsData();
 			Singleton<BikeManager>.Instance.LoadData();
+			Singleton<TrainingManager>.Instance.LoadData();
 			Singleton<PlayerProfile>.Instance.LoadMultiplayerStateData(false);
 			Singleton<PlayerProfile>.Instance.LoadTutorialStateData(false);
 			Singleton<PlayerProfile>.Instance.LoadClanGoalHistory(false, null);

@@ -49,4 +49,59 @@ public static class Helpers
 	{
 		return Utility.GetPlatformName().ToLowerInvariant() + "_initial_pack";
 	}
+	public static string GetLocalizedNationality(string nationality)
+	{
+		return TdF.Localization.LocalizationManager.Instance.GetLocalizedString("ID_NATIONALITY_" + nationality);
+	}
+
+	/// <summary>The localization id of a rider's skill.</summary>
+	public static string GetCyclistSkillName(SkillSetSubType skill)
+	{
+		return "ID_SKILL_" + skill;
+	}
+
+	/// <summary>A rider's skill without training.</summary>
+	public static float GetCyclistSkillStaticData(CyclistData cyclist, SkillSetSubType skill)
+	{
+		return skill == SkillSetSubType.FLAT_EASE ? cyclist.StaticData.StatFlatEase : cyclist.StaticData.StatMountainEase;
+	}
+
+	/// <summary>The localization id of a bike's parameter.</summary>
+	public static string GetBikeParamName(BikeParamType param)
+	{
+		return "ID_BIKE_" + param;
+	}
+
+	/// <summary>A bike's parameter with its parts and the mechanic's bonus.</summary>
+	public static float GeBikeParamWithMechanic(BikeData bike, BikeParamType param)
+	{
+		switch (param)
+		{
+			case BikeParamType.FLAT_EFFECT:
+				return bike.FlatEffect + bike.FlatEffectMechanic;
+			case BikeParamType.MOUNTAIN_EFFECT:
+				return bike.MountainEffect + bike.MountainEffectMechanic;
+			case BikeParamType.FINISHING_EFFECT:
+				return bike.FinishingEffect + bike.FinishingEffectMechanic;
+			default:
+				return bike.AerodynamicsEffect + bike.AerodynamicsEffectMechanic;
+		}
+	}
+
+	/// <summary>A parameter of a bike with every part at its last level and the mechanic at his.</summary>
+	public static float GeBikeParamMax(BikeParamType param)
+	{
+		BikeData bike = new BikeData(null, true);
+		bike.AssignDifferentLevels(int.MaxValue);
+		Selrolor.TdF.IStaffUpgradeService staff = Selrolor.TdF.ServiceLocator.Instance.Staff;
+		float partsOnly = GeBikeParamWithMechanic(bike, param) / (1f + staff.GetCurrentStaffEffect(Selrolor.TdF.StaffType.MECHANIC, false));
+		return Mathf.Max(1f, partsOnly * (1f + staff.GetCurrentStaffEffect(Selrolor.TdF.StaffType.MECHANIC, true)));
+	}
+
+	public static void AdjustAnchorsPosition(RectTransform rect, Vector2 anchorMin, Vector2 anchorMax, Vector2 anchoredPosition)
+	{
+		rect.anchorMin = anchorMin;
+		rect.anchorMax = anchorMax;
+		rect.anchoredPosition = anchoredPosition;
+	}
 }

@@ -25,8 +25,10 @@ public class NotEnoughCashModalController : AbstractModalController
 		closeButton.onClick.AddListener(delegate { Close(); });
 	}
 
-	public void SetModalType(CashModalType type = CashModalType.STAMINA)
+	/// <summary>In the shop already, the modal has no button that leads to it.</summary>
+	public void SetModalType(CashModalType type = CashModalType.STAMINA, bool inShop = false)
 	{
+		confirmButton.gameObject.SetActive(!inShop);
 		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
 		if (type == CashModalType.CASH)
 		{

@@ -92,7 +92,8 @@ public static class SaveHelper
 		return LoadList<MultiplayerPlayerStaticData>("tdf_static_fake_players");
 	}
 
-	/// <summary>One row per level, in order: "Level", "ExpRequiredForNextLevel", and "Unlocks" naming what opens at that level (Clubs, OneOnOne, Staff).</summary>
+	/// <summary>One row per level, in order: "Level", "ExpRequiredForNextLevel", "Unlocks" naming what opens at that level (Clubs, OneOnOne, Staff),
+	/// and what reaching it gives ("TrainingSlots", "TeamSlots", "HardCurrency").</summary>
 	public static LevelStaticData LoadLevelStaticData()
 	{
 		List<IDictionary<string, object>> rows = Rows("tdf_static_levels");
@@ -101,8 +102,11 @@ public static class SaveHelper
 
 		LevelStaticData levels = new LevelStaticData();
 		levels.ExpRequiredForNextLevel = new int[rows.Count];
+		levels.RewardsForLevels = new LevelStaticData.LevelRewards[Math.Max(0, rows.Count - 1)];
 		for (int i = 0; i < rows.Count; i++)
 		{
+			if (i > 0)
+				levels.RewardsForLevels[i - 1] = MapRow<LevelStaticData.LevelRewards>(rows[i]);
 			levels.ExpRequiredForNextLevel[i] = ToInt(rows[i]["ExpRequiredForNextLevel"]);
 			object unlocks;
 			if (rows[i].TryGetValue("Unlocks", out unlocks) && !string.IsNullOrEmpty(unlocks as string))

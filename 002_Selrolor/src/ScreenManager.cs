@@ -16,6 +16,7 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmModalController ConfirmModal;
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
+	public NotEnoughCashModalController NotEnoughCashModal;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 
 	public AbstractScreen currentScreen { get; private set; }

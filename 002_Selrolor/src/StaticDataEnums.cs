@@ -82,3 +82,32 @@ public enum CareerObjectiveType
 	OBJECTIVE_TUTORIAL_2,
 	OBJECTIVE_TUTORIAL_3
 }
+
+public enum CyclistType
+{
+	UNKNOWN = 0,
+	SPRINTER = 1,
+	CLIMBER = 2,
+	ROULEUR = 3,
+	BAROUDEUR = 4
+}
+
+public enum ShopFilteringType
+{
+	NONE,
+	ALL
+}
+
+public enum SkillSetSubType
+{
+	FLAT_EASE,
+	MOUNTAIN_EASE
+}
+
+public enum BikeParamType
+{
+	FLAT_EFFECT,
+	MOUNTAIN_EFFECT,
+	FINISHING_EFFECT,
+	AERODYNAMICS_EFFECT
+}

@@ -30,6 +30,10 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
+	public AbstractScreen TeamManagment;
+	public AbstractScreen CyclistDetailScreen;
+	public AbstractScreen TeamNameChangeScreen;
+	public BuyJerseyModal BuyJerseyModal;
 	public AbstractModalController RateAppModal;
 
 	void Start()
@@ -48,6 +52,18 @@ public class TDFScreenManager : ScreenManager
 	{
 		TDFScreenManager manager = Instance as TDFScreenManager;
 		return manager != null && manager.currentScreen != null && manager.currentScreen == manager.MainScreen;
+	}
+
+	/// <summary>The team screen at one of its tabs (TeamManagmentScreen.TEAM_TAB...).</summary>
+	public void ToTeam(int tab)
+	{
+		Change(TeamManagment);
+		((TeamManagmentScreen)TeamManagment).ShowTab(tab);
+	}
+
+	public void GoToTeamNameChangeScreen()
+	{
+		Change(TeamNameChangeScreen);
 	}
 
 	public void refreshUI()

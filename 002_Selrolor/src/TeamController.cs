@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using TdF.Localization;
 
 public class TeamController : MonoBehaviour
@@ -222,7 +222,7 @@ public class TeamController : MonoBehaviour
             // Adding listener on the team unlock button
             purchaseUnlockButton.onClick.AddListener(() =>
             {
-                Audio.SoundManager.Instance.PlaySound("MENU_SELECT");
+                SoundManager.Instance.PlaySound("MENU_SELECT");
                 openUnlockModal();
             });
         }
@@ -261,7 +261,7 @@ public class TeamController : MonoBehaviour
         {
             GameDataManager.Instance.PlayerStateData.BuyNextTeamSlot(() =>
             {
-                Audio.SoundManager.Instance.PlaySound("BUY");
+                SoundManager.Instance.PlaySound("BUY");
                 this.updateButtons();
                 this.unlockPanel.SetActive(false);
                 this.updateAverage();
@@ -306,7 +306,7 @@ public class TeamController : MonoBehaviour
             this.buttonList[i].label.text = (i + 1).ToString();
             this.buttonList[i].button.onClick.AddListener(() =>
             {
-                Audio.SoundManager.Instance.PlaySound("MENU_SELECT");
+                SoundManager.Instance.PlaySound("MENU_SELECT");
                 changeTeam(captured);
             });
         }
@@ -316,7 +316,7 @@ public class TeamController : MonoBehaviour
             this.cardList[i].repleceable = true;
             this.cardList[i].actionButton.onClick.AddListener(() =>
             {
-                Audio.SoundManager.Instance.PlaySound("MENU_SELECT");
+                SoundManager.Instance.PlaySound("MENU_SELECT");
                 this.selectCard(captured);
             });
         }
@@ -368,7 +368,7 @@ public class TeamController : MonoBehaviour
             ChangeCardsModal.setData(this.cyclistToChange, currenteSelectedCyclist, swap, currentTeamID);
             if (!swap)
             {
-                Audio.SoundManager.Instance.PlaySound("MENU_SELECT");
+                SoundManager.Instance.PlaySound("MENU_SELECT");
                 screenManager.OpenInteractiveElement(ChangeCardsModal);
             }
             else
@@ -388,7 +388,7 @@ public class TeamController : MonoBehaviour
         {
             this.replace(cyclistToChange);
         }
-        Audio.SoundManager.Instance.PlaySound("REPLACE_CYCLIST");
+        SoundManager.Instance.PlaySound("REPLACE_CYCLIST");
         ToTeamManagment(false);
     }
 

@@ -4,12 +4,21 @@ public class JerseyStaticData
 {
 	public int JerseyDataId;
 	public int Cost;
+	public string Name;
+	public LeagueCategory League;
 }
 
 public class CyclistStaticData
 {
 	public int CyclistId;
 	public string Name;
+	public CyclistType Type;
+	public LeagueCategory LeagueLevel;
+	public float StatFlatEase;
+	public float StatMountainEase;
+	public string Nationality;
+	public string Portrait;
+	public int Cost;
 }
 
 public class TeamStaticData

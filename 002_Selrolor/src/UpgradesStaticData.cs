@@ -1,9 +1,20 @@
 using System.Collections.Generic;
 using Selrolor.Belvinia.Entities;
 using Selrolor.TdF;
+using TdF.ResourcesManagement;
 
+/// <summary>The bike parts, by type and level: the "I_BikePart_" items.</summary>
 public class BikeStaticData
 {
+	public BikePartItem GetPart(BikePartType type, int level)
+	{
+		return ItemDatabase.Instance.GetBikePartList(type).Find(p => p.Level == level);
+	}
+
+	public BikePartItem GetNextPart(BikePartType type, int level)
+	{
+		return GetPart(type, level + 1);
+	}
 }
 
 public class StaffLevelingStaticData
@@ -33,8 +44,48 @@ public class UpgradeSlotRequirementsStaticData
 {
 }
 
+public enum UpgradeRequirementType
+{
+	PLAYER_LEVEL,
+	RIDER_LEVEL,
+	STAFF_LEVEL
+}
+
+/// <summary>A condition of an upgrade: the player's level, the rider's training level or a staff member's level reaches Value.</summary>
+public class UpgradeRequirementsData
+{
+	public UpgradeRequirementType Type;
+	public StaffType StaffType;
+	public int Value;
+
+	public int GetCurrentValue(CyclistData cyclist)
+	{
+		switch (Type)
+		{
+			case UpgradeRequirementType.PLAYER_LEVEL:
+				return Singleton<GameDataManager>.Instance.PlayerStateData.Level;
+			case UpgradeRequirementType.RIDER_LEVEL:
+				return cyclist != null ? Singleton<TrainingManager>.Instance.GetTrainingLevel(cyclist.StaticData.CyclistId) : 0;
+			default:
+				return Singleton<ServiceLocator>.Instance.Staff.GetCurrentStaffUpgradeLevel(StaffType);
+		}
+	}
+
+	public bool IsMet(CyclistData cyclist)
+	{
+		return GetCurrentValue(cyclist) >= Value;
+	}
+}
+
+/// <summary>The requirements of the upgrade from one level, a row per level of the sheet (row N: from level N).</summary>
 public class UpgradeRequirementsListData
 {
+	public List<UpgradeRequirementsData> RequirementsList = new List<UpgradeRequirementsData>();
+
+	public static bool AreMet(List<UpgradeRequirementsListData> list, int level, CyclistData cyclist)
+	{
+		return level < 0 || level >= list.Count || list[level].RequirementsList.TrueForAll(r => r.IsMet(cyclist));
+	}
 }
 
 /// <summary>Owned inventory items labelled "UpgradeSlot_N", "Mechanic_N", "BikeSlot_N": Number is N.</summary>

@@ -387,6 +387,32 @@ namespace TdF.Player
 
 		#endregion
 
+		#region Team name
+
+		private const string TEAM_NAME_KEY = "UniqueTeamName";
+		private const string TEAM_NAME_CHANGED_KEY = "TeamNameChanged";
+
+		/// <summary>The name other players see; until the player names his team, one made from his profile's id.</summary>
+		public string UniqueTeamName
+		{
+			get { return GetPropertyAsString(TEAM_NAME_KEY) ?? "Team " + profile.Id.Substring(0, Math.Min(6, profile.Id.Length)).ToUpperInvariant(); }
+		}
+
+		/// <summary>The team can be renamed once.</summary>
+		public bool WasNameChanged()
+		{
+			return GetPropertyAsInt(TEAM_NAME_CHANGED_KEY, 0) == 1;
+		}
+
+		public void SetUniqueTeamName(string teamName, Action onSuccess, Action<Exception> onFail)
+		{
+			SetProperty(TEAM_NAME_KEY, teamName);
+			SetProperty(TEAM_NAME_CHANGED_KEY, 1);
+			UpdateProfile(onSuccess, onFail);
+		}
+
+		#endregion
+
 		#region Jerseys
 
 		public List<int> GetBoughtJerseysIds()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TdF.Player
 {
@@ -19,6 +20,21 @@ namespace TdF.Player
 		public List<TeamData> TeamDataList = new List<TeamData>();
 		public List<PromotionData> CurrentPlayerPromotions = new List<PromotionData>();
 
+		public string PlayerDefinedTeamNationality;
+		public JerseyStaticData PlayerDefinedTeamJersey;
+		private bool pushNotificationsOn = true;
+
+		/// <summary>The player's choice in the options, saved at once.</summary>
+		public bool PushNotificationsOn
+		{
+			get { return pushNotificationsOn; }
+			set
+			{
+				pushNotificationsOn = value;
+				Singleton<PlayerProfile>.Instance.SavePlayerStateData();
+			}
+		}
+
 		private int tourTickets;
 		private long lastTicketRefillTicks;
 
@@ -26,11 +42,50 @@ namespace TdF.Player
 		{
 			tourTickets = Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets;
 			lastTicketRefillTicks = ServerTime.Now.Ticks;
+			// A new player's sets hold his first five riders; his jersey is the first free one.
+			List<CyclistData> riders = Singleton<PlayerInventory>.Instance.GetOwnedCyclists().OrderBy(c => c.CyclistId).Take(5)
+				.Select(c => new CyclistData(Singleton<GameDataManager>.Instance.CyclistsStaticDataList.Find(s => s.CyclistId == c.CyclistId), null))
+				.Where(c => c.StaticData != null).ToList();
 			for (int i = 0; i < TEAM_SETS; i++)
 			{
-				TeamDataList.Add(new TeamData(null, true));
+				TeamDataList.Add(new TeamData(null, true, false, riders));
 			}
+			PlayerDefinedTeamJersey = Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.Cost <= 0);
 		}
+
+		#region Team sets
+
+		public int LastUnlockedTeamSlot()
+		{
+			return Singleton<PlayerInventory>.Instance.LastUnlockedTeamSlot();
+		}
+
+		public bool IsNextTeamSlotAffordable()
+		{
+			return Singleton<PlayerInventory>.Instance.IsNextTeamSlotAffordable();
+		}
+
+		public void BuyNextTeamSlot(Action onSuccess, Action<Exception> onFail)
+		{
+			Singleton<PlayerInventory>.Instance.BuyNextTeamSlot(onSuccess, onFail);
+		}
+
+		/// <summary>Puts the rider at the index of the set; if he already rides in the set, the two riders swap places.</summary>
+		public void ReplaceCyclist(int teamId, int index, CyclistData cyclist)
+		{
+			List<CyclistData> riders = TeamDataList[teamId].Cyclists;
+			int alreadyAt = riders.FindIndex(c => c.StaticData.CyclistId == cyclist.StaticData.CyclistId);
+			CyclistData replaced = riders[index];
+			riders[index] = new CyclistData(cyclist.StaticData, TeamDataList[teamId]);
+			if (alreadyAt >= 0 && alreadyAt != index)
+			{
+				riders[alreadyAt] = replaced;
+			}
+			TeamDataList[teamId].ResetCache();
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData();
+		}
+
+		#endregion
 
 		/// <summary>Stamina: one ticket comes back every RefillTimeInSeconds, up to MaxTickets.</summary>
 		public int TourTickets
@@ -123,6 +178,9 @@ namespace TdF.Player
 			data["IAPDay"] = IAPAnalyticsSentForDay;
 			data["IAPTotal"] = totalMoneySpentOnIAPs;
 			data["Teams"] = teams;
+			data["Nationality"] = PlayerDefinedTeamNationality;
+			data["Jersey"] = PlayerDefinedTeamJersey != null ? PlayerDefinedTeamJersey.JerseyDataId : -1;
+			data["Push"] = pushNotificationsOn;
 			data["Promotions"] = promotions;
 			return MiniJSON.JsonEncode(data);
 		}
@@ -142,6 +200,11 @@ namespace TdF.Player
 			IAPAnalyticsSumOfPurchases = Convert.ToSingle(data["IAPSum"]);
 			IAPAnalyticsSentForDay = Convert.ToInt32(data["IAPDay"]);
 			totalMoneySpentOnIAPs = Convert.ToSingle(data["IAPTotal"]);
+
+			PlayerDefinedTeamNationality = (string)data["Nationality"];
+			int jerseyId = Convert.ToInt32(data["Jersey"]);
+			PlayerDefinedTeamJersey = Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.JerseyDataId == jerseyId) ?? PlayerDefinedTeamJersey;
+			pushNotificationsOn = data["Push"] == null || Convert.ToBoolean(data["Push"]);
 
 			IList teams = (IList)data["Teams"];
 			for (int i = 0; i < teams.Count && i < TeamDataList.Count; i++)

@@ -96,6 +96,29 @@ namespace TdF.ResourcesManagement
 				.OrderBy(i => Convert.ToInt32(i.belviniaItem.Properties["slots"])).ToList();
 		}
 
+		/// <summary>The bike parts of a type, by level.</summary>
+		public List<BikePartItem> GetBikePartList(BikePartType type)
+		{
+			return items.Values.OfType<BikePartItem>().Where(p => p.Type == type).OrderBy(p => p.Level).ToList();
+		}
+
+		/// <summary>The upgrades of a part type, by level: the one of level N gives what a part of level N adds to a bike.</summary>
+		public List<BikeUpgradeItem> GetBikeUpgradeList(BikePartType type)
+		{
+			return items.Values.OfType<BikeUpgradeItem>().Where(i => i.Type == type).OrderBy(i => i.Level).ToList();
+		}
+
+		public List<BikePartItem> I_Frames { get { return GetBikePartList(BikePartType.FRAME); } }
+		public List<BikePartItem> I_Handlebars { get { return GetBikePartList(BikePartType.HANDLEBAR); } }
+		public List<BikePartItem> I_Pedals { get { return GetBikePartList(BikePartType.PEDAL); } }
+		public List<BikePartItem> I_Shifters { get { return GetBikePartList(BikePartType.SHIFTER); } }
+		public List<BikePartItem> I_Wheels { get { return GetBikePartList(BikePartType.WHEEL); } }
+		public List<BikeUpgradeItem> I_Frames_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.FRAME); } }
+		public List<BikeUpgradeItem> I_Handlebars_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.HANDLEBAR); } }
+		public List<BikeUpgradeItem> I_Pedals_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.PEDAL); } }
+		public List<BikeUpgradeItem> I_Shifters_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.SHIFTER); } }
+		public List<BikeUpgradeItem> I_Wheels_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.WHEEL); } }
+
 		public ShopPackItem GetStarterPackShopItem()
 		{
 			return GetItem(ShopPackItem.STARTER_PACK_LABEL) as ShopPackItem;

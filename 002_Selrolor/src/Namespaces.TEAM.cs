@@ -1,0 +1,2 @@
+// Namespaces that the team and upgrade files import and that hold nothing of theirs.
+namespace Selrolor.TdF.Logging { }
