@@ -166,7 +166,7 @@ public static class Program
 
 	static GameObject Find(GameObject go, string[] names, int index)
 	{
-		if (!go.activeSelf || go.name != names[index])
+		if (!go.activeSelf || (go.name != names[index] && go.name + "#" + Occurrence(go) != names[index]))
 			return null;
 		if (index == names.Length - 1)
 			return go;
@@ -177,6 +177,19 @@ public static class Program
 				return found;
 		}
 		return null;
+	}
+
+	// NAME#N in a path: the N-th active object of that name under the same parent.
+	static int Occurrence(GameObject go)
+	{
+		Transform parent = go.transform.parent;
+		int n = 1;
+		for (int i = 0; parent != null && parent.GetChild(i) != go.transform; i++)
+		{
+			if (parent.GetChild(i).gameObject.activeSelf && parent.GetChild(i).name == go.name)
+				n++;
+		}
+		return n;
 	}
 
 	static void Tap(string path)
