@@ -19,9 +19,10 @@ public static partial class MainMenuScene
 		Wire(screenManager, "MainScreen", SetupMainScreen(root, screenManager));
 		Wire(screenManager, "LeaguesScreen", SetupLeaguesScreen(root));
 		Wire(screenManager, "ShopScreen", SetupShopScreen(root));
-		SetupCareerScreens(root, screenManager);
-		Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>();
+		Wire(screenManager, "NotEnoughCashModal", Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>());
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
+		TeamScreens.Setup(root, screenManager);
+		SetupCareerScreens(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)
@@ -105,7 +106,7 @@ public static partial class MainMenuScene
 
 	// ---- the scene's wiring ----
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
@@ -113,12 +114,12 @@ public static partial class MainMenuScene
 	}
 
 	// For an object that the script shows and hides through its parent.
-	static void InOwnParent(Component component, GameObject parent, string name)
+	internal static void InOwnParent(Component component, GameObject parent, string name)
 	{
 		component.transform.SetParent(Child(parent, name).transform, false);
 	}
 
-	static Button AddButton(GameObject parent, string name, UnityAction onClick)
+	internal static Button AddButton(GameObject parent, string name, UnityAction onClick)
 	{
 		GameObject go = Child(parent, name);
 		go.AddComponent<Image>();
@@ -127,7 +128,7 @@ public static partial class MainMenuScene
 		return button;
 	}
 
-	static void OnClick(Component owner, string buttonField, UnityAction onClick)
+	internal static void OnClick(Component owner, string buttonField, UnityAction onClick)
 	{
 		Get<Button>(owner, buttonField).onClick.AddListener(onClick);
 	}
@@ -137,13 +138,13 @@ public static partial class MainMenuScene
 		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 	}
 
-	static T Get<T>(Component owner, string fieldName)
+	internal static T Get<T>(Component owner, string fieldName)
 	{
 		return (T)Field(owner, fieldName).GetValue(owner);
 	}
 
 	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
-	static void Wire(Component owner, string fieldName, Object value)
+	internal static void Wire(Component owner, string fieldName, Object value)
 	{
 		FieldInfo field = Field(owner, fieldName);
 		Object blank = field.GetValue(owner) as Object;

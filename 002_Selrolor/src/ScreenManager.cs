@@ -18,6 +18,7 @@ public class ScreenManager : MonoBehaviour
 	public NotEnoughCashModalController NotEnoughStaminaModal;
 	public ConfirmTeamModal ConfirmTeamModal;
 	public CareerResultsPopup CareerResultsPopup;
+	public NotEnoughCashModalController NotEnoughCashModal;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 
 	public AbstractScreen currentScreen { get; private set; }

@@ -153,3 +153,23 @@ public enum CompetitionType
 	VUELTA_A_ESPANA_RULES_COMPETITION = 2,
 	TOUR_DE_FRANCE = TOUR_DE_FRANCE_RULES_COMPETITION
 }
+
+public enum ShopFilteringType
+{
+	NONE,
+	ALL
+}
+
+public enum SkillSetSubType
+{
+	FLAT_EASE,
+	MOUNTAIN_EASE
+}
+
+public enum BikeParamType
+{
+	FLAT_EFFECT,
+	MOUNTAIN_EFFECT,
+	FINISHING_EFFECT,
+	AERODYNAMICS_EFFECT
+}

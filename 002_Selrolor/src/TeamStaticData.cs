@@ -7,6 +7,8 @@ public class JerseyStaticData
 	public int Cost;
 	public int JerseyPatternId;
 	public Color[] JerseyColors = new Color[] { Color.white, Color.white, Color.white };
+	public string Name;
+	public LeagueCategory League;
 }
 
 /// <summary>A rider: his kind, weight (kg) and skills on flat roads and in the mountains (0 to MAX_CYCLIST_SKILL_RATING).</summary>
@@ -19,6 +21,9 @@ public class CyclistStaticData
 	public LeagueCategory LeagueLevel;
 	public float StatFlatEase;
 	public float StatMountainEase;
+	public string Nationality;
+	public string Portrait;
+	public int Cost;
 }
 
 public class TeamStaticData
