@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The MainMenu scene's team screens: the team screen with its tabs (team sets, training, bikes), the rider card and
-/// its prefab, the modals they open, and the hub's Team and Upgrades tiles, wired as the scene wires them.
+/// its prefab, the modals they open, and the hub's Team and Upgrades tiles; the options with the credits and the level
+/// table, and the hub's Options button; wired as the scene wires them.
 /// </summary>
 public static class TeamScreens
 {
@@ -37,6 +38,37 @@ public static class TeamScreens
 
 		Tile(screenManager.MainScreen, "TeamTile", delegate { screenManager.ToTeam(TeamManagmentScreen.TEAM_TAB); });
 		Tile(screenManager.MainScreen, "UpgradesTile", delegate { screenManager.ToTeam(TeamManagmentScreen.TRAINING_TAB); });
+		SetupOptions(root, screenManager);
+	}
+
+	static void SetupOptions(GameObject root, TDFScreenManager screenManager)
+	{
+		MainMenuScene.Wire(screenManager, "ConsentPopup", Popup<ConsentPopup>(root, "ConsentPopup"));
+		MainMenuScene.Wire(screenManager, "InfoModal", Popup<GenericInformationPopup>(root, "InfoModal"));
+		Popup<GenericInformationPopup>(root, "ServerError");
+		GenericInformationPopup credits = Popup<GenericInformationPopup>(root, "CreditsModal");
+		InfoModalController creditsList = MainMenuScene.Child(credits.gameObject, "Credits").AddComponent<InfoModalController>();
+		creditsList.PrefabLine = creditsList.PrefabTitleLine = Resources.Load<TMPro.TextMeshProUGUI>("CreditsLine").gameObject;
+		PlayerProfileModal levels = Popup<PlayerProfileModal>(root, "PlayerProfileModal");
+		MainMenuScene.Wire(levels, "levelXpInfoPrefab", Resources.Load<PlayerProfileXPLevelInfo>("LevelRow").gameObject);
+		MainMenuScene.Get<RectTransform>(levels, "levelXpInfoScrollviewParent").gameObject.AddComponent<GridLayoutGroup>();
+		MainMenuScene.AddButton(levels.gameObject, "CloseButton", levels.CustomClose);
+
+		OptionsScreen options = MainMenuScene.Child(root, "OptionsScreen").AddComponent<OptionsScreen>();
+		options.ButtonLogin.transform.SetParent(options.FBLogInContainer.transform, false);
+		foreach (Component part in new Component[] { options.ButtonLogOut, options.LabelName, options.AvatarImage })
+			part.transform.SetParent(options.FBLoggedContainer.transform, false);
+		MainMenuScene.AddButton(options.gameObject, "AchievementsButton", options.AchievementsButtonTapped);
+		MainMenuScene.AddButton(options.gameObject, "ContactUsButton", options.ContactUsButtonTapped);
+		MainMenuScene.AddButton(options.gameObject, "CreditsButton", delegate { options.OpenInfoModal(credits); });
+		MainMenuScene.AddButton(options.gameObject, "LevelsButton", levels.Setup);
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(options, "changeTeamNameButtonParent"), "ChangeTeamNameButton", options.ChangeTeamNameTapped);
+		MainMenuScene.AddButton(screenManager.MainScreen.gameObject, "OptionsButton", delegate { screenManager.Change(options); });
+	}
+
+	static T Popup<T>(GameObject root, string name) where T : AbstractModalController
+	{
+		return MainMenuScene.Child(root, name).AddComponent<T>();
 	}
 
 	static TeamController SetupTeamController(GameObject tab, TeamManagmentScreen screen)

@@ -22,6 +22,17 @@ public class FacebookManager : Singleton<FacebookManager>
 			LogFacebookEvent("ActivateApp");
 	}
 
+	/// <summary>The signed-in player's picture: none is downloaded for him in this build.</summary>
+	public Texture GetProfilePicture()
+	{
+		return null;
+	}
+
+	public string GetUserName()
+	{
+		return Singleton<TdF.Account.FacebookLogin>.Instance.UserName;
+	}
+
 	public void LoadProfilePictureWithoutFacebookAPI(string facebookId, Action<Texture> callback)
 	{
 		StartCoroutine(LoadProfilePicture(facebookId, callback));

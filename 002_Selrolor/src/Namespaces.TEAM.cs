@@ -1,2 +1,3 @@
 // Namespaces that the team and upgrade files import and that hold nothing of theirs.
 namespace Selrolor.TdF.Logging { }
+namespace Selrolor.Resources { }

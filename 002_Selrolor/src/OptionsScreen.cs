@@ -1,8 +1,8 @@
 using System;
 using TMPro;
-using FenvaLin.Account;
-using FenvaLin.Localization;
-using FenvaLin.Player;
+using TdF.Account;
+using TdF.Localization;
+using TdF.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -140,7 +140,7 @@ public class OptionsScreen : AbstractScreen
     private void ReloadGame()
     {
         GameDataManager.Instance.isDynamicDataLoaded = false;
-        FENVALINScreenManager.SCREEN_TO_REDIRECT = FENVALINScreenManager.ScreenToRedirectType.MAIN;
+        TDFScreenManager.SCREEN_TO_REDIRECT = TDFScreenManager.ScreenToRedirectType.MAIN;
         SceneManager.LoadScene("StartScene");
     }
 
@@ -254,6 +254,6 @@ public class OptionsScreen : AbstractScreen
     public void ChangeTeamNameTapped()
     {
         if (!PlayerProfile.Instance.WasNameChanged())
-            (ScreenManager.Instance as FENVALINScreenManager).GoToTeamNameChangeScreen();
+            (ScreenManager.Instance as TDFScreenManager).GoToTeamNameChangeScreen();
     }
 }

@@ -18,6 +18,8 @@ public class ScreenManager : MonoBehaviour
 	public NotEnoughCashModalController NotEnoughStaminaModal;
 	public NotEnoughCashModalController NotEnoughCashModal;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
+	public ConsentPopup ConsentPopup;
+	public GenericInformationPopup InfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

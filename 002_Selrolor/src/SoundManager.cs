@@ -4,11 +4,18 @@ using UnityEngine;
 public class SoundManager : Singleton<SoundManager>
 {
 	private const string SOUND_ON_KEY = "SoundOn";
+	private const string MUSIC_ON_KEY = "MusicOn";
 
 	public bool SoundOn
 	{
 		get { return PlayerPrefs.GetInt(SOUND_ON_KEY, 1) == 1; }
 		set { PlayerPrefs.SetInt(SOUND_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
+	}
+
+	public bool MusicOn
+	{
+		get { return PlayerPrefs.GetInt(MUSIC_ON_KEY, 1) == 1; }
+		set { PlayerPrefs.SetInt(MUSIC_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
 	}
 
 	/// <summary>The clips are blank placeholders here: the clip is loaded, and nothing is heard.</summary>

@@ -69,9 +69,10 @@ public class TeamManagmentScreen : AbstractScreen
 		ShowTab(ACTIONS_TAB);
 	}
 
-	/// <summary>The upgrade tabs show a card per rider the player owns.</summary>
+	/// <summary>The team's name as it is now; the upgrade tabs show a card per rider the player owns.</summary>
 	public void Refresh()
 	{
+		teamController.LabelTeamName.text = Singleton<PlayerProfile>.Instance.UniqueTeamName;
 		List<CyclistData> riders = Singleton<PlayerInventory>.Instance.GetOwnedCyclists()
 			.Select(c => Singleton<GameDataManager>.Instance.CyclistsStaticDataList.Find(s => s.CyclistId == c.CyclistId))
 			.Where(s => s != null).Select(s => new CyclistData(s, null)).ToList();

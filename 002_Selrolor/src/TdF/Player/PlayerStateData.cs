@@ -10,6 +10,7 @@ namespace TdF.Player
 		private const int TEAM_SETS = 5;
 
 		public int Level = 1;
+		public int XP;
 		public int LastPlayedCompetitionId = -1;
 		public bool ShouldBeSaved;
 
@@ -52,6 +53,33 @@ namespace TdF.Player
 			}
 			PlayerDefinedTeamJersey = Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.Cost <= 0);
 		}
+
+		#region Experience
+
+		/// <summary>The total experience that reached the player's level.</summary>
+		public int XPNeededForPreviousLevel
+		{
+			get { return Level >= 2 ? LevelExp(Level - 2) : 0; }
+		}
+
+		/// <summary>The total experience that reaches the next level.</summary>
+		public int XPNeededForNextLevel
+		{
+			get { return LevelExp(Level - 1); }
+		}
+
+		public float LevelProgress
+		{
+			get { return Math.Min(1f, Math.Max(0f, (float)(XP - XPNeededForPreviousLevel) / Math.Max(1, XPNeededForNextLevel - XPNeededForPreviousLevel))); }
+		}
+
+		private int LevelExp(int index)
+		{
+			int[] exp = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
+			return exp.Length > 0 ? exp[Math.Min(index, exp.Length - 1)] : 0;
+		}
+
+		#endregion
 
 		#region Team sets
 
@@ -171,6 +199,7 @@ namespace TdF.Player
 
 			Hashtable data = new Hashtable();
 			data["Level"] = Level;
+			data["XP"] = XP;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -194,6 +223,7 @@ namespace TdF.Player
 			}
 
 			Level = Convert.ToInt32(data["Level"]);
+			XP = Convert.ToInt32(data["XP"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
