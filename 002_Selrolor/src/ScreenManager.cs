@@ -20,6 +20,8 @@ public class ScreenManager : MonoBehaviour
 	public CareerResultsPopup CareerResultsPopup;
 	public NotEnoughCashModalController NotEnoughCashModal;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
+	public ConsentPopup ConsentPopup;
+	public GenericInformationPopup InfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 
