@@ -71,7 +71,7 @@ public static class TeamScreens
 		return MainMenuScene.Child(root, name).AddComponent<T>();
 	}
 
-	static TeamController SetupTeamController(GameObject tab, TeamManagmentScreen screen)
+	internal static TeamController SetupTeamController(GameObject tab, TeamManagmentScreen screen)
 	{
 		TeamController team = tab.AddComponent<TeamController>();
 		MainMenuScene.Wire(team, "PrefabCard", CyclistCardPrefab().gameObject);
@@ -153,7 +153,7 @@ public static class TeamScreens
 	// ---- the prefabs (assets: outside the scene until instantiated) ----
 
 	// The whole card is its action button; the "max level" label shows and hides through its own frame.
-	static CyclistCardView CyclistCardPrefab()
+	internal static CyclistCardView CyclistCardPrefab()
 	{
 		CyclistCardView card = Resources.Load<CyclistCardView>("CyclistCard");
 		if (card.ListColorData.Count > 0)

@@ -29,7 +29,7 @@ public class CareerResultsPopup : AbstractModalController
 		}
 		rows.Clear();
 		titleLabel.text = Singleton<LocalizationManager>.Instance.GetLocalizedString("ID_ETAPE_DETAILS_STAGE") + " " + etape.StaticData.EtapeNumber;
-		List<CyclistData> cyclists = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().TourCyclists;
+		List<CyclistData> cyclists = RankingsHelpers.RidersInRaceOrder(Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition());
 		EtapeGateData finish = etape.EtapeGatesData[etape.EtapeGatesData.Length - 1];
 		for (int i = 0; i < finish.Ranking.Count; i++)
 		{

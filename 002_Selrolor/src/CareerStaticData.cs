@@ -26,6 +26,11 @@ public class CompetitionStaticData
 	public string LogoImageName;
 	public string BoxImageName;
 
+	public int TypeRawValue
+	{
+		get { return (int)Type; }
+	}
+
 	public void InitializeDependencies()
 	{
 		EtapeStaticDataList.Sort((a, b) => a.EtapeNumber.CompareTo(b.EtapeNumber));

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Pages side by side, one shown at a time: the fixed pages set in the scene, then the pages added while the
-/// screen builds. GoTo slides to a page (a drag does too, unless dragging is off); completeGo runs once it shows.
+/// Pages side by side, the panel showing one at a time: the fixed pages set in the scene, then the pages added while
+/// the screen builds. GoTo slides to a page (a drag does too, unless dragging is off); completeGo runs once it shows.
 /// </summary>
 public class DraggedPanel : MonoBehaviour, IEndDragHandler
 {
@@ -66,10 +66,6 @@ public class DraggedPanel : MonoBehaviour, IEndDragHandler
 	public void GoTo(int id, float delay, bool instant, bool silent)
 	{
 		currentID = Mathf.Clamp(id, 0, Mathf.Max(0, pages.Count - 1));
-		for (int i = 0; i < pages.Count; i++)
-		{
-			pages[i].SetActive(i == currentID);
-		}
 		content.DOKill(false);
 		Tweener slide = content.DOLocalMoveX(-currentID * content.rect.width, instant ? 0f : 0.3f).SetDelay(delay);
 		if (!silent)

@@ -122,9 +122,7 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 		objective.SetStageResults(bestRank == int.MaxValue ? 0 : bestRank, sprintPoints, mountainPoints);
 		if (objective.IsAchieved() && competition.CurrentEtapeId == adapter.Map.EtapeData.StaticData.EtapeId)
 		{
-			EtapeObjectivesStaticData rewards = adapter.Map.EtapeData.StaticData.ObjectivesStaticData;
-			Singleton<PlayerInventory>.Instance.AddCurrencies(rewards.RewardSoftCurrency, 0, null);
-			Singleton<GameDataManager>.Instance.PlayerStateData.AddXP(rewards.RewardPlayerExperience);
+			objective.Claim(delegate { });
 		}
 	}
 

@@ -48,6 +48,12 @@ public static class Helpers
 		return new Color(Mathf.Min(1f, value * 2f), Mathf.Min(1f, (1f - value) * 2f), 0f);
 	}
 
+	/// <summary>A distance in km, in miles where the player's region does not use the metric system.</summary>
+	public static float KilometersInMilesIfNecessary(float kilometers)
+	{
+		return RegionInfo.CurrentRegion.IsMetric ? kilometers : kilometers * 0.621371f;
+	}
+
 	public static void AssertError(bool condition, string message)
 	{
 		if (!condition)

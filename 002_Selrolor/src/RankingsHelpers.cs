@@ -10,13 +10,13 @@ public static class RankingsHelpers
 	/// <summary>
 	/// A time trial, simulated rather than raced: each rider rides the stage's distance alone, at a speed set by his
 	/// skills on its roads (flat, and mountain for the share of the road that climbs) and his energy, with a little luck;
-	/// in a team time trial each team is timed on its third rider. The finish keeps the stage's ranking (indices into
-	/// the competition's riders) and times, the riders' total times grow, and the stage counts as ridden: its objective
-	/// is set, the next stage unlocked and the competition saved.
+	/// in a team time trial each team is timed on its third rider. The finish keeps the stage's ranking (the riders'
+	/// numbers in the race order) and times, the riders' total times grow, and the stage counts as ridden: its
+	/// objective is set, the next stage unlocked and the competition saved.
 	/// </summary>
 	public static void SimulateTimeTrial(CompetitionStateData competition, EtapeData stage, bool teamTimeTrial)
 	{
-		List<CyclistData> cyclists = competition.TourCyclists;
+		List<CyclistData> cyclists = RidersInRaceOrder(competition);
 		float climbingShare = ClimbingShare(stage.StaticData.RawData);
 		float[] times = new float[cyclists.Count];
 		for (int i = 0; i < cyclists.Count; i++)
@@ -51,6 +51,13 @@ public static class RankingsHelpers
 		competition.LastPlayedGameplayStage = stage.StaticData.EtapeId;
 		competition.UnlockNextEtapeIfNeeded(stage.StaticData.EtapeId, stage.StaticData.EtapeNumber);
 		competition.SaveDynamicData();
+	}
+
+	/// <summary>The competition's riders in the order a race numbers them (their AssignedId): team after team, each
+	/// team's leader first.</summary>
+	public static List<CyclistData> RidersInRaceOrder(CompetitionStateData competition)
+	{
+		return competition.TourTeams.SelectMany(t => t.Cyclists.OrderByDescending(c => c.IsLeader())).ToList();
 	}
 
 	/// <summary>The share of the road's tiles that climb.</summary>

@@ -39,6 +39,9 @@ public class ResourcesInitializer : MonoBehaviour
 	/// </summary>
 	public List<Setting> Settings { get; private set; }
 
+	/// <summary>The settings read at the last start, for the scenes after it.</summary>
+	public static List<Setting> LastSettings { get; private set; }
+
 	void Start()
 	{
 		StartCoroutine(Initialize());
@@ -102,6 +105,7 @@ public class ResourcesInitializer : MonoBehaviour
 			Singleton<BelviniaManager>.Instance.HandleErrors(request.Error);
 			Settings = new List<Setting>();
 		}
+		LastSettings = Settings;
 	}
 
 	/// <summary>

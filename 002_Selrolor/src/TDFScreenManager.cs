@@ -42,6 +42,14 @@ public class TDFScreenManager : ScreenManager
 		AbstractScreen first = MainScreen;
 		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.HEAD_TO_HEAD && LeaguesScreen != null)
 			first = LeaguesScreen;
+		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.STAGE && StageScreen != null && Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition() != null)
+		{
+			// Back from a stage: its competition's stages, with the stage's results, on the way hub > career > stages.
+			Change(MainScreen);
+			Change(CareerScreen);
+			(StageScreen as StagesScreen).ShowResultsIfNeeded();
+			first = StageScreen;
+		}
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
 		Change(first);
 	}

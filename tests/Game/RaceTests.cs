@@ -128,7 +128,7 @@ namespace Selrolor.Tests.Game
 			Assert.StartsWith("Objective met", Label("ResultScreen/objectiveLabel"));
 			Assert.Equal("+200 Coins, +20 XP", Label("ResultScreen/rewardsLabel"));
 			Tap("ResultScreen/continueButton");
-			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && Object.FindObjectOfType<MainScreen>() != null, 600));
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && Object.FindObjectOfType<StagesScreen>() != null, 600));
 			Engine.RunFrames(60);
 
 			Assert.Equal(SecondStage, competition.CurrentEtapeId);

@@ -38,6 +38,11 @@ public partial class TutorialController
 		get { return IsCurrentStep(GlobalTutorialStep.INGAME_V); }
 	}
 
+	public static bool OUTGAME_TUTORIAL_I
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_I); }
+	}
+
 	public static bool OUTGAME_TUTORIAL_II
 	{
 		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_II); }

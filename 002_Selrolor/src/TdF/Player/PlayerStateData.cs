@@ -90,6 +90,24 @@ namespace TdF.Player
 			return Singleton<PlayerInventory>.Instance.LastUnlockedTeamSlot();
 		}
 
+		/// <summary>The best of the team sets' ratings: the mean of their riders' ratings.</summary>
+		public int GetBestTeamLevel()
+		{
+			return BestTeamSetMean(c => c.GetOverallValueAsInt());
+		}
+
+		/// <summary>The best of the team sets' bike levels: the mean of their riders' bike levels.</summary>
+		public int GetBestTeamBikeLevel()
+		{
+			return BestTeamSetMean(c => c.BikeData.GetOverallUpgradesLevel());
+		}
+
+		private int BestTeamSetMean(Func<CyclistData, int> value)
+		{
+			List<TeamData> sets = TeamDataList.FindAll(t => t.Cyclists.Count > 0);
+			return sets.Count > 0 ? sets.Max(t => (int)Math.Round(t.Cyclists.Average(value))) : 0;
+		}
+
 		public bool IsNextTeamSlotAffordable()
 		{
 			return Singleton<PlayerInventory>.Instance.IsNextTeamSlotAffordable();
