@@ -16,8 +16,12 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmModalController ConfirmModal;
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
+	public ConfirmTeamModal ConfirmTeamModal;
+	public CareerResultsPopup CareerResultsPopup;
 	public NotEnoughCashModalController NotEnoughCashModal;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
+	public ConsentPopup ConsentPopup;
+	public GenericInformationPopup InfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

@@ -28,11 +28,15 @@ public class TDFScreenManager : ScreenManager
 	public TopUI topUI;
 	public MainScreen MainScreen;
 	public AbstractScreen CareerScreen;
+	public AbstractScreen StageScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
 	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractScreen TeamManagment;
+	public AbstractScreen CyclistDetailScreen;
+	public AbstractScreen TeamNameChangeScreen;
+	public BuyJerseyModal BuyJerseyModal;
 	public AbstractModalController RateAppModal;
 
 	void Start()
@@ -40,6 +44,14 @@ public class TDFScreenManager : ScreenManager
 		AbstractScreen first = MainScreen;
 		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.HEAD_TO_HEAD && LeaguesScreen != null)
 			first = LeaguesScreen;
+		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.STAGE && StageScreen != null && Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition() != null)
+		{
+			// Back from a stage: its competition's stages, with the stage's results, on the way hub > career > stages.
+			Change(MainScreen);
+			Change(CareerScreen);
+			(StageScreen as StagesScreen).ShowResultsIfNeeded();
+			first = StageScreen;
+		}
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
 		Change(first);
 	}
@@ -51,6 +63,18 @@ public class TDFScreenManager : ScreenManager
 	{
 		TDFScreenManager manager = Instance as TDFScreenManager;
 		return manager != null && manager.currentScreen != null && manager.currentScreen == manager.MainScreen;
+	}
+
+	/// <summary>The team screen at one of its tabs (TeamManagmentScreen.TEAM_TAB...).</summary>
+	public void ToTeam(int tab)
+	{
+		Change(TeamManagment);
+		((TeamManagmentScreen)TeamManagment).ShowTab(tab);
+	}
+
+	public void GoToTeamNameChangeScreen()
+	{
+		Change(TeamNameChangeScreen);
 	}
 
 	public void refreshUI()

@@ -52,6 +52,7 @@ namespace Selrolor.Tests.Game
 			Boot();
 			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
 			TeamData team = Data.PlayerStateData.TeamDataList[0];
+			team.Cyclists.Clear();
 			foreach (int id in new[] { 21, 22, 23, 24, 25 })
 				team.Cyclists.Add(new CyclistData(Data.CyclistsStaticDataList.Find(c => c.CyclistId == id), team));
 			CompetitionStateData competition = Data.CareerStateData.Competitions[0];
@@ -124,7 +125,7 @@ namespace Selrolor.Tests.Game
 			Assert.StartsWith("Objective met", Label("ResultScreen/objectiveLabel"));
 			Assert.Equal("+200 Coins, +20 XP", Label("ResultScreen/rewardsLabel"));
 			Tap("ResultScreen/continueButton");
-			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && Object.FindObjectOfType<MainScreen>() != null, 600));
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && Object.FindObjectOfType<StagesScreen>() != null, 600));
 			Engine.RunFrames(60);
 
 			Assert.Equal(SecondStage, competition.CurrentEtapeId);
