@@ -15,6 +15,7 @@ public static class GameplayScene
 		GameplayController controller = root.AddComponent<GameplayController>();
 		Wire(controller, "GameplayUIPrefab", SetupGameplayUI(prefabs));
 		Wire(controller, "CyclistPrefab", SetupCyclist(prefabs));
+		TutorialScenes.SetupGameplay(root);
 	}
 
 	static GameObject SetupGameplayUI(GameObject prefabs)

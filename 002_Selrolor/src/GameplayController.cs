@@ -112,7 +112,8 @@ public class GameplayController : MonoBehaviour
 		IsTimeTrial = etape.StaticData.Type == EtapeType.ETAPE_TIME_TRIAL || etape.StaticData.Type == EtapeType.ETAPE_TEAM_TIME_TRIAL;
 		IsTeamTimeTrial = etape.StaticData.Type == EtapeType.ETAPE_TEAM_TIME_TRIAL;
 		SetActionUpgrades();
-		Adaptee = new GameplayControllerHandlerNormal(this);
+		IsTutorial = !IsMultiplayer && TutorialController.IsIngameTutorialInProgress();
+		Adaptee = IsTutorial ? new GameplayControllerHandlerTutorial(this) : new GameplayControllerHandlerNormal(this);
 		Adaptee.Start();
 		GameCamera.CameraFollowedCyclist = PlayerLeader;
 		loaded = true;
@@ -123,7 +124,7 @@ public class GameplayController : MonoBehaviour
 
 	void Update()
 	{
-		if (loaded)
+		if (loaded && Map != null)
 		{
 			CyclistsAnimationsOptimizationFlag = !ShouldOptimizePerformance || !CyclistsAnimationsOptimizationFlag;
 			Adaptee.Update();
@@ -132,7 +133,7 @@ public class GameplayController : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if (loaded)
+		if (loaded && Map != null)
 		{
 			Adaptee.LateUpdate();
 		}

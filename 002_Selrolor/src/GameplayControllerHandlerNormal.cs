@@ -75,7 +75,7 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 	protected override void UpdateVirtualTimeRanking(bool force)
 	{
 		virtualTimeRankingTimer -= Time.deltaTime * adapter.GetFastForwardingSpeed();
-		if (!force && virtualTimeRankingTimer > 0f)
+		if (adapter.IsTutorial || (!force && virtualTimeRankingTimer > 0f))
 		{
 			return;
 		}

@@ -198,9 +198,9 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 			GameDataManager.Instance.CareerStateData.GetSelectedCompetition().Reset(false, false, false);
 			GameDataManager.Instance.CareerStateData.SetSelectedCompetition(GameDataManager.Instance.CareerStaticData.Competitions.OrderBy(c => c.Order).ToList()[0].CompetitionId);
 
-			if (GameDataManager.Instance.CareerStateData.GetCompetition(1004) != null)
+			if (GameDataManager.Instance.CareerStateData.FindCompetition(1004) != null)
 			{
-				GameDataManager.Instance.CareerStateData.GetCompetition(1004).Reset(false, false, false);
+				GameDataManager.Instance.CareerStateData.FindCompetition(1004).Reset(false, false, false);
 			}
 
 			adapter.Quit();																// quit tutorial
@@ -452,6 +452,7 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 				if (adapter.PlayerCyclists[a].Finished)
 				{
 					TutorialActionDone();
+					break;
 				}
 			}
 		}
@@ -692,6 +693,7 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 					if (adapter.PlayerCyclists[a].Finished)
 					{
 						TutorialActionDone();
+						break;
 					}
 				}
 			}
@@ -703,6 +705,7 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 				if (adapter.PlayerCyclists[a].Finished)
 				{
 					TutorialActionDone();
+					break;
 				}
 			}
 		}
@@ -971,6 +974,7 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 				if (adapter.PlayerCyclists[a].Finished)
 				{
 					TutorialActionDone();
+					break;
 				}
 			}
 		}

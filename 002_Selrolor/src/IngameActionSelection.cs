@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TdF.Localization;
 using UnityEngine;
 using UnityEngine.Events;
@@ -39,6 +40,8 @@ public class IngameActionSelection : MonoBehaviour
 
 	private Cyclist selected;
 	private float notificationTimer;
+	private Dictionary<Button, CyclistActionType> actionButtons = new Dictionary<Button, CyclistActionType>();
+	private bool tutorialOnly;
 
 	void Awake()
 	{
@@ -58,6 +61,7 @@ public class IngameActionSelection : MonoBehaviour
 	private void AddAction(Button button, CyclistActionType action, bool withTeammates)
 	{
 		button.onClick.AddListener(delegate { ChooseAction(action, withTeammates); });
+		actionButtons[button] = action;
 	}
 
 	void Update()
@@ -94,6 +98,21 @@ public class IngameActionSelection : MonoBehaviour
 		selected.Team.ActionChosenByPlayer(action, selected, withTeammates, true);
 		notificationLabel.text = selected.Data.Name + ": " + CyclistActionHelpers.GetShortDebugName(action);
 		notificationTimer = 1.5f;
+		if (tutorialOnly)
+		{
+			TutorialUI.Instance.Tapped();
+		}
+	}
+
+	/// <summary>In an in-race lesson only the action the step asks for is offered; taking it is the step's tap.</summary>
+	public void TutorialOnly_Show(CyclistActionType action, int cyclistsShown)
+	{
+		tutorialOnly = true;
+		foreach (KeyValuePair<Button, CyclistActionType> pair in actionButtons)
+		{
+			pair.Key.gameObject.SetActive(pair.Value == action);
+		}
+		nextRiderButton.gameObject.SetActive(cyclistsShown > 1);
 	}
 
 	public void ShowSuccessNotification(float duration = 1f)

@@ -105,6 +105,15 @@ public class IngameOverlay : MonoBehaviour
 		pauseLabel.gameObject.SetActive(paused);
 	}
 
+	/// <summary>What an in-race lesson's step shows of the overlay: the stage's goal (the points), the minimap, fast-forward.</summary>
+	public void TutorialOnly_Show(bool goal, bool minimap, bool fastForward)
+	{
+		pointsLabel.gameObject.SetActive(goal);
+		MiniMap.gameObject.SetActive(minimap);
+		miniMapMarker.gameObject.SetActive(minimap);
+		fastForwardButton.gameObject.SetActive(fastForward);
+	}
+
 	public void RefreshFastForward()
 	{
 		fastForwardButton.GetComponent<Image>().color = GameplayController.Instance.GetFastForwardingSpeed() > 1f ? Color.yellow : Color.white;

@@ -41,6 +41,8 @@ public class TDFScreenManager : ScreenManager
 
 	void Start()
 	{
+		if (TutorialController.StartIngameTutorialIfNeeded(GetComponentsInChildren<AbstractOutgameTutorialScenario>(true)))
+			return;
 		AbstractScreen first = MainScreen;
 		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.HEAD_TO_HEAD && LeaguesScreen != null)
 			first = LeaguesScreen;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text.Json.Nodes;
 using Selrolor.Belvinia;
 using Selrolor.Belvinia.ServerStandIn;
 using Selrolor.Belvinia.Services;
@@ -30,9 +31,31 @@ namespace Selrolor.Tests
 			}
 		}
 
-		public ServerFixture() : this(Path.Combine(RepositoryRoot, "data"))
+		/// New players start past the mandatory tutorial (the profile's TutorialStep, from the new-profile template of a
+		/// copy of data/), so that the game opens at the hub; the tutorials' tests start from data/ itself.
+		public ServerFixture() : this(PastTheTutorial.Value)
 		{
 		}
+
+		private static readonly Lazy<string> PastTheTutorial = new Lazy<string>(delegate {
+			string source = Path.Combine(RepositoryRoot, "data");
+			string data = Path.Combine(Path.GetTempPath(), "selrolor-data-" + Guid.NewGuid().ToString("N"));
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(data, Path.GetRelativePath(source, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string itemsFile = Path.Combine(data, "resources", "items.json");
+			JsonArray items = JsonNode.Parse(File.ReadAllText(itemsFile)).AsArray();
+			foreach (JsonNode item in items)
+			{
+				if ((string)item["label"] == "default")
+					item["content"]["properties"] = new JsonObject { ["TutorialStep"] = (int)GlobalTutorialStep.FINISHED };
+			}
+			File.WriteAllText(itemsFile, items.ToJsonString());
+			return data;
+		});
 
 		protected ServerFixture(string dataDirectory)
 		{

@@ -1,3 +1,4 @@
+using System;
 using TdF.Player;
 
 /// <summary>The mandatory tutorial: the steps the player goes through, in order, the current one kept in the profile.</summary>
@@ -33,6 +34,11 @@ public partial class TutorialController
 		get { return IsCurrentStep(GlobalTutorialStep.INGAME_III); }
 	}
 
+	public static bool INGAME_TUTORIAL_IV
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.INGAME_IV); }
+	}
+
 	public static bool INGAME_TUTORIAL_V
 	{
 		get { return IsCurrentStep(GlobalTutorialStep.INGAME_V); }
@@ -61,6 +67,37 @@ public partial class TutorialController
 	public static bool OUTGAME_TUTORIAL_V
 	{
 		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_V); }
+	}
+
+	/// <summary>The current step is a lesson raced in the Gameplay scene.</summary>
+	public static bool IsIngameTutorialInProgress()
+	{
+		return INGAME_TUTORIAL_I || INGAME_TUTORIAL_II || INGAME_TUTORIAL_III || INGAME_TUTORIAL_IV || INGAME_TUTORIAL_V;
+	}
+
+	/// <summary>
+	/// The menu in the mandatory tutorial: a step between lessons that none of the menu's scenarios guides goes on, and a
+	/// lesson is raced at once, on the first competition's last stage (the tutorial stage, as the first scenario picks it).
+	/// True when the Gameplay scene is loading.
+	/// </summary>
+	public static bool StartIngameTutorialIfNeeded(AbstractOutgameTutorialScenario[] menuScenarios)
+	{
+		PlayerProfile profile = Singleton<PlayerProfile>.Instance;
+		int step = profile.GetTutorialStep();
+		if (IsMandatoryTutorialInProgress() && !IsIngameTutorialInProgress() && !Array.Exists(menuScenarios, s => (int)s.tutorialStep == step))
+		{
+			profile.SetTutorialStep(step + 1);
+		}
+		if (!IsIngameTutorialInProgress())
+		{
+			return false;
+		}
+		CareerStateData career = Singleton<GameDataManager>.Instance.CareerStateData;
+		CompetitionStateData competition = career.Competitions[0];
+		career.SetSelectedCompetition(competition.StaticData.CompetitionId);
+		competition.SelectedEtapeId = competition.EtapesDataList[competition.EtapesDataList.Count - 1].StaticData.EtapeId;
+		SceneRedirector.LoadScene("Gameplay", "gameplay-scene");
+		return true;
 	}
 
 	public static bool IsMandatoryTutorialInProgress()

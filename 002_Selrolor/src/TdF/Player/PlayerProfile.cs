@@ -462,6 +462,20 @@ namespace TdF.Player
 			return GetPropertyAsInt(TUTORIAL_STEP_KEY, 0);
 		}
 
+		/// <summary>The mandatory tutorial goes to that step; reaching its end keeps the time, for the hub's glows after it.</summary>
+		public void SetTutorialStep(int step, bool save = true)
+		{
+			SetProperty(TUTORIAL_STEP_KEY, step);
+			if (step >= (int)GlobalTutorialStep.FINISHED && GetTutorialFinishTicks() == 0)
+			{
+				SetProperty(TUTORIAL_FINISH_KEY, ServerTime.Now.Ticks.ToString());
+			}
+			if (save)
+			{
+				UpdateProfile();
+			}
+		}
+
 		public long GetTutorialFinishTicks()
 		{
 			return GetPropertyAsLong(TUTORIAL_FINISH_KEY, 0);

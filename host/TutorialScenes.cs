@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// The tutorials' parts of the scenes: in the Gameplay scene, the lessons' step panels (TutorialUI) and the glows on the
+/// race UI's minimap; in the MainMenu scene, the scenarios with their overlay and parts.
+/// </summary>
+public static class TutorialScenes
+{
+	// Each lesson's steps: T waits for a tap on its panel's NextButton, A for the action the step offers, W for the race.
+	static readonly string[] Lessons = { "TTWTAWWAWT", "TWAWWAWWT", "TAWTTTTWTTTAAWT", "TTTAWWWTTTWAWTWAWT", "TTTTTWTWWWWT" };
+
+	public static void SetupGameplay(GameObject root)
+	{
+		GameplayUI gameplayUI = root.transform.Find("Prefabs/GameplayUI").GetComponent<GameplayUI>();
+		Transform miniMap = gameplayUI.OverlayUI.MiniMap.transform;
+		Glow(gameplayUI, "minimapGlow", miniMap);
+		Glow(gameplayUI, "minimapMarkerGlow", ((Component)Field(gameplayUI.OverlayUI, "miniMapMarker").GetValue(gameplayUI.OverlayUI)).transform);
+		Glow(gameplayUI, "minimapGatesGlow", miniMap);
+
+		TutorialUI tutorialUI = Child(root, "TutorialUI").AddComponent<TutorialUI>();
+		for (int lesson = 1; lesson <= Lessons.Length; lesson++)
+		{
+			GameObject lessonPanels = Child(tutorialUI.gameObject, "Lesson" + lesson);
+			var steps = (List<IngameTutorialStepUI>)Field(tutorialUI, "TutorialIngame" + lesson).GetValue(tutorialUI);
+			for (int step = 1; step <= Lessons[lesson - 1].Length; step++)
+			{
+				GameObject panel = Child(lessonPanels, "Step" + step);
+				IngameTutorialStepUI stepUI = panel.AddComponent<IngameTutorialStepUI>();
+				Field(stepUI, "textLocalizationId").SetValue(stepUI, "ID_TUTORIAL_INGAME" + lesson + "_" + step);
+				if (Lessons[lesson - 1][step - 1] == 'T')
+					AddButton(panel, "NextButton", tutorialUI.Tapped);
+				panel.SetActive(false);
+				steps.Add(stepUI);
+			}
+		}
+	}
+
+	// A glow of the race UI, shown over that part of the minimap.
+	static void Glow(GameplayUI gameplayUI, string field, Transform over)
+	{
+		GameObject glow = (GameObject)Field(gameplayUI, field).GetValue(gameplayUI);
+		glow.name = field.Substring("minimap".Length);
+		glow.transform.SetParent(over, false);
+		glow.SetActive(false);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static Button AddButton(GameObject parent, string name, UnityAction onClick)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<Image>();
+		Button button = go.AddComponent<Button>();
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	static FieldInfo Field(object owner, string fieldName)
+	{
+		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+	}
+}
