@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public static class TutorialScenes
 {
 	// Each lesson's steps: T waits for a tap on its panel's NextButton, A for the action the step offers, W for the race.
-	static readonly string[] Lessons = { "TTWTAWWAWT", "TWAWWAWWT", "TAWTTTTWTTTAAWT", "TTTAWWWTTTWAWTWAWT", "TTTTTWTWWWWT" };
+	static readonly string[] Lessons = { "TTWTAWWAWT", "TWAWWAWWT", "TAWTTTTWTTTAAWT", "TTTAWWWTTTWAWTWAWT", "TTTTTWTWWTWT" };
 
 	public static void SetupGameplay(GameObject root)
 	{

@@ -233,6 +233,7 @@ public class GameplayController : MonoBehaviour
 
 	public void Quit()
 	{
+		GameplayUI.Instance.gameObject.SetActive(false);
 		Adaptee.Quit();
 	}
 
