@@ -19,8 +19,9 @@ public static class MainMenuScene
 		Wire(screenManager, "MainScreen", SetupMainScreen(root, screenManager));
 		Wire(screenManager, "LeaguesScreen", SetupLeaguesScreen(root));
 		Wire(screenManager, "ShopScreen", SetupShopScreen(root));
-		Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>();
+		Wire(screenManager, "NotEnoughCashModal", Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>());
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
+		ShopScreens.Setup(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)
@@ -104,7 +105,7 @@ public static class MainMenuScene
 
 	// ---- the scene's wiring ----
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
@@ -112,12 +113,12 @@ public static class MainMenuScene
 	}
 
 	// For an object that the script shows and hides through its parent.
-	static void InOwnParent(Component component, GameObject parent, string name)
+	internal static void InOwnParent(Component component, GameObject parent, string name)
 	{
 		component.transform.SetParent(Child(parent, name).transform, false);
 	}
 
-	static Button AddButton(GameObject parent, string name, UnityAction onClick)
+	internal static Button AddButton(GameObject parent, string name, UnityAction onClick)
 	{
 		GameObject go = Child(parent, name);
 		go.AddComponent<Image>();
@@ -126,7 +127,7 @@ public static class MainMenuScene
 		return button;
 	}
 
-	static void OnClick(Component owner, string buttonField, UnityAction onClick)
+	internal static void OnClick(Component owner, string buttonField, UnityAction onClick)
 	{
 		Get<Button>(owner, buttonField).onClick.AddListener(onClick);
 	}
@@ -136,13 +137,13 @@ public static class MainMenuScene
 		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 	}
 
-	static T Get<T>(Component owner, string fieldName)
+	internal static T Get<T>(Component owner, string fieldName)
 	{
 		return (T)Field(owner, fieldName).GetValue(owner);
 	}
 
 	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
-	static void Wire(Component owner, string fieldName, Object value)
+	internal static void Wire(Component owner, string fieldName, Object value)
 	{
 		FieldInfo field = Field(owner, fieldName);
 		Object blank = field.GetValue(owner) as Object;

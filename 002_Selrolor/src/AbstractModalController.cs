@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UIManager;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A modal of the menus: an object under the screen manager, active while it is open, over the current screen.
@@ -9,6 +10,8 @@ using UnityEngine;
 public abstract class AbstractModalController : MonoBehaviour, IInteractiveElement
 {
 	public Action confirmCallback;
+	public Button confirmButton;
+	public Button buttonClose;
 
 	public virtual void Open(UnityEngine.Object param = null)
 	{
@@ -29,6 +32,10 @@ public abstract class AbstractModalController : MonoBehaviour, IInteractiveEleme
 		Close();
 		if (callback != null)
 			callback();
+	}
+
+	protected virtual void Update()
+	{
 	}
 
 	public virtual void TransitionIn()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TdF.ResourcesManagement;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using TMPro;
 
 public class BikePartRewardView : MonoBehaviour

@@ -3,7 +3,7 @@ using Selrolor.TdF;
 using UnityEngine;
 using TdF.Resources;
 using TdF.ResourcesManagement;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using UnityEngine.UI;
 using TMPro;
 

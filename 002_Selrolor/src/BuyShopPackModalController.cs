@@ -4,12 +4,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TMPro;
-using FenvaLin.ResourcesManagement;
-using FenvaLin.Player;
-using FenvaLin.Shop;
+using TdF.ResourcesManagement;
+using TdF.Player;
+using TdF.Shop;
 using InGameTutorial;
-using Selrolor.FenvaLin;
-using FenvaLin.Localization;
+using Selrolor.TdF;
+using TdF.Localization;
 using Selrolor.Belvinia.Entities;
 
 public class BuyShopPackModalController : AbstractModalController {

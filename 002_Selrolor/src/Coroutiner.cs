@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -17,9 +18,20 @@ public static class Coroutiner
 		if (!runner)
 		{
 			GameObject go = new GameObject("Coroutiner");
-			Object.DontDestroyOnLoad(go);
+			UnityEngine.Object.DontDestroyOnLoad(go);
 			runner = go.AddComponent<CoroutinerBehaviour>();
 		}
 		return runner.StartCoroutine(routine);
+	}
+
+	public static void CallMethodWithDelay(Action method, float delayInSeconds)
+	{
+		StartCoroutine(CallAfter(method, delayInSeconds));
+	}
+
+	private static IEnumerator CallAfter(Action method, float delayInSeconds)
+	{
+		yield return new WaitForSeconds(delayInSeconds);
+		method();
 	}
 }

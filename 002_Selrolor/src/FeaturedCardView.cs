@@ -4,7 +4,7 @@ using DG.Tweening;
 using TdF.Shop;
 using TdF.Store;
 using TdF.ResourcesManagement;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using TdF.Resources;
 using TdF.Player;
 using TdF.Tutorials;

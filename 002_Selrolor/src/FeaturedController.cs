@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using Selrolor.Belvinia;
 using Selrolor.Belvinia.Entities;
 using Selrolor.FenvaLin;
-using FenvaLin.ResourcesManagement;
-using FenvaLin.Shop;
+using TdF.ResourcesManagement;
+using TdF.Shop;
 using TMPro;
-using FenvaLin.Localization;
+using TdF.Localization;
 using UnityEngine;
 using UnityEngine.Purchasing;
 

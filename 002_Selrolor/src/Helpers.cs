@@ -37,6 +37,14 @@ public static class Helpers
 		return DateTime.Parse(text, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 	}
 
+	/// <summary>
+	/// "HH:MM:SS", the hours counted past a day.
+	/// </summary>
+	public static string GetTimeLeftString(TimeSpan timeLeft)
+	{
+		return string.Format("{0:00}:{1:00}:{2:00}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
+	}
+
 	public static string GenerateIdempotencyId()
 	{
 		return Guid.NewGuid().ToString();

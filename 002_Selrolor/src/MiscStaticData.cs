@@ -36,11 +36,33 @@ public class PromotionTriggerStaticData
 	public int PromotionId;
 }
 
+/// <summary>
+/// A combined offer: what it gives (the Additional* amounts are shown apart, as a bonus), and its price, in a currency
+/// (PriceQuantity of PriceItemType) or else in money (the in-app package PriceIAPDefault).
+/// </summary>
 public class PromotionStaticData
 {
 	public int Id;
 	public string PriceIAPDefault;
 	public float DurationInHours;
+	public string TitleLocalizationId;
+	public string DescriptionLocalizationId;
+	public int PriceQuantity;
+	public string PriceItemType;
+	public bool ShouldGiveCyclist;
+	public bool ShouldGivePack;
+	public int SoftCurrencyToGive;
+	public int HardCurrencyToGive;
+	public int StaminaToGive;
+	public int BikePartsAmountToGive;
+	public int BoostersAmountToGive;
+	public int SpinTokensAmountToGive;
+	public int AdditionalSoftCurrencyToGive;
+	public int AdditionalHardCurrencyToGive;
+	public int AdditionalStaminaToGive;
+	public int AdditionalBikePartsAmountToGive;
+	public int AdditionalBoostersAmountToGive;
+	public int AdditionalSpinTokensAmountToGive;
 }
 
 public class DailyTasksStaticData

@@ -1,15 +1,22 @@
+using System.Collections.Generic;
+using Selrolor.TdF;
 using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The stamina tab of the shop: the stamina the player has.
+/// The stamina tab of the shop: the stamina the player has, and the refills (slot 1 for a rewarded ad, slots 2 and 3 for cash).
 /// </summary>
 public class MoraleItemsShop : MonoBehaviour
 {
 	[SerializeField] private TextMeshProUGUI staminaLabel;
+	[SerializeField] private List<StaminaShopItem> staminaItems;
 
 	public void ShopRefreshed()
 	{
 		staminaLabel.text = Singleton<GameDataManager>.Instance.PlayerStateData.TourTickets.ToString();
+		for (int i = 0; i < staminaItems.Count; i++)
+		{
+			staminaItems[i].Setup(i + 1);
+		}
 	}
 }

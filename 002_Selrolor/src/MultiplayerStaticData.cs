@@ -37,8 +37,18 @@ public class BikePartsEventStaticData
 {
 }
 
+/// <summary>A bike-parts event's pack: how many parts of each level (2 to 10) it gives.</summary>
 public class BikePartsEventPackStaticData
 {
+	public int BikePartsLvl2;
+	public int BikePartsLvl3;
+	public int BikePartsLvl4;
+	public int BikePartsLvl5;
+	public int BikePartsLvl6;
+	public int BikePartsLvl7;
+	public int BikePartsLvl8;
+	public int BikePartsLvl9;
+	public int BikePartsLvl10;
 }
 
 public class DailyChallengeStaticData

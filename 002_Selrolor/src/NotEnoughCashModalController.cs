@@ -16,17 +16,17 @@ public class NotEnoughCashModalController : AbstractModalController
 
 	[SerializeField] private TextMeshProUGUI titleLabel;
 	[SerializeField] private TextMeshProUGUI descriptionLabel;
-	[SerializeField] private Button confirmButton;
-	[SerializeField] private Button closeButton;
 
 	void Awake()
 	{
 		confirmButton.onClick.AddListener(onConfirm);
-		closeButton.onClick.AddListener(delegate { Close(); });
+		buttonClose.onClick.AddListener(delegate { Close(); });
 	}
 
-	public void SetModalType(CashModalType type = CashModalType.STAMINA)
+	/// <summary>In the shop already, the modal has no button that leads to it.</summary>
+	public void SetModalType(CashModalType type = CashModalType.STAMINA, bool inShop = false)
 	{
+		confirmButton.gameObject.SetActive(!inShop);
 		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
 		if (type == CashModalType.CASH)
 		{

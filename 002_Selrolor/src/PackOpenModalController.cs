@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Selrolor.TdF;
-using Selrolor.TdF.Helpers;
 using System;
 using System.Collections.Generic;
 using TdF.Localization;

@@ -92,7 +92,10 @@ public static class SaveHelper
 		return LoadList<MultiplayerPlayerStaticData>("tdf_static_fake_players");
 	}
 
-	/// <summary>One row per level, in order: "Level", "ExpRequiredForNextLevel", and "Unlocks" naming what opens at that level (Clubs, OneOnOne, Staff).</summary>
+	/// <summary>
+	/// One row per level, in order: "Level", "ExpRequiredForNextLevel", "Rewards" (items given on reaching the next level)
+	/// and "Unlocks" naming what opens at that level (Clubs, OneOnOne, Staff).
+	/// </summary>
 	public static LevelStaticData LoadLevelStaticData()
 	{
 		List<IDictionary<string, object>> rows = Rows("tdf_static_levels");
@@ -101,9 +104,17 @@ public static class SaveHelper
 
 		LevelStaticData levels = new LevelStaticData();
 		levels.ExpRequiredForNextLevel = new int[rows.Count];
+		levels.RewardsForLevels = new Selrolor.Belvinia.Entities.ItemsCollection[rows.Count];
 		for (int i = 0; i < rows.Count; i++)
 		{
 			levels.ExpRequiredForNextLevel[i] = ToInt(rows[i]["ExpRequiredForNextLevel"]);
+			levels.RewardsForLevels[i] = new Selrolor.Belvinia.Entities.ItemsCollection();
+			object rewards;
+			if (rows[i].TryGetValue("Rewards", out rewards))
+			{
+				foreach (KeyValuePair<string, object> reward in (IDictionary<string, object>)rewards)
+					levels.RewardsForLevels[i].Add(reward.Key, (uint)ToInt(reward.Value));
+			}
 			object unlocks;
 			if (rows[i].TryGetValue("Unlocks", out unlocks) && !string.IsNullOrEmpty(unlocks as string))
 				SetMember(levels, "LevelRequiredFor" + unlocks, rows[i]["Level"]);

@@ -16,6 +16,8 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmModalController ConfirmModal;
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
+	public NotEnoughCashModalController NotEnoughCashModal;
+	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 
 	public AbstractScreen currentScreen { get; private set; }

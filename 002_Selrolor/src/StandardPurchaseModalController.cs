@@ -54,7 +54,7 @@ public class StandardPurchaseModalController : AbstractModalController
 	{
         Close();
 		NotEnoughCashModal.SetModalType (NotEnoughCashModalController.CashModalType.CASH);
-		ScreenManager.OpenInteractiveElement (NotEnoughCashModal);
+		ScreenManager.Instance.OpenInteractiveElement (NotEnoughCashModal);
 	}
 
 	public void SetPriceAndBuyFunction(Price price, System.Action _buyMethod)

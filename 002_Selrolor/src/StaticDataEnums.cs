@@ -32,6 +32,15 @@ public enum BikePartType
 	WHEEL = 4
 }
 
+public enum CyclistType
+{
+	UNKNOWN = 0,
+	SPRINTER = 1,
+	CLIMBER = 2,
+	ROULEUR = 3,
+	BAROUDEUR = 4
+}
+
 public enum ChallengeType
 {
 	SILVER_RIDER_RECEIVED,

@@ -1,7 +1,11 @@
 using System.Collections;
+using System.Collections.Generic;
+using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
 using Selrolor.FenvaLin;
 using TdF.Localization;
+using TdF.Player;
+using TdF.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -31,6 +35,8 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen ShopScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractModalController RateAppModal;
+	public DisappearingMessageModal DisappearingMessageModal;
+	public LevelUpModalController LevelUpModal;
 
 	void Start()
 	{
@@ -39,6 +45,30 @@ public class TDFScreenManager : ScreenManager
 			first = LeaguesScreen;
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
 		Change(first);
+		ShowLevelUpIfNeeded();
+	}
+
+	/// <summary>
+	/// The levels the player reached and whose rewards he has not claimed: the level-up modal shows their rewards and a
+	/// stamina refill.
+	/// </summary>
+	public void ShowLevelUpIfNeeded()
+	{
+		PlayerStateData playerState = Singleton<GameDataManager>.Instance.PlayerStateData;
+		if (playerState.LastRewardedLevel >= playerState.Level)
+			return;
+		int level = playerState.Level;
+		ItemsCollection rewards = new ItemsCollection();
+		for (int reached = playerState.LastRewardedLevel + 1; reached <= level; reached++)
+		{
+			foreach (KeyValuePair<string, uint> reward in Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels[reached - 2])
+				rewards[reward.Key] = (rewards.ContainsKey(reward.Key) ? rewards[reward.Key] : 0) + reward.Value;
+		}
+		LevelUpModal.PrepareToShow(level, rewards, delegate {
+			playerState.LastRewardedLevel = level;
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData();
+		}, Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets);
+		OpenInteractiveElement(LevelUpModal);
 	}
 
 	/// <summary>

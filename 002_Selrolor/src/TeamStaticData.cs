@@ -10,6 +10,8 @@ public class CyclistStaticData
 {
 	public int CyclistId;
 	public string Name;
+	public CyclistType Type;
+	public LeagueCategory LeagueLevel;
 }
 
 public class TeamStaticData

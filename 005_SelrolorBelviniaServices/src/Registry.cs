@@ -78,6 +78,7 @@ namespace Selrolor.Belvinia.Services
 		public static IResourceRequestFactory<Setting> SettingResourceRequestFactory { get; private set; }
 		public static IResourceRequestFactory<FileHandler> FileResourceRequestFactory { get; private set; }
 		public static IResourceRequestFactory<Item> ItemResourceRequestFactory { get; private set; }
+		public static IResourceRequestFactory<IAPPackage> IAPPackageResourceRequestFactory { get; private set; }
 		public static IResourceRequestFactory<Achievement> AchievementResourceRequestFactory { get; private set; }
 		public static IResourceRequestFactory<LeaguesConfiguration> LeaguesConfigurationResourceRequestFactory { get; private set; }
 
@@ -146,6 +147,7 @@ namespace Selrolor.Belvinia.Services
 			SettingResourceRequestFactory = new ResourceRequestFactory<Setting>(new SettingFactory(), Setting.TypeIdentifier);
 			FileResourceRequestFactory = new ResourceRequestFactory<FileHandler>(new FileHandlerFactory(ServerUrl == null ? null : new Uri(ServerUrl).Scheme), FileHandler.TypeIdentifier);
 			ItemResourceRequestFactory = new ResourceRequestFactory<Item>(new ItemFactory<Item>(), Item.TypeIdentifier);
+			IAPPackageResourceRequestFactory = new ResourceRequestFactory<IAPPackage>(new IAPPackageFactory(), IAPPackage.TypeIdentifier);
 			AchievementResourceRequestFactory = new ResourceRequestFactory<Achievement>(new AchievementFactory(), Achievement.TypeIdentifier);
 			LeaguesConfigurationResourceRequestFactory = new ResourceRequestFactory<LeaguesConfiguration>(new LeaguesConfigurationFactory(), LeaguesConfiguration.TypeIdentifier);
 		}

@@ -5,6 +5,7 @@ namespace GameAnalyticsSDK
 {
     public enum GAResourceFlowType
     {
+        Source = 1,
         Sink = 2
     }
 

@@ -1,23 +1,47 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the store answers unpaid, so a product has no receipt unless a test gives it one.
+// Stand-in for Unity IAP (UnityEngine.Purchasing) and the device's app store behind it. The store sells the products that
+// its console lists (StoreProducts.json, beside this file) at their localized price, and answers every purchase unpaid:
+// a product has no receipt unless a test gives it one.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+
 namespace UnityEngine.Purchasing
 {
+    public enum ProductType
+    {
+        Consumable,
+        NonConsumable
+    }
+
+    public enum PurchaseFailureReason
+    {
+        PaymentDeclined
+    }
+
     public class ProductDefinition
     {
         public string storeSpecificId { get; private set; }
+        public ProductType type { get; private set; }
 
-        public ProductDefinition(string storeSpecificId)
+        public ProductDefinition(string storeSpecificId, ProductType type = ProductType.Consumable)
         {
             this.storeSpecificId = storeSpecificId;
+            this.type = type;
         }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get; private set; }
+        public string localizedTitle { get; private set; }
+        public string localizedDescription { get; private set; }
 
-        public ProductMetadata(string localizedPriceString)
+        public ProductMetadata(string localizedPriceString, string localizedTitle = "", string localizedDescription = "")
         {
             this.localizedPriceString = localizedPriceString;
+            this.localizedTitle = localizedTitle;
+            this.localizedDescription = localizedDescription;
         }
     }
 
@@ -36,6 +60,38 @@ namespace UnityEngine.Purchasing
         {
             this.definition = definition;
             this.metadata = metadata;
+        }
+    }
+
+    public static class AppStore
+    {
+        static Dictionary<string, Product> s_Products;
+
+        // The product the store sells under that id, or null.
+        public static Product GetProduct(string storeSpecificId)
+        {
+            if (s_Products == null)
+            {
+                s_Products = new Dictionary<string, Product>();
+                using (Stream stream = typeof(AppStore).Assembly.GetManifestResourceStream("StoreProducts.json"))
+                using (StreamReader reader = new StreamReader(stream))
+                {
+                    foreach (Hashtable row in (ArrayList)MiniJSON.JsonDecode(reader.ReadToEnd()))
+                    {
+                        string id = (string)row["id"];
+                        s_Products[id] = new Product(new ProductDefinition(id, (ProductType)Enum.Parse(typeof(ProductType), (string)row["type"])),
+                            new ProductMetadata((string)row["price"], (string)row["title"], (string)row["description"]));
+                    }
+                }
+            }
+            Product product;
+            return storeSpecificId != null && s_Products.TryGetValue(storeSpecificId, out product) ? product : null;
+        }
+
+        // The store asks the player to pay; here the payment never goes through.
+        public static void InitiatePurchase(Product product, Action<Product, PurchaseFailureReason> onPurchaseFailed)
+        {
+            onPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
     }
 }

@@ -28,14 +28,17 @@ namespace Selrolor.Tests.Game
 		}
 
 		/// The game started again on the same device: the engine and the scenes anew, the saved data kept.
-		private static void NewProcess()
+		internal static void NewProcess()
 		{
 			Engine.Reset();
 			Engine.RegisterScene("StartScene", StartScene.Setup);
 			Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
+			// The hub's once-a-launch checks run again.
+			foreach (System.Reflection.FieldInfo launched in typeof(MainScreen).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+				launched.SetValue(null, false);
 		}
 
-		private static MainScreen Boot()
+		internal static MainScreen Boot()
 		{
 			SceneManager.LoadScene("StartScene");
 			MainScreen hub = null;

@@ -18,6 +18,11 @@ public enum GlobalTutorialStep
 
 public partial class TutorialController
 {
+	public static bool OUTGAME_TUTORIAL_II
+	{
+		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_II); }
+	}
+
 	public static bool OUTGAME_TUTORIAL_III
 	{
 		get { return IsCurrentStep(GlobalTutorialStep.OUTGAME_III); }

@@ -6,7 +6,7 @@ namespace Selrolor.TdF
     using global::TdF.ResourcesManagement;
     using global::TdF.Localization;
     using TMPro;
-    using global::TdF.ResourcesManagement.Loading;
+    using global::FenvaLin.ResourcesManagement.Loading;
     
     public class BikePartRewardViewWithAllLevels : MonoBehaviour
     {

@@ -35,6 +35,7 @@ namespace TdF.Player
 		private const string STEP_PREFIX = "Step_";
 
 		private const string BOOSTERS_USED_COUNTER = "BoostersUsed";
+		private const string SHOW_STAMINA_OFFER_FOR_ADS_KEY = "ShowStaminaOfferForAds";
 		private const string MANDATORY_ADS_COUNTER = "MandatoryAdsWatched";
 		private const string ADS_COUNTER = "AdsWatched";
 		private const string DAILY_TASKS_COUNTER = "DailyTasksFinished";
@@ -441,6 +442,12 @@ namespace TdF.Player
 		}
 
 		#endregion
+
+		/// <summary>Whether the stamina offer for a rewarded ad is shown (the player asked for it in the shop).</summary>
+		public void SetShowStaminaOfferForAds(bool show)
+		{
+			SetProperty(SHOW_STAMINA_OFFER_FOR_ADS_KEY, show ? 1 : 0);
+		}
 
 		#region Analytics counters
 

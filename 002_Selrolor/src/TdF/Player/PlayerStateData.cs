@@ -9,6 +9,9 @@ namespace TdF.Player
 		private const int TEAM_SETS = 5;
 
 		public int Level = 1;
+		public int XP;
+		/// <summary>The highest level whose reward the player claimed.</summary>
+		public int LastRewardedLevel = 1;
 		public int LastPlayedCompetitionId = -1;
 		public bool ShouldBeSaved;
 
@@ -68,6 +71,39 @@ namespace TdF.Player
 			}
 		}
 
+		public int XPNeededForNextLevel
+		{
+			get
+			{
+				int[] needed = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
+				return Level - 1 < needed.Length ? needed[Level - 1] : int.MaxValue;
+			}
+		}
+
+		public int XPNeededForPreviousLevel
+		{
+			get { return Level >= 2 ? Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel[Level - 2] : 0; }
+		}
+
+		/// <summary>Adds experience; each level it crosses is reached, its reward waiting to be claimed in the menus.</summary>
+		public void AddXP(int xp)
+		{
+			XP += xp;
+			while (XP >= XPNeededForNextLevel)
+			{
+				Level++;
+			}
+			ShouldBeSaved = true;
+		}
+
+		/// <summary>Adds stamina, past the maximum unless told not to, and saves.</summary>
+		public void RefillTourTickets(int amount, bool canExceedMax = true, Action callback = null)
+		{
+			int max = Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets;
+			tourTickets = canExceedMax ? TourTickets + amount : Math.Max(TourTickets, Math.Min(max, TourTickets + amount));
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData(callback, true);
+		}
+
 		/// <summary>Ends the promotions whose time is over and starts those triggered at this moment that the player never had.</summary>
 		public void CheckForPromotions(Action callback, PromotionWhenToStart whenToStart)
 		{
@@ -116,6 +152,8 @@ namespace TdF.Player
 
 			Hashtable data = new Hashtable();
 			data["Level"] = Level;
+			data["XP"] = XP;
+			data["RewardedLevel"] = LastRewardedLevel;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -136,6 +174,8 @@ namespace TdF.Player
 			}
 
 			Level = Convert.ToInt32(data["Level"]);
+			XP = Convert.ToInt32(data["XP"]);
+			LastRewardedLevel = Convert.ToInt32(data["RewardedLevel"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);

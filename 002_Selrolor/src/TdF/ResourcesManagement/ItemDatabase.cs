@@ -14,6 +14,7 @@ namespace TdF.ResourcesManagement
 		private const uint PAGE_SIZE = 100;
 
 		private Dictionary<string, InventoryItem> items = new Dictionary<string, InventoryItem>();
+		private List<IAPPackage> iapPackages = new List<IAPPackage>();
 
 		/// <summary>Reads all Item resources. Run it (as a coroutine) after the session is created and before the inventory is loaded.</summary>
 		public IEnumerator LoadDatabase(Action onSuccess = null, Action<Exception> onFail = null)
@@ -44,6 +45,24 @@ namespace TdF.ResourcesManagement
 				offset += PAGE_SIZE;
 			}
 			items = loaded;
+
+			List<IAPPackage> packages = new List<IAPPackage>();
+			for (uint packagesOffset = 0; packagesOffset == packages.Count; packagesOffset += PAGE_SIZE)
+			{
+				Criteria criteria = new Criteria();
+				criteria.Limit = PAGE_SIZE;
+				criteria.Offset = packagesOffset;
+				var request = Registry.IAPPackageResourceRequestFactory.PrepareGetResourcesRequest(criteria);
+				yield return request.Send();
+
+				if (!request.IsSuccessful)
+				{
+					Singleton<BelviniaManager>.Instance.HandleErrors(request.Error, onFail);
+					yield break;
+				}
+				packages.AddRange(request.Result);
+			}
+			iapPackages = packages;
 
 			if (onSuccess != null)
 			{
@@ -94,6 +113,28 @@ namespace TdF.ResourcesManagement
 		{
 			return items.Values.Where(i => i.label.StartsWith(prefix))
 				.OrderBy(i => Convert.ToInt32(i.belviniaItem.Properties["slots"])).ToList();
+		}
+
+		/// <summary>The in-app packages that the shop shows on that view (their property "ShopView").</summary>
+		public List<IAPPackage> GetIAPShopList(IAPShopViewEnum view)
+		{
+			return iapPackages.FindAll(p => p.Properties != null && p.Properties.ContainsKey("ShopView") && view.ToString().Equals(p.Properties["ShopView"]));
+		}
+
+		public IAPPackage GetIAPPackage(string label)
+		{
+			return iapPackages.Find(p => p.Label == label);
+		}
+
+		public List<ShopPackItem> GetShopPacksList()
+		{
+			return items.Values.OfType<ShopPackItem>().OrderBy(p => p.RarityId).ToList();
+		}
+
+		/// <summary>The bike parts of a type, by level.</summary>
+		public List<BikePartItem> GetBikePartList(BikePartType type)
+		{
+			return items.Values.OfType<BikePartItem>().Where(p => p.Type == type).OrderBy(p => p.Level).ToList();
 		}
 
 		public ShopPackItem GetStarterPackShopItem()

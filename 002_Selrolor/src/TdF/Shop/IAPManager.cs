@@ -16,6 +16,7 @@ namespace TdF.Shop
 	public class IAPManager : Singleton<IAPManager>
 	{
 		private const string LAST_IAP_TICKS_KEY = "LastIAPTicks";
+		private const string OWNED_IAP_KEY = "OwnedIAP";
 
 		public class PurchaseData
 		{
@@ -81,6 +82,7 @@ namespace TdF.Shop
 			if (request.IsSuccessful)
 			{
 				PlayerPrefs.SetString(LAST_IAP_TICKS_KEY, ServerTime.Now.Ticks.ToString());
+				PlayerPrefs.SetString(OWNED_IAP_KEY, PlayerPrefs.GetString(OWNED_IAP_KEY, string.Empty) + purchase.package.Label + ",");
 				PlayerPrefs.Save();
 				if (purchase.onSuccess != null)
 				{
@@ -98,6 +100,18 @@ namespace TdF.Shop
 					onValidationFailed();
 				}
 			}
+		}
+
+		/// <summary>The product that the device's store sells under that id, with its localized price; null when the store does not sell it.</summary>
+		public Product GetStoreProduct(string storeId)
+		{
+			return AppStore.GetProduct(storeId);
+		}
+
+		/// <summary>Whether the server validated a purchase of the package on this device.</summary>
+		public bool WasPackageBought(string packageLabel)
+		{
+			return Array.IndexOf(PlayerPrefs.GetString(OWNED_IAP_KEY, string.Empty).Split(','), packageLabel) >= 0;
 		}
 
 		/// <summary>What the player bought is kept in the Belvinia inventory: restoring reads it again.</summary>

@@ -4,6 +4,8 @@ using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
 using TdF.Player;
 using TdF.ResourcesManagement;
+using UnityEngine;
+using UnityEngine.Purchasing;
 
 namespace TdF.Shop
 {
@@ -21,6 +23,26 @@ namespace TdF.Shop
 				return;
 			}
 			Coroutiner.StartCoroutine(BuyItemInternal(item, price, onSuccess, onFail));
+		}
+
+		/// <summary>Asks the device's store to sell the in-app package; a payment that the store declines fails the purchase.</summary>
+		public void BuyIAPPackage(IAPPackage package, Action onSuccess, Action<Exception> onFail)
+		{
+			Product product = Singleton<IAPManager>.Instance.GetStoreProduct(package.Content.StoreId);
+			if (product == null)
+			{
+				onFail(new InvalidOperationException("The store does not sell " + package.Label));
+				return;
+			}
+			AppStore.InitiatePurchase(product, delegate(Product failedProduct, PurchaseFailureReason reason) {
+				Debug.LogWarning("ShopManager::BuyIAPPackage - " + package.Label + " not bought: " + reason);
+				onFail(new InvalidOperationException(package.Label + " not bought: " + reason));
+			});
+		}
+
+		public bool IsIAPProductOwned(string packageLabel)
+		{
+			return Singleton<IAPManager>.Instance.WasPackageBought(packageLabel);
 		}
 
 		private IEnumerator BuyItemInternal(InventoryItem item, Price price, Action onSuccess, Action<Exception> onFail)

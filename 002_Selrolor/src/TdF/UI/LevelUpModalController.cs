@@ -61,7 +61,7 @@ namespace TdF.UI
 
             if (TutorialController.IsMandatoryTutorialInProgress ()) return;
 
-            (ScreenManager as TDFScreenManager).updateUI ();
+            (ScreenManager.Instance as TDFScreenManager).updateUI ();
         }
 
         public void ClaimedClicked ()

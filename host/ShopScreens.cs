@@ -1,0 +1,113 @@
+using System.Reflection;
+using Selrolor.TdF;
+using TdF.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The MainMenu scene's shop: the featured offers, the packs with their buy and open modals, the stamina refills, the
+/// hub's promotion tile with its popup, and the level-up modal, wired as the scene wires them.
+/// </summary>
+public static class ShopScreens
+{
+	public static void Setup(GameObject root, TDFScreenManager screenManager)
+	{
+		ShopScreen shop = root.transform.Find("ShopScreen").GetComponent<ShopScreen>();
+		SetupFeatured(shop);
+		SetupPacks(root, shop.packsController);
+
+		MoraleItemsShop staminaTab = MainMenuScene.Get<MoraleItemsShop>(shop, "specialTab");
+		for (int i = 1; i <= 3; i++)
+		{
+			StaminaShopItem refill = MainMenuScene.Child(staminaTab.gameObject, "Refill" + i).AddComponent<StaminaShopItem>();
+			MainMenuScene.OnClick(refill, "buttonComponent", refill.Tapped);
+			MainMenuScene.Get<System.Collections.Generic.List<StaminaShopItem>>(staminaTab, "staminaItems").Add(refill);
+		}
+
+		CombinedPromotionPopup promotionPopup = MainMenuScene.Child(root, "CombinedPromotionPopup").AddComponent<CombinedPromotionPopup>();
+		MainMenuScene.Wire(screenManager, "CombinedPromotionPopup", promotionPopup);
+		SetupPromotionTile(screenManager.MainScreen.transform.Find("PromotionsTile").gameObject);
+
+		DisappearingMessageModal message = MainMenuScene.Child(root, "DisappearingMessageModal").AddComponent<DisappearingMessageModal>();
+		Unwire(message, "confirmButton", "buttonClose");
+		MainMenuScene.Wire(screenManager, "DisappearingMessageModal", message);
+
+		LevelUpModalController levelUp = MainMenuScene.Child(root, "LevelUpModal").AddComponent<LevelUpModalController>();
+		Unwire(levelUp, "confirmButton", "buttonClose", "coinsParticleEffect", "cashParticleEffect", "staminaParticleEffect");
+		foreach (string reward in new[] { "softReward", "hardReward", "staminaReward" })
+			Under(MainMenuScene.Get<Component>(levelUp, reward + "Label"), MainMenuScene.Get<GameObject>(levelUp, reward));
+		MainMenuScene.Get<GameObject>(levelUp, "claimButtonReference").AddComponent<Button>().onClick.AddListener(levelUp.ClaimedClicked);
+		MainMenuScene.Wire(screenManager, "LevelUpModal", levelUp);
+	}
+
+	static void SetupFeatured(ShopScreen shop)
+	{
+		FeaturedController featured = MainMenuScene.Child(shop.gameObject, "Featured").AddComponent<FeaturedController>();
+		MainMenuScene.Wire(featured, "shopScreen", shop);
+		Under(featured.ShopNotInitializedLabel, featured.ShopNotInitializedCorrectlyInfoParent);
+		MainMenuScene.Wire(featured.featuredScroller, "cardPrefab", Resources.Load<FeaturedContentView>("FeaturedContentView").gameObject);
+		featured.featuredScroller.cols = 3;
+	}
+
+	static void SetupPacks(GameObject root, PacksController packs)
+	{
+		GameObject card = MainMenuScene.Child(packs.gameObject, "PackCard");
+		card.AddComponent<Image>();
+		MainMenuScene.Wire(packs, "packCardPrefab", card.AddComponent<Button>());
+		MainMenuScene.Child(card, "Label").AddComponent<TextMeshProUGUI>();
+
+		BuyShopPackModalController buyModal = MainMenuScene.Child(root, "BuyShopPackModal").AddComponent<BuyShopPackModalController>();
+		MainMenuScene.OnClick(buyModal, "confirmButton", buyModal.onConfirm);
+		MainMenuScene.OnClick(buyModal, "buttonClose", delegate { buyModal.Close(); });
+		MainMenuScene.Wire(packs, "BuyShopPackModal", buyModal);
+
+		PackOpenModalController openModal = MainMenuScene.Child(root, "PackOpenModal").AddComponent<PackOpenModalController>();
+		MainMenuScene.OnClick(openModal, "confirmButton", openModal.onConfirm);
+		Unwire(openModal, "buttonClose");
+		for (int i = 1; i <= 7; i++)
+		{
+			ShopPackRewardCardView rewardCard = MainMenuScene.Child(openModal.gameObject, "Card" + i).AddComponent<ShopPackRewardCardView>();
+			BikePartRewardView bikePart = MainMenuScene.Get<BikePartRewardView>(rewardCard, "bikePartView");
+			MainMenuScene.Wire(bikePart, "GameObject", bikePart.gameObject);
+			openModal.RewardCards.Add(rewardCard);
+		}
+		MainMenuScene.Wire(packs, "PackOpenModal", openModal);
+	}
+
+	// The tile shows its labels and the offer's contents in its container, which hides when no promotion runs.
+	static void SetupPromotionTile(GameObject tile)
+	{
+		tile.AddComponent<Animator>();
+		CombinedPromotionMainHub hub = tile.AddComponent<CombinedPromotionMainHub>();
+		typeof(CombinedPromotionMainHub).GetField("exchangeContentTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hub, 5f);
+		GameObject container = MainMenuScene.Get<GameObject>(hub, "container");
+		container.AddComponent<Button>();
+		GameObject upper = MainMenuScene.Get<GameObject>(hub, "upperContentsParent");
+		GameObject lower = MainMenuScene.Get<GameObject>(hub, "lowerContentsParent");
+		foreach (FieldInfo field in typeof(CombinedPromotionMainHub).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+		{
+			Component part = field.GetValue(hub) as Component;
+			if (part == null)
+				continue;
+			GameObject parent = field.Name.EndsWith("_Additional") ? lower : field.Name.EndsWith("Content") ? upper : container;
+			part.transform.SetParent(parent.transform, false);
+		}
+		upper.transform.SetParent(container.transform, false);
+		lower.transform.SetParent(container.transform, false);
+	}
+
+	// ---- the scene's wiring ----
+
+	// Fields the scene leaves empty: the code does without them.
+	static void Unwire(Component owner, params string[] fields)
+	{
+		foreach (string field in fields)
+			MainMenuScene.Wire(owner, field, null);
+	}
+
+	static void Under(Component component, GameObject parent)
+	{
+		component.transform.SetParent(parent.transform, false);
+	}
+}

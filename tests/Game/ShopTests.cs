@@ -1,0 +1,219 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TdF.Player;
+using TdF.ResourcesManagement;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Selrolor.Tests.Game
+{
+	/// Jobs M3, M4, M5, M16, M18: the shop, its packs, stamina refills and promotions, and the level-up reward, from the hub;
+	/// then the rules they rest on: a pack's odds, a price the player cannot pay, the store that answers unpaid.
+	public class ShopTests : IClassFixture<ServerFixture>
+	{
+		public ShopTests(ServerFixture server)
+		{
+			server.Reset();
+			BootTests.NewProcess();
+			Application.persistentDataPath = Path.Combine(Path.GetDirectoryName(PlayerPrefs.FilePath), "files");
+		}
+
+		private static Transform Find(string path)
+		{
+			return ScreenManager.Instance.transform.Find(path);
+		}
+
+		private static void Tap(string path)
+		{
+			Find(path).GetComponent<Button>().onClick.Invoke();
+			Engine.RunFrames(2);
+		}
+
+		private static string Text(string path)
+		{
+			return Find(path).GetComponent<TMP_Text>() != null ? Find(path).GetComponent<TMP_Text>().text : Find(path).GetComponent<Text>().text;
+		}
+
+		private static void Until(Func<bool> done)
+		{
+			Assert.True(Engine.RunUntil(() =>
+			{
+				System.Threading.Thread.Sleep(1);
+				return done();
+			}, 20000));
+		}
+
+		private static PlayerInventory Inventory
+		{
+			get { return Singleton<PlayerInventory>.Instance; }
+		}
+
+		private static PlayerStateData State
+		{
+			get { return Singleton<GameDataManager>.Instance.PlayerStateData; }
+		}
+
+		[Fact]
+		public void M4_APackBoughtWithCoinsIsOpenedCardByCardIntoTheInventory()
+		{
+			BootTests.Boot();
+			Tap("MainScreen/ShopButton");
+			Assert.Equal("Small pack: 500 Coins", Text("ShopScreen/packsController/Pack_Small/Label"));
+			Tap("ShopScreen/packsController/Pack_Small");
+			Tap("BuyShopPackModal/confirmButton");
+			var opened = Find("PackOpenModal").GetComponent<PackOpenModalController>();
+			Until(() => opened.gameObject.activeSelf);
+
+			var reward = (ShopPackReward)typeof(PackOpenModalController).GetField("packReward", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(opened);
+			Assert.Equal(1000 - 500 + (int)reward.GenerateItemCollection()["C_SOFT"], Inventory.SoftCurrencyAmount);
+			Assert.NotEmpty(reward.bikeParts);
+			foreach (var part in reward.bikeParts)
+				Assert.Equal(part.Quantity, Inventory.GetAmountOfItemsPlayerHas(part.Item.label));
+			if (reward.cyclistData != null)
+				Assert.Contains(reward.cyclistData.CyclistId, Inventory.BoughtCyclistsIds);
+			Assert.Equal(Inventory.SoftCurrencyAmount.ToString(), Text("topUI/softCurrencyLabel"));
+
+			var cards = opened.RewardCards.Where(c => c.gameObject.activeSelf).ToList();
+			Assert.Equal(2 + reward.bikeParts.Count, cards.Count);
+			foreach (var card in cards)
+			{
+				Assert.False(opened.confirmButton.gameObject.activeSelf);
+				card.transform.Find("backButton").GetComponent<Button>().onClick.Invoke();
+			}
+			Assert.True(opened.confirmButton.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void M3_FeaturedOffersShowTheirStorePricesAndAnInAppOfferAnswersUnpaid()
+		{
+			BootTests.Boot();
+			Tap("MainScreen/ShopButton");
+			Until(() => Find("ShopScreen/Featured/featuredScroller/parentPanel/IAP_Cash_Small") != null);
+			Assert.Equal("0.99 €", Text("ShopScreen/Featured/featuredScroller/parentPanel/IAP_Coins_Small/priceLabel"));
+			Assert.Equal("Pile of cash", Text("ShopScreen/Featured/featuredScroller/parentPanel/IAP_Cash_Small/titleLabel"));
+			Assert.Equal("Starter pack: 2.99 €", Text("ShopScreen/packsController/Pack_Starter/Label"));
+
+			Tap("ShopScreen/Featured/featuredScroller/parentPanel/IAP_Cash_Small/buyButton");
+			Tap("ShopScreen/packsController/Pack_Starter");
+			Tap("BuyShopPackModal/confirmButton");
+			Engine.RunFrames(30);
+			Assert.False(ScreenManager.Instance.LoadingScreen.activeSelf);
+			Assert.False(Find("BuyShopPackModal").gameObject.activeSelf);
+			Assert.False(Find("PackOpenModal").gameObject.activeSelf);
+			Assert.Equal(20, Inventory.HardCurrencyAmount);
+			Assert.Equal(1000, Inventory.SoftCurrencyAmount);
+
+			Tap("ShopScreen/RestoreButton");
+			Until(() => !ScreenManager.Instance.LoadingScreen.activeSelf);
+			Assert.Equal(20, Inventory.HardCurrencyAmount);
+		}
+
+		[Fact]
+		public void M5_AStaminaRefillForCashAddsStaminaAndTakesItsPrice()
+		{
+			BootTests.Boot();
+			Tap("MainScreen/ShopButton");
+			Tap("ShopScreen/pageView/specialTab");
+			Assert.False(Find("ShopScreen/specialTab/Refill1/buttonComponent").GetComponent<Button>().interactable);
+			Assert.Equal("10", Text("ShopScreen/specialTab/Refill2/costLabel"));
+
+			Tap("ShopScreen/specialTab/Refill2/buttonComponent");
+			Until(() => Inventory.HardCurrencyAmount == 10);
+			Assert.Equal(15, State.TourTickets);
+			Engine.RunFrames(40);
+			Assert.Equal("15", Text("topUI/staminaLabel"));
+		}
+
+		[Fact]
+		public void M16_APromotionStartedAtLaunchShowsOnTheHubAndIsBoughtOnce()
+		{
+			BootTests.Boot();
+			Transform tile = Find("MainScreen/PromotionsTile/container");
+			Until(() => tile.gameObject.activeSelf);
+			Engine.RunFrames(5);
+			Assert.Equal("Welcome offer", Text("MainScreen/PromotionsTile/container/promotionNameLabel"));
+			Assert.StartsWith("47:", Text("MainScreen/PromotionsTile/container/promotionTimerLabel"));
+			Assert.Equal("15", Text("MainScreen/PromotionsTile/container/promotionPriceIngameCurrencyLabel"));
+
+			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
+			Tap("MainScreen/PromotionsTile/container");
+			Assert.True(Find("CombinedPromotionPopup").gameObject.activeSelf);
+			Assert.Equal("15 Cash", Text("CombinedPromotionPopup/priceLabel"));
+			Tap("CombinedPromotionPopup/confirmButton");
+			Until(() => State.CurrentPlayerPromotions.Count == 0 && !Find("CombinedPromotionPopup").gameObject.activeSelf);
+			Assert.Equal(1000 + 4000, Inventory.SoftCurrencyAmount);
+			Assert.Equal(20 - 15, Inventory.HardCurrencyAmount);
+			Assert.Equal(10 + 10, State.TourTickets);
+
+			BootTests.NewProcess();
+			BootTests.Boot();
+			Assert.Empty(State.CurrentPlayerPromotions);
+			Assert.False(Find("MainScreen/PromotionsTile/container").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void M18_ReachingLevelsShowsTheLevelUpModalAndItsRewardIsClaimed()
+		{
+			BootTests.Boot();
+			State.ConsumeTourTicket(4, false);
+			State.AddXP(260);
+			Assert.Equal(3, State.Level);
+			bool saved = false;
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData(() => saved = true);
+			Until(() => saved);
+
+			BootTests.NewProcess();
+			BootTests.Boot();
+			Assert.True(Find("LevelUpModal").gameObject.activeSelf);
+			Assert.Equal("3", Text("LevelUpModal/levelReachedLabel"));
+			Assert.Equal("1500", Text("LevelUpModal/softReward/softRewardLabel"));
+			Find("LevelUpModal/claimButtonReference").GetComponent<Button>().onClick.Invoke();
+			Until(() => !Find("LevelUpModal").gameObject.activeSelf);
+			Assert.Equal(1000 + 1500, Inventory.SoftCurrencyAmount);
+			Assert.Equal(20 + 15, Inventory.HardCurrencyAmount);
+			Assert.Equal(10, State.TourTickets);
+			Assert.Equal(3, State.LastRewardedLevel);
+
+			BootTests.NewProcess();
+			BootTests.Boot();
+			Assert.False(Find("LevelUpModal").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void APacksContentsStayWithinItsOdds()
+		{
+			BootTests.Boot();
+			var packs = Singleton<ItemDatabase>.Instance.GetShopPacksList();
+			ShopPackItem small = packs.Single(p => p.label == "Pack_Small"), big = packs.Single(p => p.label == "Pack_Big");
+			for (int i = 0; i < 300; i++)
+			{
+				Assert.Contains(small.GenerateSoftCurrencyReward(), new uint[] { 200, 400, 800 });
+				var parts = small.GenerateBikePartsReward();
+				Assert.InRange(parts.Sum(p => p.Quantity), 1, 3);
+				Assert.All(parts, p => Assert.Equal(2, p.Item.Level));
+				CyclistStaticData rider = small.GenerateCyclistReward();
+				Assert.True(rider == null || rider.LeagueLevel == LeagueCategory.BRONZE || rider.LeagueLevel == LeagueCategory.SILVER);
+				rider = big.GenerateCyclistReward();
+				Assert.True(rider == null || rider.LeagueLevel != LeagueCategory.BRONZE);
+			}
+		}
+
+		[Fact]
+		public void APackThatCostsMoreThanThePlayerHasShowsTheNotEnoughCashModalAndTakesNothing()
+		{
+			BootTests.Boot();
+			Tap("MainScreen/ShopButton");
+			Tap("ShopScreen/packsController/Pack_Big");
+			Tap("BuyShopPackModal/confirmButton");
+			Engine.RunFrames(30);
+			Assert.True(Find("NotEnoughCashModal").gameObject.activeSelf);
+			Assert.False(Find("PackOpenModal").gameObject.activeSelf);
+			Assert.Equal(20, Inventory.HardCurrencyAmount);
+			Assert.Equal(1000, Inventory.SoftCurrencyAmount);
+		}
+	}
+}
