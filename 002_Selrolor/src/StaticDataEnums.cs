@@ -32,15 +32,6 @@ public enum BikePartType
 	WHEEL = 4
 }
 
-public enum CyclistType
-{
-	UNKNOWN = 0,
-	SPRINTER = 1,
-	CLIMBER = 2,
-	ROULEUR = 3,
-	BAROUDEUR = 4
-}
-
 public enum ChallengeType
 {
 	SILVER_RIDER_RECEIVED,
@@ -90,4 +81,33 @@ public enum CareerObjectiveType
 	OBJECTIVE_TUTORIAL_1,
 	OBJECTIVE_TUTORIAL_2,
 	OBJECTIVE_TUTORIAL_3
+}
+
+public enum CyclistType
+{
+	UNKNOWN = 0,
+	SPRINTER = 1,
+	CLIMBER = 2,
+	ROULEUR = 3,
+	BAROUDEUR = 4
+}
+
+public enum ShopFilteringType
+{
+	NONE,
+	ALL
+}
+
+public enum SkillSetSubType
+{
+	FLAT_EASE,
+	MOUNTAIN_EASE
+}
+
+public enum BikeParamType
+{
+	FLAT_EFFECT,
+	MOUNTAIN_EFFECT,
+	FINISHING_EFFECT,
+	AERODYNAMICS_EFFECT
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Selrolor.Belvinia.Entities;
@@ -5,6 +6,7 @@ using Selrolor.Belvinia.Services;
 using Selrolor.FenvaLin;
 using TdF.Localization;
 using TdF.Player;
+using TdF.ResourcesManagement;
 using TdF.UI;
 using UnityEngine.SceneManagement;
 
@@ -34,6 +36,10 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
+	public AbstractScreen TeamManagment;
+	public AbstractScreen CyclistDetailScreen;
+	public AbstractScreen TeamNameChangeScreen;
+	public BuyJerseyModal BuyJerseyModal;
 	public AbstractModalController RateAppModal;
 	public DisappearingMessageModal DisappearingMessageModal;
 	public LevelUpModalController LevelUpModal;
@@ -58,17 +64,32 @@ public class TDFScreenManager : ScreenManager
 		if (playerState.LastRewardedLevel >= playerState.Level)
 			return;
 		int level = playerState.Level;
-		ItemsCollection rewards = new ItemsCollection();
+		int hardCurrency = 0, teamSlots = 0, trainingSlots = 0;
 		for (int reached = playerState.LastRewardedLevel + 1; reached <= level; reached++)
 		{
-			foreach (KeyValuePair<string, uint> reward in Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels[reached - 2])
-				rewards[reward.Key] = (rewards.ContainsKey(reward.Key) ? rewards[reward.Key] : 0) + reward.Value;
+			LevelStaticData.LevelRewards reward = Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels[reached - 2];
+			hardCurrency += reward.HardCurrency;
+			teamSlots += reward.TeamSlots;
+			trainingSlots += reward.TrainingSlots;
 		}
+		ItemsCollection rewards = new ItemsCollection();
+		rewards.Add("C_HARD", (uint)hardCurrency);
+		PlayerInventory inventory = Singleton<PlayerInventory>.Instance;
+		AddSlotsReward(rewards, Singleton<ItemDatabase>.Instance.GetTeamSlotsList(), inventory.LastUnlockedTeamSlot(), teamSlots);
+		AddSlotsReward(rewards, Singleton<ItemDatabase>.Instance.GetTrainingSlotsList(), inventory.GetTrainingSlotsNumber(), trainingSlots);
 		LevelUpModal.PrepareToShow(level, rewards, delegate {
 			playerState.LastRewardedLevel = level;
 			Singleton<PlayerProfile>.Instance.SavePlayerStateData();
 		}, Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets);
 		OpenInteractiveElement(LevelUpModal);
+	}
+
+	/// <summary>The slots item ("TeamSlot_N", "TrainingSlots_N") that gives as many more slots.</summary>
+	private static void AddSlotsReward(ItemsCollection rewards, List<InventoryItem> slotItems, int slots, int moreSlots)
+	{
+		InventoryItem item = slotItems.Find(i => Convert.ToInt32(i.belviniaItem.Properties["slots"]) == slots + moreSlots);
+		if (moreSlots > 0 && item != null)
+			rewards.Add(item.label, 1);
 	}
 
 	/// <summary>
@@ -78,6 +99,18 @@ public class TDFScreenManager : ScreenManager
 	{
 		TDFScreenManager manager = Instance as TDFScreenManager;
 		return manager != null && manager.currentScreen != null && manager.currentScreen == manager.MainScreen;
+	}
+
+	/// <summary>The team screen at one of its tabs (TeamManagmentScreen.TEAM_TAB...).</summary>
+	public void ToTeam(int tab)
+	{
+		Change(TeamManagment);
+		((TeamManagmentScreen)TeamManagment).ShowTab(tab);
+	}
+
+	public void GoToTeamNameChangeScreen()
+	{
+		Change(TeamNameChangeScreen);
 	}
 
 	public void refreshUI()

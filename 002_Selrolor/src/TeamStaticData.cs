@@ -4,6 +4,8 @@ public class JerseyStaticData
 {
 	public int JerseyDataId;
 	public int Cost;
+	public string Name;
+	public LeagueCategory League;
 }
 
 public class CyclistStaticData
@@ -12,6 +14,11 @@ public class CyclistStaticData
 	public string Name;
 	public CyclistType Type;
 	public LeagueCategory LeagueLevel;
+	public float StatFlatEase;
+	public float StatMountainEase;
+	public string Nationality;
+	public string Portrait;
+	public int Cost;
 }
 
 public class TeamStaticData

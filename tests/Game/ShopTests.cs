@@ -170,11 +170,13 @@ namespace Selrolor.Tests.Game
 			BootTests.Boot();
 			Assert.True(Find("LevelUpModal").gameObject.activeSelf);
 			Assert.Equal("3", Text("LevelUpModal/levelReachedLabel"));
-			Assert.Equal("1500", Text("LevelUpModal/softReward/softRewardLabel"));
+			Assert.Equal("15", Text("LevelUpModal/hardReward/hardRewardLabel"));
+			Assert.True(Find("LevelUpModal/teamSlot").gameObject.activeSelf);
+			int teamSlots = Inventory.LastUnlockedTeamSlot();
 			Find("LevelUpModal/claimButtonReference").GetComponent<Button>().onClick.Invoke();
 			Until(() => !Find("LevelUpModal").gameObject.activeSelf);
-			Assert.Equal(1000 + 1500, Inventory.SoftCurrencyAmount);
-			Assert.Equal(20 + 15, Inventory.HardCurrencyAmount);
+			Assert.Equal(20 + 5 + 10, Inventory.HardCurrencyAmount);
+			Assert.Equal(teamSlots + 1, Inventory.LastUnlockedTeamSlot());
 			Assert.Equal(10, State.TourTickets);
 			Assert.Equal(3, State.LastRewardedLevel);
 
