@@ -22,6 +22,7 @@ public static class MainMenuScene
 		Wire(screenManager, "NotEnoughCashModal", Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>());
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
 		ShopScreens.Setup(root, screenManager);
+		ClanScenes.SetupHub(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
 using Selrolor.FenvaLin;
+using Selrolor.WheelOfFortune.Examples;
 using TdF.Localization;
 using TdF.Player;
 using TdF.ResourcesManagement;
@@ -35,6 +36,7 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen CareerScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
+	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractScreen TeamManagment;
 	public AbstractScreen CyclistDetailScreen;

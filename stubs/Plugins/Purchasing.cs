@@ -63,33 +63,45 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    public static class AppStore
+    // The store's catalogue, as Unity IAP's codeless listener reaches it.
+    public class CodelessIAPStoreListener
     {
-        static Dictionary<string, Product> s_Products;
+        static CodelessIAPStoreListener s_Instance;
+        readonly Dictionary<string, Product> m_Products = new Dictionary<string, Product>();
 
-        // The product the store sells under that id, or null.
-        public static Product GetProduct(string storeSpecificId)
+        public static CodelessIAPStoreListener Instance
         {
-            if (s_Products == null)
+            get
             {
-                s_Products = new Dictionary<string, Product>();
-                using (Stream stream = typeof(AppStore).Assembly.GetManifestResourceStream("StoreProducts.json"))
-                using (StreamReader reader = new StreamReader(stream))
+                if (s_Instance == null)
+                    s_Instance = new CodelessIAPStoreListener();
+                return s_Instance;
+            }
+        }
+
+        CodelessIAPStoreListener()
+        {
+            using (Stream stream = typeof(CodelessIAPStoreListener).Assembly.GetManifestResourceStream("StoreProducts.json"))
+            using (StreamReader reader = new StreamReader(stream))
+            {
+                foreach (Hashtable row in (ArrayList)MiniJSON.JsonDecode(reader.ReadToEnd()))
                 {
-                    foreach (Hashtable row in (ArrayList)MiniJSON.JsonDecode(reader.ReadToEnd()))
-                    {
-                        string id = (string)row["id"];
-                        s_Products[id] = new Product(new ProductDefinition(id, (ProductType)Enum.Parse(typeof(ProductType), (string)row["type"])),
-                            new ProductMetadata((string)row["price"], (string)row["title"], (string)row["description"]));
-                    }
+                    string id = (string)row["id"];
+                    m_Products[id] = new Product(new ProductDefinition(id, (ProductType)Enum.Parse(typeof(ProductType), (string)row["type"])),
+                        new ProductMetadata((string)row["price"], (string)row["title"], (string)row["description"]));
                 }
             }
+        }
+
+        // The product the store sells under that id, or null.
+        public Product GetProduct(string productID)
+        {
             Product product;
-            return storeSpecificId != null && s_Products.TryGetValue(storeSpecificId, out product) ? product : null;
+            return productID != null && m_Products.TryGetValue(productID, out product) ? product : null;
         }
 
         // The store asks the player to pay; here the payment never goes through.
-        public static void InitiatePurchase(Product product, Action<Product, PurchaseFailureReason> onPurchaseFailed)
+        public void InitiatePurchase(Product product, Action<Product, PurchaseFailureReason> onPurchaseFailed)
         {
             onPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }

@@ -105,7 +105,7 @@ namespace TdF.Shop
 		/// <summary>The product that the device's store sells under that id, with its localized price; null when the store does not sell it.</summary>
 		public Product GetStoreProduct(string storeId)
 		{
-			return AppStore.GetProduct(storeId);
+			return CodelessIAPStoreListener.Instance.GetProduct(storeId);
 		}
 
 		/// <summary>Whether the server validated a purchase of the package on this device.</summary>

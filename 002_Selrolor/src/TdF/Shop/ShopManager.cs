@@ -34,7 +34,7 @@ namespace TdF.Shop
 				onFail(new InvalidOperationException("The store does not sell " + package.Label));
 				return;
 			}
-			AppStore.InitiatePurchase(product, delegate(Product failedProduct, PurchaseFailureReason reason) {
+			CodelessIAPStoreListener.Instance.InitiatePurchase(product, delegate(Product failedProduct, PurchaseFailureReason reason) {
 				Debug.LogWarning("ShopManager::BuyIAPPackage - " + package.Label + " not bought: " + reason);
 				onFail(new InvalidOperationException(package.Label + " not bought: " + reason));
 			});
