@@ -97,6 +97,11 @@ public class CyclistData
 			&& c.PlayerTeam.Cyclists.Exists(r => r.StaticData.CyclistId == StaticData.CyclistId));
 	}
 
+	public bool IsLeader()
+	{
+		return TeamData != null && TeamData.Leader == this;
+	}
+
 	public CyclistData Clone(TeamData teamData)
 	{
 		CyclistData clone = (CyclistData)MemberwiseClone();

@@ -67,9 +67,10 @@ public class TDFScreenManager : ScreenManager
 			return;
 		int level = playerState.Level;
 		int hardCurrency = 0, teamSlots = 0, trainingSlots = 0;
-		for (int reached = playerState.LastRewardedLevel + 1; reached <= level; reached++)
+		LevelStaticData.LevelRewards[] levelsRewards = Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels;
+		for (int reached = playerState.LastRewardedLevel + 1; reached <= level && reached - 2 < levelsRewards.Length; reached++)
 		{
-			LevelStaticData.LevelRewards reward = Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels[reached - 2];
+			LevelStaticData.LevelRewards reward = levelsRewards[reached - 2];
 			hardCurrency += reward.HardCurrency;
 			teamSlots += reward.TeamSlots;
 			trainingSlots += reward.TrainingSlots;
@@ -124,6 +125,13 @@ public class TDFScreenManager : ScreenManager
 	{
 		topUI.refresh();
 		topUI.RefreshClanGoal();
+	}
+
+	public void ShowServerErrorPopup()
+	{
+		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
+		ConfirmModal.Setup(localization.GetLocalizedString("ID_SERVER_ERROR_TITLE"), localization.GetLocalizedString("ID_SERVER_ERROR_DESCRIPTION"),
+			localization.GetLocalizedString("ID_OK"), string.Empty, null, true, false, true, true);
 	}
 
 	public void CheckBelviniaMaintenance()

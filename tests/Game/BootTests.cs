@@ -36,6 +36,7 @@ namespace Selrolor.Tests.Game
 			// The hub's once-a-launch checks run again.
 			foreach (System.Reflection.FieldInfo launched in typeof(MainScreen).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
 				launched.SetValue(null, false);
+			Engine.RegisterScene("Gameplay", GameplayScene.Setup);
 		}
 
 		internal static MainScreen Boot()

@@ -13,6 +13,8 @@ namespace TdF.Player
 		public int XP;
 		/// <summary>The highest level whose reward the player claimed.</summary>
 		public int LastRewardedLevel = 1;
+		public int GameplaysCount;
+		public int GameplaysWonCount;
 		public int LastPlayedCompetitionId = -1;
 		public bool ShouldBeSaved;
 
@@ -131,7 +133,7 @@ namespace TdF.Player
 			get
 			{
 				int[] needed = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
-				return Level < needed.Length ? needed[Level - 1] : int.MaxValue;
+				return Level - 1 < needed.Length ? needed[Level - 1] : int.MaxValue;
 			}
 		}
 
@@ -140,11 +142,12 @@ namespace TdF.Player
 			get { return Level >= 2 ? Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel[Level - 2] : 0; }
 		}
 
-		/// <summary>Adds experience; each level it crosses is reached, its reward waiting to be claimed in the menus.</summary>
-		public void AddXP(int xp)
+		/// <summary>Experience raises the player's level as the levels' table says (total XP for each next level).</summary>
+		public void AddXP(int amount)
 		{
-			XP += xp;
-			while (XP >= XPNeededForNextLevel)
+			XP += amount;
+			int[] required = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
+			while (Level - 1 < required.Length && XP >= required[Level - 1])
 			{
 				Level++;
 			}
@@ -157,6 +160,16 @@ namespace TdF.Player
 			int max = Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets;
 			tourTickets = canExceedMax ? TourTickets + amount : Math.Max(TourTickets, Math.Min(max, TourTickets + amount));
 			Singleton<PlayerProfile>.Instance.SavePlayerStateData(callback, true);
+		}
+
+		public void HandleGameplay(bool won)
+		{
+			GameplaysCount++;
+			if (won)
+			{
+				GameplaysWonCount++;
+			}
+			ShouldBeSaved = true;
 		}
 
 		/// <summary>Ends the promotions whose time is over and starts those triggered at this moment that the player never had.</summary>
@@ -209,6 +222,8 @@ namespace TdF.Player
 			data["Level"] = Level;
 			data["XP"] = XP;
 			data["RewardedLevel"] = LastRewardedLevel;
+			data["Gameplays"] = GameplaysCount;
+			data["GameplaysWon"] = GameplaysWonCount;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -234,6 +249,8 @@ namespace TdF.Player
 			Level = Convert.ToInt32(data["Level"]);
 			XP = Convert.ToInt32(data["XP"]);
 			LastRewardedLevel = Convert.ToInt32(data["RewardedLevel"]);
+			GameplaysCount = Convert.ToInt32(data["Gameplays"]);
+			GameplaysWonCount = Convert.ToInt32(data["GameplaysWon"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
