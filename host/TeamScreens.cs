@@ -39,6 +39,12 @@ public static class TeamScreens
 		Tile(screenManager.MainScreen, "TeamTile", delegate { screenManager.ToTeam(TeamManagmentScreen.TEAM_TAB); });
 		Tile(screenManager.MainScreen, "UpgradesTile", delegate { screenManager.ToTeam(TeamManagmentScreen.TRAINING_TAB); });
 		SetupOptions(root, screenManager);
+
+		TdF.UI.RateAppModalController rateApp = Popup<TdF.UI.RateAppModalController>(root, "RateAppModal");
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(rateApp, "YesButtonContainer"), "RateButton", rateApp.RateApp);
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(rateApp, "FeedbackButtonContainer"), "FeedbackButton", rateApp.GiveFeedback);
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(rateApp, "NoButtonContainer"), "NoButton", rateApp.NotRate);
+		MainMenuScene.Wire(screenManager, "RateAppModal", rateApp);
 	}
 
 	static void SetupOptions(GameObject root, TDFScreenManager screenManager)

@@ -3,4 +3,5 @@ public static class Globals
 	public static bool NEED_TO_CHECK_FOR_DOWNLOAD_STATIC_DATA = true;
 	public static string NEED_TO_CHECK_FOR_DOWNLOAD_STATIC_DATA_DOWNLOADED_VALUE = string.Empty;
 	public static float MAX_CYCLIST_SKILL_RATING = 300f;
+	public static string RATE_APP_LINK = "market://details?id=com.selrolor.tdf";
 }

@@ -27,6 +27,8 @@ public class DailyRewardData
 
 public class DailyExtraRewardData
 {
+	public string ItemLabel;
+	public int Quantity;
 }
 
 public class PromotionTriggerStaticData

@@ -1,3 +1,4 @@
 // Namespaces that the team and upgrade files import and that hold nothing of theirs.
 namespace Selrolor.TdF.Logging { }
 namespace Selrolor.Resources { }
+namespace Payment { }

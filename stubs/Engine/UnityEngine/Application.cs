@@ -79,9 +79,11 @@ namespace UnityEngine
         public static readonly List<string> OpenedURLs = new List<string>();
         public static bool HasQuit { get; private set; }
 
+        // There is no browser or store here: the address is logged.
         public static void OpenURL(string url)
         {
             OpenedURLs.Add(url);
+            Debug.Log("Application.OpenURL: " + url);
         }
 
         // Sends OnApplicationQuit to the scripts; the host decides when to stop running frames.

@@ -1,7 +1,8 @@
 using System;
 using UnityEngine;
-using FenvaLin.ResourcesManagement;
-using FenvaLin.Player;
+using TdF.ResourcesManagement;
+using TdF.Player;
+using Selrolor.TdF;
 using Selrolor.Belvinia.Entities;
 using System.Linq;
 using Payment;
@@ -51,7 +52,7 @@ namespace Selrolor.FenvaLin
                         {
                           if (ScreenManager.Instance != null)
                           {
-                            ((FENVALINScreenManager)ScreenManager.Instance).topUI.refresh ();
+                            ((TDFScreenManager)ScreenManager.Instance).topUI.refresh ();
                           }
 
                           TrainingManager.Instance.SetHigherTrainingLevelAsDefaultForCyclist(cyclistId, trainingLevel, targetItem, () =>

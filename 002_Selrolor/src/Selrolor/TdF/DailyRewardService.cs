@@ -24,6 +24,14 @@ namespace Selrolor.TdF
 			}
 			int days = (int)((ServerTime.Now.Date.Ticks - calendarStartTicks) / TimeSpan.TicksPerDay);
 			int calendarLength = Math.Max(1, Singleton<GameDataManager>.Instance.DailyRewardsList.Count);
+			if (days >= calendarLength)
+			{
+				// a new calendar: its days are to claim again
+				calendarStartTicks += days / calendarLength * calendarLength * TimeSpan.TicksPerDay;
+				extraRewards.Clear();
+				selectedSlots.Clear();
+				Save();
+			}
 			return days % calendarLength;
 		}
 

@@ -17,6 +17,7 @@ namespace TdF.Player
 		public float IAPAnalyticsSumOfPurchases;
 		public int IAPAnalyticsSentForDay = -1;
 		public float totalMoneySpentOnIAPs;
+		public int SessionNumberFromNotLiked;
 
 		public List<TeamData> TeamDataList = new List<TeamData>();
 		public List<PromotionData> CurrentPlayerPromotions = new List<PromotionData>();
@@ -200,6 +201,7 @@ namespace TdF.Player
 			Hashtable data = new Hashtable();
 			data["Level"] = Level;
 			data["XP"] = XP;
+			data["NotLiked"] = SessionNumberFromNotLiked;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -224,6 +226,7 @@ namespace TdF.Player
 
 			Level = Convert.ToInt32(data["Level"]);
 			XP = Convert.ToInt32(data["XP"]);
+			SessionNumberFromNotLiked = Convert.ToInt32(data["NotLiked"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
