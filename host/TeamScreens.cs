@@ -26,6 +26,10 @@ public static class TeamScreens
 		MainMenuScene.Wire(screen, "cyclistCardPrefab", CyclistCardPrefab().gameObject);
 		MainMenuScene.Wire(screen, "trainingCardsParent", tabs[TeamManagmentScreen.TRAINING_TAB].transform);
 		MainMenuScene.Wire(screen, "bikeCardsParent", tabs[TeamManagmentScreen.BIKE_TAB].transform);
+		Selrolor.FenvaLin.StaffCardView staffCard = Resources.Load<Selrolor.FenvaLin.StaffCardView>("StaffCard");
+		ActionButton(staffCard);
+		MainMenuScene.Wire(screen, "staffCardPrefab", staffCard.gameObject);
+		MainMenuScene.Wire(screen, "staffCardsParent", tabs[TeamManagmentScreen.STAFF_TAB].transform);
 		MainMenuScene.Wire(screen, "teamController", SetupTeamController(tabs[TeamManagmentScreen.TEAM_TAB], screen));
 
 		MainMenuScene.Wire(screenManager, "CyclistDetailScreen", SetupCardOwner<CyclistDetailScreen>(root, "CyclistDetailScreen", "cyclistCard"));

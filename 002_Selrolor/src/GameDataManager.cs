@@ -293,6 +293,7 @@ public class GameDataManager : Singleton<GameDataManager>
 			Singleton<BelviniaManager>.Instance.LoadCyclistStatisticsData();
 			Singleton<BikeManager>.Instance.LoadData();
 			Singleton<TrainingManager>.Instance.LoadData();
+			Singleton<Selrolor.TdF.ServiceLocator>.Instance.Staff.Init(null);
 			Singleton<PlayerProfile>.Instance.LoadMultiplayerStateData(false);
 			Singleton<PlayerProfile>.Instance.LoadTutorialStateData(false);
 			Singleton<PlayerProfile>.Instance.LoadClanGoalHistory(false, null);

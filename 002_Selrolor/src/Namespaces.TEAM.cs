@@ -2,3 +2,5 @@
 namespace Selrolor.TdF.Logging { }
 namespace Selrolor.Resources { }
 namespace Payment { }
+namespace Selrolor.Belvinia.Request.BestHttp { }
+namespace FenvaLin.Core { }

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TdF.Player;
 using TdF.ResourcesManagement;
+using Selrolor.FenvaLin;
+using Selrolor.TdF;
 using UnityEngine;
 
 /// <summary>
@@ -23,9 +25,12 @@ public class TeamManagmentScreen : AbstractScreen
 	[SerializeField] private GameObject cyclistCardPrefab;
 	[SerializeField] private Transform trainingCardsParent;
 	[SerializeField] private Transform bikeCardsParent;
+	[SerializeField] private GameObject staffCardPrefab;
+	[SerializeField] private Transform staffCardsParent;
 
 	private List<CyclistCardView> trainingCards = new List<CyclistCardView>();
 	private List<CyclistCardView> bikeCards = new List<CyclistCardView>();
+	private List<StaffCardView> staffCards = new List<StaffCardView>();
 	private static bool waitingForServer;
 
 	private static TeamManagmentScreen Screen
@@ -78,6 +83,18 @@ public class TeamManagmentScreen : AbstractScreen
 			.Where(s => s != null).Select(s => new CyclistData(s, null)).ToList();
 		FillCards(trainingCards, trainingCardsParent, riders, false);
 		FillCards(bikeCards, bikeCardsParent, riders, true);
+		List<StaffLevelingData> staff = Singleton<ServiceLocator>.Instance.Staff.GetStaffLevelingDataList();
+		for (int i = 0; i < staff.Count; i++)
+		{
+			if (i == staffCards.Count)
+			{
+				StaffCardView card = Instantiate(staffCardPrefab, staffCardsParent).GetComponent<StaffCardView>();
+				card.name = staff[i].StaticData.StaffType.ToString();
+				card.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(card.CardTapped);
+				staffCards.Add(card);
+			}
+			staffCards[i].BuildCard(staff[i]);
+		}
 	}
 
 	private void FillCards(List<CyclistCardView> cards, Transform parent, List<CyclistData> riders, bool forBike)
@@ -145,6 +162,24 @@ public class TeamManagmentScreen : AbstractScreen
 		else
 		{
 			bikes.SpeedUpUpgrade(bikeUpgradeData, Done, Failed);
+		}
+	}
+
+	/// <summary>A staff member's card: a new upgrade, or the speed-up or the end of the one under way.</summary>
+	public static void TryToUpgradeStaff(StaffLevelingData data)
+	{
+		IStaffUpgradeService staff = Singleton<ServiceLocator>.Instance.Staff;
+		if (data.Upgrade == null)
+		{
+			staff.UpgradeStaff(data, Done, Failed);
+		}
+		else if (staff.ToBeClaimed(data))
+		{
+			staff.FinishUpgrade(data, Done, Failed);
+		}
+		else
+		{
+			staff.SpeedUpUpgrade(data, Done, Failed);
 		}
 	}
 

@@ -25,11 +25,25 @@ public class StaffLevelingStaticData
 	public List<StaffLevelStaticData> Levels = new List<StaffLevelStaticData>();
 }
 
+/// <summary>
+/// A staff member's level: its effect (a share, e.g. the mechanic's bonus to the bikes), the benefit shown, the price and
+/// time of the upgrade to it, and its requirements.
+/// </summary>
 public class StaffLevelStaticData
 {
 	public int Level;
 	public int PlayerLevelRequired;
 	public float Effect;
+	public int PriceSoft;
+	public int UpgradeTimeInSeconds;
+	public float BenefitValue;
+	public int BenefitParamsMetric;
+	public List<UpgradeRequirementsData> Requirements = new List<UpgradeRequirementsData>();
+
+	public List<UpgradeRequirementsData> GetRequirements()
+	{
+		return Requirements;
+	}
 }
 
 public class ActionLevelingStaticData

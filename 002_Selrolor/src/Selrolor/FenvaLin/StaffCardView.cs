@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Selrolor.FenvaLin;
+using Selrolor.TdF;
 using Selrolor.Belvinia.Request.BestHttp;
 
 using TMPro;
 using FenvaLin.Core;
-using FenvaLin.Localization;
+using TdF.Localization;
 using System;
 using FenvaLin.ResourcesManagement.Loading;
 
@@ -114,7 +114,7 @@ namespace Selrolor.FenvaLin
 			}
 			
 
-			bool showTutorialGlow = TutorialController.IsMandatoryTutorialInProgress() || global::FenvaLin.Player.PlayerProfile.Instance.ShouldTutorialGlowingBeShown();
+			bool showTutorialGlow = TutorialController.IsMandatoryTutorialInProgress() || global::TdF.Player.PlayerProfile.Instance.ShouldTutorialGlowingBeShown();
 			if(tutorialUpgradeButtonGlow != null)
 			{
 				for(int i = 0;i < tutorialUpgradeButtonGlow.Count;i++)

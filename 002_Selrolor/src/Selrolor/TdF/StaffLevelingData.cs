@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Selrolor.Belvinia.Entities;
 
 namespace Selrolor.TdF
@@ -26,6 +27,33 @@ namespace Selrolor.TdF
 		public DateTime UpgradeEndTime
 		{
 			get { return Upgrade != null ? Upgrade.EndDate : DateTime.MinValue; }
+		}
+
+		/// <summary>The level he will have when his upgrade is claimed.</summary>
+		public int TargetLevel
+		{
+			get { return Upgrade != null ? Level + 1 : Level; }
+		}
+
+		public int GetSpeedUpCost()
+		{
+			return BikeUpgradeData.GetSpeedUpPrice(Upgrade);
+		}
+
+		/// <summary>The benefits of his levels up to the given one.</summary>
+		public int GetEffect(int untilLevel)
+		{
+			return (int)StaticData.Levels.Where(l => l.Level <= untilLevel).Sum(l => l.BenefitValue);
+		}
+
+		public int GetCurrentEffect()
+		{
+			return GetEffect(Level);
+		}
+
+		public int GetTotalEffectValue()
+		{
+			return GetEffect(int.MaxValue);
 		}
 
 		public StaffLevelStaticData GetCurrentLevelStaticDataAllowNull()

@@ -12,8 +12,9 @@ using TdF.ResourcesManagement;
 namespace Selrolor.TdF
 {
 	/// <summary>
-	/// The staff (manager, mechanic, doctor, coach): levels from the inventory, upgrades through Belvinia item upgrades
-	/// priced by the staff item's upgrade prices, effects per level from the static data.
+	/// The staff (manager, mechanic, doctor, coach): levels from the inventory, upgrades through Belvinia item upgrades of
+	/// the staff member's item (started, sped up and finished through BelviniaTrainingRequests) at the price of his next
+	/// level's static data, effects per level from the static data.
 	/// </summary>
 	public class StaffUpgradeService : IStaffUpgradeService
 	{
@@ -72,46 +73,28 @@ namespace Selrolor.TdF
 
 		private IEnumerator LoadOngoingUpgrades(Action callback)
 		{
-			Criteria criteria = new Criteria();
-			criteria.SetFieldFilter(ItemUpgradeFields.ProfileId, Singleton<PlayerProfile>.Instance.GetProfile().Id);
-			var request = Registry.ItemUpgradeRequestFactory.PrepareGetOngoingItemUpgradesRequest(criteria);
-			yield return request.Send();
-
-			if (request.IsSuccessful)
-			{
+			yield return new BelviniaTrainingRequests().GetRunningTrainingsCoroutine(delegate(IList<ItemUpgrade> upgrades) {
 				foreach (StaffLevelingData data in staff)
 				{
-					data.Upgrade = request.Result.FirstOrDefault(u => u.ItemLabel == data.ItemLabel);
+					data.Upgrade = upgrades.FirstOrDefault(u => u.ItemLabel == data.ItemLabel);
 				}
-			}
-			else
-			{
-				Singleton<BelviniaManager>.Instance.HandleErrors(request.Error);
-			}
+			}, delegate(Exception ex) {
+				Singleton<BelviniaManager>.Instance.HandleErrors(ex);
+			});
 			if (callback != null)
 			{
 				callback();
 			}
 		}
 
-		private UpgradePrice GetUpgradePrice(StaffLevelingData data)
-		{
-			InventoryItem item = ItemDatabase.Instance.GetItem(data.ItemLabel);
-			if (item == null || item.belviniaItem.Content.UpgradePrices == null || item.belviniaItem.Content.UpgradePrices.Count == 0)
-			{
-				return null;
-			}
-			IList<UpgradePrice> prices = item.belviniaItem.Content.UpgradePrices;
-			return prices[Math.Min(data.Level, prices.Count - 1)];
-		}
-
+		/// <summary>A next level, no upgrade under way, the player's level, the next level's requirements and its price in soft currency.</summary>
 		public bool AreStaffUpgradeRequirementsMet(StaffLevelingData data)
 		{
 			StaffLevelStaticData nextLevel = data.GetNextLevelStaticDataAllowNull();
-			UpgradePrice price = GetUpgradePrice(data);
-			return nextLevel != null && data.Upgrade == null && price != null
+			return nextLevel != null && data.Upgrade == null
 				&& Singleton<GameDataManager>.Instance.PlayerStateData.Level >= nextLevel.PlayerLevelRequired
-				&& Singleton<PlayerInventory>.Instance.HasEnoughResourcesForPrice(price.Price);
+				&& Singleton<PlayerInventory>.Instance.SoftCurrencyAmount >= nextLevel.PriceSoft
+				&& nextLevel.GetRequirements().TrueForAll(r => r.IsMet(null));
 		}
 
 		public StaffLevelingData GetStaffData_AllowNull(StaffType staffType)
@@ -145,23 +128,21 @@ namespace Selrolor.TdF
 
 		private IEnumerator StartUpgrade(StaffLevelingData data, Action callback, Action<Exception> errorCallback)
 		{
-			UpgradeOrder order = new UpgradeOrder {
-				ProfileId = Singleton<PlayerProfile>.Instance.GetProfile().Id,
-				ItemLabel = data.ItemLabel,
-				UpgradePrice = GetUpgradePrice(data)
-			};
-			var request = Registry.ItemUpgradeRequestFactory.PrepareStartUpgradeRequest(order, Helpers.GenerateIdempotencyId());
-			yield return request.Send();
-
-			if (request.IsSuccessful)
-			{
-				data.Upgrade = request.Result;
+			Item item = ItemDatabase.Instance.GetItem(data.ItemLabel).ForUpgradeFromLevel(data.Level);
+			yield return new BelviniaTrainingRequests().StartTrainingCoroutine(item, delegate(ItemUpgrade upgrade) {
+				data.Upgrade = upgrade;
 				Singleton<PlayerInventory>.Instance.LoadPlayerInventory(callback, errorCallback);
-			}
-			else
-			{
-				Singleton<BelviniaManager>.Instance.HandleErrors(request.Error, errorCallback);
-			}
+			}, Failed(errorCallback));
+		}
+
+		/// <summary>A refusal may come from a clock ahead of the server's: the time is asked again and the upgrades read back.</summary>
+		private Action<Exception> Failed(Action<Exception> errorCallback)
+		{
+			return delegate(Exception ex) {
+				ServerTime.InvalidateServerTime();
+				ReloadUpgrades();
+				Singleton<BelviniaManager>.Instance.HandleErrors(ex, errorCallback);
+			};
 		}
 
 		public void FinishUpgrade(StaffLevelingData data, Action callback, Action<Exception> errorCallback, bool forceForTutorial = false)
@@ -177,7 +158,7 @@ namespace Selrolor.TdF
 			}
 			else if (data.Upgrade != null && (forceForTutorial || ToBeClaimed(data)))
 			{
-				Coroutiner.StartCoroutine(EndUpgrade(data, Registry.ItemUpgradeRequestFactory.PrepareFinishUpgradeRequest(data.Upgrade.Id), callback, errorCallback));
+				Coroutiner.StartCoroutine(new BelviniaTrainingRequests().FinishTrainingCoroutine(data.Upgrade, Finished(data, callback, errorCallback), Failed(errorCallback)));
 			}
 			else if (errorCallback != null)
 			{
@@ -192,25 +173,18 @@ namespace Selrolor.TdF
 				FinishUpgrade(data, callback, errorCallback, forceForTutorial);
 				return;
 			}
-			Price maximumFee = data.Upgrade.UpgradePrice.BaseSpeedupPrice ?? new Price();
-			Coroutiner.StartCoroutine(EndUpgrade(data, Registry.ItemUpgradeRequestFactory.PrepareSpeedupUpgradeRequest(data.Upgrade.Id, maximumFee), callback, errorCallback));
+			// at most the base speed-up price: the server reckons the time left
+			Coroutiner.StartCoroutine(new BelviniaTrainingRequests().SpeedUpTrainingCoroutine(data.Upgrade, data.Upgrade.UpgradePrice.BaseSpeedupPrice, Finished(data, callback, errorCallback), Failed(errorCallback)));
 		}
 
-		private IEnumerator EndUpgrade(StaffLevelingData data, IRequest<ItemUpgradeTransaction> request, Action callback, Action<Exception> errorCallback)
+		private Action<ItemUpgradeTransaction> Finished(StaffLevelingData data, Action callback, Action<Exception> errorCallback)
 		{
-			yield return request.Send();
-
-			if (request.IsSuccessful)
-			{
+			return delegate(ItemUpgradeTransaction transaction) {
 				data.Upgrade = null;
 				data.Level++;
 				AddToUpgradePopupsQueue(data);
 				Singleton<PlayerInventory>.Instance.LoadPlayerInventory(callback, errorCallback);
-			}
-			else
-			{
-				Singleton<BelviniaManager>.Instance.HandleErrors(request.Error, errorCallback);
-			}
+			};
 		}
 
 		public void SpeedUpAllExistingUpgrades()

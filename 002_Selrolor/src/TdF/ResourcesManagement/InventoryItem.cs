@@ -24,6 +24,19 @@ namespace TdF.ResourcesManagement
 			}
 		}
 
+		/// <summary>
+		/// The item with only the upgrade price from the given level, to upgrade it from that level: its upgrade prices are
+		/// one a level, in order (the first from level 1).
+		/// </summary>
+		public Item ForUpgradeFromLevel(int level)
+		{
+			Item item = new Item();
+			item.Label = label;
+			item.Content = new Item.Configuration();
+			item.Content.UpgradePrices = new List<UpgradePrice> { belviniaItem.Content.UpgradePrices[level - 1] };
+			return item;
+		}
+
 		/// <summary>The number after the last '_' of the label ("TeamSlot_2" is 2).</summary>
 		protected int NumberFromLabel()
 		{
