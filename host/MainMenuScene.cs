@@ -23,6 +23,7 @@ public static class MainMenuScene
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
 		ShopScreens.Setup(root, screenManager);
 		ClanScenes.SetupHub(root, screenManager);
+		TeamScreens.Setup(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

@@ -19,6 +19,8 @@ public class ScreenManager : MonoBehaviour
 	public NotEnoughCashModalController NotEnoughCashModal;
 	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
+	public ConsentPopup ConsentPopup;
+	public GenericInformationPopup InfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

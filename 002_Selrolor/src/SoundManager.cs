@@ -4,6 +4,7 @@ using UnityEngine;
 public class SoundManager : Singleton<SoundManager>
 {
 	private const string SOUND_ON_KEY = "SoundOn";
+	private const string MUSIC_ON_KEY = "MusicOn";
 
 	public bool SoundOn
 	{
@@ -27,6 +28,12 @@ public class SoundManager : Singleton<SoundManager>
 	{
 		CurrentMusic = musicId;
 		Resources.Load<AudioClip>("Music/" + musicId);
+	}
+
+	public bool MusicOn
+	{
+		get { return PlayerPrefs.GetInt(MUSIC_ON_KEY, 1) == 1; }
+		set { PlayerPrefs.SetInt(MUSIC_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
 	}
 
 	/// <summary>The clips are blank placeholders here: the clip is loaded, and nothing is heard.</summary>

@@ -21,6 +21,7 @@ namespace TdF.Player
 		public float IAPAnalyticsSumOfPurchases;
 		public int IAPAnalyticsSentForDay = -1;
 		public float totalMoneySpentOnIAPs;
+		public int SessionNumberFromNotLiked;
 
 		public List<TeamData> TeamDataList = new List<TeamData>();
 		public List<PromotionData> CurrentPlayerPromotions = new List<PromotionData>();
@@ -57,6 +58,33 @@ namespace TdF.Player
 			}
 			PlayerDefinedTeamJersey = Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.Cost <= 0);
 		}
+
+		#region Experience
+
+		/// <summary>The total experience that reached the player's level.</summary>
+		public int XPNeededForPreviousLevel
+		{
+			get { return Level >= 2 ? LevelExp(Level - 2) : 0; }
+		}
+
+		/// <summary>The total experience that reaches the next level.</summary>
+		public int XPNeededForNextLevel
+		{
+			get { return LevelExp(Level - 1); }
+		}
+
+		public float LevelProgress
+		{
+			get { return Math.Min(1f, Math.Max(0f, (float)(XP - XPNeededForPreviousLevel) / Math.Max(1, XPNeededForNextLevel - XPNeededForPreviousLevel))); }
+		}
+
+		private int LevelExp(int index)
+		{
+			int[] exp = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
+			return exp.Length > 0 ? exp[Math.Min(index, exp.Length - 1)] : 0;
+		}
+
+		#endregion
 
 		#region Team sets
 
@@ -126,20 +154,6 @@ namespace TdF.Player
 			{
 				Singleton<PlayerProfile>.Instance.SavePlayerStateData();
 			}
-		}
-
-		public int XPNeededForNextLevel
-		{
-			get
-			{
-				int[] needed = Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel;
-				return Level - 1 < needed.Length ? needed[Level - 1] : int.MaxValue;
-			}
-		}
-
-		public int XPNeededForPreviousLevel
-		{
-			get { return Level >= 2 ? Singleton<GameDataManager>.Instance.LevelStaticData.ExpRequiredForNextLevel[Level - 2] : 0; }
 		}
 
 		/// <summary>Experience raises the player's level as the levels' table says (total XP for each next level).</summary>
@@ -224,6 +238,7 @@ namespace TdF.Player
 			data["RewardedLevel"] = LastRewardedLevel;
 			data["Gameplays"] = GameplaysCount;
 			data["GameplaysWon"] = GameplaysWonCount;
+			data["NotLiked"] = SessionNumberFromNotLiked;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -251,6 +266,7 @@ namespace TdF.Player
 			LastRewardedLevel = Convert.ToInt32(data["RewardedLevel"]);
 			GameplaysCount = Convert.ToInt32(data["Gameplays"]);
 			GameplaysWonCount = Convert.ToInt32(data["GameplaysWon"]);
+			SessionNumberFromNotLiked = Convert.ToInt32(data["NotLiked"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
