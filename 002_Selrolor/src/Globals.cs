@@ -7,4 +7,5 @@ public static class Globals
 	public static float GROUPS_MERGING_GAP = 3f;
 	/// <summary>The highest climb the stage profiles draw at full scale (in RawData units).</summary>
 	public static float MAX_TOPOLOGY_HEIGHT = 250f;
+	public static string RATE_APP_LINK = "market://details?id=com.selrolor.tdf";
 }

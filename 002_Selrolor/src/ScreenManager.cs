@@ -17,7 +17,10 @@ public class ScreenManager : MonoBehaviour
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
 	public NotEnoughCashModalController NotEnoughCashModal;
+	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
+	public ConsentPopup ConsentPopup;
+	public GenericInformationPopup InfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

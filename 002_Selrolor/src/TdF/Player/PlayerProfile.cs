@@ -35,6 +35,7 @@ namespace TdF.Player
 		private const string STEP_PREFIX = "Step_";
 
 		private const string BOOSTERS_USED_COUNTER = "BoostersUsed";
+		private const string SHOW_STAMINA_OFFER_FOR_ADS_KEY = "ShowStaminaOfferForAds";
 		private const string MANDATORY_ADS_COUNTER = "MandatoryAdsWatched";
 		private const string ADS_COUNTER = "AdsWatched";
 		private const string DAILY_TASKS_COUNTER = "DailyTasksFinished";
@@ -406,6 +407,32 @@ namespace TdF.Player
 
 		#endregion
 
+		#region Team name
+
+		private const string TEAM_NAME_KEY = "UniqueTeamName";
+		private const string TEAM_NAME_CHANGED_KEY = "TeamNameChanged";
+
+		/// <summary>The name other players see; until the player names his team, one made from his profile's id.</summary>
+		public string UniqueTeamName
+		{
+			get { return GetPropertyAsString(TEAM_NAME_KEY) ?? "Team " + profile.Id.Substring(0, Math.Min(6, profile.Id.Length)).ToUpperInvariant(); }
+		}
+
+		/// <summary>The team can be renamed once.</summary>
+		public bool WasNameChanged()
+		{
+			return GetPropertyAsInt(TEAM_NAME_CHANGED_KEY, 0) == 1;
+		}
+
+		public void SetUniqueTeamName(string teamName, Action onSuccess, Action<Exception> onFail)
+		{
+			SetProperty(TEAM_NAME_KEY, teamName);
+			SetProperty(TEAM_NAME_CHANGED_KEY, 1);
+			UpdateProfile(onSuccess, onFail);
+		}
+
+		#endregion
+
 		#region Jerseys
 
 		public List<int> GetBoughtJerseysIds()
@@ -460,6 +487,12 @@ namespace TdF.Player
 		}
 
 		#endregion
+
+		/// <summary>Whether the stamina offer for a rewarded ad is shown (the player asked for it in the shop).</summary>
+		public void SetShowStaminaOfferForAds(bool show)
+		{
+			SetProperty(SHOW_STAMINA_OFFER_FOR_ADS_KEY, show ? 1 : 0);
+		}
 
 		#region Analytics counters
 

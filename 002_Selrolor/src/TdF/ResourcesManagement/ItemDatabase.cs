@@ -14,6 +14,7 @@ namespace TdF.ResourcesManagement
 		private const uint PAGE_SIZE = 100;
 
 		private Dictionary<string, InventoryItem> items = new Dictionary<string, InventoryItem>();
+		private List<IAPPackage> iapPackages = new List<IAPPackage>();
 
 		/// <summary>Reads all Item resources. Run it (as a coroutine) after the session is created and before the inventory is loaded.</summary>
 		public IEnumerator LoadDatabase(Action onSuccess = null, Action<Exception> onFail = null)
@@ -44,6 +45,24 @@ namespace TdF.ResourcesManagement
 				offset += PAGE_SIZE;
 			}
 			items = loaded;
+
+			List<IAPPackage> packages = new List<IAPPackage>();
+			for (uint packagesOffset = 0; packagesOffset == packages.Count; packagesOffset += PAGE_SIZE)
+			{
+				Criteria criteria = new Criteria();
+				criteria.Limit = PAGE_SIZE;
+				criteria.Offset = packagesOffset;
+				var request = Registry.IAPPackageResourceRequestFactory.PrepareGetResourcesRequest(criteria);
+				yield return request.Send();
+
+				if (!request.IsSuccessful)
+				{
+					Singleton<BelviniaManager>.Instance.HandleErrors(request.Error, onFail);
+					yield break;
+				}
+				packages.AddRange(request.Result);
+			}
+			iapPackages = packages;
 
 			if (onSuccess != null)
 			{
@@ -100,6 +119,45 @@ namespace TdF.ResourcesManagement
 			return items.Values.Where(i => i.label.StartsWith(prefix))
 				.OrderBy(i => Convert.ToInt32(i.belviniaItem.Properties["slots"])).ToList();
 		}
+
+		/// <summary>The in-app packages that the shop shows on that view (their property "ShopView").</summary>
+		public List<IAPPackage> GetIAPShopList(IAPShopViewEnum view)
+		{
+			return iapPackages.FindAll(p => p.Properties != null && p.Properties.ContainsKey("ShopView") && view.ToString().Equals(p.Properties["ShopView"]));
+		}
+
+		public IAPPackage GetIAPPackage(string label)
+		{
+			return iapPackages.Find(p => p.Label == label);
+		}
+
+		public List<ShopPackItem> GetShopPacksList()
+		{
+			return items.Values.OfType<ShopPackItem>().OrderBy(p => p.RarityId).ToList();
+		}
+
+		/// <summary>The bike parts of a type, by level.</summary>
+		public List<BikePartItem> GetBikePartList(BikePartType type)
+		{
+			return items.Values.OfType<BikePartItem>().Where(p => p.Type == type).OrderBy(p => p.Level).ToList();
+		}
+
+		/// <summary>The upgrades of a part type, by level: the one of level N gives what a part of level N adds to a bike.</summary>
+		public List<BikeUpgradeItem> GetBikeUpgradeList(BikePartType type)
+		{
+			return items.Values.OfType<BikeUpgradeItem>().Where(i => i.Type == type).OrderBy(i => i.Level).ToList();
+		}
+
+		public List<BikePartItem> I_Frames { get { return GetBikePartList(BikePartType.FRAME); } }
+		public List<BikePartItem> I_Handlebars { get { return GetBikePartList(BikePartType.HANDLEBAR); } }
+		public List<BikePartItem> I_Pedals { get { return GetBikePartList(BikePartType.PEDAL); } }
+		public List<BikePartItem> I_Shifters { get { return GetBikePartList(BikePartType.SHIFTER); } }
+		public List<BikePartItem> I_Wheels { get { return GetBikePartList(BikePartType.WHEEL); } }
+		public List<BikeUpgradeItem> I_Frames_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.FRAME); } }
+		public List<BikeUpgradeItem> I_Handlebars_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.HANDLEBAR); } }
+		public List<BikeUpgradeItem> I_Pedals_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.PEDAL); } }
+		public List<BikeUpgradeItem> I_Shifters_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.SHIFTER); } }
+		public List<BikeUpgradeItem> I_Wheels_UpgradesDone { get { return GetBikeUpgradeList(BikePartType.WHEEL); } }
 
 		public ShopPackItem GetStarterPackShopItem()
 		{
