@@ -24,6 +24,7 @@ public static class MainMenuScene
 		ShopScreens.Setup(root, screenManager);
 		ClanScenes.SetupHub(root, screenManager);
 		TeamScreens.Setup(root, screenManager);
+		EventScreens.Setup(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

@@ -6,6 +6,7 @@ using Selrolor.Belvinia;
 using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
 using FenvaLin.ResourcesManagement;
+using TdF.Localization;
 using TdF.Player;
 using UnityEngine;
 
@@ -32,6 +33,7 @@ public class BelviniaManager : Singleton<BelviniaManager>
 
 	private readonly List<HeadToHeadRivalData> rivals = new List<HeadToHeadRivalData>();
 	private HeadToHeadRivalData currentHeadToHeadRival;
+	private HeadToHeadRivalData headToHeadResultToShow;
 	private bool headToHeadDataInitialized;
 
 	private Dictionary<int, Dictionary<string, object>> cyclistStatistics = new Dictionary<int, Dictionary<string, object>>();
@@ -292,13 +294,67 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		{
 			rivals.Add(rival);
 		}
+		// The match is raced on one of the career's road stages, against the rival's team and the game's others.
+		List<EtapeStaticData> stages = Singleton<GameDataManager>.Instance.CareerStaticData.Competitions.SelectMany(c => c.EtapeStaticDataList).Where(e => e.Type == EtapeType.ETAPE_NORMAL).ToList();
+		EtapeStaticData stage = stages[UnityEngine.Random.Range(0, stages.Count)];
+		rival.MatchData.GameplaySetupIsMountain = stage.SubType == EtapeSubType.NORMAL_MOUNTAIN;
+		rival.MatchData.GameplaySetupStageLength = stage.DistanceKM * 40f;
+		Singleton<GameDataManager>.Instance.MultiplayerStateData.PrepareRace(stage.EtapeId, rival);
 	}
 
 	/// <summary>
-	/// A match's result popup comes from the match's end (gameplay); no result is waiting until one has been played here.
+	/// The player's race against the rival is over: a win brings the league's coins, experience and fans, a defeat costs the fans
+	/// at stake. The new rating is sent, the leagues are loaded again, and the result waits to be shown.
+	/// </summary>
+	public void PlayRivalFinished(HeadToHeadRivalData rival, bool won)
+	{
+		BelviniaLeagueStaticData league = HeadToHeadLeaguesScreen.GetPlayerLeagueStaticData();
+		HeadToHeadMatchData match = rival.MatchData;
+		int fans = BelviniaHeadToHeadManager.GetFansAtStakeInHeadToHeadMatchInLeague(league.LeagueInternalName);
+		match.Won = won;
+		match.FansChange = won ? fans : -fans;
+		match.SoftReward = won ? league.HeadToHeadMatchSoftReward : 0;
+		match.XpReward = won ? league.HeadToHeadMatchXpReward : 0;
+		if (won)
+		{
+			Singleton<PlayerInventory>.Instance.AddCurrencies(match.SoftReward, 0, null);
+			Singleton<GameDataManager>.Instance.PlayerStateData.AddXP(match.XpReward);
+		}
+		Singleton<PlayerProfile>.Instance.SavePlayerStateData(null, true, null, true);
+		StartCoroutine(SubmitFansCoroutine(match.FansChange));
+		headToHeadResultToShow = rival;
+	}
+
+	private IEnumerator SubmitFansCoroutine(int fans)
+	{
+		IRequest<Score> request = Registry.LeaguesRequestFactory.PrepareSubmitScoreChangeRequest(PlayerProfileId, fans);
+		yield return request.Send();
+		if (request.IsSuccessful)
+		{
+			// The server keeps the rating in the profile too.
+			Singleton<PlayerProfile>.Instance.SetProperty("LeagueLevel", request.Result.Value ?? 0);
+		}
+		else
+		{
+			HandleErrors(request.Error);
+		}
+		leaguesDataInitialized = false;
+		SetupLeagues();
+	}
+
+	/// <summary>
+	/// The result of the match just raced, once the leagues are loaded again: won or lost, the fans, coins and experience.
 	/// </summary>
 	public void SetupHeadToHeadResultPopupIfNeeded()
 	{
+		if (headToHeadResultToShow == null || !leaguesDataInitialized || ScreenManager.Instance == null)
+			return;
+		HeadToHeadMatchData match = headToHeadResultToShow.MatchData;
+		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
+		string result = (match.FansChange >= 0 ? "+" : string.Empty) + match.FansChange + " " + localization.GetLocalizedString("ID_FANS") + ", +"
+			+ match.SoftReward + " " + localization.GetLocalizedString("ID_SHOP_SOFT_CURRENCY") + ", +" + match.XpReward + " " + localization.GetLocalizedString("ID_XP_POINTS");
+		ScreenManager.Instance.InfoModal.Setup(localization.GetLocalizedString(match.Won ? "ID_HEAD_TO_HEAD_WON" : "ID_HEAD_TO_HEAD_LOST").Replace("{1}", headToHeadResultToShow.Name), result, localization.GetLocalizedString("ID_OK"));
+		headToHeadResultToShow = null;
 	}
 
 	/// <summary>
@@ -378,6 +434,14 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		rival.LeagueInternalName = leagueInternalName;
 		rival.FansCount = league != null ? league.MinRating + UnityEngine.Random.Range(0, 100) : UnityEngine.Random.Range(0, 100);
 		return rival;
+	}
+	#endregion
+
+	#region Events
+	/// <summary>The leaderboard of an event, by its dates: NAME_yyyyMMdd_yyyyMMdd.</summary>
+	public static string GetLeaderBoardNameFromDates(DateTime start, DateTime end, string name)
+	{
+		return name + "_" + start.ToString("yyyyMMdd") + "_" + end.ToString("yyyyMMdd");
 	}
 	#endregion
 

@@ -108,11 +108,11 @@ public class GameplayController : MonoBehaviour
 			yield break;
 		}
 
-		CompetitionType = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().StaticData.Type;
+		CompetitionType = IsMultiplayer ? Singleton<GameDataManager>.Instance.MultiplayerStateData.CurrentCompetitionType : Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().StaticData.Type;
 		IsTimeTrial = etape.StaticData.Type == EtapeType.ETAPE_TIME_TRIAL || etape.StaticData.Type == EtapeType.ETAPE_TEAM_TIME_TRIAL;
 		IsTeamTimeTrial = etape.StaticData.Type == EtapeType.ETAPE_TEAM_TIME_TRIAL;
 		SetActionUpgrades();
-		Adaptee = new GameplayControllerHandlerNormal(this);
+		Adaptee = IsMultiplayer ? new GameplayControllerHandlerMultiplayerWeekly(this) : new GameplayControllerHandlerNormal(this);
 		Adaptee.Start();
 		GameCamera.CameraFollowedCyclist = PlayerLeader;
 		loaded = true;
@@ -172,9 +172,11 @@ public class GameplayController : MonoBehaviour
 		return data != null ? 1f + data.GetCurrentEffect(effectIndex) / 100f : 1f;
 	}
 
-	/// <summary>The stage raced: the one selected in the selected career competition.</summary>
+	/// <summary>The stage raced: the multiplayer race's, else the one selected in the selected career competition.</summary>
 	public EtapeData GetCorrectEtapeData()
 	{
+		if (IsMultiplayer)
+			return Singleton<GameDataManager>.Instance.MultiplayerStateData.CurrentEtapeData;
 		return Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().GetSelectedEtapeData();
 	}
 

@@ -104,8 +104,8 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 		if (!adapter.IsMultiplayer && !adapter.IsTutorial)
 		{
 			HandlingObjectives();
-			SetSceneToLoadAfterStageFinished();
 		}
+		SetSceneToLoadAfterStageFinished();
 		yield return Coroutiner.StartCoroutine(base.StageFinished());
 	}
 

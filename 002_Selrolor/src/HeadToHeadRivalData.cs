@@ -23,6 +23,10 @@ public class HeadToHeadMatchData
 	public DateTime ExpirationDate = DateTime.MaxValue;
 	public bool GameplaySetupIsMountain;
 	public float GameplaySetupStageLength;
+	public bool Won;
+	public int FansChange;
+	public int SoftReward;
+	public int XpReward;
 
 	public bool IsPlayerTurn()
 	{

@@ -70,6 +70,34 @@ public static class Helpers
 		return string.Format("{0:00}:{1:00}:{2:00}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
 	}
 
+	/// <summary>"st", "nd", "rd" or "th" after a rank.</summary>
+	public static string GetRankSuffix(int rank)
+	{
+		if (rank % 100 / 10 != 1)
+		{
+			switch (rank % 10)
+			{
+				case 1: return "st";
+				case 2: return "nd";
+				case 3: return "rd";
+			}
+		}
+		return "th";
+	}
+
+	/// <summary>Adds the items of toAdd (if any) to collection, summing the quantities of the same item.</summary>
+	public static void AddItemsToItemCollection(ref Selrolor.Belvinia.Entities.ItemsCollection collection, Selrolor.Belvinia.Entities.ItemsCollection toAdd)
+	{
+		if (toAdd == null)
+			return;
+		foreach (var item in toAdd)
+		{
+			uint quantity;
+			collection.TryGetValue(item.Key, out quantity);
+			collection[item.Key] = quantity + item.Value;
+		}
+	}
+
 	public static string GenerateIdempotencyId()
 	{
 		return Guid.NewGuid().ToString();

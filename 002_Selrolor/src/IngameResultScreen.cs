@@ -84,7 +84,7 @@ public class IngameResultScreen : MonoBehaviour
 		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
 		EtapeStaticData etape = GameplayController.Instance.Map.EtapeData.StaticData;
 		CompetitionStateData competition = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition();
-		EtapeObjectivesData objective = competition.GetStageObjective(etape.EtapeNumber);
+		EtapeObjectivesData objective = competition != null ? competition.GetStageObjective(etape.EtapeNumber) : null;
 		if (objective != null && !GameplayController.Instance.IsMultiplayer)
 		{
 			bool met = objective.IsAchieved();

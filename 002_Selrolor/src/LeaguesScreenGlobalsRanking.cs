@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using Selrolor.Belvinia.Entities;
+using TdF.Player;
 using TMPro;
 using UnityEngine;
 
@@ -27,7 +28,8 @@ public class LeaguesScreenGlobalsRanking : MonoBehaviour
 			for (int i = 0; i < scores.Count; i++)
 			{
 				Score score = scores[i];
-				string name = score.Profile != null ? score.Profile.Name : score.ProfileId;
+				string name = score.ProfileId == Singleton<PlayerProfile>.Instance.GetProfile().Id ? Singleton<PlayerProfile>.Instance.UniqueTeamName
+					: score.Profile != null ? score.Profile.Name : score.ProfileId;
 				text.AppendLine((score.Rank.HasValue ? score.Rank.Value : i + 1) + ". " + name + " " + score.Value.GetValueOrDefault());
 			}
 		}

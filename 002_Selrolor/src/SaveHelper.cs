@@ -440,6 +440,14 @@ public static class SaveHelper
 				list.Add(ConvertValue(item, type.GetGenericArguments()[0]));
 			return list;
 		}
+		if (value is IDictionary<string, object> && typeof(IDictionary).IsAssignableFrom(type))
+		{
+			IDictionary map = (IDictionary)Activator.CreateInstance(type);
+			Type valueType = type.GetInterface("IDictionary`2").GetGenericArguments()[1];
+			foreach (KeyValuePair<string, object> cell in (IDictionary<string, object>)value)
+				map[cell.Key] = ConvertValue(cell.Value, valueType);
+			return map;
+		}
 		if (value is IDictionary<string, object>)
 		{
 			object nested = Activator.CreateInstance(type);

@@ -21,6 +21,7 @@ public class ScreenManager : MonoBehaviour
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 	public ConsentPopup ConsentPopup;
 	public GenericInformationPopup InfoModal;
+	public Selrolor.TdF.SpecialEventCyclistRewardInfoModal SpecialEventCyclistRewardInfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

@@ -36,6 +36,9 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen CareerScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
+	public AbstractScreen EventsScreen;
+	public AbstractScreen DailyChallengeScreen;
+	public AbstractScreen SpecialEventsScreen;
 	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractScreen TeamManagment;
@@ -51,7 +54,15 @@ public class TDFScreenManager : ScreenManager
 		AbstractScreen first = MainScreen;
 		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.HEAD_TO_HEAD && LeaguesScreen != null)
 			first = LeaguesScreen;
+		else if (SCREEN_TO_REDIRECT == ScreenToRedirectType.DAILY_CHALLENGE && DailyChallengeScreen != null)
+			first = DailyChallengeScreen;
+		else if (SCREEN_TO_REDIRECT == ScreenToRedirectType.COMPETITION_EVENT && SpecialEventsScreen != null)
+			first = SpecialEventsScreen;
+		else if ((SCREEN_TO_REDIRECT == ScreenToRedirectType.WEEKLY_EVENT || SCREEN_TO_REDIRECT == ScreenToRedirectType.PACK_EVENT) && EventsScreen != null)
+			first = EventsScreen;
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
+		// Back from the screen the race returns to leads to the hub.
+		Change(MainScreen);
 		Change(first);
 		ShowLevelUpIfNeeded();
 	}

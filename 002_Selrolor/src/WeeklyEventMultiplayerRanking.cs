@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using TdF;
 using TdF.Player;
 using TdF.Localization;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 
 using Selrolor.Belvinia.Entities;
 using System.Linq;

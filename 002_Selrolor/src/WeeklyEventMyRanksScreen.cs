@@ -7,7 +7,7 @@ using TdF;
 using TdF.UI;
 using TdF.Player;
 using TdF.Localization;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using Selrolor.Belvinia.Entities;
 using TMPro;
 

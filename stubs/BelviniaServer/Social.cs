@@ -37,13 +37,16 @@ namespace Selrolor.Belvinia.ServerStandIn
 			return score;
 		}
 
-		/// <summary>join.{x}=f1,f2: embeds the named fields (dotted paths allowed) of the joined entity.</summary>
+		/// <summary>join.{x}=f1,f2: embeds the named fields (dotted paths allowed) of the joined entity; a name that is no field is a property.</summary>
 		private static Dictionary<string, object> Embed(Dictionary<string, object> copy, string key, Dictionary<string, object> source, string fields)
 		{
 			if (fields == null || source == null) return copy;
 			var picked = Obj("id", source["id"]);
 			foreach (string field in fields.Split(','))
-				if (Get(source, field) != null) Put(picked, field, Get(source, field));
+			{
+				string path = Get(source, field) != null ? field : "properties." + field;
+				if (Get(source, path) != null) Put(picked, path, Get(source, path));
+			}
 			copy[key] = picked;
 			return copy;
 		}

@@ -1,6 +1,6 @@
 using System;
 using TMPro;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using TdF.Resources.Loading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,7 +47,7 @@ namespace Selrolor.TdF {
 
 			if( packEventData != null ) {
 				eventNameLabel.text = packEventData.StaticData.EventNameLocalized;
-				eventDescriptionLabel.text = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString( "ID_PACK_EVENT_DESCRIPTION" );
+				eventDescriptionLabel.text = Singleton<global::TdF.Localization.LocalizationManager>.Instance.GetLocalizedString( "ID_PACK_EVENT_DESCRIPTION" );
 
 				packView.Setup( packEventData.StaticData, packEventData.CurrentScore );
 

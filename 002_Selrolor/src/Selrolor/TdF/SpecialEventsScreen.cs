@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Selrolor.Belvinia.Entities;
 using TdF.Localization;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using GameAnalyticsSDK;
 using TMPro;
 using UnityEngine;

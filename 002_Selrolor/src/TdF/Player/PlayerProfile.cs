@@ -104,6 +104,11 @@ namespace TdF.Player
 			{
 				profile.Properties = new Dictionary<string, object>();
 			}
+			// Other players see the team's name in the rankings.
+			if (!profile.Properties.ContainsKey(TEAM_NAME_KEY))
+			{
+				profile.Properties[TEAM_NAME_KEY] = UniqueTeamName;
+			}
 			PlayerProgress = new PlayerProgress();
 		}
 
@@ -495,6 +500,12 @@ namespace TdF.Player
 		}
 
 		#region Analytics counters
+
+		/// <summary>Reports the player's day in a competition event: the daily goal's level reached and his victories.</summary>
+		public void SetCompEventAnalyticsData(string eventId, int dailyGoalLevel, bool rewardsClaimed, int victories)
+		{
+			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("CompEvent:" + eventId + ":DailyGoal_" + dailyGoalLevel + (rewardsClaimed ? ":Claimed" : string.Empty), victories);
+		}
 
 		/// <summary>True once per day; the day's counters then become readable through the Get*Count methods.</summary>
 		public bool ShouldSendOnceADayAnalytics()

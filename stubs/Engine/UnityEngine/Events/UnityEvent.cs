@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent(<T>) with runtime listeners (Invoke calls them in order; exceptions reach the caller).
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent(<T>) with runtime listeners (Invoke calls them in order; exceptions reach the caller),
+// and a UnityEvent's persistent listeners (the scene's), called first.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -15,6 +16,13 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> m_Listeners = new List<UnityAction>();
+        // The scene's listeners (UnityEditor.Events.UnityEventTools): called first, and RemoveAllListeners leaves them.
+        readonly List<UnityAction> m_PersistentCalls = new List<UnityAction>();
+
+        internal void AddPersistentListener(UnityAction call)
+        {
+            m_PersistentCalls.Add(call);
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -33,6 +41,8 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (UnityAction call in m_PersistentCalls.ToArray())
+                call();
             foreach (UnityAction call in m_Listeners.ToArray())
                 call();
         }

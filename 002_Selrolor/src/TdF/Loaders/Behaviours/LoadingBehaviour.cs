@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TdF.Loaders.Behaviours
+{
+	/// <summary>
+	/// Base of the loader controllers.
+	/// </summary>
+	public class LoadingBehaviour : MonoBehaviour
+	{
+	}
+}
