@@ -364,8 +364,8 @@ public class MultiplayerStateData
 		data["GamesStarted"] = new Hashtable(gamesStartedToReport);
 		data["GamesReportedDay"] = gamesReportedForDay;
 		data["MultiEvents"] = new ArrayList(MultiEventsData.Values.Where(e => e.StaticData != null).Select(e => e.SaveToJSON()).ToList());
-		data["CompetitionEvent"] = CurrentCompetitionEventData != null ? CurrentCompetitionEventData.SaveToJSON() : null;
-		data["PackEvent"] = CurrentPackEventData != null ? CurrentPackEventData.SaveToJSON() : null;
+		data["CompetitionEventData"] = CurrentCompetitionEventData != null ? CurrentCompetitionEventData.SaveToJSON() : null;
+		data["PackEventData"] = CurrentPackEventData != null ? CurrentPackEventData.SaveToJSON() : null;
 		return MiniJSON.JsonEncode(data);
 	}
 
@@ -401,8 +401,8 @@ public class MultiplayerStateData
 						MultiEventsData[multiEvent.TournamentType] = multiEvent;
 					}
 				}
-				CurrentCompetitionEventData = CompetitionEventData.FromJSON(data["CompetitionEvent"] as string);
-				CurrentPackEventData = PackEventData.FromJSON(data["PackEvent"] as string);
+				CurrentCompetitionEventData = CompetitionEventData.FromJSON(data["CompetitionEventData"] as string);
+				CurrentPackEventData = PackEventData.FromJSON(data["PackEventData"] as string);
 			}
 		}
 		SetSelectedTeam(SelectedTeamNumber);

@@ -1,0 +1,321 @@
+using System;
+using System.IO;
+using System.Linq;
+using Selrolor.Belvinia.Services;
+using Selrolor.Belvinia.Entities;
+using Selrolor.TdF;
+using TdF.Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Selrolor.Tests.Game
+{
+	/// Jobs M9, M10, M11 and G2: a head-to-head match, a weekly event and the competition and pack events, each raced from the
+	/// hub to its result; then the rules the events rest on: participation limits and rewards, the capping of points no stage
+	/// gives, and the prizes by rank and score.
+	public class EventTests : IClassFixture<ServerFixture>
+	{
+		public EventTests(ServerFixture server)
+		{
+			server.Reset();
+			BootTests.NewProcess();
+			Application.persistentDataPath = Path.Combine(Path.GetDirectoryName(PlayerPrefs.FilePath), "files");
+		}
+
+		private static GameDataManager Data
+		{
+			get { return Singleton<GameDataManager>.Instance; }
+		}
+
+		private static MultiplayerStateData Multiplayer
+		{
+			get { return Data.MultiplayerStateData; }
+		}
+
+		private static PlayerInventory Inventory
+		{
+			get { return Singleton<PlayerInventory>.Instance; }
+		}
+
+		/// A player past the mandatory tutorial, on the hub.
+		private static void Boot()
+		{
+			BootTests.Boot();
+			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
+		}
+
+		private static Transform Find(string path)
+		{
+			Transform found = SceneManager.GetActiveScene().name == "Gameplay" ? GameObject.Find("GameplayUI").transform.Find(path) : ScreenManager.Instance.transform.Find(path);
+			Assert.True(found != null, path);
+			return found;
+		}
+
+		private static void Tap(string path)
+		{
+			Find(path).GetComponent<Button>().onClick.Invoke();
+			Engine.RunFrames(2);
+		}
+
+		private static string Text(string path)
+		{
+			return Find(path).GetComponent<TMP_Text>().text;
+		}
+
+		private static void Until(Func<bool> done, int frames = 20000)
+		{
+			Assert.True(Engine.RunUntil(() =>
+			{
+				System.Threading.Thread.Sleep(1);
+				return done();
+			}, frames));
+		}
+
+		private static void RunSeconds(float seconds)
+		{
+			Engine.RunFrames(Mathf.CeilToInt(seconds / Engine.Step));
+		}
+
+		private static GameplayController RaceStarted()
+		{
+			Until(() => SceneManager.GetActiveScene().name == "Gameplay" && GameplayController.Instance != null && GameplayController.Instance.Started);
+			return GameplayController.Instance;
+		}
+
+		private static void RunToTheResult(GameplayController race)
+		{
+			race.SetFastForwardingSpeed(4f);
+			Until(() => GameObject.Find("GameplayUI") != null && Find("ResultScreen/continueButton").gameObject.activeInHierarchy, 30 * 300);
+		}
+
+		/// The race to its result screen, then back to the menus.
+		private static void FinishRace(GameplayController race)
+		{
+			RunToTheResult(race);
+			Tap("ResultScreen/continueButton");
+			Until(() => SceneManager.GetActiveScene().name == "MainMenu" && ScreenManager.Instance != null && ScreenManager.Instance.currentScreen != null);
+			Engine.RunFrames(30);
+		}
+
+		private static Score ScoreOn(string leaderboardName)
+		{
+			Leaderboard board = ServerFixture.Send(Registry.LeaderboardRequestFactory.PrepareGetLeaderboardByNameRequest(leaderboardName));
+			return ServerFixture.Send(Registry.ScoreRequestFactory.PrepareGetScoreRequest(board.Id, Singleton<PlayerProfile>.Instance.GetProfile().Id));
+		}
+
+		[Fact]
+		public void M9_HeadToHeadFromPlayToTheRecordedResult()
+		{
+			Boot();
+			int tickets = Data.PlayerStateData.TourTickets;
+			int coins = Inventory.SoftCurrencyAmount;
+			Tap("MainScreen/LeaguesButton");
+			Until(() => Singleton<BelviniaManager>.Instance.AllLeaguesDataInitialized());
+			Engine.RunFrames(10);
+			Tap("LeaguesScreen/tutorialTextBox");
+			Tap("LeaguesScreen/headToHeadLeaguesScreenPlay/playButton");
+
+			GameplayController race = RaceStarted();
+			HeadToHeadRivalData rival = Singleton<BelviniaManager>.Instance.GetCurrentHeadToHeadRival();
+			Assert.Equal(tickets - Data.HeadToHeadStaticData.GameplayPlaypassCost, Data.PlayerStateData.TourTickets);
+			Team rivalTeam = race.Teams.Single(t => t.Data.IsHeadToHeadRival);
+			Assert.Equal(rival.Name, rivalTeam.Data.MultiplayerOpponentName);
+			Assert.Equal(rival.MatchData.GameplaySetupStageLength / 40f, race.Map.EtapeData.StaticData.DistanceKM);
+			FinishRace(race);
+
+			Assert.True(Find("LeaguesScreen/leaguesScreenGroupRanking").gameObject.activeSelf);
+			Until(() => Find("InfoModal").gameObject.activeSelf);
+			bool won = rival.MatchData.Won;
+			Assert.Contains(rival.Name, Text("InfoModal/titleLabel"));
+			Assert.Equal(won ? "+10 Fans, +100 Coins, +20 XP" : "-10 Fans, +0 Coins, +0 XP", Text("InfoModal/descriptionLabel"));
+			Assert.Equal(coins + (won ? 100 : 0), Inventory.SoftCurrencyAmount);
+			Assert.Equal(won ? 20 : 0, Data.PlayerStateData.XP);
+			Score own = Singleton<BelviniaManager>.Instance.GetPlayerLeagueGroupScores().Single(s => s.ProfileId == Singleton<PlayerProfile>.Instance.GetProfile().Id);
+			Assert.Equal(won ? 10 : 0, own.Value);
+			Assert.Contains(Singleton<PlayerProfile>.Instance.UniqueTeamName + " " + own.Value, Text("LeaguesScreen/leaguesScreenGroupRanking/rankingLabel"));
+			Tap("LeaguesScreen/headToHeadLeaguesScreenRivalsButton");
+			Assert.Equal(rival.Name, Text("LeaguesScreen/headToHeadLeaguesScreenRivals/scrollviewParent/Rival0/nameLabel"));
+			Assert.False(Find("LeaguesScreen/headToHeadLeaguesScreenRivals/scrollviewParent/Rival0/playButton").GetComponent<Button>().interactable, "the rival's turn");
+
+			// Without the stamina a match costs, the modal tells so and no race starts.
+			Tap("InfoModal/confirmButton");
+			Data.PlayerStateData.ConsumeTourTicket(Data.PlayerStateData.TourTickets, false);
+			Tap("LeaguesScreen/headToHeadLeaguesScreenPlayButton");
+			Until(() => Singleton<BelviniaManager>.Instance.AllLeaguesDataInitialized());
+			Engine.RunFrames(10);
+			Tap("LeaguesScreen/headToHeadLeaguesScreenPlay/playButton");
+			Assert.True(Find("NotEnoughStaminaModal").gameObject.activeSelf);
+			Engine.RunFrames(60);
+			Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void M10_WeeklyEventFromARaceToItsRank()
+		{
+			Boot();
+			Tap("MainScreen/EventsTile");
+			Until(() => Text("EventsScreen/WeeklyEvent/Rankings/PlayerRank/labelRanking") == "1");
+			Assert.Equal("Races: 0/10", Text("EventsScreen/WeeklyEvent/Participations"));
+			Tap("EventsScreen/WeeklyEvent/PlayButton");
+
+			GameplayController race = RaceStarted();
+			Assert.Equal(100101, race.Map.EtapeData.StaticData.EtapeId);
+			Assert.Equal(5, race.Teams.Count);
+			RunToTheResult(race);
+			int sprintPoints = race.PlayerCyclists.Sum(c => c.VirtualSprintPoints);
+			bool won = race.PlayerCyclists.Exists(c => c.AssignedId == race.Map.LastGateData.Ranking[0]);
+			FinishRace(race);
+
+			Assert.True(Find("EventsScreen/WeeklyEvent").gameObject.activeSelf);
+			Until(() => ScoreOn("LB_WEEKLY_EVENT_GREEN").Value == sprintPoints);
+			Assert.Equal(won ? 1 : 0, ScoreOn("LB_WEEKLY_EVENT_YELLOW").Value);
+			int rank = ScoreOn("LB_WEEKLY_EVENT_GREEN").Rank.Value;
+			Tap("EventsScreen/WeeklyEvent/Rankings/GreenTab");
+			Until(() => Text("EventsScreen/WeeklyEvent/Rankings/PlayerRank/labelTime") == sprintPoints.ToString());
+			Assert.Equal(rank.ToString(), Text("EventsScreen/WeeklyEvent/Rankings/PlayerRank/labelRanking"));
+			Until(() => Text("EventsScreen/WeeklyEvent/Rankings/Rows/Content/Row" + rank + "/labelTime") == sprintPoints.ToString());
+			Assert.Equal(Singleton<PlayerProfile>.Instance.UniqueTeamName, Text("EventsScreen/WeeklyEvent/Rankings/Rows/Content/Row" + rank + "/labelRider"));
+			Assert.StartsWith(rank + "<", Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelGreen"));
+			Assert.Equal("500", Text("EventsScreen/WeeklyEvent/MyRanks/GreenPrizes/SecondTierRewardLabel"));
+			Assert.Equal("Races: 1/10", Text("EventsScreen/WeeklyEvent/Participations"));
+		}
+
+		[Fact]
+		public void M11_TheCompetitionAndPackEventsPlayAStageAndClaimTheirRewards()
+		{
+			Boot();
+			int coins = Inventory.SoftCurrencyAmount;
+			Tap("MainScreen/EventsTile");
+			Tap("EventsScreen/CompetitionEventButton");
+			Until(() => Text("SpecialEventsScreen/winsLabel") == "Wins: 0");
+			Tap("SpecialEventsScreen/goButton");
+
+			// The race won as a career stage is won: an escape, then everything at the end.
+			GameplayController race = RaceStarted();
+			RunSeconds(15f);
+			Tap("Actions/ActionSelection/escapeButton");
+			RunSeconds(25f);
+			Tap("Actions/ActionSelection/giveAllButton");
+			FinishRace(race);
+			Assert.True(Find("SpecialEventsScreen").gameObject.activeSelf);
+			Until(() => Text("SpecialEventsScreen/winsLabel") == "Wins: 1");
+			Assert.Equal(1, ScoreOn("LB_COMPETITION_EVENT_YELLOW_20200101_20400101").Value);
+			Tap("SpecialEventsScreen/claimButton");
+			Until(() => Inventory.SoftCurrencyAmount == coins + 200);
+			Assert.False(Multiplayer.CurrentCompetitionEventData.AreThereDailyGoalRewardsToClaim());
+
+			Tap("BackButton");
+			Tap("MainScreen/EventsTile");
+			Tap("EventsScreen/PackEventTab");
+			Tap("EventsScreen/PackEvent/Start/LetsGoButton");
+			FinishRace(RaceStarted());
+			PackEventData packEvent = Multiplayer.CurrentPackEventData;
+			Assert.True(packEvent.CurrentScore >= 10);
+			Assert.Equal(packEvent.CurrentScore.ToString(), Text("EventsScreen/PackEvent/Start/packsViewInstantiationParent/Packs(Clone)/scoreLabel"));
+
+			// The event ends: the rewards screen shows the pack the score won, which opens into the inventory.
+			packEvent.StaticData.EndTime = ServerTime.Now;
+			Until(() => Find("EventsScreen/PackEvent/Rewards").gameObject.activeSelf);
+			global::TdF.ResourcesManagement.ShopPackItem won = packEvent.GetWonPack();
+			Tap("EventsScreen/PackEvent/Rewards/claimButton");
+			Assert.Null(Multiplayer.CurrentPackEventData);
+			var opened = Find("PackOpenModal").GetComponent<PackOpenModalController>();
+			if (won != null)
+			{
+				Until(() => opened.gameObject.activeSelf);
+				Assert.Equal(global::TdF.Localization.LocalizationManager.Instance.GetLocalizedString(won.NameLocId), opened.Title.text);
+			}
+		}
+
+		[Fact]
+		public void EventRacesAreLimitedTheirParticipationRewardsClaimedOnceAndKept()
+		{
+			Boot();
+			Multiplayer.UpdateEventsData();
+			MultiEventData weekly = Multiplayer.MultiEventsData[TournamentType.STANDARD];
+			MultiEventData oneDay = Multiplayer.MultiEventsData[TournamentType.ONE_DAY_EVENT];
+			Assert.Null(weekly.GetParticipationRewardToClaim());
+			for (int i = 0; i < 11; i++)
+			{
+				weekly.LaunchStage();
+				oneDay.LaunchStage();
+			}
+			Assert.Equal(10, weekly.StageParticipations);
+			Assert.False(weekly.CanLaunchStage());
+			Assert.Equal(3, oneDay.StageParticipations);
+
+			int coins = Inventory.SoftCurrencyAmount, cash = Inventory.HardCurrencyAmount;
+			Assert.Equal(1, weekly.GetParticipationRewardToClaim().participationsNeeded);
+			weekly.ClaimParticipationReward(null);
+			Until(() => weekly.ParticipationRewardsClaimed == 2);
+			Until(() => Inventory.SoftCurrencyAmount == coins + 100 && Inventory.HardCurrencyAmount == cash + 5);
+			Assert.Null(weekly.GetParticipationRewardToClaim());
+
+			BootTests.NewProcess();
+			BootTests.Boot();
+			weekly = Multiplayer.MultiEventsData[TournamentType.STANDARD];
+			Assert.Equal(10, weekly.StageParticipations);
+			Assert.Equal(2, weekly.ParticipationRewardsClaimed);
+			Assert.Equal(3, Multiplayer.MultiEventsData[TournamentType.ONE_DAY_EVENT].StageParticipations);
+		}
+
+		[Fact]
+		public void RankingPointsNoStagesCouldGiveUseUpTheEventsRaces()
+		{
+			Boot();
+			Multiplayer.UpdateEventsData();
+			MultiEventData weekly = Multiplayer.MultiEventsData[TournamentType.STANDARD];
+			int cap = Multiplayer.MaxGainedPointsInStage(weekly, JerseyType.SPRINT_RANKING_JERSEY) * weekly.StaticData.MaxStageParticipations;
+			Assert.True(cap > 0);
+			Leaderboard green = ServerFixture.Send(Registry.LeaderboardRequestFactory.PrepareGetLeaderboardByNameRequest("LB_WEEKLY_EVENT_GREEN"));
+			string profileId = Singleton<PlayerProfile>.Instance.GetProfile().Id;
+			bool fetched = false;
+
+			ServerFixture.Send(Registry.ScoreRequestFactory.PrepareSubmitScoreRequest(green.Id, profileId, cap - 1));
+			weekly.FetchCurrentLeaderboardsAndRanks(() => fetched = true);
+			Until(() => fetched);
+			Assert.Equal(cap - 1, weekly.GreenScore);
+			Assert.True(weekly.CanLaunchStage());
+
+			fetched = false;
+			ServerFixture.Send(Registry.ScoreRequestFactory.PrepareSubmitScoreRequest(green.Id, profileId, cap));
+			weekly.FetchCurrentLeaderboardsAndRanks(() => fetched = true);
+			Until(() => fetched);
+			Assert.False(weekly.CanLaunchStage());
+			Assert.Equal(weekly.StaticData.MaxStageParticipations, weekly.StageParticipations);
+		}
+
+		[Fact]
+		public void PrizesGoByRankTierAndPacksByScore()
+		{
+			Boot();
+			Multiplayer.UpdateEventsData();
+			MultiEventData weekly = Multiplayer.MultiEventsData[TournamentType.STANDARD];
+			Assert.Equal(10u + 5u + 5u, weekly.GetJerseyRewards(1, 1, 1)["C_HARD"]);
+			ItemsCollection middle = weekly.GetJerseyRewards(2, 10, 11);
+			Assert.Equal(5u, middle["C_HARD"]);
+			Assert.Equal(500u + 200u, middle["C_SOFT"]);
+			Assert.Empty(weekly.GetJerseyRewards(0, 101, 0));
+
+			Multiplayer.StartCompetitionEvent();
+			CompetitionEventData competition = Multiplayer.CurrentCompetitionEventData;
+			Assert.Equal(1, competition.GetCyclistRewardForRank(1, JerseyType.TIME_RANKING_JERSEY).CyclistId);
+			Assert.Null(competition.GetCyclistRewardForRank(2, JerseyType.TIME_RANKING_JERSEY));
+			Assert.Equal(2, competition.GetRewardsForJersey(3, JerseyType.TIME_RANKING_JERSEY).bikeRewardsCountOverride);
+			Assert.Equal(-1, competition.GetDailyGoalRewardsToClaimIndex());
+			competition.StageVictoriesForDailyGoal = 2;
+			Assert.Equal(0, competition.GetDailyGoalRewardsToClaimIndex());
+
+			PackEventData pack = new PackEventData(Data.PackEventsStaticDataList[0]);
+			pack.AchievedScore(9, 20, 29);
+			Assert.Null(pack.GetWonPack());
+			pack.AchievedScore(20, 1, 0);
+			Assert.Equal("Pack_Small", pack.GetWonPack().label);
+			pack.AchievedScore(1, 150, 0);
+			Assert.Equal("Pack_Big", pack.GetWonPack().label);
+		}
+	}
+}
