@@ -21,7 +21,7 @@ namespace Selrolor.Tests.Game
 			Application.persistentDataPath = Path.Combine(Path.GetDirectoryName(PlayerPrefs.FilePath), "files");
 		}
 
-		private static void NewProcess()
+		internal static void NewProcess()
 		{
 			Engine.Reset();
 			Engine.RegisterScene("StartScene", StartScene.Setup);
@@ -29,7 +29,7 @@ namespace Selrolor.Tests.Game
 			Engine.RegisterScene("Gameplay", GameplayScene.Setup);
 		}
 
-		private static void Boot()
+		internal static void Boot()
 		{
 			SceneManager.LoadScene("StartScene");
 			Assert.True(Engine.RunUntil(() =>
@@ -94,7 +94,7 @@ namespace Selrolor.Tests.Game
 			Engine.RunFrames(Mathf.CeilToInt(seconds / Engine.Step));
 		}
 
-		private static void RunToTheResult()
+		internal static void RunToTheResult()
 		{
 			Assert.True(Engine.RunUntil(() => GameObject.Find("GameplayUI") != null && UI("ResultScreen/continueButton").gameObject.activeInHierarchy, 30 * 300), "the race did not end");
 		}
