@@ -3,8 +3,8 @@ using TdF.Player;
 using UnityEngine;
 
 /// <summary>
-/// The career: a card for each competition of the season (locked, progress, stars); a card opens the
-/// competition's stages. A new season is announced here.
+/// The career: a card for each competition of the season (locked, progress, stars); the current competition's card
+/// opens its stages, a locked one only for the rewards that wait in it. A new season is announced here.
 /// </summary>
 public class CareerScreen : AbstractScreen
 {
@@ -41,7 +41,9 @@ public class CareerScreen : AbstractScreen
 	{
 		CareerStateData career = Singleton<GameDataManager>.Instance.CareerStateData;
 		CompetitionStateData competition = career.FindCompetition(competitionId);
-		if (!competition.StaticData.IsActive)
+		// A locked competition opens only for the rewards that wait in it.
+		bool current = competitionId == Singleton<PlayerProfile>.Instance.GetSeasonCurrentCompetitionId();
+		if (!competition.StaticData.IsActive || (!current && !Singleton<PlayerProfile>.Instance.PlayerProgress.GetLVL1ProgressData().HasAnythingNotClaimedForCompetition(competitionId)))
 		{
 			return;
 		}
