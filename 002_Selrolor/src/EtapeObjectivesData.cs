@@ -80,7 +80,7 @@ public class EtapeObjectivesData
 	}
 	private List<BikePartItemReward> selectedBikeRewards = new List<BikePartItemReward>();
 
-	/// <summary>Gives the stage's rewards, coins, experience and bike parts, to the player.</summary>
+	/// <summary>Gives the stage's rewards, coins and bike parts, to the player.</summary>
 	public void Claim(Action callback)
 	{
 		ItemsCollection parts = new ItemsCollection();
@@ -89,7 +89,6 @@ public class EtapeObjectivesData
 			parts.Add(part.Item.label, (uint)part.Quantity);
 		}
 		Claimed = true;
-		Singleton<PlayerProfile>.Instance.PlayerStateData.AddXP(EtapeDataReference.StaticData.ObjectivesStaticData.RewardPlayerExperience);
 		PlayerInventory inventory = Singleton<PlayerInventory>.Instance;
 		inventory.AddCurrencies(EtapeDataReference.StaticData.ObjectivesStaticData.RewardSoftCurrency, 0, delegate {
 			inventory.AddItems(parts, delegate { callback(); });

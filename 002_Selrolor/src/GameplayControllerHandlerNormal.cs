@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TdF.Player;
 using UnityEngine;
 
 /// <summary>
@@ -110,7 +109,10 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 		yield return Coroutiner.StartCoroutine(base.StageFinished());
 	}
 
-	/// <summary>The stage's objective from the player's race: his best rank and his riders' points; met, it gives its rewards.</summary>
+	/// <summary>
+	/// The stage's objective from the player's race: his best rank and his riders' points. Met the first time, it gives its
+	/// experience; its coins and bike parts wait on the stage card, to be claimed.
+	/// </summary>
 	protected override void HandlingObjectives()
 	{
 		CompetitionStateData competition = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition();
@@ -122,7 +124,7 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 		objective.SetStageResults(bestRank == int.MaxValue ? 0 : bestRank, sprintPoints, mountainPoints);
 		if (objective.IsAchieved() && competition.CurrentEtapeId == adapter.Map.EtapeData.StaticData.EtapeId)
 		{
-			objective.Claim(delegate { });
+			Singleton<GameDataManager>.Instance.PlayerStateData.AddXP(adapter.Map.EtapeData.StaticData.ObjectivesStaticData.RewardPlayerExperience);
 		}
 	}
 

@@ -12,7 +12,7 @@ public static class RankingsHelpers
 	/// skills on its roads (flat, and mountain for the share of the road that climbs) and his energy, with a little luck;
 	/// in a team time trial each team is timed on its third rider. The finish keeps the stage's ranking (the riders'
 	/// numbers in the race order) and times, the riders' total times grow, and the stage counts as ridden: its
-	/// objective is set (met, it gives its rewards), the next stage unlocked and the competition saved.
+	/// objective is set (met, it gives its experience, as a race does), the next stage unlocked and the competition saved.
 	/// </summary>
 	public static void SimulateTimeTrial(CompetitionStateData competition, EtapeData stage, bool teamTimeTrial)
 	{
@@ -50,7 +50,7 @@ public static class RankingsHelpers
 		objective.SetStageResults(bestPlayerRank, 0, 0);
 		if (objective.IsAchieved() && competition.CurrentEtapeId == stage.StaticData.EtapeId)
 		{
-			objective.Claim(delegate { });
+			Singleton<GameDataManager>.Instance.PlayerStateData.AddXP(stage.StaticData.ObjectivesStaticData.RewardPlayerExperience);
 		}
 		competition.LastPlayedGameplayStage = stage.StaticData.EtapeId;
 		competition.UnlockNextEtapeIfNeeded(stage.StaticData.EtapeId, stage.StaticData.EtapeNumber);

@@ -90,6 +90,10 @@ namespace Selrolor.Tests.Game
 			Assert.Equal("Tours", Text(stages, Card + "startCity"));
 			Assert.True(Shown(stages.controllersContainer.GetComponentsInChildren<StageButtonController>()[1], "Current"));
 			Assert.Equal(25, Find<CareerResultsPopup>().GetComponentsInChildren<TextMeshProUGUI>().Count(t => t.name == "ResultRow(Clone)"));
+			int softCurrency = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount;
+			Tap(stages.controllersContainer.GetComponentsInChildren<StageButtonController>()[0], "button");
+			Tap(stages, Card + "ClaimButton");
+			Assert.True(Engine.RunUntil(() => Singleton<PlayerInventory>.Instance.SoftCurrencyAmount == softCurrency + 200, 300), "the stage's coins were not claimed");
 
 			RaceTests.NewProcess();
 			RaceTests.Boot();

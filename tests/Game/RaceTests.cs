@@ -104,7 +104,6 @@ namespace Selrolor.Tests.Game
 		{
 			CompetitionStateData competition = StartStage(FirstStage);
 			int tickets = Data.PlayerStateData.TourTickets;
-			int softCurrency = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount;
 			GameplayController race = GameplayController.Instance;
 			Cyclist leader = race.PlayerLeader;
 			Assert.Equal(25, race.Cyclists.Count);
@@ -132,7 +131,6 @@ namespace Selrolor.Tests.Game
 			Engine.RunFrames(60);
 
 			Assert.Equal(SecondStage, competition.CurrentEtapeId);
-			Assert.Equal(softCurrency + 200, Singleton<PlayerInventory>.Instance.SoftCurrencyAmount);
 			Assert.Equal(20, Data.PlayerStateData.XP);
 			Assert.Equal(12, competition.EnergyPointsAvailable);
 			CyclistData leaderData = competition.PlayerTeam.Cyclists.Find(c => c.StaticData == leader.Data.StaticData);
