@@ -21,9 +21,9 @@ public static class MainMenuScene
 		Wire(screenManager, "ShopScreen", SetupShopScreen(root));
 		Wire(screenManager, "NotEnoughCashModal", Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>());
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
-		ShopScreens.Setup(root, screenManager);
 		ClanScenes.SetupHub(root, screenManager);
 		TeamScreens.Setup(root, screenManager);
+		ShopScreens.Setup(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

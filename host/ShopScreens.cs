@@ -7,7 +7,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The MainMenu scene's shop: the featured offers, the packs with their buy and open modals, the stamina refills, the
-/// hub's promotion tile with its popup, and the level-up modal, wired as the scene wires them.
+/// promotion's card, the hub's promotion tile with its popup, the team screen's boosters tab with the booster popup, and
+/// the level-up modal, wired as the scene wires them.
 /// </summary>
 public static class ShopScreens
 {
@@ -24,10 +25,17 @@ public static class ShopScreens
 			MainMenuScene.OnClick(refill, "buttonComponent", refill.Tapped);
 			MainMenuScene.Get<System.Collections.Generic.List<StaminaShopItem>>(staminaTab, "staminaItems").Add(refill);
 		}
+		CombinedPromotionInShop promotionCard = MainMenuScene.Child(staminaTab.gameObject, "PromotionCard").AddComponent<CombinedPromotionInShop>();
+		MainMenuScene.Wire(staminaTab, "promotionInShop", promotionCard);
+		promotionCard.gameObject.AddComponent<Button>().onClick.AddListener(promotionCard.TappedGeneric);
+		Under(MainMenuScene.Get<Component>(promotionCard, "timerLabel"), MainMenuScene.Get<GameObject>(promotionCard, "timeDependencyParent"));
+		Under(MainMenuScene.Get<Component>(promotionCard, "additionalTextLabel"), MainMenuScene.Get<GameObject>(promotionCard, "additionalTextParent"));
+		PromotionContents(promotionCard, promotionCard.gameObject);
 
 		CombinedPromotionPopup promotionPopup = MainMenuScene.Child(root, "CombinedPromotionPopup").AddComponent<CombinedPromotionPopup>();
 		MainMenuScene.Wire(screenManager, "CombinedPromotionPopup", promotionPopup);
 		SetupPromotionTile(screenManager.MainScreen.transform.Find("PromotionsTile").gameObject);
+		SetupBoosters(root, screenManager);
 
 		DisappearingMessageModal message = MainMenuScene.Child(root, "DisappearingMessageModal").AddComponent<DisappearingMessageModal>();
 		Unwire(message, "confirmButton", "buttonClose");
@@ -52,10 +60,7 @@ public static class ShopScreens
 
 	static void SetupPacks(GameObject root, PacksController packs)
 	{
-		GameObject card = MainMenuScene.Child(packs.gameObject, "PackCard");
-		card.AddComponent<Image>();
-		MainMenuScene.Wire(packs, "packCardPrefab", card.AddComponent<Button>());
-		MainMenuScene.Child(card, "Label").AddComponent<TextMeshProUGUI>();
+		MainMenuScene.Wire(packs, "packCardPrefab", LabelledButton(packs.gameObject, "PackCard"));
 
 		BuyShopPackModalController buyModal = MainMenuScene.Child(root, "BuyShopPackModal").AddComponent<BuyShopPackModalController>();
 		MainMenuScene.OnClick(buyModal, "confirmButton", buyModal.onConfirm);
@@ -83,18 +88,48 @@ public static class ShopScreens
 		typeof(CombinedPromotionMainHub).GetField("exchangeContentTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hub, 5f);
 		GameObject container = MainMenuScene.Get<GameObject>(hub, "container");
 		container.AddComponent<Button>();
-		GameObject upper = MainMenuScene.Get<GameObject>(hub, "upperContentsParent");
-		GameObject lower = MainMenuScene.Get<GameObject>(hub, "lowerContentsParent");
-		foreach (FieldInfo field in typeof(CombinedPromotionMainHub).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+		PromotionContents(hub, container);
+	}
+
+	// An offer's labels go in its container, its contents in the upper (main) or lower (additional) parent.
+	static void PromotionContents(Component owner, GameObject container)
+	{
+		GameObject upper = MainMenuScene.Get<GameObject>(owner, "upperContentsParent");
+		GameObject lower = MainMenuScene.Get<GameObject>(owner, "lowerContentsParent");
+		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
 		{
-			Component part = field.GetValue(hub) as Component;
-			if (part == null)
+			Component part = field.GetValue(owner) as Component;
+			if (part == null || part.transform.parent != owner.transform || part.gameObject == container)
 				continue;
 			GameObject parent = field.Name.EndsWith("_Additional") ? lower : field.Name.EndsWith("Content") ? upper : container;
 			part.transform.SetParent(parent.transform, false);
 		}
 		upper.transform.SetParent(container.transform, false);
 		lower.transform.SetParent(container.transform, false);
+	}
+
+	static void SetupBoosters(GameObject root, TDFScreenManager screenManager)
+	{
+		BuyBoosterPopup popup = MainMenuScene.Child(root, "BuyBoosterPopup").AddComponent<BuyBoosterPopup>();
+		Unwire(popup, "confirmButton");
+		Under(MainMenuScene.Get<Component>(popup, "selectLabel"), MainMenuScene.Get<Button>(popup, "selectButton").gameObject);
+		for (int i = 1; i <= 2; i++)
+		{
+			MainMenuScene.Get<System.Collections.Generic.List<Button>>(popup, "buyButtons").Add(LabelledButton(popup.gameObject, "BuyPack" + i));
+		}
+		MainMenuScene.Wire(screenManager, "BuyBoosterPopup", popup);
+
+		TeamManagmentScreen team = (TeamManagmentScreen)screenManager.TeamManagment;
+		GameObject tab = MainMenuScene.Child(team.gameObject, "BoostersTab");
+		MainMenuScene.Get<System.Collections.Generic.List<GameObject>>(team, "tabs").Add(tab);
+		MainMenuScene.Get<System.Collections.Generic.List<TwoStatesButton>>(team, "tabButtons").Add(
+			MainMenuScene.AddButton(team.gameObject, "BoostersTabButton", delegate { team.ShowTab(TeamManagmentScreen.BOOSTERS_TAB); }).gameObject.AddComponent<TwoStatesButton>());
+		BoosterCardView card = Resources.Load<BoosterCardView>("BoosterCard");
+		MainMenuScene.Get<Image>(card, "buttonBackground").gameObject.AddComponent<Button>();
+		MainMenuScene.Wire(team, "boosterCardPrefab", card);
+		MainMenuScene.Wire(team, "boosterCardsParent", tab.transform);
+		for (int slot = 1; slot <= 3; slot++)
+			MainMenuScene.Get<System.Collections.Generic.List<BoosterViewWithQuantity>>(team, "selectedBoosterViews").Add(MainMenuScene.Child(tab, "Slot" + slot).AddComponent<BoosterViewWithQuantity>());
 	}
 
 	// ---- the scene's wiring ----
@@ -104,6 +139,15 @@ public static class ShopScreens
 	{
 		foreach (string field in fields)
 			MainMenuScene.Wire(owner, field, null);
+	}
+
+	// A button that its code labels and listens to.
+	static Button LabelledButton(GameObject parent, string name)
+	{
+		GameObject go = MainMenuScene.Child(parent, name);
+		go.AddComponent<Image>();
+		MainMenuScene.Child(go, "Label").AddComponent<TextMeshProUGUI>();
+		return go.AddComponent<Button>();
 	}
 
 	static void Under(Component component, GameObject parent)

@@ -63,6 +63,8 @@ public class PromotionTriggerStaticData
 public class PromotionStaticData
 {
 	public int Id;
+	/// <summary>The kind of offer; the shop's card of a kind the player has not opened yet carries a pin.</summary>
+	public string Type;
 	public string PriceIAPDefault;
 	public float DurationInHours;
 	public string TitleLocalizationId;

@@ -4,12 +4,14 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The stamina tab of the shop: the stamina the player has, and the refills (slot 1 for a rewarded ad, slots 2 and 3 for cash).
+/// The stamina tab of the shop: the stamina the player has, the refills (slot 1 for a rewarded ad, slots 2 and 3 for cash),
+/// and the card of the promotion under way.
 /// </summary>
 public class MoraleItemsShop : MonoBehaviour
 {
 	[SerializeField] private TextMeshProUGUI staminaLabel;
 	[SerializeField] private List<StaminaShopItem> staminaItems;
+	[SerializeField] private CombinedPromotionInShop promotionInShop;
 
 	public void ShopRefreshed()
 	{
@@ -18,5 +20,9 @@ public class MoraleItemsShop : MonoBehaviour
 		{
 			staminaItems[i].Setup(i + 1);
 		}
+		PromotionData promotion = Singleton<GameDataManager>.Instance.PlayerStateData.CurrentPlayerPromotions.Find(p => p.PromotionStillOngoing());
+		promotionInShop.gameObject.SetActive(promotion != null);
+		if (promotion != null)
+			promotionInShop.Setup(promotion);
 	}
 }

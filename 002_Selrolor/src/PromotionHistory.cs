@@ -2,10 +2,22 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-/// <summary>The promotions the player has had, with the time each started.</summary>
+/// <summary>The promotions the player has had, with the time each started, and the kinds of offer he has opened.</summary>
 public class PromotionHistory
 {
 	private Dictionary<int, long> startedPromotions = new Dictionary<int, long>();
+	private List<string> seenPromotionTypes = new List<string>();
+
+	public bool WasGenericPromotionSeen(string promotionType)
+	{
+		return seenPromotionTypes.Contains(promotionType);
+	}
+
+	public void SetGenericPromotionSeen(string promotionType)
+	{
+		if (!seenPromotionTypes.Contains(promotionType))
+			seenPromotionTypes.Add(promotionType);
+	}
 
 	public bool WasPromotionStarted(int promotionId)
 	{
@@ -24,6 +36,7 @@ public class PromotionHistory
 		{
 			data[pair.Key.ToString()] = pair.Value.ToString();
 		}
+		data["Seen"] = new ArrayList(seenPromotionTypes);
 		return MiniJSON.JsonEncode(data);
 	}
 
@@ -34,6 +47,12 @@ public class PromotionHistory
 		{
 			foreach (DictionaryEntry entry in data)
 			{
+				if (entry.Key.Equals("Seen"))
+				{
+					foreach (object seen in (IList)entry.Value)
+						seenPromotionTypes.Add(seen.ToString());
+					continue;
+				}
 				startedPromotions[int.Parse(entry.Key.ToString())] = long.Parse(entry.Value.ToString());
 			}
 		}

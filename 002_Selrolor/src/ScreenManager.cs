@@ -18,6 +18,7 @@ public class ScreenManager : MonoBehaviour
 	public NotEnoughCashModalController NotEnoughStaminaModal;
 	public NotEnoughCashModalController NotEnoughCashModal;
 	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
+	public Selrolor.TdF.BuyBoosterPopup BuyBoosterPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 	public ConsentPopup ConsentPopup;
 	public GenericInformationPopup InfoModal;

@@ -17,6 +17,7 @@ public class TeamManagmentScreen : AbstractScreen
 	public const int BIKE_TAB = 2;
 	public const int ACTIONS_TAB = 3;
 	public const int STAFF_TAB = 4;
+	public const int BOOSTERS_TAB = 5;
 
 	public TeamController teamController;
 
@@ -28,6 +29,12 @@ public class TeamManagmentScreen : AbstractScreen
 	[SerializeField] private GameObject staffCardPrefab;
 	[SerializeField] private Transform staffCardsParent;
 
+	[SerializeField] private Selrolor.TdF.BoosterCardView boosterCardPrefab;
+	[SerializeField] private Transform boosterCardsParent;
+	/// <summary>The three boosters the player takes to his races.</summary>
+	[SerializeField] private List<Selrolor.TdF.BoosterViewWithQuantity> selectedBoosterViews = new List<Selrolor.TdF.BoosterViewWithQuantity>();
+
+	private List<Selrolor.TdF.BoosterCardView> boosterCards = new List<Selrolor.TdF.BoosterCardView>();
 	private List<CyclistCardView> trainingCards = new List<CyclistCardView>();
 	private List<CyclistCardView> bikeCards = new List<CyclistCardView>();
 	private List<StaffCardView> staffCards = new List<StaffCardView>();
@@ -94,6 +101,30 @@ public class TeamManagmentScreen : AbstractScreen
 				staffCards.Add(card);
 			}
 			staffCards[i].BuildCard(staff[i]);
+		}
+		RefreshBoosters();
+	}
+
+	/// <summary>A card per booster, and the boosters in the player's three slots with how many he has.</summary>
+	private void RefreshBoosters()
+	{
+		List<Selrolor.TdF.BoosterStaticData> boosters = Singleton<GameDataManager>.Instance.BoostersDataList;
+		for (int i = 0; i < boosters.Count; i++)
+		{
+			if (i == boosterCards.Count)
+			{
+				Selrolor.TdF.BoosterCardView card = Instantiate(boosterCardPrefab, boosterCardsParent);
+				card.name = boosters[i].BoosterType.ToString();
+				card.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(card.BuyTapped);
+				boosterCards.Add(card);
+			}
+			boosterCards[i].BuildCard(boosters[i]);
+		}
+		for (int slot = 1; slot <= selectedBoosterViews.Count; slot++)
+		{
+			Selrolor.TdF.BoosterType booster = Singleton<PlayerProfile>.Instance.GetSelectedBooster(slot);
+			BoosterItem item = ItemDatabase.Instance.GetBoosterItemsList().Find(b => b.BoosterType == booster);
+			selectedBoosterViews[slot - 1].Setup(item != null ? Singleton<PlayerInventory>.Instance.GetAmountOfItemsPlayerHas(item.label) : 0, booster);
 		}
 	}
 

@@ -11,7 +11,7 @@ namespace Selrolor.Tests.Game
 	/// Jobs G1 and G6: a career stage raced from the hub, its minimap; and the rules the race rests on.
 	public class RaceTests : IClassFixture<ServerFixture>
 	{
-		private const long FirstStage = 100101;
+		internal const long FirstStage = 100101;
 		private const long SecondStage = 100102;
 
 		public RaceTests(ServerFixture server)
@@ -49,7 +49,7 @@ namespace Selrolor.Tests.Game
 
 		/// From the hub, a player past the tutorials starts the first competition with his five riders and a stage, as
 		/// the career screen does it (the team confirmed, then StagesScreen.toGame), and the Gameplay scene runs.
-		private static CompetitionStateData StartStage(long etapeId)
+		internal static CompetitionStateData StartStage(long etapeId)
 		{
 			Boot();
 			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Selrolor.Tests.Game
 {
-	/// Jobs M3, M4, M5, M16, M18: the shop, its packs, stamina refills and promotions, and the level-up reward, from the hub;
+	/// Jobs M3, M4, M5, M16, M17, M18: the shop, its packs, stamina refills, promotions and boosters, and the level-up reward, from the hub;
 	/// then the rules they rest on: a pack's odds, a price the player cannot pay, the store that answers unpaid.
 	public class ShopTests : IClassFixture<ServerFixture>
 	{
@@ -129,7 +129,7 @@ namespace Selrolor.Tests.Game
 		}
 
 		[Fact]
-		public void M16_APromotionStartedAtLaunchShowsOnTheHubAndIsBoughtOnce()
+		public void M16_APromotionStartedAtLaunchShowsOnTheHubAndInTheShopAndIsBoughtOnce()
 		{
 			BootTests.Boot();
 			Transform tile = Find("MainScreen/PromotionsTile/container");
@@ -139,9 +139,11 @@ namespace Selrolor.Tests.Game
 			Assert.StartsWith("47:", Text("MainScreen/PromotionsTile/container/promotionTimerLabel"));
 			Assert.Equal("15", Text("MainScreen/PromotionsTile/container/promotionPriceIngameCurrencyLabel"));
 
-			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
-			Tap("MainScreen/PromotionsTile/container");
-			Assert.True(Find("CombinedPromotionPopup").gameObject.activeSelf);
+			Tap("MainScreen/ShopButton");
+			Tap("ShopScreen/pageView/specialTab");
+			Engine.RunFrames(5);
+			Assert.StartsWith("47:", Text("ShopScreen/specialTab/PromotionCard/timeDependencyParent/timerLabel"));
+			Tap("ShopScreen/specialTab/PromotionCard");
 			Assert.Equal("15 Cash", Text("CombinedPromotionPopup/priceLabel"));
 			Tap("CombinedPromotionPopup/confirmButton");
 			Until(() => State.CurrentPlayerPromotions.Count == 0 && !Find("CombinedPromotionPopup").gameObject.activeSelf);
@@ -153,6 +155,31 @@ namespace Selrolor.Tests.Game
 			BootTests.Boot();
 			Assert.Empty(State.CurrentPlayerPromotions);
 			Assert.False(Find("MainScreen/PromotionsTile/container").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void M17_ABoosterBoughtAndSelectedIsUsedInTheNextRaceAndItsCountFalls()
+		{
+			BootTests.Boot();
+			Tap("MainScreen/TeamTile");
+			Tap("TeamScreen/BoostersTabButton");
+			Tap("TeamScreen/BoostersTab/BOOSTER_TYPE_1_CANNONBALL/buttonBackground");
+			Assert.Equal("1 x: 4 Cash", Text("BuyBoosterPopup/BuyPack1/Label"));
+			Assert.False(Find("BuyBoosterPopup/selectButton").GetComponent<Button>().interactable);
+			Tap("BuyBoosterPopup/BuyPack1");
+			Until(() => Text("TeamScreen/BoostersTab/BOOSTER_TYPE_1_CANNONBALL/quantityLabel") == "x1");
+			Assert.Equal(16, Inventory.HardCurrencyAmount);
+			Assert.Equal(1, Inventory.GetAmountOfItemsPlayerHas("Booster_1"));
+			Tap("BuyBoosterPopup/selectButton");
+			Assert.Equal(Selrolor.TdF.BoosterType.BOOSTER_TYPE_1_CANNONBALL, Singleton<PlayerProfile>.Instance.GetSelectedBooster(1));
+			Assert.Equal("1", Text("TeamScreen/BoostersTab/Slot1/quantityLabel"));
+			Engine.RunFrames(30);
+
+			RaceTests.StartStage(RaceTests.FirstStage);
+			GameplayController.Instance.Adaptee.StartBooster(Selrolor.TdF.BoosterType.BOOSTER_TYPE_1_CANNONBALL);
+			Until(() => Inventory.GetAmountOfItemsPlayerHas("Booster_1") == 0);
+			Assert.True(GameplayController.Instance.Adaptee.IsBoosterTypeOngoing(Selrolor.TdF.BoosterType.BOOSTER_TYPE_1_CANNONBALL));
+			Assert.Equal(Selrolor.TdF.BoosterType.NONE, Singleton<PlayerProfile>.Instance.GetSelectedBooster(1));
 		}
 
 		[Fact]

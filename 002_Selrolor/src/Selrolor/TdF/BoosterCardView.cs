@@ -1,4 +1,4 @@
-using TdF;
+using TdF.ResourcesManagement;
 using TdF.Player;
 using TdF.Localization;
 using TMPro;

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using FenvaLin.ResourcesManagement.Loading;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Selrolor.TdF
 {
@@ -10,6 +12,15 @@ namespace Selrolor.TdF
 		public bool Active;
 		public float Modifier = 1f;
 		public float Time;
+		public string TitleId;
+		/// <summary>The packs the shop sells: Quantities[i] boosters for HardCurrencyPrices[i] cash.</summary>
+		public int[] Quantities = new int[0];
+		public int[] HardCurrencyPrices = new int[0];
+
+		public static void LoadCorrectIcon(Image icon, BoosterType boosterType)
+		{
+			SpriteLoader.LoadSprite(icon, "small-icons-gfx", "booster_" + (int)boosterType);
+		}
 
 		private static BoosterStaticData Find(BoosterType boosterType)
 		{

@@ -43,6 +43,8 @@ namespace Selrolor.TdF
 			SetupContent(staminaContent, offer.StaminaToGive + offer.AdditionalStaminaToGive);
 			priceLabel.text = offer.PriceQuantity > 0 ? offer.PriceQuantity + " " + localization.GetLocalizedString(offer.PriceItemType == "C_SOFT" ? "ID_SHOP_SOFT_CURRENCY" : "ID_SHOP_HARD_CURRENCY")
 				: data.GetRealMoneyPrice();
+			Singleton<PlayerProfile>.Instance.PromotionHistory.SetGenericPromotionSeen(offer.Type);
+			Singleton<PlayerProfile>.Instance.SavePromotionHistoryData();
 			GameAnalytics.NewDesignEvent("Promotion:Opened:" + offer.Id + ":" + (fromShop ? "Shop" : fromHub ? "Hub" : "Popup"));
 			Open();
 		}

@@ -9,6 +9,11 @@ namespace TdF.ResourcesManagement
 
 		public Selrolor.TdF.BoosterType BoosterType;
 
+		public Item Item
+		{
+			get { return belviniaItem; }
+		}
+
 		public BoosterItem(Item item) : base(item)
 		{
 			BoosterType = (Selrolor.TdF.BoosterType)NumberFromLabel();
