@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
 using System.Reflection;
-using Selrolor.Social;
 using Selrolor.Social.Clans;
 using Selrolor.TdF;
 using Selrolor.UI;
 using Selrolor.WheelOfFortune.Examples;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -122,7 +118,8 @@ public static class ClanScenes
 		Wire(joinActivation, "gameObjectToHandle", join.gameObject);
 
 		ClanMemberListController members = Get<ClanMemberListController>(detail, "memberList");
-		ClanMemberListElementView member = Prefab<ClanMemberListElementView>("ClanMember");
+		// The row the list copies, in the scene; the list hides it.
+		ClanMemberListElementView member = Child(members.gameObject, "ClanMember").AddComponent<ClanMemberListElementView>();
 		Get<Button>(member, "kickOutButton").gameObject.SetActive(false);
 		Get<Image>(member, "pendingKickImage").gameObject.SetActive(false);
 		Wire(members, "memberListElementPrefab", member);

@@ -31,12 +31,10 @@ namespace Selrolor.Tests.Game
 		internal static void NewProcess()
 		{
 			Engine.Reset();
-			Engine.RegisterScene("StartScene", StartScene.Setup);
-			Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
+			Program.RegisterScenes();
 			// The hub's once-a-launch checks run again.
 			foreach (System.Reflection.FieldInfo launched in typeof(MainScreen).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
 				launched.SetValue(null, false);
-			Engine.RegisterScene("Gameplay", GameplayScene.Setup);
 		}
 
 		internal static MainScreen Boot()
