@@ -17,7 +17,11 @@ public class ScreenManager : MonoBehaviour
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
 	public NotEnoughCashModalController NotEnoughCashModal;
+	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
+	public Selrolor.TdF.BuyBoosterPopup BuyBoosterPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
+	public ConsentPopup ConsentPopup;
+	public GenericInformationPopup InfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

@@ -113,6 +113,26 @@ public enum CyclistType
 	BAROUDEUR = 4
 }
 
+public enum ShopFilteringType
+{
+	NONE,
+	ALL
+}
+
+public enum SkillSetSubType
+{
+	FLAT_EASE,
+	MOUNTAIN_EASE
+}
+
+public enum BikeParamType
+{
+	FLAT_EFFECT,
+	MOUNTAIN_EFFECT,
+	FINISHING_EFFECT,
+	AERODYNAMICS_EFFECT
+}
+
 /// <summary>A stage's gates: start and finish lines, restock zones, intermediate sprints and the summits by mountain category.</summary>
 public enum EtapeGateType
 {

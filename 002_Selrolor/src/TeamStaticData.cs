@@ -5,6 +5,8 @@ public class JerseyStaticData
 {
 	public int JerseyDataId;
 	public int Cost;
+	public string Name;
+	public LeagueCategory League;
 	public int JerseyPatternId;
 	public Color[] JerseyColors = new Color[] { Color.white, Color.white, Color.white };
 }
@@ -19,6 +21,9 @@ public class CyclistStaticData
 	public LeagueCategory LeagueLevel;
 	public float StatFlatEase;
 	public float StatMountainEase;
+	public string Nationality;
+	public string Portrait;
+	public int Cost;
 }
 
 public class TeamStaticData
