@@ -16,7 +16,7 @@ public static class StartScene
 		BelviniaFileDownloader startFiles = AddDownloader<BelviniaStartFilesSheetDownloader>(root, "StartFilesDownloader", "StartFiles");
 		// The start-files sheet gives the other three their files.
 		BelviniaFileDownloader staticData = AddDownloader<BelviniaSheetDownloader>(root, "StaticDataDownloader", null);
-		BelviniaFileDownloader encogData = AddDownloader<BelviniaFileDownloader>(root, "EncogDataDownloader", null);
+		BelviniaFileDownloader encogData = AddDownloader<BelviniaEncogDownloader>(root, "EncogDataDownloader", null);
 		BelviniaFileDownloader assetBundles = AddDownloader<BelviniaBundleDownloader>(root, "AssetBundleDownloader", null);
 		Wire(startFiles, "StaticDataDownloader", staticData);
 		Wire(startFiles, "EncogDataDownloader", encogData);

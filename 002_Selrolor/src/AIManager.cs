@@ -35,8 +35,8 @@ public class AIManager
     public static CyclistAIObjectiveStaticData SelectObjectiveForTeam(TeamData team, EtapeData etapeData)
     {
         if (team.IsPlayerTeam) {
-            if (!GameplayController.Instance.IsMultiplayer && !GameplayController.Instance.IsTutorial
-                && GameplayController.Instance != null
+            if (GameplayController.Instance != null
+                && !GameplayController.Instance.IsMultiplayer && !GameplayController.Instance.IsTutorial
                 && GameplayController.Instance.Map != null
                 && GameplayController.Instance.Map.EtapeData != null
                 && GameplayController.Instance.Map.EtapeData.StaticData != null

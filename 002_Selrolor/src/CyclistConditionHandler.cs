@@ -286,7 +286,7 @@ public class CyclistConditionHandler
     {
 
         var task = AIManager.SelectStrategyExecutor(AIManager.SelectObjectiveForTeam(teamData, etapeData), teamData.Cyclists);
-        if (task.Energy < 10000)
+        if (task != null && task.Energy < 10000)
         {
             return task;
         }

@@ -18,6 +18,7 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 
 	public override void Start()
 	{
+		Singleton<AIDebugManager>.Instance.Reset();
 		base.Start();
 		Singleton<StatisticsHelper>.Instance.Init(adapter.Cyclists);
 		SetStartPositionOfCyclists();

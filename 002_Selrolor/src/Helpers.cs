@@ -62,6 +62,12 @@ public static class Helpers
 		return DateTime.Parse(text, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 	}
 
+	/// <summary>A number written with a dot, whatever the device's language.</summary>
+	public static float StringToFloat(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
+	}
+
 	public static string GenerateIdempotencyId()
 	{
 		return Guid.NewGuid().ToString();

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using FenvaLin.ResourcesManagement;
 using TdF.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -46,10 +47,13 @@ namespace Selrolor.Tests.Game
 		}
 
 		/// From the hub, a player past the tutorials starts the first competition with his five riders and a stage, as
-		/// the career screen does it (the team confirmed, then StagesScreen.toGame), and the Gameplay scene runs.
-		private static CompetitionStateData StartStage(long etapeId)
+		/// the career screen does it (the team confirmed, then StagesScreen.toGame), and the Gameplay scene runs. Unless
+		/// aiTeams, the other teams have no networks: their riders only follow, and the race's rules show alone.
+		internal static CompetitionStateData StartStage(long etapeId, bool aiTeams = false)
 		{
 			Boot();
+			if (!aiTeams)
+				DownloadedEncogData.ClearData();
 			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
 			TeamData team = Data.PlayerStateData.TeamDataList[0];
 			foreach (int id in new[] { 21, 22, 23, 24, 25 })
@@ -86,12 +90,12 @@ namespace Selrolor.Tests.Game
 			UI(path).GetComponent<Button>().onClick.Invoke();
 		}
 
-		private static void RunSeconds(float seconds)
+		internal static void RunSeconds(float seconds)
 		{
 			Engine.RunFrames(Mathf.CeilToInt(seconds / Engine.Step));
 		}
 
-		private static void RunToTheResult()
+		internal static void RunToTheResult()
 		{
 			Assert.True(Engine.RunUntil(() => GameObject.Find("GameplayUI") != null && UI("ResultScreen/continueButton").gameObject.activeInHierarchy, 30 * 300), "the race did not end");
 		}
@@ -242,9 +246,9 @@ namespace Selrolor.Tests.Game
 
 		private static float EnergyRegainedIn2Seconds(Cyclist cyclist)
 		{
-			cyclist.VirtualEnergy = 5000f;
+			cyclist.VirtualEnergy = 7000f;
 			RunSeconds(2f);
-			return cyclist.VirtualEnergy - 5000f;
+			return cyclist.VirtualEnergy - 7000f;
 		}
 	}
 }
