@@ -70,6 +70,12 @@ public static class Helpers
 		return string.Format("{0:00}:{1:00}:{2:00}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
 	}
 
+	/// <summary>A number written with a dot, whatever the device's language.</summary>
+	public static float StringToFloat(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
+	}
+
 	public static string GenerateIdempotencyId()
 	{
 		return Guid.NewGuid().ToString();
