@@ -21,7 +21,9 @@ public static partial class MainMenuScene
 		Wire(screenManager, "ShopScreen", SetupShopScreen(root));
 		Wire(screenManager, "NotEnoughCashModal", Child(root, "NotEnoughCashModal").AddComponent<NotEnoughCashModalController>());
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
+		ClanScenes.SetupHub(root, screenManager);
 		TeamScreens.Setup(root, screenManager);
+		ShopScreens.Setup(root, screenManager);
 		SetupCareerScreens(root, screenManager);
 	}
 

@@ -29,9 +29,7 @@ public static class Program
 		PlayerPrefs.FilePath = Path.Combine(save, "PlayerPrefs.json");
 		Application.persistentDataPath = save;
 
-		Engine.RegisterScene("StartScene", StartScene.Setup);
-		Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
-		Engine.RegisterScene("Gameplay", GameplayScene.Setup);
+		RegisterScenes();
 		SceneManager.LoadScene("StartScene");
 
 		var commands = new BlockingCollection<string>();
@@ -59,6 +57,15 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	/// Unity's part: each scene's setup, by the scene's name.
+	public static void RegisterScenes()
+	{
+		Engine.RegisterScene("StartScene", StartScene.Setup);
+		Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
+		Engine.RegisterScene("Gameplay", GameplayScene.Setup);
+		ClanScenes.Register();
 	}
 
 	static bool Run(string command)

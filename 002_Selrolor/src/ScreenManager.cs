@@ -19,6 +19,8 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmTeamModal ConfirmTeamModal;
 	public CareerResultsPopup CareerResultsPopup;
 	public NotEnoughCashModalController NotEnoughCashModal;
+	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
+	public Selrolor.TdF.BuyBoosterPopup BuyBoosterPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 	public ConsentPopup ConsentPopup;
 	public GenericInformationPopup InfoModal;

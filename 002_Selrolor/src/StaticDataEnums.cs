@@ -113,6 +113,26 @@ public enum CyclistType
 	BAROUDEUR = 4
 }
 
+public enum ShopFilteringType
+{
+	NONE,
+	ALL
+}
+
+public enum SkillSetSubType
+{
+	FLAT_EASE,
+	MOUNTAIN_EASE
+}
+
+public enum BikeParamType
+{
+	FLAT_EFFECT,
+	MOUNTAIN_EFFECT,
+	FINISHING_EFFECT,
+	AERODYNAMICS_EFFECT
+}
+
 /// <summary>A stage's gates: start and finish lines, restock zones, intermediate sprints and the summits by mountain category.</summary>
 public enum EtapeGateType
 {
@@ -152,24 +172,4 @@ public enum CompetitionType
 	ITALY_RULES_COMPETITION = 1,
 	VUELTA_A_ESPANA_RULES_COMPETITION = 2,
 	TOUR_DE_FRANCE = TOUR_DE_FRANCE_RULES_COMPETITION
-}
-
-public enum ShopFilteringType
-{
-	NONE,
-	ALL
-}
-
-public enum SkillSetSubType
-{
-	FLAT_EASE,
-	MOUNTAIN_EASE
-}
-
-public enum BikeParamType
-{
-	FLAT_EFFECT,
-	MOUNTAIN_EFFECT,
-	FINISHING_EFFECT,
-	AERODYNAMICS_EFFECT
 }

@@ -1,7 +1,14 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
 using Selrolor.FenvaLin;
+using Selrolor.WheelOfFortune.Examples;
 using TdF.Localization;
+using TdF.Player;
+using TdF.ResourcesManagement;
+using TdF.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -30,12 +37,15 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen StageScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
+	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractScreen TeamManagment;
 	public AbstractScreen CyclistDetailScreen;
 	public AbstractScreen TeamNameChangeScreen;
 	public BuyJerseyModal BuyJerseyModal;
 	public AbstractModalController RateAppModal;
+	public DisappearingMessageModal DisappearingMessageModal;
+	public LevelUpModalController LevelUpModal;
 
 	void Start()
 	{
@@ -52,6 +62,46 @@ public class TDFScreenManager : ScreenManager
 		}
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
 		Change(first);
+		ShowLevelUpIfNeeded();
+	}
+
+	/// <summary>
+	/// The levels the player reached and whose rewards he has not claimed: the level-up modal shows their rewards and a
+	/// stamina refill.
+	/// </summary>
+	public void ShowLevelUpIfNeeded()
+	{
+		PlayerStateData playerState = Singleton<GameDataManager>.Instance.PlayerStateData;
+		if (playerState.LastRewardedLevel >= playerState.Level)
+			return;
+		int level = playerState.Level;
+		int hardCurrency = 0, teamSlots = 0, trainingSlots = 0;
+		LevelStaticData.LevelRewards[] levelsRewards = Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels;
+		for (int reached = playerState.LastRewardedLevel + 1; reached <= level && reached - 2 < levelsRewards.Length; reached++)
+		{
+			LevelStaticData.LevelRewards reward = levelsRewards[reached - 2];
+			hardCurrency += reward.HardCurrency;
+			teamSlots += reward.TeamSlots;
+			trainingSlots += reward.TrainingSlots;
+		}
+		ItemsCollection rewards = new ItemsCollection();
+		rewards.Add("C_HARD", (uint)hardCurrency);
+		PlayerInventory inventory = Singleton<PlayerInventory>.Instance;
+		AddSlotsReward(rewards, Singleton<ItemDatabase>.Instance.GetTeamSlotsList(), inventory.LastUnlockedTeamSlot(), teamSlots);
+		AddSlotsReward(rewards, Singleton<ItemDatabase>.Instance.GetTrainingSlotsList(), inventory.GetTrainingSlotsNumber(), trainingSlots);
+		LevelUpModal.PrepareToShow(level, rewards, delegate {
+			playerState.LastRewardedLevel = level;
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData();
+		}, Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets);
+		OpenInteractiveElement(LevelUpModal);
+	}
+
+	/// <summary>The slots item ("TeamSlot_N", "TrainingSlots_N") that gives as many more slots.</summary>
+	private static void AddSlotsReward(ItemsCollection rewards, List<InventoryItem> slotItems, int slots, int moreSlots)
+	{
+		InventoryItem item = slotItems.Find(i => Convert.ToInt32(i.belviniaItem.Properties["slots"]) == slots + moreSlots);
+		if (moreSlots > 0 && item != null)
+			rewards.Add(item.label, 1);
 	}
 
 	/// <summary>

@@ -5,10 +5,10 @@ public class JerseyStaticData
 {
 	public int JerseyDataId;
 	public int Cost;
-	public int JerseyPatternId;
-	public Color[] JerseyColors = new Color[] { Color.white, Color.white, Color.white };
 	public string Name;
 	public LeagueCategory League;
+	public int JerseyPatternId;
+	public Color[] JerseyColors = new Color[] { Color.white, Color.white, Color.white };
 }
 
 /// <summary>A rider: his kind, weight (kg) and skills on flat roads and in the mountains (0 to MAX_CYCLIST_SKILL_RATING).</summary>

@@ -83,6 +83,12 @@ namespace Selrolor.Tests.Game
 			Tap(stages, Card + "startButton");
 			Assert.Equal(tickets - 1, Data.PlayerStateData.TourTickets);
 			Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+			// The player's leader escapes and gives all he has: he wins the stage, and its objective (top 5) is met.
+			Assert.True(Engine.RunUntil(() => GameplayController.Instance != null && GameplayController.Instance.Started, 600));
+			Engine.RunFrames(450);
+			Tap(GameObject.Find("GameplayUI").GetComponent<Transform>(), "Actions/ActionSelection/escapeButton");
+			Engine.RunFrames(600);
+			Tap(GameObject.Find("GameplayUI").GetComponent<Transform>(), "Actions/ActionSelection/giveAllButton");
 			RaceTests.RunToTheResult();
 			GameObject.Find("GameplayUI").transform.Find("ResultScreen/continueButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(Engine.RunUntil(() => Find<CareerResultsPopup>() != null, 600));

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using FenvaLin.ResourcesManagement;
 using TdF.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,7 +12,7 @@ namespace Selrolor.Tests.Game
 	/// Jobs G1 and G6: a career stage raced from the hub, its minimap; and the rules the race rests on.
 	public class RaceTests : IClassFixture<ServerFixture>
 	{
-		private const long FirstStage = 100101;
+		internal const long FirstStage = 100101;
 		private const long SecondStage = 100102;
 
 		public RaceTests(ServerFixture server)
@@ -24,9 +25,7 @@ namespace Selrolor.Tests.Game
 		internal static void NewProcess()
 		{
 			Engine.Reset();
-			Engine.RegisterScene("StartScene", StartScene.Setup);
-			Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
-			Engine.RegisterScene("Gameplay", GameplayScene.Setup);
+			Program.RegisterScenes();
 		}
 
 		internal static void Boot()
@@ -48,10 +47,13 @@ namespace Selrolor.Tests.Game
 		}
 
 		/// From the hub, a player past the tutorials starts the first competition with his five riders and a stage, as
-		/// the career screen does it (the team confirmed, then StagesScreen.toGame), and the Gameplay scene runs.
-		private static CompetitionStateData StartStage(long etapeId)
+		/// the career screen does it (the team confirmed, then StagesScreen.toGame), and the Gameplay scene runs. Unless
+		/// aiTeams, the other teams have no networks: their riders only follow, and the race's rules show alone.
+		internal static CompetitionStateData StartStage(long etapeId, bool aiTeams = false)
 		{
 			Boot();
+			if (!aiTeams)
+				DownloadedEncogData.ClearData();
 			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
 			TeamData team = Data.PlayerStateData.TeamDataList[0];
 			team.Cyclists.Clear();
@@ -89,7 +91,7 @@ namespace Selrolor.Tests.Game
 			UI(path).GetComponent<Button>().onClick.Invoke();
 		}
 
-		private static void RunSeconds(float seconds)
+		internal static void RunSeconds(float seconds)
 		{
 			Engine.RunFrames(Mathf.CeilToInt(seconds / Engine.Step));
 		}
@@ -245,9 +247,9 @@ namespace Selrolor.Tests.Game
 
 		private static float EnergyRegainedIn2Seconds(Cyclist cyclist)
 		{
-			cyclist.VirtualEnergy = 5000f;
+			cyclist.VirtualEnergy = 7000f;
 			RunSeconds(2f);
-			return cyclist.VirtualEnergy - 5000f;
+			return cyclist.VirtualEnergy - 7000f;
 		}
 	}
 }

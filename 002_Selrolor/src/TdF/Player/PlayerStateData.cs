@@ -11,6 +11,8 @@ namespace TdF.Player
 
 		public int Level = 1;
 		public int XP;
+		/// <summary>The highest level whose reward the player claimed.</summary>
+		public int LastRewardedLevel = 1;
 		public int GameplaysCount;
 		public int GameplaysWonCount;
 		public int LastPlayedCompetitionId = -1;
@@ -19,6 +21,7 @@ namespace TdF.Player
 		public float IAPAnalyticsSumOfPurchases;
 		public int IAPAnalyticsSentForDay = -1;
 		public float totalMoneySpentOnIAPs;
+		public int SessionNumberFromNotLiked;
 
 		public List<TeamData> TeamDataList = new List<TeamData>();
 		public List<PromotionData> CurrentPlayerPromotions = new List<PromotionData>();
@@ -183,6 +186,14 @@ namespace TdF.Player
 			ShouldBeSaved = true;
 		}
 
+		/// <summary>Adds stamina, past the maximum unless told not to, and saves.</summary>
+		public void RefillTourTickets(int amount, bool canExceedMax = true, Action callback = null)
+		{
+			int max = Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets;
+			tourTickets = canExceedMax ? TourTickets + amount : Math.Max(TourTickets, Math.Min(max, TourTickets + amount));
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData(callback, true);
+		}
+
 		public void HandleGameplay(bool won)
 		{
 			GameplaysCount++;
@@ -242,8 +253,10 @@ namespace TdF.Player
 			Hashtable data = new Hashtable();
 			data["Level"] = Level;
 			data["XP"] = XP;
+			data["RewardedLevel"] = LastRewardedLevel;
 			data["Gameplays"] = GameplaysCount;
 			data["GameplaysWon"] = GameplaysWonCount;
+			data["NotLiked"] = SessionNumberFromNotLiked;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -268,8 +281,10 @@ namespace TdF.Player
 
 			Level = Convert.ToInt32(data["Level"]);
 			XP = Convert.ToInt32(data["XP"]);
+			LastRewardedLevel = Convert.ToInt32(data["RewardedLevel"]);
 			GameplaysCount = Convert.ToInt32(data["Gameplays"]);
 			GameplaysWonCount = Convert.ToInt32(data["GameplaysWon"]);
+			SessionNumberFromNotLiked = Convert.ToInt32(data["NotLiked"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
