@@ -34,4 +34,15 @@ public static class Coroutiner
 		yield return new WaitForSeconds(delayInSeconds);
 		method();
 	}
+
+	public static void CallMethodWithDelayUnscaled(Action method, float delayInSeconds)
+	{
+		StartCoroutine(CallAfterUnscaled(method, delayInSeconds));
+	}
+
+	private static IEnumerator CallAfterUnscaled(Action method, float delayInSeconds)
+	{
+		yield return new WaitForSecondsRealtime(delayInSeconds);
+		method();
+	}
 }

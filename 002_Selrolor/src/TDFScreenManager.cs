@@ -34,6 +34,7 @@ public class TDFScreenManager : ScreenManager
 	public TopUI topUI;
 	public MainScreen MainScreen;
 	public AbstractScreen CareerScreen;
+	public AbstractScreen StageScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
 	public AbstractScreen EventsScreen;
@@ -60,9 +61,18 @@ public class TDFScreenManager : ScreenManager
 			first = SpecialEventsScreen;
 		else if ((SCREEN_TO_REDIRECT == ScreenToRedirectType.WEEKLY_EVENT || SCREEN_TO_REDIRECT == ScreenToRedirectType.PACK_EVENT) && EventsScreen != null)
 			first = EventsScreen;
+		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.STAGE && StageScreen != null && Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition() != null)
+		{
+			// Back from a stage: its competition's stages, with the stage's results, on the way hub > career > stages.
+			Change(MainScreen);
+			Change(CareerScreen);
+			(StageScreen as StagesScreen).ShowResultsIfNeeded();
+			first = StageScreen;
+		}
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
 		// Back from the screen the race returns to leads to the hub.
-		Change(MainScreen);
+		if (currentScreen == null)
+			Change(MainScreen);
 		Change(first);
 		ShowLevelUpIfNeeded();
 	}

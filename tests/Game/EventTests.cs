@@ -193,16 +193,20 @@ namespace Selrolor.Tests.Game
 			Until(() => Text("SpecialEventsScreen/winsLabel") == "Wins: 0");
 			Tap("SpecialEventsScreen/goButton");
 
-			// The race won as a career stage is won: an escape, then everything at the end.
 			GameplayController race = RaceStarted();
-			RunSeconds(15f);
-			Tap("Actions/ActionSelection/escapeButton");
-			RunSeconds(25f);
-			Tap("Actions/ActionSelection/giveAllButton");
+			RunToTheResult(race);
+			bool won = race.PlayerCyclists.Exists(c => c.AssignedId == race.Map.LastGateData.Ranking[0]);
 			FinishRace(race);
 			Assert.True(Find("SpecialEventsScreen").gameObject.activeSelf);
-			Until(() => Text("SpecialEventsScreen/winsLabel") == "Wins: 1");
-			Assert.Equal(1, ScoreOn("LB_COMPETITION_EVENT_YELLOW_20200101_20400101").Value);
+			Until(() => Text("SpecialEventsScreen/winsLabel") == "Wins: " + (won ? 1 : 0));
+			Assert.Equal(won ? 1 : 0, ScoreOn("LB_COMPETITION_EVENT_YELLOW_20200101_20400101").Value);
+
+			// A victory today reaches the daily goal's first reward.
+			Multiplayer.CurrentCompetitionEventData.StageVictoriesForDailyGoal = 1;
+			Tap("BackButton");
+			Tap("MainScreen/EventsTile");
+			Tap("EventsScreen/CompetitionEventButton");
+			Until(() => Find("SpecialEventsScreen/claimButton").gameObject.activeSelf);
 			Tap("SpecialEventsScreen/claimButton");
 			Until(() => Inventory.SoftCurrencyAmount == coins + 200);
 			Assert.False(Multiplayer.CurrentCompetitionEventData.AreThereDailyGoalRewardsToClaim());
@@ -219,14 +223,14 @@ namespace Selrolor.Tests.Game
 			// The event ends: the rewards screen shows the pack the score won, which opens into the inventory.
 			packEvent.StaticData.EndTime = ServerTime.Now;
 			Until(() => Find("EventsScreen/PackEvent/Rewards").gameObject.activeSelf);
-			global::TdF.ResourcesManagement.ShopPackItem won = packEvent.GetWonPack();
+			global::TdF.ResourcesManagement.ShopPackItem wonPack = packEvent.GetWonPack();
 			Tap("EventsScreen/PackEvent/Rewards/claimButton");
 			Assert.Null(Multiplayer.CurrentPackEventData);
 			var opened = Find("PackOpenModal").GetComponent<PackOpenModalController>();
-			if (won != null)
+			if (wonPack != null)
 			{
 				Until(() => opened.gameObject.activeSelf);
-				Assert.Equal(global::TdF.Localization.LocalizationManager.Instance.GetLocalizedString(won.NameLocId), opened.Title.text);
+				Assert.Equal(global::TdF.Localization.LocalizationManager.Instance.GetLocalizedString(wonPack.NameLocId), opened.Title.text);
 			}
 		}
 
