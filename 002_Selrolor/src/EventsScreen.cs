@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Selrolor.TdF;
 using TdF.Localization;
