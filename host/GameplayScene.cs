@@ -23,6 +23,11 @@ public static class GameplayScene
 		GameplayUI gameplayUI = ui.AddComponent<GameplayUI>();
 		// The action selection sits in the panel that the race hides once the player's riders are done.
 		gameplayUI.ActionSelection.transform.SetParent(Child(ui, "Actions").transform, false);
+		foreach (string booster in new[] { "booster1Button", "booster2Button", "booster3Button" })
+		{
+			var button = (Component)typeof(IngameActionSelection).GetField(booster, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gameplayUI.ActionSelection);
+			Child(button.gameObject, "Label").AddComponent<UnityEngine.UI.Text>();
+		}
 		((RectTransform)gameplayUI.OverlayUI.MiniMap.transform).sizeDelta = new Vector2(600f, 120f);
 		return ui;
 	}

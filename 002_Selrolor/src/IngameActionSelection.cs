@@ -36,6 +36,12 @@ public class IngameActionSelection : MonoBehaviour
 	private Button suppliesButton;
 	[SerializeField]
 	private Button waitButton;
+	[SerializeField]
+	private Button booster1Button;
+	[SerializeField]
+	private Button booster2Button;
+	[SerializeField]
+	private Button booster3Button;
 
 	private Cyclist selected;
 	private float notificationTimer;
@@ -53,6 +59,24 @@ public class IngameActionSelection : MonoBehaviour
 		AddAction(sprintButton, CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE, true);
 		AddAction(suppliesButton, CyclistActionType.RECOVER_BRING_SUPPLIES, false);
 		AddAction(waitButton, CyclistActionType.RECOVER_AWAIT_NEXT_GROUP, false);
+		AddBooster(booster1Button, 1);
+		AddBooster(booster2Button, 2);
+		AddBooster(booster3Button, 3);
+	}
+
+	/// <summary>The booster of a selection slot: tapped, it starts once (it is then used up).</summary>
+	private void AddBooster(Button button, int slot)
+	{
+		Selrolor.TdF.BoosterType booster = BoosterInSlot(slot);
+		button.GetComponentInChildren<Text>(true).text = booster.ToString();
+		button.gameObject.SetActive(booster != Selrolor.TdF.BoosterType.NONE);
+		button.onClick.AddListener(delegate { GameplayController.Instance.Adaptee.StartBooster(booster); });
+	}
+
+	private static Selrolor.TdF.BoosterType BoosterInSlot(int slot)
+	{
+		GameplayControllerHandlerGeneric race = GameplayController.Instance.Adaptee;
+		return slot == 1 ? race.selectedBooster1 : (slot == 2 ? race.selectedBooster2 : race.selectedBooster3);
 	}
 
 	private void AddAction(Button button, CyclistActionType action, bool withTeammates)
@@ -70,6 +94,9 @@ public class IngameActionSelection : MonoBehaviour
 		{
 			riderLabel.text = selected.Data.Name + " - " + CyclistActionHelpers.GetShortDebugName(selected.State.GetActionType()) + " - " + Mathf.RoundToInt(selected.VirtualEnergy / 100f) + "%";
 		}
+		booster1Button.interactable = GameplayController.Instance.Adaptee.IsBoosterAvailable(BoosterInSlot(1));
+		booster2Button.interactable = GameplayController.Instance.Adaptee.IsBoosterAvailable(BoosterInSlot(2));
+		booster3Button.interactable = GameplayController.Instance.Adaptee.IsBoosterAvailable(BoosterInSlot(3));
 		notificationTimer -= Time.deltaTime;
 		notificationLabel.gameObject.SetActive(notificationTimer > 0f);
 	}

@@ -176,10 +176,15 @@ namespace Selrolor.Tests.Game
 			Engine.RunFrames(30);
 
 			RaceTests.StartStage(RaceTests.FirstStage);
-			GameplayController.Instance.Adaptee.StartBooster(Selrolor.TdF.BoosterType.BOOSTER_TYPE_1_CANNONBALL);
+			Transform booster = GameplayUI.Instance.ActionSelection.transform.Find("booster1Button");
+			Assert.Equal("BOOSTER_TYPE_1_CANNONBALL", booster.GetComponentInChildren<Text>().text);
+			Assert.False(GameplayUI.Instance.ActionSelection.transform.Find("booster2Button").gameObject.activeSelf);
+			booster.GetComponent<Button>().onClick.Invoke();
 			Until(() => Inventory.GetAmountOfItemsPlayerHas("Booster_1") == 0);
 			Assert.True(GameplayController.Instance.Adaptee.IsBoosterTypeOngoing(Selrolor.TdF.BoosterType.BOOSTER_TYPE_1_CANNONBALL));
 			Assert.Equal(Selrolor.TdF.BoosterType.NONE, Singleton<PlayerProfile>.Instance.GetSelectedBooster(1));
+			Engine.RunFrames(2);
+			Assert.False(booster.GetComponent<Button>().interactable);
 		}
 
 		[Fact]
