@@ -77,6 +77,13 @@ public class TDFScreenManager : ScreenManager
 		topUI.RefreshClanGoal();
 	}
 
+	public void ShowServerErrorPopup()
+	{
+		LocalizationManager localization = Singleton<LocalizationManager>.Instance;
+		ConfirmModal.Setup(localization.GetLocalizedString("ID_SERVER_ERROR_TITLE"), localization.GetLocalizedString("ID_SERVER_ERROR_DESCRIPTION"),
+			localization.GetLocalizedString("ID_OK"), string.Empty, null, true, false, true, true);
+	}
+
 	public void CheckBelviniaMaintenance()
 	{
 		StartCoroutine(CheckMaintenance());
