@@ -52,8 +52,7 @@ namespace Selrolor.Tests.Game
 			Boot();
 			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
 			TeamData team = Data.PlayerStateData.TeamDataList[0];
-			foreach (int id in new[] { 21, 22, 23, 24, 25 })
-				team.Cyclists.Add(new CyclistData(Data.CyclistsStaticDataList.Find(c => c.CyclistId == id), team));
+			Assert.Equal(new[] { 21, 22, 23, 24, 25 }, team.Cyclists.Select(c => c.StaticData.CyclistId));
 			CompetitionStateData competition = Data.CareerStateData.Competitions[0];
 			Data.CareerStateData.SetSelectedCompetition(competition.StaticData.CompetitionId);
 			competition.InitializeWithTeam(team);

@@ -1,0 +1,6 @@
+// Namespaces that the team and upgrade files import and that hold nothing of theirs.
+namespace Selrolor.TdF.Logging { }
+namespace Selrolor.Resources { }
+namespace Payment { }
+namespace Selrolor.Belvinia.Request.BestHttp { }
+namespace FenvaLin.Core { }
