@@ -141,6 +141,7 @@ public static class ClanScenes
 		GameObject cannotClose = Get<GameObject>(chat, "cannotCloseClanPopup");
 		cannotClose.SetActive(false);
 		Get<Component>(chat, "cannotCloseClanConfirmationButton").transform.SetParent(cannotClose.transform, false);
+		ClanMarketScene.Setup(root);
 	}
 
 	static void SetupCreate(GameObject root)

@@ -5,6 +5,7 @@ using System.Linq;
 using Selrolor.Belvinia;
 using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.Services;
+using Selrolor.Social.Clans;
 using FenvaLin.ResourcesManagement;
 using TdF.Player;
 using UnityEngine;
@@ -378,6 +379,34 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		rival.LeagueInternalName = leagueInternalName;
 		rival.FansCount = league != null ? league.MinRating + UnityEngine.Random.Range(0, 100) : UnityEngine.Random.Range(0, 100);
 		return rival;
+	}
+	#endregion
+
+	#region Clan
+	/// <summary>
+	/// Reads the profiles of the player's clan members (null when he is in no clan or they cannot be read) and brings the clan
+	/// goal up to date with them: their clan data synced into the player's history, the goal under way computed (or defined),
+	/// and the top bar refreshed.
+	/// </summary>
+	public void LoadClanMembersData(Action<List<Profile>> onLoaded)
+	{
+		List<Profile> profiles = new List<Profile>();
+		BelviniaCoroutineHandler handler = MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance;
+		handler.StartCoroutine(handler.GetPlayerClanMembersInfoFromBelvinia(PlayerProfileId, delegate(string profileId, List<ClanMemberInfo> members, bool successful) {
+			if (!successful || members == null)
+			{
+				onLoaded(null);
+				return;
+			}
+			Singleton<PlayerProfile>.Instance.LoadClanGoalHistory(false, profiles);
+			Singleton<PlayerProfile>.Instance.ClanGoalHistory.GetCurrentClanGoal(new List<Profile>(profiles));
+			TDFScreenManager screenManager = ScreenManager.Instance as TDFScreenManager;
+			if (screenManager != null)
+			{
+				screenManager.topUI.RefreshClanGoal();
+			}
+			onLoaded(profiles);
+		}, profiles, new List<string> { ProfileFields.Properties.Value }));
 	}
 	#endregion
 

@@ -26,12 +26,17 @@ public class CareerTweetData
 {
 }
 
+/// <summary>A bike part that can be asked for in the clan market: how many parts a request asks for, and its price.</summary>
 public class BikePartMarketData
 {
+	public string bikePart_belviniaLabel;
+	public int ammountOfBikeParts;
+	public int costInSoftCurrency;
 }
 
 public class MarketTimeLimitations
 {
+	public int minutesAfterRequestIsNotActive;
 }
 
 public class CustomMessageData

@@ -85,6 +85,11 @@ public class ResourcesInitializer : MonoBehaviour
 		yield return StartCoroutine(RunStep(Singleton<PlayerInventory>.Instance.LoadPlayerInventory));
 		if (!TryStep(Singleton<GameDataManager>.Instance.LoadDynamicData))
 			yield break;
+		// The clan goal of a player in a clan, up to date with his clan's members for the top bar.
+		yield return StartCoroutine(RunStep(delegate (Action done, Action<Exception> fail)
+		{
+			Singleton<BelviniaManager>.Instance.LoadClanMembersData(delegate { done(); });
+		}));
 
 		SceneRedirector.LoadScene("MainMenu", "menu-scene");
 	}

@@ -1,7 +1,9 @@
 using Selrolor.TdF;
 using TdF.Player;
+using TdF.ResourcesManagement;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The bar over the menus: the player's currencies, level and stamina, and the clan goal under way.
@@ -13,8 +15,14 @@ public class TopUI : MonoBehaviour
 	[SerializeField] private TextMeshProUGUI levelLabel;
 	[SerializeField] private TextMeshProUGUI staminaLabel;
 	[SerializeField] private TextMeshProUGUI clanGoalLabel;
+	[SerializeField] private Button clanGoalClaimButton;
 
 	private float refreshTimer;
+
+	void Awake()
+	{
+		clanGoalClaimButton.onClick.AddListener(ClaimClanGoalReward);
+	}
 
 	void OnEnable()
 	{
@@ -51,5 +59,23 @@ public class TopUI : MonoBehaviour
 		{
 			clanGoalLabel.text = goal.CurrentFansThisSprintWholeClan + " / " + goal.GoalFansToReachWholeClan;
 		}
+		clanGoalClaimButton.gameObject.SetActive(history != null && history.GetClanGoalWhereThereIsSomethingToClaim() != null);
+	}
+
+	/// <summary>The reward of a reached clan goal, once: the pack its reward data names, opened as the shop opens a pack.</summary>
+	private void ClaimClanGoalReward()
+	{
+		ClanGoalHistory history = Singleton<PlayerProfile>.Instance.ClanGoalHistory;
+		ClanGoalData goal = history.GetClanGoalWhereThereIsSomethingToClaim();
+		if (goal == null)
+		{
+			return;
+		}
+		goal.RewardClaimed = true;
+		RefreshClanGoal();
+		history.Save(delegate {
+			ShopPackItem pack = Singleton<ItemDatabase>.Instance.GetItem(goal.SelectedReward.PackRewardName) as ShopPackItem;
+			((ShopScreen)(ScreenManager.Instance as TDFScreenManager).ShopScreen).packsController.PackPurchaseComplete(pack, null);
+		});
 	}
 }

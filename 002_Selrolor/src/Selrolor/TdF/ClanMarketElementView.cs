@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using TdF.Localization;
 using TdF.Player;
 using TdF.ResourcesManagement;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -203,7 +203,7 @@ namespace Selrolor.TdF
             }
             else
             {
-                if (!providedElementData.NameOfRequester.Equals(PlayerProfile.Instance.GetProfile().Name))
+                if (!providedElementData.IdOfRequester.Equals(PlayerProfile.Instance.GetProfile().Id))
                 {
                     if (!ended)
                     {
@@ -364,6 +364,7 @@ namespace Selrolor.TdF
             PlayerProfile.Instance.SetBikePartDonations(data.SaveToJSON(3), PlayerProfile.BikePartDonationType.DISK_ETAP_4, false);
             PlayerProfile.Instance.SetBikePartDonations(data.SaveToJSON(4), PlayerProfile.BikePartDonationType.DISK_ETAP_5, false);
             PlayerProfile.Instance.SetBikePartDonations(data.SaveToJSON(5), PlayerProfile.BikePartDonationType.DISK_ETAP_6, false);
+            PlayerProfile.Instance.SetBikePartDonations(data.SaveToJSON(0), PlayerProfile.BikePartDonationType.DISK_ETAP_1, true);
         }
 
         private void RefreshElementsView()

@@ -58,6 +58,7 @@ namespace Selrolor.TdF
 				Singleton<PlayerProfile>.Instance.SetProperty(KICKED_OUT_KEY, string.Join(",", kickedOut.ToArray()));
 				Singleton<PlayerProfile>.Instance.UpdateProfile();
 			};
+			ClanSystem.OnClearMarketRequestsAndDonations = ClanMarketController.ClearRequestsAndDonations;
 			UpdateCurrencyUI.RemoveCurrencyOnClanCreation = delegate {
 				(ScreenManager.Instance as TDFScreenManager).refreshUI();
 			};

@@ -293,7 +293,8 @@ namespace TdF.Player
 			ClanGoalHistory = new ClanGoalHistory();
 			if (!resetData)
 			{
-				ClanGoalHistory.LoadFromJSON(GetPropertyAsString(CLAN_DATA_KEY), clanMembersProfiles);
+				// A player who never saved his clan data still takes the clan members' goals.
+				ClanGoalHistory.LoadFromJSON(GetPropertyAsString(CLAN_DATA_KEY) ?? "{}", clanMembersProfiles);
 			}
 		}
 
@@ -589,6 +590,27 @@ namespace TdF.Player
 		{
 			SetProperty(CLAN_JOIN_DATE_KEY, date.ToString());
 			UpdateProfile();
+		}
+
+		/// <summary>The disks (profile properties, named after them) that hold the player's clan market donations.</summary>
+		public enum BikePartDonationType
+		{
+			DISK_ETAP_1,
+			DISK_ETAP_2,
+			DISK_ETAP_3,
+			DISK_ETAP_4,
+			DISK_ETAP_5,
+			DISK_ETAP_6
+		}
+
+		public string GetBikePartDonations(BikePartDonationType disk)
+		{
+			return GetPropertyAsString(disk.ToString());
+		}
+
+		public void SetBikePartDonations(string json, BikePartDonationType disk, bool save)
+		{
+			SaveJSON(disk.ToString(), json, null, save);
 		}
 
 		#endregion

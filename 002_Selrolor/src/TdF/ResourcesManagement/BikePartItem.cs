@@ -20,5 +20,11 @@ namespace TdF.ResourcesManagement
 			Level = NumberFromLabel();
 			ImageName = label;
 		}
+
+		/// <summary>The part's item label, as the clan market names it.</summary>
+		public string ItemName
+		{
+			get { return label; }
+		}
 	}
 }
