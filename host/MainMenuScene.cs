@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// The MainMenu scene: the screen manager with the hub and the screens it opens, wired as the scene wires them;
 /// the rest of each screen is the blanks the engine makes for its serialized references.
 /// </summary>
-public static class MainMenuScene
+public static partial class MainMenuScene
 {
 	public static void Setup()
 	{
@@ -23,6 +23,8 @@ public static class MainMenuScene
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
 		ClanScenes.SetupHub(root, screenManager);
 		TeamScreens.Setup(root, screenManager);
+		ShopScreens.Setup(root, screenManager);
+		SetupCareerScreens(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

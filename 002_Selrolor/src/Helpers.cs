@@ -48,6 +48,12 @@ public static class Helpers
 		return new Color(Mathf.Min(1f, value * 2f), Mathf.Min(1f, (1f - value) * 2f), 0f);
 	}
 
+	/// <summary>A distance in km, in miles where the player's region does not use the metric system.</summary>
+	public static float KilometersInMilesIfNecessary(float kilometers)
+	{
+		return RegionInfo.CurrentRegion.IsMetric ? kilometers : kilometers * 0.621371f;
+	}
+
 	public static void AssertError(bool condition, string message)
 	{
 		if (!condition)
@@ -60,6 +66,20 @@ public static class Helpers
 	public static DateTime DateTimeParseFromStringSavedAsUniversalTime(string text)
 	{
 		return DateTime.Parse(text, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+	}
+
+	/// <summary>
+	/// "HH:MM:SS", the hours counted past a day.
+	/// </summary>
+	public static string GetTimeLeftString(TimeSpan timeLeft)
+	{
+		return string.Format("{0:00}:{1:00}:{2:00}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
+	}
+
+	/// <summary>A number written with a dot, whatever the device's language.</summary>
+	public static float StringToFloat(string text)
+	{
+		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
 	public static string GenerateIdempotencyId()

@@ -79,4 +79,10 @@ public class TicketsStaticData
 {
 	public int MaxTickets;
 	public int RefillTimeInSeconds;
+	/// <summary>The shop's stamina refills: the free one for a rewarded ad, A and B for cash.</summary>
+	public int StaminaToGiveForAdsDefault;
+	public int RefillAmountForA;
+	public int RefillPriceForA;
+	public int RefillAmountForB;
+	public int RefillPriceForB;
 }

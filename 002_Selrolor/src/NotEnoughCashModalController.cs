@@ -16,13 +16,11 @@ public class NotEnoughCashModalController : AbstractModalController
 
 	[SerializeField] private TextMeshProUGUI titleLabel;
 	[SerializeField] private TextMeshProUGUI descriptionLabel;
-	[SerializeField] private Button confirmButton;
-	[SerializeField] private Button closeButton;
 
 	void Awake()
 	{
 		confirmButton.onClick.AddListener(onConfirm);
-		closeButton.onClick.AddListener(delegate { Close(); });
+		buttonClose.onClick.AddListener(delegate { Close(); });
 	}
 
 	/// <summary>In the shop already, the modal has no button that leads to it.</summary>

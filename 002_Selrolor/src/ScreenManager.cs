@@ -16,7 +16,11 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmModalController ConfirmModal;
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
+	public ConfirmTeamModal ConfirmTeamModal;
+	public CareerResultsPopup CareerResultsPopup;
 	public NotEnoughCashModalController NotEnoughCashModal;
+	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
+	public Selrolor.TdF.BuyBoosterPopup BuyBoosterPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 	public ConsentPopup ConsentPopup;
 	public GenericInformationPopup InfoModal;

@@ -104,9 +104,12 @@ namespace Selrolor.Tests.Clans
 			Assert.Equal("350 / 300", Game.Text(topUI, "clanGoalLabel"));
 			Assert.DoesNotContain(old.ToString(), SavedClanData());
 
+			// The silver pack: 800 coins or more, and a rider or bike parts.
+			int coins = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount;
 			Game.Tap(topUI, "clanGoalClaimButton");
 			Assert.False(topUI.transform.Find("clanGoalClaimButton").gameObject.activeSelf);
 			Assert.Contains("claimedP", SavedClanData());
+			Game.Until(() => Singleton<PlayerInventory>.Instance.SoftCurrencyAmount >= coins + 800);
 			topUI = Reboot();
 			Assert.Equal("350 / 300", Game.Text(topUI, "clanGoalLabel"));
 			Assert.False(topUI.transform.Find("clanGoalClaimButton").gameObject.activeSelf);
