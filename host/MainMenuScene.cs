@@ -25,6 +25,7 @@ public static partial class MainMenuScene
 		TeamScreens.Setup(root, screenManager);
 		ShopScreens.Setup(root, screenManager);
 		SetupCareerScreens(root, screenManager);
+		EventScreens.Setup(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

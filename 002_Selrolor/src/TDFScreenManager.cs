@@ -37,6 +37,9 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen StageScreen;
 	public AbstractScreen LeaguesScreen;
 	public AbstractScreen ShopScreen;
+	public AbstractScreen EventsScreen;
+	public AbstractScreen DailyChallengeScreen;
+	public AbstractScreen SpecialEventsScreen;
 	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractScreen TeamManagment;
@@ -52,6 +55,12 @@ public class TDFScreenManager : ScreenManager
 		AbstractScreen first = MainScreen;
 		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.HEAD_TO_HEAD && LeaguesScreen != null)
 			first = LeaguesScreen;
+		else if (SCREEN_TO_REDIRECT == ScreenToRedirectType.DAILY_CHALLENGE && DailyChallengeScreen != null)
+			first = DailyChallengeScreen;
+		else if (SCREEN_TO_REDIRECT == ScreenToRedirectType.COMPETITION_EVENT && SpecialEventsScreen != null)
+			first = SpecialEventsScreen;
+		else if ((SCREEN_TO_REDIRECT == ScreenToRedirectType.WEEKLY_EVENT || SCREEN_TO_REDIRECT == ScreenToRedirectType.PACK_EVENT) && EventsScreen != null)
+			first = EventsScreen;
 		if (SCREEN_TO_REDIRECT == ScreenToRedirectType.STAGE && StageScreen != null && Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition() != null)
 		{
 			// Back from a stage: its competition's stages, with the stage's results, on the way hub > career > stages.
@@ -61,6 +70,9 @@ public class TDFScreenManager : ScreenManager
 			first = StageScreen;
 		}
 		SCREEN_TO_REDIRECT = ScreenToRedirectType.MAIN;
+		// Back from the screen the race returns to leads to the hub.
+		if (currentScreen == null)
+			Change(MainScreen);
 		Change(first);
 		ShowLevelUpIfNeeded();
 	}
