@@ -9,7 +9,7 @@ using UnityEngine;
 public class BikeUpgradeData
 {
 	/// <summary>The speed-up price formula of the actions' upgrades: A x seconds left ^ B + C, in hard currency.</summary>
-	public static float SpeedUpFactorA = 0.5f;
+	public static float SpeedUpFactorA = 0.04f;
 	public static float SpeedUpFactorB = 0.8f;
 	public static float SpeedUpFactorC = 1f;
 

@@ -131,9 +131,10 @@ namespace TdF.ResourcesManagement
 			return iapPackages.Find(p => p.Label == label);
 		}
 
+		/// <summary>The packs the shop sells: with a price or an in-app package (a clan goal's reward pack has neither).</summary>
 		public List<ShopPackItem> GetShopPacksList()
 		{
-			return items.Values.OfType<ShopPackItem>().OrderBy(p => p.RarityId).ToList();
+			return items.Values.OfType<ShopPackItem>().Where(p => p.Prices.Count > 0 || GetIAPPackage(p.IAPLabel) != null).OrderBy(p => p.RarityId).ToList();
 		}
 
 		/// <summary>The bike parts of a type, by level.</summary>
