@@ -23,7 +23,9 @@ public static partial class MainMenuScene
 		AddButton(root, "BackButton", screenManager.CustomPrevScreen);
 		ClanScenes.SetupHub(root, screenManager);
 		TeamScreens.Setup(root, screenManager);
+		ShopScreens.Setup(root, screenManager);
 		SetupCareerScreens(root, screenManager);
+		EventScreens.Setup(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

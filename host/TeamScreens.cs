@@ -26,6 +26,10 @@ public static class TeamScreens
 		MainMenuScene.Wire(screen, "cyclistCardPrefab", CyclistCardPrefab().gameObject);
 		MainMenuScene.Wire(screen, "trainingCardsParent", tabs[TeamManagmentScreen.TRAINING_TAB].transform);
 		MainMenuScene.Wire(screen, "bikeCardsParent", tabs[TeamManagmentScreen.BIKE_TAB].transform);
+		Selrolor.FenvaLin.StaffCardView staffCard = Resources.Load<Selrolor.FenvaLin.StaffCardView>("StaffCard");
+		ActionButton(staffCard);
+		MainMenuScene.Wire(screen, "staffCardPrefab", staffCard.gameObject);
+		MainMenuScene.Wire(screen, "staffCardsParent", tabs[TeamManagmentScreen.STAFF_TAB].transform);
 		MainMenuScene.Wire(screen, "teamController", SetupTeamController(tabs[TeamManagmentScreen.TEAM_TAB], screen));
 
 		MainMenuScene.Wire(screenManager, "CyclistDetailScreen", SetupCardOwner<CyclistDetailScreen>(root, "CyclistDetailScreen", "cyclistCard"));
@@ -39,6 +43,12 @@ public static class TeamScreens
 		Tile(screenManager.MainScreen, "TeamTile", delegate { screenManager.ToTeam(TeamManagmentScreen.TEAM_TAB); });
 		Tile(screenManager.MainScreen, "UpgradesTile", delegate { screenManager.ToTeam(TeamManagmentScreen.TRAINING_TAB); });
 		SetupOptions(root, screenManager);
+
+		TdF.UI.RateAppModalController rateApp = Popup<TdF.UI.RateAppModalController>(root, "RateAppModal");
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(rateApp, "YesButtonContainer"), "RateButton", rateApp.RateApp);
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(rateApp, "FeedbackButtonContainer"), "FeedbackButton", rateApp.GiveFeedback);
+		MainMenuScene.AddButton(MainMenuScene.Get<GameObject>(rateApp, "NoButtonContainer"), "NoButton", rateApp.NotRate);
+		MainMenuScene.Wire(screenManager, "RateAppModal", rateApp);
 	}
 
 	static void SetupOptions(GameObject root, TDFScreenManager screenManager)
@@ -153,7 +163,7 @@ public static class TeamScreens
 	// ---- the prefabs (assets: outside the scene until instantiated) ----
 
 	// The whole card is its action button; the "max level" label shows and hides through its own frame.
-	internal static CyclistCardView CyclistCardPrefab()
+	static CyclistCardView CyclistCardPrefab()
 	{
 		CyclistCardView card = Resources.Load<CyclistCardView>("CyclistCard");
 		if (card.ListColorData.Count > 0)

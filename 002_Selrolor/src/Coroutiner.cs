@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -17,25 +18,31 @@ public static class Coroutiner
 		if (!runner)
 		{
 			GameObject go = new GameObject("Coroutiner");
-			Object.DontDestroyOnLoad(go);
+			UnityEngine.Object.DontDestroyOnLoad(go);
 			runner = go.AddComponent<CoroutinerBehaviour>();
 		}
 		return runner.StartCoroutine(routine);
 	}
 
-	public static void CallMethodWithDelay(System.Action method, float delay)
+	public static void CallMethodWithDelay(Action method, float delayInSeconds)
 	{
-		StartCoroutine(CallAfter(method, new WaitForSeconds(delay)));
+		StartCoroutine(CallAfter(method, delayInSeconds));
 	}
 
-	public static void CallMethodWithDelayUnscaled(System.Action method, float delay)
+	private static IEnumerator CallAfter(Action method, float delayInSeconds)
 	{
-		StartCoroutine(CallAfter(method, new WaitForSecondsRealtime(delay)));
+		yield return new WaitForSeconds(delayInSeconds);
+		method();
 	}
 
-	private static IEnumerator CallAfter(System.Action method, object wait)
+	public static void CallMethodWithDelayUnscaled(Action method, float delayInSeconds)
 	{
-		yield return wait;
+		StartCoroutine(CallAfterUnscaled(method, delayInSeconds));
+	}
+
+	private static IEnumerator CallAfterUnscaled(Action method, float delayInSeconds)
+	{
+		yield return new WaitForSecondsRealtime(delayInSeconds);
 		method();
 	}
 }

@@ -18,6 +18,7 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 
 	public override void Start()
 	{
+		Singleton<AIDebugManager>.Instance.Reset();
 		base.Start();
 		Singleton<StatisticsHelper>.Instance.Init(adapter.Cyclists);
 		SetStartPositionOfCyclists();
@@ -104,8 +105,8 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 		if (!adapter.IsMultiplayer && !adapter.IsTutorial)
 		{
 			HandlingObjectives();
-			SetSceneToLoadAfterStageFinished();
 		}
+		SetSceneToLoadAfterStageFinished();
 		yield return Coroutiner.StartCoroutine(base.StageFinished());
 	}
 

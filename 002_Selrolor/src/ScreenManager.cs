@@ -19,9 +19,12 @@ public class ScreenManager : MonoBehaviour
 	public ConfirmTeamModal ConfirmTeamModal;
 	public CareerResultsPopup CareerResultsPopup;
 	public NotEnoughCashModalController NotEnoughCashModal;
+	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;
+	public Selrolor.TdF.BuyBoosterPopup BuyBoosterPopup;
 	public HeadToHeadScoutingModal HeadToHeadScoutingModal;
 	public ConsentPopup ConsentPopup;
 	public GenericInformationPopup InfoModal;
+	public Selrolor.TdF.SpecialEventCyclistRewardInfoModal SpecialEventCyclistRewardInfoModal;
 
 	public AbstractScreen currentScreen { get; private set; }
 

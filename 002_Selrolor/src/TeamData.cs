@@ -59,7 +59,7 @@ public class TeamData
 
 	public JerseyStaticData Jersey
 	{
-		get { return Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.JerseyDataId == JerseyId); }
+		get { return IsPlayerTeam && JerseyId < 0 ? Singleton<GameDataManager>.Instance.PlayerStateData.PlayerDefinedTeamJersey : Singleton<GameDataManager>.Instance.JerseysStaticDataList.Find(j => j.JerseyDataId == JerseyId); }
 	}
 
 	/// <summary>The team's worth: its riders' flat and mountain skills, times its strength when the competition sets one.</summary>

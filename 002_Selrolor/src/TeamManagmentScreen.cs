@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TdF.Player;
 using TdF.ResourcesManagement;
+using Selrolor.FenvaLin;
+using Selrolor.TdF;
 using UnityEngine;
 
 /// <summary>
@@ -15,6 +17,7 @@ public class TeamManagmentScreen : AbstractScreen
 	public const int BIKE_TAB = 2;
 	public const int ACTIONS_TAB = 3;
 	public const int STAFF_TAB = 4;
+	public const int BOOSTERS_TAB = 5;
 
 	public TeamController teamController;
 
@@ -23,9 +26,18 @@ public class TeamManagmentScreen : AbstractScreen
 	[SerializeField] private GameObject cyclistCardPrefab;
 	[SerializeField] private Transform trainingCardsParent;
 	[SerializeField] private Transform bikeCardsParent;
+	[SerializeField] private GameObject staffCardPrefab;
+	[SerializeField] private Transform staffCardsParent;
 
+	[SerializeField] private Selrolor.TdF.BoosterCardView boosterCardPrefab;
+	[SerializeField] private Transform boosterCardsParent;
+	/// <summary>The three boosters the player takes to his races.</summary>
+	[SerializeField] private List<Selrolor.TdF.BoosterViewWithQuantity> selectedBoosterViews = new List<Selrolor.TdF.BoosterViewWithQuantity>();
+
+	private List<Selrolor.TdF.BoosterCardView> boosterCards = new List<Selrolor.TdF.BoosterCardView>();
 	private List<CyclistCardView> trainingCards = new List<CyclistCardView>();
 	private List<CyclistCardView> bikeCards = new List<CyclistCardView>();
+	private List<StaffCardView> staffCards = new List<StaffCardView>();
 	private static bool waitingForServer;
 
 	private static TeamManagmentScreen Screen
@@ -78,6 +90,42 @@ public class TeamManagmentScreen : AbstractScreen
 			.Where(s => s != null).Select(s => new CyclistData(s, null)).ToList();
 		FillCards(trainingCards, trainingCardsParent, riders, false);
 		FillCards(bikeCards, bikeCardsParent, riders, true);
+		List<StaffLevelingData> staff = Singleton<ServiceLocator>.Instance.Staff.GetStaffLevelingDataList();
+		for (int i = 0; i < staff.Count; i++)
+		{
+			if (i == staffCards.Count)
+			{
+				StaffCardView card = Instantiate(staffCardPrefab, staffCardsParent).GetComponent<StaffCardView>();
+				card.name = staff[i].StaticData.StaffType.ToString();
+				card.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(card.CardTapped);
+				staffCards.Add(card);
+			}
+			staffCards[i].BuildCard(staff[i]);
+		}
+		RefreshBoosters();
+	}
+
+	/// <summary>A card per booster, and the boosters in the player's three slots with how many he has.</summary>
+	private void RefreshBoosters()
+	{
+		List<Selrolor.TdF.BoosterStaticData> boosters = Singleton<GameDataManager>.Instance.BoostersDataList;
+		for (int i = 0; i < boosters.Count; i++)
+		{
+			if (i == boosterCards.Count)
+			{
+				Selrolor.TdF.BoosterCardView card = Instantiate(boosterCardPrefab, boosterCardsParent);
+				card.name = boosters[i].BoosterType.ToString();
+				card.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(card.BuyTapped);
+				boosterCards.Add(card);
+			}
+			boosterCards[i].BuildCard(boosters[i]);
+		}
+		for (int slot = 1; slot <= selectedBoosterViews.Count; slot++)
+		{
+			Selrolor.TdF.BoosterType booster = Singleton<PlayerProfile>.Instance.GetSelectedBooster(slot);
+			BoosterItem item = ItemDatabase.Instance.GetBoosterItemsList().Find(b => b.BoosterType == booster);
+			selectedBoosterViews[slot - 1].Setup(item != null ? Singleton<PlayerInventory>.Instance.GetAmountOfItemsPlayerHas(item.label) : 0, booster);
+		}
 	}
 
 	private void FillCards(List<CyclistCardView> cards, Transform parent, List<CyclistData> riders, bool forBike)
@@ -145,6 +193,24 @@ public class TeamManagmentScreen : AbstractScreen
 		else
 		{
 			bikes.SpeedUpUpgrade(bikeUpgradeData, Done, Failed);
+		}
+	}
+
+	/// <summary>A staff member's card: a new upgrade, or the speed-up or the end of the one under way.</summary>
+	public static void TryToUpgradeStaff(StaffLevelingData data)
+	{
+		IStaffUpgradeService staff = Singleton<ServiceLocator>.Instance.Staff;
+		if (data.Upgrade == null)
+		{
+			staff.UpgradeStaff(data, Done, Failed);
+		}
+		else if (staff.ToBeClaimed(data))
+		{
+			staff.FinishUpgrade(data, Done, Failed);
+		}
+		else
+		{
+			staff.SpeedUpUpgrade(data, Done, Failed);
 		}
 	}
 

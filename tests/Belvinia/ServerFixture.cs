@@ -33,8 +33,13 @@ namespace Selrolor.Tests
 
 		/// New players start past the mandatory tutorial (the profile's TutorialStep, from the new-profile template of a
 		/// copy of data/), so that the game opens at the hub; the tutorials' tests start from data/ itself.
-		public ServerFixture() : this(PastTheTutorial.Value)
+		public ServerFixture() : this(DataPastTheTutorial)
 		{
+		}
+
+		protected static string DataPastTheTutorial
+		{
+			get { return PastTheTutorial.Value; }
 		}
 
 		private static readonly Lazy<string> PastTheTutorial = new Lazy<string>(delegate {

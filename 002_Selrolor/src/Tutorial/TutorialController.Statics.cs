@@ -77,7 +77,7 @@ public partial class TutorialController
 
 	/// <summary>
 	/// The menu in the mandatory tutorial: a step between lessons that none of the menu's scenarios guides goes on, and a
-	/// lesson is raced at once, on the first competition's last stage (the tutorial stage, as the first scenario picks it).
+	/// lesson is raced at once, on the tutorial stage (ETAPE_TUTORIAL) of the career.
 	/// True when the Gameplay scene is loading.
 	/// </summary>
 	public static bool StartIngameTutorialIfNeeded(AbstractOutgameTutorialScenario[] menuScenarios)
@@ -93,9 +93,9 @@ public partial class TutorialController
 			return false;
 		}
 		CareerStateData career = Singleton<GameDataManager>.Instance.CareerStateData;
-		CompetitionStateData competition = career.Competitions[0];
+		CompetitionStateData competition = career.Competitions.Find(c => c.EtapesDataList.Exists(e => e.StaticData.Type == EtapeType.ETAPE_TUTORIAL));
 		career.SetSelectedCompetition(competition.StaticData.CompetitionId);
-		competition.SelectedEtapeId = competition.EtapesDataList[competition.EtapesDataList.Count - 1].StaticData.EtapeId;
+		competition.SelectedEtapeId = competition.EtapesDataList.Find(e => e.StaticData.Type == EtapeType.ETAPE_TUTORIAL).StaticData.EtapeId;
 		SceneRedirector.LoadScene("Gameplay", "gameplay-scene");
 		return true;
 	}

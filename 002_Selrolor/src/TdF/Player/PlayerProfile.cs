@@ -35,6 +35,7 @@ namespace TdF.Player
 		private const string STEP_PREFIX = "Step_";
 
 		private const string BOOSTERS_USED_COUNTER = "BoostersUsed";
+		private const string SHOW_STAMINA_OFFER_FOR_ADS_KEY = "ShowStaminaOfferForAds";
 		private const string MANDATORY_ADS_COUNTER = "MandatoryAdsWatched";
 		private const string ADS_COUNTER = "AdsWatched";
 		private const string DAILY_TASKS_COUNTER = "DailyTasksFinished";
@@ -102,6 +103,11 @@ namespace TdF.Player
 			if (profile.Properties == null)
 			{
 				profile.Properties = new Dictionary<string, object>();
+			}
+			// Other players see the team's name in the rankings.
+			if (!profile.Properties.ContainsKey(TEAM_NAME_KEY))
+			{
+				profile.Properties[TEAM_NAME_KEY] = UniqueTeamName;
 			}
 			PlayerProgress = new PlayerProgress();
 		}
@@ -293,7 +299,8 @@ namespace TdF.Player
 			ClanGoalHistory = new ClanGoalHistory();
 			if (!resetData)
 			{
-				ClanGoalHistory.LoadFromJSON(GetPropertyAsString(CLAN_DATA_KEY), clanMembersProfiles);
+				// A player who never saved his clan data still takes the clan members' goals.
+				ClanGoalHistory.LoadFromJSON(GetPropertyAsString(CLAN_DATA_KEY) ?? "{}", clanMembersProfiles);
 			}
 		}
 
@@ -501,7 +508,19 @@ namespace TdF.Player
 
 		#endregion
 
+		/// <summary>Whether the stamina offer for a rewarded ad is shown (the player asked for it in the shop).</summary>
+		public void SetShowStaminaOfferForAds(bool show)
+		{
+			SetProperty(SHOW_STAMINA_OFFER_FOR_ADS_KEY, show ? 1 : 0);
+		}
+
 		#region Analytics counters
+
+		/// <summary>Reports the player's day in a competition event: the daily goal's level reached and his victories.</summary>
+		public void SetCompEventAnalyticsData(string eventId, int dailyGoalLevel, bool rewardsClaimed, int victories)
+		{
+			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("CompEvent:" + eventId + ":DailyGoal_" + dailyGoalLevel + (rewardsClaimed ? ":Claimed" : string.Empty), victories);
+		}
 
 		/// <summary>True once per day; the day's counters then become readable through the Get*Count methods.</summary>
 		public bool ShouldSendOnceADayAnalytics()
@@ -603,6 +622,27 @@ namespace TdF.Player
 		{
 			SetProperty(CLAN_JOIN_DATE_KEY, date.ToString());
 			UpdateProfile();
+		}
+
+		/// <summary>The disks (profile properties, named after them) that hold the player's clan market donations.</summary>
+		public enum BikePartDonationType
+		{
+			DISK_ETAP_1,
+			DISK_ETAP_2,
+			DISK_ETAP_3,
+			DISK_ETAP_4,
+			DISK_ETAP_5,
+			DISK_ETAP_6
+		}
+
+		public string GetBikePartDonations(BikePartDonationType disk)
+		{
+			return GetPropertyAsString(disk.ToString());
+		}
+
+		public void SetBikePartDonations(string json, BikePartDonationType disk, bool save)
+		{
+			SaveJSON(disk.ToString(), json, null, save);
 		}
 
 		#endregion
