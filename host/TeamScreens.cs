@@ -26,10 +26,11 @@ public static class TeamScreens
 		MainMenuScene.Wire(screen, "cyclistCardPrefab", CyclistCardPrefab().gameObject);
 		MainMenuScene.Wire(screen, "trainingCardsParent", tabs[TeamManagmentScreen.TRAINING_TAB].transform);
 		MainMenuScene.Wire(screen, "bikeCardsParent", tabs[TeamManagmentScreen.BIKE_TAB].transform);
-		Selrolor.FenvaLin.StaffCardView staffCard = Resources.Load<Selrolor.FenvaLin.StaffCardView>("StaffCard");
-		ActionButton(staffCard);
-		MainMenuScene.Wire(screen, "staffCardPrefab", staffCard.gameObject);
+		MainMenuScene.Wire(screen, "staffCardPrefab", StaffCardPrefab().gameObject);
 		MainMenuScene.Wire(screen, "staffCardsParent", tabs[TeamManagmentScreen.STAFF_TAB].transform);
+		MainMenuScene.Wire(screen, "actionCardPrefab", ActionCardPrefab().gameObject);
+		MainMenuScene.Wire(screen, "actionCardsParent", tabs[TeamManagmentScreen.ACTIONS_TAB].transform);
+		MainMenuScene.Wire(screenManager, "UpgradePopup", SetupUpgradePopup(root));
 		MainMenuScene.Wire(screen, "teamController", SetupTeamController(tabs[TeamManagmentScreen.TEAM_TAB], screen));
 
 		MainMenuScene.Wire(screenManager, "CyclistDetailScreen", SetupCardOwner<CyclistDetailScreen>(root, "CyclistDetailScreen", "cyclistCard"));
@@ -125,6 +126,49 @@ public static class TeamScreens
 		return team;
 	}
 
+	// The upgrade popup: its cards, benefit and requirement rows, the bike's parts, and its buttons where it shows and hides them.
+	static Selrolor.TdF.UpgradePopup SetupUpgradePopup(GameObject root)
+	{
+		Selrolor.TdF.UpgradePopup popup = MainMenuScene.Child(root, "UpgradePopup").AddComponent<Selrolor.TdF.UpgradePopup>();
+		MainMenuScene.Wire(popup, "cyclistCardPrefab", CyclistCardPrefab().gameObject);
+		MainMenuScene.Wire(popup, "staffCardPrefab", StaffCardPrefab().gameObject);
+		MainMenuScene.Wire(popup, "actionCardPrefab", ActionCardPrefab().gameObject);
+		List<UpgradeDataRow> rows = MainMenuScene.Get<List<UpgradeDataRow>>(popup, "upgradeDataRows");
+		for (int i = 1; i <= 4; i++)
+			rows.Add(MainMenuScene.Child(popup.gameObject, "Benefit" + i).AddComponent<UpgradeDataRow>());
+		GameObject requirements = MainMenuScene.Get<GameObject>(popup, "requirementsParent");
+		List<RequirementsDataRow> requirementRows = MainMenuScene.Get<List<RequirementsDataRow>>(popup, "requirementsDataRows");
+		for (int i = 1; i <= 3; i++)
+			requirementRows.Add(MainMenuScene.Child(requirements, "Requirement" + i).AddComponent<RequirementsDataRow>());
+
+		BikeManagementController bike = MainMenuScene.Child(popup.gameObject, "BikeManagement").AddComponent<BikeManagementController>();
+		List<Button> parts = MainMenuScene.Get<List<Button>>(bike, "partButtons");
+		foreach (BikePartType part in System.Enum.GetValues(typeof(BikePartType)))
+		{
+			Button button = MainMenuScene.AddButton(bike.gameObject, part.ToString(), delegate { });
+			MainMenuScene.Child(button.gameObject, "Label").AddComponent<TMPro.TextMeshProUGUI>();
+			parts.Add(button);
+		}
+		MainMenuScene.Wire(popup, "bikeManagement", bike);
+		MainMenuScene.Get<Component>(popup, "bikeSoftLabel").transform.SetParent(MainMenuScene.Get<Component>(bike, "upgradeButton").transform, false);
+
+		// the price and time are on the button that starts the upgrade
+		GameObject buttons = MainMenuScene.Get<GameObject>(popup, "buttonParent");
+		GameObject train = MainMenuScene.Get<GameObject>(popup, "buttonToTrainWithCostParent");
+		GameObject claim = MainMenuScene.Get<GameObject>(popup, "buttonToClaimParent");
+		train.transform.SetParent(buttons.transform, false);
+		claim.transform.SetParent(buttons.transform, false);
+		popup.confirmButton.transform.SetParent(train.transform, false);
+		popup.confirmButton.onClick.AddListener(popup.onConfirm);
+		MainMenuScene.Get<Component>(popup, "softLabel").transform.SetParent(popup.confirmButton.transform, false);
+		MainMenuScene.Get<Component>(popup, "timerLabel").transform.SetParent(popup.confirmButton.transform, false);
+		Button claimButton = MainMenuScene.AddButton(claim, "ClaimButton", popup.onConfirm);
+		MainMenuScene.Get<Component>(popup, "claimButtonLabel").transform.SetParent(claimButton.transform, false);
+		popup.buttonClose.transform.SetParent(MainMenuScene.Get<GameObject>(popup, "closeButton").transform, false);
+		popup.buttonClose.onClick.AddListener(delegate { popup.Close(); });
+		return popup;
+	}
+
 	static CardsScroller Scroller(GameObject parent, GameObject cardPrefab, int cards, int cardsOnScreenHorizontal)
 	{
 		CardsScroller scroller = MainMenuScene.Child(parent, "Cards").AddComponent<CardsScroller>();
@@ -181,6 +225,20 @@ public static class TeamScreens
 		GameObject maxLevel = Resources.Load<GameObject>("CyclistCard/MaxLevel");
 		maxLevel.transform.SetParent(card.transform, false);
 		card.MaxLevelLabel.transform.SetParent(maxLevel.transform, false);
+		return card;
+	}
+
+	static Selrolor.FenvaLin.StaffCardView StaffCardPrefab()
+	{
+		Selrolor.FenvaLin.StaffCardView card = Resources.Load<Selrolor.FenvaLin.StaffCardView>("StaffCard");
+		ActionButton(card);
+		return card;
+	}
+
+	static Selrolor.TdF.ActionCardView ActionCardPrefab()
+	{
+		Selrolor.TdF.ActionCardView card = Resources.Load<Selrolor.TdF.ActionCardView>("ActionCard");
+		ActionButton(card);
 		return card;
 	}
 

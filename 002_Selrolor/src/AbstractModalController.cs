@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UIManager;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A modal of the menus: an object under the screen manager, active while it is open, over the current screen.
@@ -9,6 +10,15 @@ using UnityEngine;
 public abstract class AbstractModalController : MonoBehaviour, IInteractiveElement
 {
 	public Action confirmCallback;
+	public Button confirmButton;
+	public Button buttonClose;
+
+	/// <summary>Whether it is open now.</summary>
+	protected bool opened;
+
+	public virtual void Start()
+	{
+	}
 
 	public virtual void Open(UnityEngine.Object param = null)
 	{
@@ -31,14 +41,20 @@ public abstract class AbstractModalController : MonoBehaviour, IInteractiveEleme
 			callback();
 	}
 
+	protected virtual void Update()
+	{
+	}
+
 	public virtual void TransitionIn()
 	{
+		opened = true;
 		Enable();
 		transform.SetAsLastSibling();
 	}
 
 	public virtual void TransitionOut(IInteractiveElement _nextScreen = null, List<Action> callbacks = null)
 	{
+		opened = false;
 		Disable();
 		if (callbacks != null)
 		{

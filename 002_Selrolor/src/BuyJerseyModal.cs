@@ -10,13 +10,11 @@ public class BuyJerseyModal : AbstractModalController
 
 	[SerializeField] private JerseyCardView jerseyCard;
 	[SerializeField] private TextMeshProUGUI priceLabel;
-	[SerializeField] private Button confirmButton;
-	[SerializeField] private Button closeButton;
 
 	void Awake()
 	{
 		confirmButton.onClick.AddListener(onConfirm);
-		closeButton.onClick.AddListener(delegate {
+		buttonClose.onClick.AddListener(delegate {
 			Close();
 			if (closeCallback != null)
 			{

@@ -10,13 +10,11 @@ public class ChangeCardsModalController : AbstractModalController
 	[SerializeField] private CyclistCardView newCyclistCard;
 	[SerializeField] private CyclistCardView oldCyclistCard;
 	[SerializeField] private TextMeshProUGUI teamRatingLabel;
-	[SerializeField] private Button confirmButton;
-	[SerializeField] private Button closeButton;
 
 	void Awake()
 	{
 		confirmButton.onClick.AddListener(onConfirm);
-		closeButton.onClick.AddListener(delegate { Close(); });
+		buttonClose.onClick.AddListener(delegate { Close(); });
 	}
 
 	public void setData(CyclistData newCyclist, CyclistData oldCyclist, bool swap, int teamId)

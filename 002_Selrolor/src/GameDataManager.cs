@@ -294,6 +294,8 @@ public class GameDataManager : Singleton<GameDataManager>
 			Singleton<BikeManager>.Instance.LoadData();
 			Singleton<TrainingManager>.Instance.LoadData();
 			Singleton<Selrolor.TdF.ServiceLocator>.Instance.Staff.Init(null);
+			Singleton<Selrolor.TdF.ActionsLevelingManager>.Instance.LoadData();
+			Singleton<Selrolor.TdF.GenericUpgradeManager>.Instance.LoadData();
 			Singleton<PlayerProfile>.Instance.LoadMultiplayerStateData(false);
 			Singleton<PlayerProfile>.Instance.LoadTutorialStateData(false);
 			Singleton<PlayerProfile>.Instance.LoadClanGoalHistory(false, null);

@@ -9,7 +9,6 @@ public class GenericInformationPopup : AbstractModalController
 	[SerializeField] private TextMeshProUGUI titleLabel;
 	[SerializeField] private TextMeshProUGUI descriptionLabel;
 	[SerializeField] private TextMeshProUGUI buttonLabel;
-	[SerializeField] private Button confirmButton;
 
 	void Awake()
 	{

@@ -34,6 +34,7 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen CyclistDetailScreen;
 	public AbstractScreen TeamNameChangeScreen;
 	public BuyJerseyModal BuyJerseyModal;
+	public Selrolor.TdF.UpgradePopup UpgradePopup;
 	public AbstractModalController RateAppModal;
 
 	void Start()

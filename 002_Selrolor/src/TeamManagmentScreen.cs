@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using TdF.Localization;
 using TdF.Player;
 using TdF.ResourcesManagement;
 using Selrolor.FenvaLin;
@@ -8,7 +10,8 @@ using UnityEngine;
 
 /// <summary>
 /// The team screen, by tab: the team sets (TeamController), the riders' training, their bikes, the actions and the staff.
-/// The cards of the upgrade tabs ask it, through the static TryTo* calls, to start, speed up or claim their upgrades.
+/// The cards of the upgrade tabs ask it, through the static TryTo* calls, to start an upgrade (in the upgrade popup, when an
+/// upgrade slot is free), to speed up the one under way, or to claim the one whose time is over.
 /// </summary>
 public class TeamManagmentScreen : AbstractScreen
 {
@@ -27,15 +30,28 @@ public class TeamManagmentScreen : AbstractScreen
 	[SerializeField] private Transform bikeCardsParent;
 	[SerializeField] private GameObject staffCardPrefab;
 	[SerializeField] private Transform staffCardsParent;
+	[SerializeField] private GameObject actionCardPrefab;
+	[SerializeField] private Transform actionCardsParent;
 
 	private List<CyclistCardView> trainingCards = new List<CyclistCardView>();
 	private List<CyclistCardView> bikeCards = new List<CyclistCardView>();
 	private List<StaffCardView> staffCards = new List<StaffCardView>();
+	private List<ActionCardView> actionCards = new List<ActionCardView>();
 	private static bool waitingForServer;
+
+	private static TDFScreenManager Manager
+	{
+		get { return (TDFScreenManager)ScreenManager.Instance; }
+	}
 
 	private static TeamManagmentScreen Screen
 	{
-		get { return (TeamManagmentScreen)((TDFScreenManager)ScreenManager.Instance).TeamManagment; }
+		get { return (TeamManagmentScreen)Manager.TeamManagment; }
+	}
+
+	private static string Text(string id)
+	{
+		return LocalizationManager.Instance.GetLocalizedString(id);
 	}
 
 	public override void TransitionIn()
@@ -74,7 +90,7 @@ public class TeamManagmentScreen : AbstractScreen
 		ShowTab(ACTIONS_TAB);
 	}
 
-	/// <summary>The team's name as it is now; the upgrade tabs show a card per rider the player owns.</summary>
+	/// <summary>The team's name as it is now; the upgrade tabs show a card per rider owned, staff member and action.</summary>
 	public void Refresh()
 	{
 		teamController.LabelTeamName.text = Singleton<PlayerProfile>.Instance.UniqueTeamName;
@@ -88,13 +104,28 @@ public class TeamManagmentScreen : AbstractScreen
 		{
 			if (i == staffCards.Count)
 			{
-				StaffCardView card = Instantiate(staffCardPrefab, staffCardsParent).GetComponent<StaffCardView>();
-				card.name = staff[i].StaticData.StaffType.ToString();
-				card.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(card.CardTapped);
-				staffCards.Add(card);
+				staffCards.Add(NewCard<StaffCardView>(staffCardPrefab, staffCardsParent, staff[i].StaticData.StaffType.ToString()));
+				staffCards[i].GetComponent<UnityEngine.UI.Button>().onClick.AddListener(staffCards[i].CardTapped);
 			}
 			staffCards[i].BuildCard(staff[i]);
 		}
+		List<ActionLevelingData> actions = Singleton<ActionsLevelingManager>.Instance.ActionLevelingDataList;
+		for (int i = 0; i < actions.Count; i++)
+		{
+			if (i == actionCards.Count)
+			{
+				actionCards.Add(NewCard<ActionCardView>(actionCardPrefab, actionCardsParent, actions[i].StaticData.ActionType.ToString()));
+				actionCards[i].GetComponent<UnityEngine.UI.Button>().onClick.AddListener(actionCards[i].CardTapped);
+			}
+			actionCards[i].BuildCard(actions[i]);
+		}
+	}
+
+	private T NewCard<T>(GameObject prefab, Transform parent, string name) where T : Component
+	{
+		T card = Instantiate(prefab, parent).GetComponent<T>();
+		card.name = name;
+		return card;
 	}
 
 	private void FillCards(List<CyclistCardView> cards, Transform parent, List<CyclistData> riders, bool forBike)
@@ -115,6 +146,7 @@ public class TeamManagmentScreen : AbstractScreen
 			if (i < riders.Count)
 			{
 				cards[i].name = riders[i].StaticData.Name;
+				cards[i].reset();
 				cards[i].buildCard(riders[i]);
 			}
 		}
@@ -125,43 +157,66 @@ public class TeamManagmentScreen : AbstractScreen
 		return waitingForServer;
 	}
 
+	#region Upgrades
+
 	/// <summary>A rider's card: a new training, or the speed-up or the end of the one under way.</summary>
 	public static void TryToTrainCyclist(TrainingState trainingState, CyclistData cyclistData)
 	{
 		TrainingManager training = Singleton<TrainingManager>.Instance;
+		UpgradePopup popup = Manager.UpgradePopup;
 		if (trainingState == null)
 		{
-			training.TrainCyclist(cyclistData, Done, Failed);
-		}
-		else if (trainingState.RemainingTimeInSeconds <= 0)
-		{
-			training.FinishTraining(trainingState, Done, Failed);
+			bool maxed = training.DoesCyclistHaveMaxLevel(cyclistData.StaticData.CyclistId, cyclistData.StaticData.LeagueLevel);
+			StartIfSlotFree(maxed, delegate {
+				popup.SetDataForTraining(cyclistData, false, maxed);
+				return delegate { training.TrainCyclist(cyclistData, Done, Failed); };
+			});
 		}
 		else
 		{
-			training.SpeedUpTraining(trainingState, Done, Failed);
+			CyclistData cyclist = OwnedCyclist(trainingState.CyclistId);
+			Action claimed = delegate { Claimed(delegate { popup.SetDataForTraining(cyclist, true); }); };
+			if (trainingState.RemainingTimeInSeconds <= 0)
+			{
+				training.FinishTraining(trainingState, claimed, Failed);
+			}
+			else
+			{
+				SpeedUp(trainingState.CurrentSpeedUpPrice, delegate { training.SpeedUpTraining(trainingState, claimed, Failed); });
+			}
 		}
 	}
 
-	/// <summary>A bike's card: an upgrade of its first part that can go up, or the speed-up or the end of the one under way.</summary>
+	/// <summary>A bike's card: an upgrade of the part picked in the popup, or the speed-up or the end of the one under way.</summary>
 	public static void TryToUpgradeBike(BikeUpgradeData bikeUpgradeData, CyclistData cyclistData)
 	{
 		BikeManager bikes = Singleton<BikeManager>.Instance;
-		waitingForServer = true;
+		UpgradePopup popup = Manager.UpgradePopup;
 		if (bikeUpgradeData == null)
 		{
-			BikeData bike = cyclistData.BikeData;
-			BikePartItem part = System.Enum.GetValues(typeof(BikePartType)).Cast<BikePartType>()
-				.Select(t => Singleton<GameDataManager>.Instance.BikeStaticData.GetNextPart(t, bike.GetCurrentLevel(t))).FirstOrDefault(p => p != null);
-			bikes.UpgradeBikeForCyclist(cyclistData.StaticData.CyclistId, part, Done, Failed);
-		}
-		else if (bikeUpgradeData.RemainingTimeInSeconds <= 0)
-		{
-			bikes.FinishUpgrade(bikeUpgradeData, Done, Failed);
+			bool maxed = bikes.DoesBikeHaveMaxLevel(cyclistData.BikeData);
+			StartIfSlotFree(maxed, delegate {
+				popup.SetDataForBike(cyclistData, false, maxed, delegate(CyclistData cyclist, BikePartItem part, Action callback) {
+					waitingForServer = true;
+					bikes.UpgradeBikeForCyclist(cyclist.StaticData.CyclistId, part, Done, Failed);
+				});
+				return null;
+			});
 		}
 		else
 		{
-			bikes.SpeedUpUpgrade(bikeUpgradeData, Done, Failed);
+			CyclistData cyclist = OwnedCyclist(bikeUpgradeData.GetCyclistId());
+			BikePartType part = bikeUpgradeData.UpgradedPart;
+			Action claimed = delegate { Claimed(delegate { popup.SetDataForBike(cyclist, true, false, null, part); }); };
+			waitingForServer = true;
+			if (bikeUpgradeData.RemainingTimeInSeconds <= 0)
+			{
+				bikes.FinishUpgrade(bikeUpgradeData, claimed, Failed);
+			}
+			else
+			{
+				SpeedUp(bikeUpgradeData.SpeedUpPrice, delegate { bikes.SpeedUpUpgrade(bikeUpgradeData, claimed, Failed); });
+			}
 		}
 	}
 
@@ -169,30 +224,116 @@ public class TeamManagmentScreen : AbstractScreen
 	public static void TryToUpgradeStaff(StaffLevelingData data)
 	{
 		IStaffUpgradeService staff = Singleton<ServiceLocator>.Instance.Staff;
+		UpgradePopup popup = Manager.UpgradePopup;
+		Action claimed = delegate { Claimed(delegate { popup.SetDataForStaff(data, true); }); };
 		if (data.Upgrade == null)
 		{
-			staff.UpgradeStaff(data, Done, Failed);
+			bool maxed = staff.IsStaffAtMaxLevel(data);
+			StartIfSlotFree(maxed, delegate {
+				popup.SetDataForStaff(data, false, maxed);
+				return delegate { staff.UpgradeStaff(data, Done, Failed); };
+			});
 		}
 		else if (staff.ToBeClaimed(data))
 		{
-			staff.FinishUpgrade(data, Done, Failed);
+			staff.FinishUpgrade(data, claimed, Failed);
 		}
 		else
 		{
-			staff.SpeedUpUpgrade(data, Done, Failed);
+			SpeedUp(data.GetSpeedUpCost(), delegate { staff.SpeedUpUpgrade(data, claimed, Failed); });
 		}
+	}
+
+	/// <summary>An action's card: a new upgrade, or the speed-up or the end of the one under way.</summary>
+	public static void TryToUpgradeAction(ActionLevelingData data)
+	{
+		ActionsLevelingManager actions = Singleton<ActionsLevelingManager>.Instance;
+		UpgradePopup popup = Manager.UpgradePopup;
+		Action claimed = delegate { Claimed(delegate { popup.SetDataForAction(data, true); }); };
+		if (data.Level == data.TargetLevel)
+		{
+			bool maxed = actions.DoesActionAtMaxLevel(data);
+			StartIfSlotFree(maxed, delegate {
+				popup.SetDataForAction(data, false, maxed);
+				return delegate { actions.UpgradeAction(data, Done, Failed); };
+			});
+		}
+		else if (actions.ToBeClaimed(data))
+		{
+			actions.FinishUpgrade(data, claimed, Failed);
+		}
+		else
+		{
+			SpeedUp(data.GetSpeedUpCost(), delegate { actions.SpeedUpUpgrade(data, claimed, Failed); });
+		}
+	}
+
+	/// <summary>
+	/// Opens the upgrade popup, set up by setup (which gives what its confirmation starts), unless every upgrade slot is
+	/// busy: then the upgrade waits for a slot and nothing starts. At the last level the popup only shows it.
+	/// </summary>
+	private static void StartIfSlotFree(bool maxed, Func<Action> setup)
+	{
+		if (!maxed && Singleton<GenericUpgradeManager>.Instance.GetAmountOfOngoingUpgrades() >= Singleton<PlayerInventory>.Instance.GetAmountOfUnlockedUpgradeSlots())
+		{
+			ScreenManager.Instance.InfoModal.Setup(Text("ID_UPGRADE_SLOTS_BUSY_TITLE"), Text("ID_UPGRADE_SLOTS_BUSY_DESCRIPTION"), Text("ID_OK"));
+			return;
+		}
+		UpgradePopup popup = Manager.UpgradePopup;
+		popup.confirmCallback = setup();
+		Manager.OpenInteractiveElement(popup);
+	}
+
+	/// <summary>Speeding up costs hard currency: asked first, refused when the player lacks it.</summary>
+	private static void SpeedUp(int price, Action speedUp)
+	{
+		if (Singleton<PlayerInventory>.Instance.HardCurrencyAmount < price)
+		{
+			ScreenManager.Instance.NotEnoughCashModal.SetModalType(NotEnoughCashModalController.CashModalType.CASH);
+			Manager.OpenInteractiveElement(ScreenManager.Instance.NotEnoughCashModal);
+			Screen.Refresh();
+			return;
+		}
+		ScreenManager.Instance.ConfirmModal.Setup(Text("ID_SPEED_UP_TITLE"), Text("ID_SPEED_UP_DESCRIPTION").Replace("{1}", price.ToString()), Text("ID_YES"), Text("ID_NO"), delegate(bool yes) {
+			if (yes)
+			{
+				waitingForServer = true;
+				speedUp();
+			}
+			else
+			{
+				Screen.Refresh();
+			}
+		});
+	}
+
+	/// <summary>An upgrade ended: the popup shows what it gave.</summary>
+	private static void Claimed(Action showPopup)
+	{
+		Done();
+		showPopup();
+		UpgradePopup popup = Manager.UpgradePopup;
+		popup.confirmCallback = null;
+		Manager.OpenInteractiveElement(popup);
+	}
+
+	private static CyclistData OwnedCyclist(int cyclistId)
+	{
+		return new CyclistData(Singleton<GameDataManager>.Instance.CyclistsStaticDataList.Find(c => c.CyclistId == cyclistId), null);
 	}
 
 	private static void Done()
 	{
 		waitingForServer = false;
-		((TDFScreenManager)ScreenManager.Instance).refreshUI();
+		Manager.refreshUI();
 		Screen.Refresh();
 	}
 
-	private static void Failed(System.Exception ex)
+	private static void Failed(Exception ex)
 	{
 		waitingForServer = false;
 		Screen.Refresh();
 	}
+
+	#endregion
 }

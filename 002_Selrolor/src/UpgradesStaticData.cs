@@ -57,6 +57,17 @@ public class ActionLevelStaticData
 {
 	public List<int> EffectParamsValuesList = new List<int>();
 	public float PriceSpeedUpMultiplier = 1f;
+	public int Level;
+	public int PriceSoft;
+	public int UpgradeTimeInSeconds;
+	public List<string> EffectParamsLocIdList = new List<string>();
+	public List<int> EffectParamsMetric = new List<int>();
+	public List<UpgradeRequirementsData> Requirements = new List<UpgradeRequirementsData>();
+
+	public List<UpgradeRequirementsData> GetRequirements()
+	{
+		return Requirements;
+	}
 }
 
 public class UpgradeSlotRequirementsStaticData

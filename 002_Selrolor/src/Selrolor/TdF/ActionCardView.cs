@@ -7,7 +7,7 @@ using TdF.Data;
 using TdF.Localization;
 using TdF.Player;
 using TdF.ResourcesManagement;
-using TdF.ResourcesManagement.Loading;
+using FenvaLin.ResourcesManagement.Loading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
+using Selrolor.FenvaLin;
 using TdF.ResourcesManagement;
 using TdF.Player;
 using TdF.Localization;
