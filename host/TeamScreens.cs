@@ -225,6 +225,11 @@ public static class TeamScreens
 		GameObject maxLevel = Resources.Load<GameObject>("CyclistCard/MaxLevel");
 		maxLevel.transform.SetParent(card.transform, false);
 		card.MaxLevelLabel.transform.SetParent(maxLevel.transform, false);
+		Under(card, "trainButton", "trainingLevelLabel", "trainingLabel");
+		Under(card, "trainingButton", "timerLabel", "trainingSpeedUpCostLabel", "trainingSpeedUpIcon", "trainingSpeedUpFreeLabel");
+		Under(card, "trainingCompleteButton", "trainingCompleteButtonText");
+		Under(card, "trainLockedButton", "trainingLockedReachLevelLabel");
+		Under(card, "notAllowed", "LabelNotAllowed");
 		return card;
 	}
 
@@ -232,6 +237,7 @@ public static class TeamScreens
 	{
 		Selrolor.FenvaLin.StaffCardView card = Resources.Load<Selrolor.FenvaLin.StaffCardView>("StaffCard");
 		ActionButton(card);
+		UpgradeCardStates(card);
 		return card;
 	}
 
@@ -239,6 +245,7 @@ public static class TeamScreens
 	{
 		Selrolor.TdF.ActionCardView card = Resources.Load<Selrolor.TdF.ActionCardView>("ActionCard");
 		ActionButton(card);
+		UpgradeCardStates(card);
 		return card;
 	}
 
@@ -254,6 +261,21 @@ public static class TeamScreens
 		JerseyCardView card = Resources.Load<JerseyCardView>("JerseyCard");
 		MainMenuScene.Wire(card, "actionButton", ActionButton(card));
 		return card;
+	}
+
+	// The staff and action cards show each state's texts in that state's object.
+	static void UpgradeCardStates(Component card)
+	{
+		Under(card, "upgradeParent", "upgradeToLevelLabel");
+		Under(card, "inProgressParent", "inProgressCostLabel", "inProgressCostIcon", "inProgressCostFreeLabel", "inProgressTimeLabel");
+		Under(card, "infoLabelParent", "infoLabelLabel");
+	}
+
+	static void Under(Component owner, string parentField, params string[] fields)
+	{
+		Transform parent = MainMenuScene.Get<GameObject>(owner, parentField).transform;
+		foreach (string field in fields)
+			MainMenuScene.Get<Component>(owner, field).transform.SetParent(parent, false);
 	}
 
 	static Button ActionButton(Component card)

@@ -47,7 +47,7 @@ public class BikeManagementController : MonoBehaviour
 			BikePartType type = (BikePartType)i;
 			int level = bike.GetCurrentLevel(type);
 			BikeUpgradeItem next = Singleton<BikeManager>.Instance.FindBikeUpgradeFromBikePart(Singleton<GameDataManager>.Instance.BikeStaticData.GetNextPart(type, level));
-			partButtons[i].GetComponentInChildren<TextMeshProUGUI>().text = type + " " + level + (next == null ? " (max)"
+			partButtons[i].GetComponentInChildren<TextMeshProUGUI>(true).text = type + " " + level + (next == null ? " (max)"
 				: " > " + next.Level + " (" + Singleton<PlayerInventory>.Instance.GetAmountOfBikeParts(type, next.Level) + "/" + next.UpgradeStartPriceBikePartCount + ")");
 		}
 		upgradeButton.interactable = requirementsMet();

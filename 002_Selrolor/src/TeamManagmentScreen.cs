@@ -269,7 +269,7 @@ public class TeamManagmentScreen : AbstractScreen
 	}
 
 	/// <summary>
-	/// Opens the upgrade popup, set up by setup (which gives what its confirmation starts), unless every upgrade slot is
+	/// Opens the upgrade popup, then sets it up by setup (which gives what its confirmation starts), unless every upgrade slot is
 	/// busy: then the upgrade waits for a slot and nothing starts. At the last level the popup only shows it.
 	/// </summary>
 	private static void StartIfSlotFree(bool maxed, Func<Action> setup)
@@ -280,8 +280,8 @@ public class TeamManagmentScreen : AbstractScreen
 			return;
 		}
 		UpgradePopup popup = Manager.UpgradePopup;
-		popup.confirmCallback = setup();
 		Manager.OpenInteractiveElement(popup);
+		popup.confirmCallback = setup();
 	}
 
 	/// <summary>Speeding up costs hard currency: asked first, refused when the player lacks it.</summary>
@@ -311,10 +311,10 @@ public class TeamManagmentScreen : AbstractScreen
 	private static void Claimed(Action showPopup)
 	{
 		Done();
-		showPopup();
 		UpgradePopup popup = Manager.UpgradePopup;
-		popup.confirmCallback = null;
 		Manager.OpenInteractiveElement(popup);
+		showPopup();
+		popup.confirmCallback = null;
 	}
 
 	private static CyclistData OwnedCyclist(int cyclistId)
