@@ -114,6 +114,7 @@ public static class TeamScreens
 		FlagSelectionScreen flags = MainMenuScene.Child(tab, "FlagSelection").AddComponent<FlagSelectionScreen>();
 		MainMenuScene.Wire(flags, "teamController", team);
 		MainMenuScene.Wire(flags, "flagCardPrefab", FlagCardPrefab().gameObject);
+		MainMenuScene.Wire(flags, "cardsParent", flags.transform);
 		MainMenuScene.Wire(team, "flagSelectionScreen", flags);
 		MainMenuScene.Wire(team, "flagSelectionScreenRectTransform", flags.transform);
 

@@ -112,6 +112,10 @@ namespace Selrolor.TdF
 
 		public void LoadFromJSONObject(object json)
 		{
+			// another player's calendar (after signing out) is not his
+			calendarStartTicks = 0;
+			extraRewards.Clear();
+			selectedSlots.Clear();
 			IDictionary data = json as IDictionary;
 			if (data == null)
 			{
