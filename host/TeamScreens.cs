@@ -82,7 +82,7 @@ public static class TeamScreens
 		return MainMenuScene.Child(root, name).AddComponent<T>();
 	}
 
-	static TeamController SetupTeamController(GameObject tab, TeamManagmentScreen screen)
+	internal static TeamController SetupTeamController(GameObject tab, TeamManagmentScreen screen)
 	{
 		TeamController team = tab.AddComponent<TeamController>();
 		MainMenuScene.Wire(team, "PrefabCard", CyclistCardPrefab().gameObject);

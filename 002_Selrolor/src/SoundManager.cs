@@ -12,12 +12,6 @@ public class SoundManager : Singleton<SoundManager>
 		set { PlayerPrefs.SetInt(SOUND_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
 	}
 
-	public bool MusicOn
-	{
-		get { return PlayerPrefs.GetInt(MUSIC_ON_KEY, 1) == 1; }
-		set { PlayerPrefs.SetInt(MUSIC_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
-	}
-
 	public string CurrentMusic { get; private set; }
 
 	/// <summary>Stops the music (over fadeTime seconds), then calls back.</summary>
@@ -34,6 +28,12 @@ public class SoundManager : Singleton<SoundManager>
 	{
 		CurrentMusic = musicId;
 		Resources.Load<AudioClip>("Music/" + musicId);
+	}
+
+	public bool MusicOn
+	{
+		get { return PlayerPrefs.GetInt(MUSIC_ON_KEY, 1) == 1; }
+		set { PlayerPrefs.SetInt(MUSIC_ON_KEY, value ? 1 : 0); PlayerPrefs.Save(); }
 	}
 
 	/// <summary>The clips are blank placeholders here: the clip is loaded, and nothing is heard.</summary>

@@ -27,10 +27,8 @@ namespace Selrolor.Tests.Game
 		/// The game started again: its clock is the server's again once it asks.
 		private static void NewProcess()
 		{
-			Engine.Reset();
+			BootTests.NewProcess();
 			ServerTime.InvalidateServerTime();
-			Engine.RegisterScene("StartScene", StartScene.Setup);
-			Engine.RegisterScene("MainMenu", MainMenuScene.Setup);
 		}
 
 		private static void Boot(bool tutorialDone = false)

@@ -11,6 +11,8 @@ namespace TdF.Player
 
 		public int Level = 1;
 		public int XP;
+		/// <summary>The highest level whose reward the player claimed.</summary>
+		public int LastRewardedLevel = 1;
 		public int GameplaysCount;
 		public int GameplaysWonCount;
 		public int LastPlayedCompetitionId = -1;
@@ -91,6 +93,24 @@ namespace TdF.Player
 			return Singleton<PlayerInventory>.Instance.LastUnlockedTeamSlot();
 		}
 
+		/// <summary>The best of the team sets' ratings: the mean of their riders' ratings.</summary>
+		public int GetBestTeamLevel()
+		{
+			return BestTeamSetMean(c => c.GetOverallValueAsInt());
+		}
+
+		/// <summary>The best of the team sets' bike levels: the mean of their riders' bike levels.</summary>
+		public int GetBestTeamBikeLevel()
+		{
+			return BestTeamSetMean(c => c.BikeData.GetOverallUpgradesLevel());
+		}
+
+		private int BestTeamSetMean(Func<CyclistData, int> value)
+		{
+			List<TeamData> sets = TeamDataList.FindAll(t => t.Cyclists.Count > 0);
+			return sets.Count > 0 ? sets.Max(t => (int)Math.Round(t.Cyclists.Average(value))) : 0;
+		}
+
 		public bool IsNextTeamSlotAffordable()
 		{
 			return Singleton<PlayerInventory>.Instance.IsNextTeamSlotAffordable();
@@ -166,6 +186,14 @@ namespace TdF.Player
 			ShouldBeSaved = true;
 		}
 
+		/// <summary>Adds stamina, past the maximum unless told not to, and saves.</summary>
+		public void RefillTourTickets(int amount, bool canExceedMax = true, Action callback = null)
+		{
+			int max = Singleton<GameDataManager>.Instance.TourTicketStaticData.MaxTickets;
+			tourTickets = canExceedMax ? TourTickets + amount : Math.Max(TourTickets, Math.Min(max, TourTickets + amount));
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData(callback, true);
+		}
+
 		public void HandleGameplay(bool won)
 		{
 			GameplaysCount++;
@@ -225,9 +253,10 @@ namespace TdF.Player
 			Hashtable data = new Hashtable();
 			data["Level"] = Level;
 			data["XP"] = XP;
-			data["NotLiked"] = SessionNumberFromNotLiked;
+			data["RewardedLevel"] = LastRewardedLevel;
 			data["Gameplays"] = GameplaysCount;
 			data["GameplaysWon"] = GameplaysWonCount;
+			data["NotLiked"] = SessionNumberFromNotLiked;
 			data["Tickets"] = TourTickets;
 			data["TicketsRefill"] = lastTicketRefillTicks.ToString();
 			data["LastCompetition"] = LastPlayedCompetitionId;
@@ -252,9 +281,10 @@ namespace TdF.Player
 
 			Level = Convert.ToInt32(data["Level"]);
 			XP = Convert.ToInt32(data["XP"]);
-			SessionNumberFromNotLiked = Convert.ToInt32(data["NotLiked"]);
+			LastRewardedLevel = Convert.ToInt32(data["RewardedLevel"]);
 			GameplaysCount = Convert.ToInt32(data["Gameplays"]);
 			GameplaysWonCount = Convert.ToInt32(data["GameplaysWon"]);
+			SessionNumberFromNotLiked = Convert.ToInt32(data["NotLiked"]);
 			tourTickets = Convert.ToInt32(data["Tickets"]);
 			lastTicketRefillTicks = long.Parse(data["TicketsRefill"].ToString());
 			LastPlayedCompetitionId = Convert.ToInt32(data["LastCompetition"]);
