@@ -182,7 +182,7 @@ public class TrainingManager : Singleton<TrainingManager>
 			CyclistIdWithOngoingRequests.Remove(training.CyclistId);
 			levels[training.CyclistId] = SaveHelper.NumberFromLabel(training.Upgrade.ItemLabel);
 			trainedCyclists.Remove(training.Upgrade.Id);
-			currentTrainings.Remove(training);
+			currentTrainings.RemoveAll(t => t.Upgrade.Id == training.Upgrade.Id);
 			Save(null, null);
 			Singleton<PlayerInventory>.Instance.LoadPlayerInventory(callback, errorCallback);
 		};
