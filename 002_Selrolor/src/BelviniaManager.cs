@@ -45,6 +45,14 @@ public class BelviniaManager : Singleton<BelviniaManager>
 	}
 
 	#region Errors
+	/// <summary>Whether the last check of the server (InternetConnectionTest) failed to reach it.</summary>
+	public bool NoInternetDetected { get; private set; }
+
+	public void SetNoInternetDetected(bool detected)
+	{
+		NoInternetDetected = detected;
+	}
+
 	public void HandleErrors(Exception ex, Action<Exception> errorCallback = null)
 	{
 		Debug.LogWarning("BelviniaManager::HandleErrors - " + (ex != null ? ex.ToString() : "unknown error"));

@@ -110,6 +110,20 @@ public static class Helpers
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
+	/// <summary>A size in bytes as people read it: "512 B", "1.5 KB", "20.0 MB"...</summary>
+	public static string FormatFileSize(long bytes)
+	{
+		string[] units = { "B", "KB", "MB", "GB", "TB" };
+		double size = bytes;
+		int unit = 0;
+		while (size >= 1024 && unit < units.Length - 1)
+		{
+			size /= 1024;
+			unit++;
+		}
+		return unit == 0 ? bytes + " B" : size.ToString("0.0", CultureInfo.InvariantCulture) + " " + units[unit];
+	}
+
 	public static string GenerateIdempotencyId()
 	{
 		return Guid.NewGuid().ToString();

@@ -10,7 +10,7 @@ namespace UIManager
 		/// <summary>
 		/// Build information of select Transition algorithm implementation.
 		/// </summary>
-		void Build (InteractiveElement target);
+		void Build (IInteractiveElement target);
 
     /// <summary>
     /// Transition in the observed object.

@@ -1,3 +1,0 @@
-namespace TdF.Events { }
-namespace TdF.DataManagement { }
-namespace TdF.UI { }

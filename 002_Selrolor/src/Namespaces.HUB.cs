@@ -1,4 +1,0 @@
-// Namespaces that the menus' first-commit files import and that hold nothing of theirs.
-namespace TdF.Dialog { }
-namespace TdF.Resources { }
-namespace Selrolor.TrackingSystem { }
