@@ -13,6 +13,13 @@ public abstract class AbstractModalController : MonoBehaviour, IInteractiveEleme
 	public Button confirmButton;
 	public Button buttonClose;
 
+	/// <summary>Whether it is open now.</summary>
+	protected bool opened;
+
+	public virtual void Start()
+	{
+	}
+
 	public virtual void Open(UnityEngine.Object param = null)
 	{
 		TransitionIn();
@@ -40,12 +47,14 @@ public abstract class AbstractModalController : MonoBehaviour, IInteractiveEleme
 
 	public virtual void TransitionIn()
 	{
+		opened = true;
 		Enable();
 		transform.SetAsLastSibling();
 	}
 
 	public virtual void TransitionOut(IInteractiveElement _nextScreen = null, List<Action> callbacks = null)
 	{
+		opened = false;
 		Disable();
 		if (callbacks != null)
 		{

@@ -46,6 +46,7 @@ public class TDFScreenManager : ScreenManager
 	public AbstractScreen CyclistDetailScreen;
 	public AbstractScreen TeamNameChangeScreen;
 	public BuyJerseyModal BuyJerseyModal;
+	public Selrolor.TdF.UpgradePopup UpgradePopup;
 	public AbstractModalController RateAppModal;
 	public DisappearingMessageModal DisappearingMessageModal;
 	public LevelUpModalController LevelUpModal;
@@ -91,7 +92,7 @@ public class TDFScreenManager : ScreenManager
 		int level = playerState.Level;
 		int hardCurrency = 0, teamSlots = 0, trainingSlots = 0;
 		LevelStaticData.LevelRewards[] levelsRewards = Singleton<GameDataManager>.Instance.LevelStaticData.RewardsForLevels;
-		for (int reached = playerState.LastRewardedLevel + 1; reached <= level && reached - 2 < levelsRewards.Length; reached++)
+		for (int reached = Math.Max(playerState.LastRewardedLevel + 1, 2); reached <= level && reached - 2 < levelsRewards.Length; reached++)
 		{
 			LevelStaticData.LevelRewards reward = levelsRewards[reached - 2];
 			hardCurrency += reward.HardCurrency;

@@ -62,6 +62,7 @@ namespace Selrolor.Tests.Clans
 		public static MainScreen Boot()
 		{
 			Engine.Reset();
+			Application.persistentDataPath = Path.Combine(Path.GetDirectoryName(PlayerPrefs.FilePath), "files");
 			Program.RegisterScenes();
 			SceneManager.LoadScene("StartScene");
 			MainScreen hub = null;
