@@ -26,6 +26,7 @@ public static partial class MainMenuScene
 		ShopScreens.Setup(root, screenManager);
 		SetupCareerScreens(root, screenManager);
 		EventScreens.Setup(root, screenManager);
+		TutorialScenes.SetupMenu(root, screenManager);
 	}
 
 	static MainScreen SetupMainScreen(GameObject root, TDFScreenManager screenManager)

@@ -39,6 +39,43 @@ public static class TutorialScenes
 		}
 	}
 
+	public static void SetupMenu(GameObject root, TDFScreenManager screenManager)
+	{
+		TeamWidget widget = MainMenuScene.Child(root, "TeamWidget").AddComponent<TeamWidget>();
+		GameObject panel = MainMenuScene.Get<GameObject>(widget, "panel");
+		panel.name = "Panel";
+		TeamController team = TeamScreens.SetupTeamController(panel, (TeamManagmentScreen)screenManager.TeamManagment);
+		MainMenuScene.Wire(widget, "teamController", team);
+		MainMenuScene.Wire(widget, "cardsCanvasGroup", team.teamListPanel.AddComponent<CanvasGroup>());
+		MainMenuScene.AddButton(widget.gameObject, "OpenButton", widget.OpenClicked);
+		MainMenuScene.AddButton(panel, "CloseButton", widget.CloseClicked);
+		panel.SetActive(false);
+		MainMenuScene.Wire(screenManager, "TeamWidget", widget);
+		MainMenuScene.Wire(screenManager, "ChangeCardsModal", System.Array.Find(root.GetComponentsInChildren<ChangeCardsModalController>(true), m => m != screenManager.ChangeCardsModal));
+		MainMenuScene.Wire(screenManager, "TutorialResults", MainMenuScene.Child(root, "TutorialResults").AddComponent<TutorialResultsPopup>());
+
+		// Each scenario's parts, by the scenario's method that the part's button calls (none where the part waits for the screens).
+		GameObject tutorial = MainMenuScene.Child(root, "Tutorial");
+		Scenario<FirstOutgameTutorialScenario>(tutorial, 1, "Next", "Next", "Next");
+		Scenario<SecondOutgameTutorialScenario>(tutorial, 2, "Next", "GoToStore", "", "GetNeededCyclist", "", "", "", "ConfirmReplacement", "Next", "");
+	}
+
+	static void Scenario<T>(GameObject tutorial, int number, params string[] partButtons) where T : AbstractOutgameTutorialScenario
+	{
+		T scenario = MainMenuScene.Child(tutorial, typeof(T).Name).AddComponent<T>();
+		List<OutgameTutorialPart> parts = MainMenuScene.Get<List<OutgameTutorialPart>>(scenario, "ListTutorialSteps");
+		for (int i = 0; i < partButtons.Length; i++)
+		{
+			OutgameTutorialPart part = MainMenuScene.Child(scenario.gameObject, "Part" + (i + 1)).AddComponent<OutgameTutorialPart>();
+			MainMenuScene.Wire(part, "appearOnlyWhenThisNotActive", null);
+			part.ConfigureTextLabel(Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_TUTORIAL_OUTGAME" + number + "_" + (i + 1)));
+			if (partButtons[i] != string.Empty)
+				MainMenuScene.AddButton(part.gameObject, partButtons[i] + "Button", (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), scenario, partButtons[i]));
+			part.gameObject.SetActive(false);
+			parts.Add(part);
+		}
+	}
+
 	// A glow of the race UI, shown over that part of the minimap.
 	static void Glow(GameplayUI gameplayUI, string field, Transform over)
 	{

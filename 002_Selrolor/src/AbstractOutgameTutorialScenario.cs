@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A guided scenario of the menus in the mandatory tutorial: it runs while its step is the profile's, over the dark
-/// overlay, with one part of the overlay for each of its own steps; past its last part the tutorial goes on to the next step.
+/// overlay, with one part of the overlay for each of its own steps; past its last part the tutorial goes on to the next step,
+/// a lesson raced at once.
 /// </summary>
 public abstract class AbstractOutgameTutorialScenario : MonoBehaviour
 {
@@ -49,6 +50,7 @@ public abstract class AbstractOutgameTutorialScenario : MonoBehaviour
 		{
 			Singleton<PlayerProfile>.Instance.SetTutorialStep((int)tutorialStep + 1);
 			gameObject.SetActive(false);
+			TutorialController.StartIngameTutorialIfNeeded(screenManager.GetComponentsInChildren<AbstractOutgameTutorialScenario>(true));
 		}
 	}
 }

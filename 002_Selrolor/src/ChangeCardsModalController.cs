@@ -17,6 +17,11 @@ public class ChangeCardsModalController : AbstractModalController
 		buttonClose.onClick.AddListener(delegate { Close(); });
 	}
 
+	public bool IsStillOpen()
+	{
+		return opened;
+	}
+
 	public void setData(CyclistData newCyclist, CyclistData oldCyclist, bool swap, int teamId)
 	{
 		Swap = swap;

@@ -185,6 +185,15 @@ public static class Helpers
 		return Mathf.Max(1f, partsOnly * (1f + staff.GetCurrentStaffEffect(Selrolor.TdF.StaffType.MECHANIC, true)));
 	}
 
+	/// <summary>The middle of a rectangle of the UI on the screen, and its width as a share of the screen's (for the tutorial's overlay).</summary>
+	public static Vector3 GetScreenPosition(RectTransform rect, out float widthOfRectangle)
+	{
+		Vector3[] corners = new Vector3[4];
+		rect.GetWorldCorners(corners);
+		widthOfRectangle = (corners[2].x - corners[0].x) / Screen.width;
+		return (corners[0] + corners[1] + corners[2] + corners[3]) / 4f;
+	}
+
 	public static void AdjustAnchorsPosition(RectTransform rect, Vector2 anchorMin, Vector2 anchorMax, Vector2 anchoredPosition)
 	{
 		rect.anchorMin = anchorMin;

@@ -123,6 +123,13 @@ public class PacksController : MonoBehaviour
 		});
 	}
 
+	/// <summary>Where the card of that pack is on the screen (the packs are all in view).</summary>
+	public Vector3 GetPositionOfCardAndCenterIfNecessary(string nameLocId, out float width)
+	{
+		int index = Singleton<ItemDatabase>.Instance.GetShopPacksList().FindIndex(p => p.NameLocId == nameLocId);
+		return Helpers.GetScreenPosition((RectTransform)cards[index].transform, out width);
+	}
+
 	public static void SendPackRewardAnalytics(ShopPackItem pack, ShopPackReward reward)
 	{
 		GameAnalytics.NewDesignEvent("Shop:PackOpened:" + pack.label + ":" + (reward.cyclistData != null ? reward.cyclistData.LeagueLevel.ToString() : "NoRider"));

@@ -17,6 +17,8 @@ public class ScreenManager : MonoBehaviour
 	public SeasonOverModal SeasonOverModal;
 	public NotEnoughCashModalController NotEnoughStaminaModal;
 	public ConfirmTeamModal ConfirmTeamModal;
+	public TutorialResultsPopup TutorialResults;
+	public ChangeCardsModalController ChangeCardsModal;
 	public CareerResultsPopup CareerResultsPopup;
 	public NotEnoughCashModalController NotEnoughCashModal;
 	public Selrolor.TdF.CombinedPromotionPopup CombinedPromotionPopup;

@@ -43,6 +43,7 @@ public class TDFScreenManager : ScreenManager
 	public WheelOfFortuneScreen WheelOfFortuneScreen;
 	public IAPGrantedClaimModal IAPGrantedClaimModal;
 	public AbstractScreen TeamManagment;
+	public TeamWidget TeamWidget;
 	public AbstractScreen CyclistDetailScreen;
 	public AbstractScreen TeamNameChangeScreen;
 	public BuyJerseyModal BuyJerseyModal;

@@ -37,6 +37,14 @@ public class TeamData
 				Cyclists.Add(new CyclistData(staticData.Cyclists[i], this));
 			}
 		}
+		else if (isPlayerTeam && Singleton<GameDataManager>.Instance.PlayerStateData != null && Singleton<GameDataManager>.Instance.PlayerStateData.TeamDataList.Count > 0)
+		{
+			// The player's team given no riders: those of his first team set.
+			foreach (CyclistData rider in Singleton<GameDataManager>.Instance.PlayerStateData.TeamDataList[0].Cyclists)
+			{
+				Cyclists.Add(rider.Clone(this));
+			}
+		}
 	}
 
 	/// <summary>The cyclist the player chose to lead the team, else the first one.</summary>

@@ -78,6 +78,13 @@ namespace TdF.ResourcesManagement
 			return candidates.Count > 0 ? candidates[UnityEngine.Random.Range(0, candidates.Count)] : null;
 		}
 
+		/// <summary>The pack's rider when the tutorial gives it: a silver sprinter.</summary>
+		public CyclistStaticData ForceSilverSprinter()
+		{
+			List<CyclistStaticData> candidates = Singleton<GameDataManager>.Instance.CyclistsStaticDataList.FindAll(c => c.LeagueLevel == LeagueCategory.SILVER && c.Type == CyclistType.SPRINTER);
+			return candidates[UnityEngine.Random.Range(0, candidates.Count)];
+		}
+
 		/// <summary>From one to MaxNumberOfBikeParts bike parts, each of a random type.</summary>
 		public List<BikePartItemReward> GenerateBikePartsReward()
 		{
