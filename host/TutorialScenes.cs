@@ -58,9 +58,16 @@ public static class TutorialScenes
 		GameObject tutorial = MainMenuScene.Child(root, "Tutorial");
 		Scenario<FirstOutgameTutorialScenario>(tutorial, 1, "Next", "Next", "Next");
 		Scenario<SecondOutgameTutorialScenario>(tutorial, 2, "Next", "GoToStore", "", "GetNeededCyclist", "", "", "", "ConfirmReplacement", "Next", "");
+		FourthOutgameTutorialScenario fourth = Scenario<FourthOutgameTutorialScenario>(tutorial, 4, "", "", "", "", "", "", "Next", "Next", "");
+		MainMenuScene.AddButton(fourth.transform.Find("Part1").gameObject, "BikesButton", delegate { screenManager.ToTeam(TeamManagmentScreen.BIKE_TAB); });
+		Scenario<FifthOutgameTutorialScenario>(tutorial, 5, "Next", "Next", "Next", "", "", "", "", "", "", "Next", "");
+		MainMenuScene.Get<GameObject>(screenManager.topUI, "tutorialGlow1").SetActive(false);
+		MainMenuScene.Get<GameObject>(screenManager.topUI, "tutorialGlow2").SetActive(false);
+		TeamManagmentScreen teamScreen = (TeamManagmentScreen)screenManager.TeamManagment;
+		MainMenuScene.Wire(teamScreen, "ActionsLevelingController", teamScreen.transform.Find("ActionsTab").gameObject.AddComponent<ActionsLevelingController>());
 	}
 
-	static void Scenario<T>(GameObject tutorial, int number, params string[] partButtons) where T : AbstractOutgameTutorialScenario
+	static T Scenario<T>(GameObject tutorial, int number, params string[] partButtons) where T : AbstractOutgameTutorialScenario
 	{
 		T scenario = MainMenuScene.Child(tutorial, typeof(T).Name).AddComponent<T>();
 		List<OutgameTutorialPart> parts = MainMenuScene.Get<List<OutgameTutorialPart>>(scenario, "ListTutorialSteps");
@@ -74,6 +81,7 @@ public static class TutorialScenes
 			part.gameObject.SetActive(false);
 			parts.Add(part);
 		}
+		return scenario;
 	}
 
 	// A glow of the race UI, shown over that part of the minimap.

@@ -143,16 +143,61 @@ public class BikeManager : Singleton<BikeManager>
 			errorCallback(new InvalidOperationException("BikeManager::UpgradeBikeForCyclist - the upgrade of " + (part != null ? part.label : "no part") + " can't start"));
 			return;
 		}
+		StartUpgrade(bike, upgrade, callback, errorCallback);
+	}
+
+	/// <summary>The tutorial's upgrade of a part of a rider's bike (by the rider's item label), started without the checks: the server takes its price.</summary>
+	public void UpgradeBikeForCyclist(string cyclistLabel, BikePartItem part, Action callback, bool forceForTutorial)
+	{
+		StartUpgrade(GetCyclistBikeUpgradeData(cyclistLabel), FindBikeUpgradeFromBikePart(part), callback, null);
+	}
+
+	private void StartUpgrade(BikeUpgradeData bike, BikeUpgradeItem upgrade, Action callback, Action<Exception> errorCallback)
+	{
 		Coroutiner.StartCoroutine(new BelviniaTrainingRequests().StartTrainingCoroutine(upgrade.belviniaItem, delegate(ItemUpgrade started) {
-			upgradedBikes[started.Id] = cyclistId;
+			upgradedBikes[started.Id] = bike.CyclistId;
 			bike.Upgrade = started;
 			Save();
 			Singleton<PlayerInventory>.Instance.LoadPlayerInventory(callback, errorCallback);
 		}, Failed(errorCallback)));
 	}
 
+	public BikeData GetCurrentBikeForCyclist(int cyclistId)
+	{
+		return new BikeData(CyclistItem.LABEL_PREFIX + cyclistId);
+	}
+
+	/// <summary>
+	/// The tutorial shows an upgrade of the bike the upgrade popup showed (its pedals' next level) before one starts for
+	/// real: an upgrade of the device only, ended already; reading the upgrades back from the server takes it away.
+	/// </summary>
+	public void AddFakeUpgrade()
+	{
+		int cyclistId = ((TDFScreenManager)ScreenManager.Instance).UpgradePopup.CyclistId;
+		BikeUpgradeData bike = GetBike(cyclistId > 0 ? cyclistId : Singleton<PlayerInventory>.Instance.GetOwnedCyclists()[0].CyclistId);
+		if (bike.Upgrade == null)
+		{
+			bike.Upgrade = new ItemUpgrade { ItemLabel = "BikeUpgrade_PEDAL_" + (bike.PedalLevel + 1), StartDate = ServerTime.Now, EndDate = ServerTime.Now };
+		}
+	}
+
+	public void SpeedUpAllExistingUpgrades()
+	{
+		foreach (BikeUpgradeData bike in GetOngoingUpgrades())
+		{
+			SpeedUpUpgrade(bike, null, null);
+		}
+	}
+
 	public void FinishUpgrade(BikeUpgradeData bike, Action callback, Action<Exception> errorCallback)
 	{
+		if (bike.Upgrade.Id == null)
+		{
+			// the tutorial's upgrade of the device only
+			bike.Upgrade = null;
+			callback();
+			return;
+		}
 		Coroutiner.StartCoroutine(new BelviniaTrainingRequests().FinishTrainingCoroutine(bike.Upgrade, Finished(bike, callback, errorCallback), Failed(errorCallback)));
 	}
 

@@ -202,7 +202,7 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 		}
 		else if (CurrentStep == 10)
 		{
-			(screenManager.StageScreen as StagesScreen).toGame(100404);
+			(screenManager.StageScreen as StagesScreen).toGame(4);
 			Next();
 		}
 	}

@@ -120,13 +120,13 @@ public class FourthOutgameTutorialScenario : AbstractOutgameTutorialScenario {
                 if (!Singleton<BikeManager>.Instance.AnyUpgradeDone())
                 {
 
-                    int cyclistId = ScreenManager.Instance.UpgradePopup.CyclistId;
+                    int cyclistId = screenManager.UpgradePopup.CyclistId;
                     if (cyclistId <= 0)
                     {
                         cyclistId = Singleton<TdF.Player.PlayerInventory>.Instance.GetOwnedCyclists()[0].CyclistId;
                     }
 
-                    BikePartItem newPart = Singleton<GameDataManager>.Instance.BikeStaticData.GetPart(BikePartType.PEDAL, 1);
+                    BikePartItem newPart = Singleton<GameDataManager>.Instance.BikeStaticData.GetNextPart(BikePartType.PEDAL, 1);
                     string labelOfOwnerBike = Singleton<BikeManager>.Instance.GetCurrentBikeForCyclist(cyclistId).GetCyclistLabelThatHasThisBike();
                     Singleton<BikeManager>.Instance.UpgradeBikeForCyclist(labelOfOwnerBike, newPart, delegate ()
                     {

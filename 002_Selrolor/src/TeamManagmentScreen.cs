@@ -23,6 +23,7 @@ public class TeamManagmentScreen : AbstractScreen
 	public const int BOOSTERS_TAB = 5;
 
 	public TeamController teamController;
+	public ActionsLevelingController ActionsLevelingController;
 
 	[SerializeField] private List<GameObject> tabs = new List<GameObject>();
 	[SerializeField] private List<TwoStatesButton> tabButtons = new List<TwoStatesButton>();
@@ -97,6 +98,23 @@ public class TeamManagmentScreen : AbstractScreen
 		ShowTab(ACTIONS_TAB);
 	}
 
+	/// <summary>In the tutorial the screen keeps to the tab it teaches: the other tabs' buttons hide.</summary>
+	public void SetupTutorialState(bool tutorial)
+	{
+		for (int i = 0; i < tabButtons.Count; i++)
+		{
+			tabButtons[i].gameObject.SetActive(!tutorial || tabs[i].activeSelf);
+		}
+	}
+
+	/// <summary>Where the bike card of that rider is; nowhere (zero) when the bikes tab has none.</summary>
+	public Vector3 GetPositionOfCyclistInBike(out float width, CyclistStaticData cyclist)
+	{
+		CyclistCardView card = bikeCards.Find(c => c.cyclistModel != null && c.cyclistModel.StaticData == cyclist);
+		width = 0f;
+		return card != null ? Helpers.GetScreenPosition((RectTransform)card.transform, out width) : Vector3.zero;
+	}
+
 	/// <summary>The team's name as it is now; the upgrade tabs show a card per rider owned, staff member and action.</summary>
 	public void Refresh()
 	{
@@ -139,7 +157,7 @@ public class TeamManagmentScreen : AbstractScreen
 			{
 				Selrolor.TdF.BoosterCardView card = Instantiate(boosterCardPrefab, boosterCardsParent);
 				card.name = boosters[i].BoosterType.ToString();
-				card.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(card.BuyTapped);
+				card.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.AddListener(card.BuyTapped);
 				boosterCards.Add(card);
 			}
 			boosterCards[i].BuildCard(boosters[i]);

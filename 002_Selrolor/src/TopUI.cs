@@ -1,3 +1,4 @@
+using System.Collections;
 using Selrolor.TdF;
 using TdF.Player;
 using TdF.ResourcesManagement;
@@ -16,6 +17,8 @@ public class TopUI : MonoBehaviour
 	[SerializeField] private TextMeshProUGUI staminaLabel;
 	[SerializeField] private TextMeshProUGUI clanGoalLabel;
 	[SerializeField] private Button clanGoalClaimButton;
+	[SerializeField] private GameObject tutorialGlow1;
+	[SerializeField] private GameObject tutorialGlow2;
 
 	private float refreshTimer;
 
@@ -48,6 +51,30 @@ public class TopUI : MonoBehaviour
 		PlayerStateData playerState = Singleton<GameDataManager>.Instance.PlayerStateData;
 		levelLabel.text = playerState.Level.ToString();
 		staminaLabel.text = playerState.TourTickets.ToString();
+	}
+
+	/// <summary>The bar's two glows that the tutorial shows.</summary>
+	public void ShowTutorialGlow(bool first, bool second)
+	{
+		tutorialGlow1.SetActive(first);
+		tutorialGlow2.SetActive(second);
+	}
+
+	/// <summary>The coins shown count to what they become (by delta) over the duration, after the delay.</summary>
+	public void AnimateSoftCurrencyBy(int delta, float duration, float delay)
+	{
+		StartCoroutine(CountSoftCurrency(int.Parse(softCurrencyLabel.text), delta, duration, delay));
+	}
+
+	private IEnumerator CountSoftCurrency(int from, int delta, float duration, float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		for (float time = 0f; time < duration; time += Time.unscaledDeltaTime)
+		{
+			softCurrencyLabel.text = Mathf.RoundToInt(from + delta * time / duration).ToString();
+			yield return null;
+		}
+		softCurrencyLabel.text = (from + delta).ToString();
 	}
 
 	public void RefreshClanGoal()

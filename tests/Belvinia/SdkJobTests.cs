@@ -248,7 +248,7 @@ namespace Selrolor.Tests.Belvinia
 			var setting = Send(Registry.SettingResourceRequestFactory.PrepareGetResourceByLabelRequest("CLAN_LEADERBOARDS_CONFIGURATION"));
 			Assert.Equal(setting.Label, Send(Registry.SettingResourceRequestFactory.PrepareGetResourceRequest(setting.Id)).Label);
 			var items = new Criteria();
-			items.SetFieldSearch(ResourceFields.Label, "Sprint");
+			items.SetFieldSearch(ResourceFields.Label, "Config_Sprint");
 			Assert.Equal("C_TrainConfig_Sprint", Send(Registry.ItemResourceRequestFactory.PrepareGetResourcesRequest(items)).Single().Label);
 			Assert.IsType<UndefinedObjectException>(Fail(Registry.ItemResourceRequestFactory.PrepareGetResourceByLabelRequest("NoSuchItem")));
 

@@ -130,7 +130,35 @@ namespace Selrolor.TdF
 		/// <summary>Ends an upgrade whose time is over; the server refuses it before its end.</summary>
 		public void FinishUpgrade(ActionLevelingData data, Action callback, Action<Exception> errorCallback)
 		{
+			if (upgrades[data].Id == null)
+			{
+				// the tutorial's upgrade of the device only
+				SetUpgrade(data, null);
+				callback();
+				return;
+			}
 			Coroutiner.StartCoroutine(new BelviniaTrainingRequests().FinishTrainingCoroutine(upgrades[data], Finished(data, callback, errorCallback), Failed(errorCallback)));
+		}
+
+		/// <summary>
+		/// The tutorial shows an upgrade of the lowest action before one starts for real: an upgrade of the device only,
+		/// ended already; reading the upgrades back from the server takes it away.
+		/// </summary>
+		public void AddFakeUpgrade()
+		{
+			ActionLevelingData lowest = ActionLevelingDataList.OrderBy(a => a.Level).FirstOrDefault();
+			if (lowest != null && !upgrades.ContainsKey(lowest))
+			{
+				SetUpgrade(lowest, new ItemUpgrade { ItemLabel = ItemLabel(lowest), StartDate = ServerTime.Now, EndDate = ServerTime.Now });
+			}
+		}
+
+		public void SpeedUpAllExistingUpgrades()
+		{
+			foreach (ActionLevelingData data in upgrades.Keys.ToList())
+			{
+				SpeedUpUpgrade(data, null, null);
+			}
 		}
 
 		/// <summary>Ends an upgrade at once, for at most its base speed-up price (the server reckons the time left).</summary>
