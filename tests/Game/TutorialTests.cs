@@ -191,5 +191,27 @@ namespace Selrolor.Tests.Game
 			Until(() => GameplayController.Instance != null && GameplayController.Instance.Started);
 			Assert.True(Shows("Gameplay", "TutorialUI/Lesson3/Step1"));
 		}
+	
+		[Fact]
+		public void TheOneOnOneLessonRunsOnceFromTheHeadToHeadScreenAndStaysDone()
+		{
+			Start();
+			MenuAt(GlobalTutorialStep.FINISHED);
+			Tap("MainMenu", "MainScreen/LeaguesButton");
+			Until(() => Shows("MainMenu", "LeaguesScreen/tutorialTextBox"));
+			Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
+			Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
+			Assert.False(Shows("MainMenu", "LeaguesScreen/tutorialTextBox"));
+			Assert.True(Singleton<GameDataManager>.Instance.TutorialState.GetTutorialOfType(TutorialType.ONE_ON_ONE).IsFinished());
+			Engine.RunFrames(30);
+
+			NewProcess();
+			SceneManager.LoadScene("StartScene");
+			Until(() => Find<MainScreen>() != null && Find<MainScreen>().gameObject.activeInHierarchy);
+			Tap("MainMenu", "MainScreen/LeaguesButton");
+			Engine.RunFrames(30);
+			Assert.False(Shows("MainMenu", "LeaguesScreen/tutorialTextBox"));
+			Assert.False(Singleton<GameDataManager>.Instance.TutorialState.GetTutorialOfType(TutorialType.INDIVIDUAL_SPRINT_DRAG_AND_DROP).IsFinished());
+		}
 	}
 }
