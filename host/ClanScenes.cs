@@ -1,4 +1,3 @@
-using System.Reflection;
 using Selrolor.Social.Clans;
 using Selrolor.TdF;
 using Selrolor.UI;
@@ -26,7 +25,7 @@ public static class ClanScenes
 		Engine.RegisterScene("ClanLocationSelection", delegate { Locations(View<ClanLocationSelectionInstaller>(ClanView.LocationSelection)); });
 		Engine.RegisterScene("ClanMemberProfile", delegate { SetupMemberProfile(View<ClanMemberProfileInstaller>(ClanView.MemberProfile)); });
 		Engine.RegisterScene("ClanVsClanLeaderboard", delegate { SetupLeaderboard(View<MonoInstaller>(ClanView.VsClanLeaderboard)); });
-		Engine.RegisterScene("ClanProgress", delegate { Child(View<ClanProgressInstaller>(ClanView.Progress), "Progress").AddComponent<ClanProgressController>(); });
+		Engine.RegisterScene("ClanProgress", delegate { MainMenuScene.Child(View<ClanProgressInstaller>(ClanView.Progress), "Progress").AddComponent<ClanProgressController>(); });
 	}
 
 	/// <summary>The hub's Clubs tile and Wheel of Fortune button, and the wheel's screen.</summary>
@@ -46,23 +45,23 @@ public static class ClanScenes
 		WheelOfFortuneButton wheelButton = wheelTile.AddComponent<WheelOfFortuneButton>();
 		wheelTile.AddComponent<Button>().onClick.AddListener(wheelButton.OnButtonPressed);
 
-		WheelOfFortuneScreen wheel = Child(root, "WheelOfFortuneScreen").AddComponent<WheelOfFortuneScreen>();
+		WheelOfFortuneScreen wheel = MainMenuScene.Child(root, "WheelOfFortuneScreen").AddComponent<WheelOfFortuneScreen>();
 		TwoStatesButton(wheel, "SpinWheelButton", "SpinButton", wheel.OnSpinButtonPressed);
 		TwoStatesButton(wheel, "BuyTokenButton", "BuyTokenButton", wheel.OnBuySpinTokenPressed);
 		TwoStatesButton(wheel, "ClaimRewardButton", "ClaimButton", wheel.OnClaimRewardPressed);
-		Wire(screenManager, "WheelOfFortuneScreen", wheel);
+		MainMenuScene.Wire(screenManager, "WheelOfFortuneScreen", wheel);
 	}
 
 	// The button, its loader beside it and its label.
 	static void TwoStatesButton(WheelOfFortuneScreen wheel, string field, string name, UnityAction onClick)
 	{
-		object twoStates = Field(wheel, field).GetValue(wheel);
-		Button button = AddButton(wheel.gameObject, name, onClick);
-		GameObject loader = Child(wheel.gameObject, name + "Loader");
+		object twoStates = MainMenuScene.Field(wheel, field).GetValue(wheel);
+		Button button = MainMenuScene.AddButton(wheel.gameObject, name, onClick);
+		GameObject loader = MainMenuScene.Child(wheel.gameObject, name + "Loader");
 		loader.SetActive(false);
 		Set(twoStates, "Button", button);
 		Set(twoStates, "Loader", loader);
-		Set(twoStates, "Label", Child(button.gameObject, "Label").AddComponent<Text>());
+		Set(twoStates, "Label", MainMenuScene.Child(button.gameObject, "Label").AddComponent<Text>());
 	}
 
 	// The view's root: its scene context with the view's installer (installed after the project context's), and its close button.
@@ -73,106 +72,106 @@ public static class ClanScenes
 		{
 			ClansInstaller clans = project.gameObject.AddComponent<ClansInstaller>();
 			project.Installers.Add(clans);
-			Get<PopupFadingAnimation>(clans, "popup").gameObject.SetActive(false);
+			MainMenuScene.Get<PopupFadingAnimation>(clans, "popup").gameObject.SetActive(false);
 		}
 		GameObject root = new GameObject("Clan" + view);
 		SceneContext context = root.AddComponent<SceneContext>();
 		if (typeof(TInstaller) != typeof(MonoInstaller))
 			context.Installers = new MonoInstaller[] { root.AddComponent<TInstaller>() };
-		AddButton(root, "CloseButton", delegate { ClanSystem.CloseView(view); });
+		MainMenuScene.AddButton(root, "CloseButton", delegate { ClanSystem.CloseView(view); });
 		return root;
 	}
 
 	static void SetupList(GameObject root)
 	{
-		ClanListController list = Child(root, "Clans").AddComponent<ClanListController>();
+		ClanListController list = MainMenuScene.Child(root, "Clans").AddComponent<ClanListController>();
 		Scroller(list, "ClanBriefList", Prefab<ClanBriefView>("ClanBrief"));
-		OnClick(list, "ClanLeaderboardButton", delegate { ClanSystem.LoadView(ClanView.VsClanLeaderboard); });
-		AddButton(root, "AdvancedSearchButton", delegate { ClanSystem.LoadView(ClanView.AdvancedSearch); });
+		MainMenuScene.OnClick(list, "ClanLeaderboardButton", delegate { ClanSystem.LoadView(ClanView.VsClanLeaderboard); });
+		MainMenuScene.AddButton(root, "AdvancedSearchButton", delegate { ClanSystem.LoadView(ClanView.AdvancedSearch); });
 		// Creating a clan is offered to a player without one; the player's own clan to a member.
-		InClanActivation(root, AddButton(root, "CreateButton", delegate { ClanSystem.LoadView(ClanView.Create); }), false);
-		InClanActivation(root, AddButton(root, "MyClanButton", delegate { ClanSystem.LoadView(ClanView.Chat); }), true);
+		InClanActivation(root, MainMenuScene.AddButton(root, "CreateButton", delegate { ClanSystem.LoadView(ClanView.Create); }), false);
+		InClanActivation(root, MainMenuScene.AddButton(root, "MyClanButton", delegate { ClanSystem.LoadView(ClanView.Chat); }), true);
 	}
 
 	static void InClanActivation(GameObject root, Button button, bool shownInAClan)
 	{
 		button.gameObject.SetActive(false);
-		ConditionalOnPlayerInAClanActivation activation = Child(root, button.name + "Activation").AddComponent<ConditionalOnPlayerInAClanActivation>();
-		Wire(activation, "gameObjectToHandle", button.gameObject);
+		ConditionalOnPlayerInAClanActivation activation = MainMenuScene.Child(root, button.name + "Activation").AddComponent<ConditionalOnPlayerInAClanActivation>();
+		MainMenuScene.Wire(activation, "gameObjectToHandle", button.gameObject);
 		Set(activation, "activate", shownInAClan);
 	}
 
 	static void SetupAdvancedSearch(GameObject root)
 	{
-		Child(root, "AdvancedSearch").AddComponent<ClanAdvancedSearchController>();
-		AddButton(root, "ListButton", delegate { ClanSystem.LoadView(ClanView.List); });
+		MainMenuScene.Child(root, "AdvancedSearch").AddComponent<ClanAdvancedSearchController>();
+		MainMenuScene.AddButton(root, "ListButton", delegate { ClanSystem.LoadView(ClanView.List); });
 	}
 
 	static void SetupDetail(GameObject root)
 	{
-		ClanDetailController detail = Child(root, "Detail").AddComponent<ClanDetailController>();
-		Button join = Get<Button>(detail, "JoinButton");
+		ClanDetailController detail = MainMenuScene.Child(root, "Detail").AddComponent<ClanDetailController>();
+		Button join = MainMenuScene.Get<Button>(detail, "JoinButton");
 		join.gameObject.SetActive(false);
-		ConditionalOnPlayerInAClanActivation joinActivation = Get<ConditionalOnPlayerInAClanActivation>(detail, "joinButtonActivator");
+		ConditionalOnPlayerInAClanActivation joinActivation = MainMenuScene.Get<ConditionalOnPlayerInAClanActivation>(detail, "joinButtonActivator");
 		joinActivation.enabled = false;
-		Wire(joinActivation, "gameObjectToHandle", join.gameObject);
+		MainMenuScene.Wire(joinActivation, "gameObjectToHandle", join.gameObject);
 
-		ClanMemberListController members = Get<ClanMemberListController>(detail, "memberList");
+		ClanMemberListController members = MainMenuScene.Get<ClanMemberListController>(detail, "memberList");
 		// The row the list copies, in the scene; the list hides it.
-		ClanMemberListElementView member = Child(members.gameObject, "ClanMember").AddComponent<ClanMemberListElementView>();
-		Get<Button>(member, "kickOutButton").gameObject.SetActive(false);
-		Get<Image>(member, "pendingKickImage").gameObject.SetActive(false);
-		Wire(members, "memberListElementPrefab", member);
+		ClanMemberListElementView member = MainMenuScene.Child(members.gameObject, "ClanMember").AddComponent<ClanMemberListElementView>();
+		MainMenuScene.Get<Button>(member, "kickOutButton").gameObject.SetActive(false);
+		MainMenuScene.Get<Image>(member, "pendingKickImage").gameObject.SetActive(false);
+		MainMenuScene.Wire(members, "memberListElementPrefab", member);
 
-		ClanKickOutConfirmationPopup kickOut = Get<ClanKickOutConfirmationPopup>(detail, "kickOutPanel");
+		ClanKickOutConfirmationPopup kickOut = MainMenuScene.Get<ClanKickOutConfirmationPopup>(detail, "kickOutPanel");
 		kickOut.gameObject.SetActive(false);
-		Get<Button>(detail, "confirmKickoutButton").transform.SetParent(kickOut.transform, false);
-		Get<Button>(detail, "cancelKickoutButton").transform.SetParent(kickOut.transform, false);
+		MainMenuScene.Get<Button>(detail, "confirmKickoutButton").transform.SetParent(kickOut.transform, false);
+		MainMenuScene.Get<Button>(detail, "cancelKickoutButton").transform.SetParent(kickOut.transform, false);
 	}
 
 	static void SetupChat(GameObject root)
 	{
-		ClanChatController chat = Child(root, "Chat").AddComponent<ClanChatController>();
+		ClanChatController chat = MainMenuScene.Child(root, "Chat").AddComponent<ClanChatController>();
 		ClanChatMessageView message = Prefab<ClanChatMessageView>("ClanChatMessage");
-		Get<Component>(message, "title").transform.SetParent(Get<Component>(message, "titleContainer").transform, false);
-		Get<Component>(message, "timeAgo").transform.SetParent(Get<Component>(message, "timeAgoContainer").transform, false);
+		MainMenuScene.Get<Component>(message, "title").transform.SetParent(MainMenuScene.Get<Component>(message, "titleContainer").transform, false);
+		MainMenuScene.Get<Component>(message, "timeAgo").transform.SetParent(MainMenuScene.Get<Component>(message, "timeAgoContainer").transform, false);
 		Scroller(chat, "ClanChatList", message);
-		Get<Component>(chat, "abandonClanText").transform.SetParent(Get<Component>(chat, "LeaveButton").transform, false);
-		GameObject cannotClose = Get<GameObject>(chat, "cannotCloseClanPopup");
+		MainMenuScene.Get<Component>(chat, "abandonClanText").transform.SetParent(MainMenuScene.Get<Component>(chat, "LeaveButton").transform, false);
+		GameObject cannotClose = MainMenuScene.Get<GameObject>(chat, "cannotCloseClanPopup");
 		cannotClose.SetActive(false);
-		Get<Component>(chat, "cannotCloseClanConfirmationButton").transform.SetParent(cannotClose.transform, false);
+		MainMenuScene.Get<Component>(chat, "cannotCloseClanConfirmationButton").transform.SetParent(cannotClose.transform, false);
 		ClanMarketScene.Setup(root);
 	}
 
 	static void SetupCreate(GameObject root)
 	{
-		CreateClan create = Child(root, "Create").AddComponent<CreateClan>();
-		OnClick(create, "browseClanLogosButton", delegate { ClanSystem.LoadView(ClanView.LogoSelection, true); });
-		AddButton(create.gameObject, "BrowseLocationsButton", delegate { ClanSystem.LoadView(ClanView.LocationSelection, true); });
-		AddButton(root, "ListButton", delegate { ClanSystem.LoadView(ClanView.List); });
+		CreateClan create = MainMenuScene.Child(root, "Create").AddComponent<CreateClan>();
+		MainMenuScene.OnClick(create, "browseClanLogosButton", delegate { ClanSystem.LoadView(ClanView.LogoSelection, true); });
+		MainMenuScene.AddButton(create.gameObject, "BrowseLocationsButton", delegate { ClanSystem.LoadView(ClanView.LocationSelection, true); });
+		MainMenuScene.AddButton(root, "ListButton", delegate { ClanSystem.LoadView(ClanView.List); });
 	}
 
 	static void Logos(GameObject root)
 	{
-		ClanLogoSelection logos = Child(root, "Logos").AddComponent<ClanLogoSelection>();
-		Wire(logos, "clanLogoButtonPrefab", ButtonPrefab<ClanLogoButton>("ClanLogo"));
+		ClanLogoSelection logos = MainMenuScene.Child(root, "Logos").AddComponent<ClanLogoSelection>();
+		MainMenuScene.Wire(logos, "clanLogoButtonPrefab", ButtonPrefab<ClanLogoButton>("ClanLogo"));
 	}
 
 	static void Locations(GameObject root)
 	{
-		ClanLocationSelection locations = Child(root, "Locations").AddComponent<ClanLocationSelection>();
-		Wire(locations, "clanLocationButtonPrefab", ButtonPrefab<ClanLocationButton>("ClanLocation"));
+		ClanLocationSelection locations = MainMenuScene.Child(root, "Locations").AddComponent<ClanLocationSelection>();
+		MainMenuScene.Wire(locations, "clanLocationButtonPrefab", ButtonPrefab<ClanLocationButton>("ClanLocation"));
 	}
 
 	static void SetupMemberProfile(GameObject root)
 	{
-		Child(root, "Profile").AddComponent<ClanMemberProfileController>();
-		Get<PopupFadingAnimation>(root.GetComponent<ClanMemberProfileInstaller>(), "popup").gameObject.SetActive(false);
+		MainMenuScene.Child(root, "Profile").AddComponent<ClanMemberProfileController>();
+		MainMenuScene.Get<PopupFadingAnimation>(root.GetComponent<ClanMemberProfileInstaller>(), "popup").gameObject.SetActive(false);
 	}
 
 	static void SetupLeaderboard(GameObject root)
 	{
-		ClanVsClanLeaderboardController leaderboard = Child(root, "Leaderboard").AddComponent<ClanVsClanLeaderboardController>();
+		ClanVsClanLeaderboardController leaderboard = MainMenuScene.Child(root, "Leaderboard").AddComponent<ClanVsClanLeaderboardController>();
 		Scroller(leaderboard, "clanScoreList", Prefab<ClanScoreListElementView>("ClanScore"));
 	}
 
@@ -188,57 +187,17 @@ public static class ClanScenes
 	{
 		T prefab = Prefab<T>(name);
 		if (prefab.GetComponent<Button>() == null)
-			Wire(prefab, "button", prefab.gameObject.AddComponent<Button>());
+			MainMenuScene.Wire(prefab, "button", prefab.gameObject.AddComponent<Button>());
 		return prefab;
 	}
 
 	static void Scroller(Component owner, string field, BScrollElementView prefab)
 	{
-		Wire(Get<DynamicScrollerController>(owner, field), "elementPrefab", prefab);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static Button AddButton(GameObject parent, string name, UnityAction onClick)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<Image>();
-		Button button = go.AddComponent<Button>();
-		button.onClick.AddListener(onClick);
-		return button;
-	}
-
-	static void OnClick(Component owner, string buttonField, UnityAction onClick)
-	{
-		Get<Button>(owner, buttonField).onClick.AddListener(onClick);
-	}
-
-	static FieldInfo Field(object owner, string fieldName)
-	{
-		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-	}
-
-	static T Get<T>(Component owner, string fieldName)
-	{
-		return (T)Field(owner, fieldName).GetValue(owner);
+		MainMenuScene.Wire(MainMenuScene.Get<DynamicScrollerController>(owner, field), "elementPrefab", prefab);
 	}
 
 	static void Set(object owner, string fieldName, object value)
 	{
-		Field(owner, fieldName).SetValue(owner, value);
-	}
-
-	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
-	static void Wire(Component owner, string fieldName, UnityEngine.Object value)
-	{
-		UnityEngine.Object blank = Field(owner, fieldName).GetValue(owner) as UnityEngine.Object;
-		if (blank != null && blank != value)
-			UnityEngine.Object.DestroyImmediate(blank is Component ? ((Component)blank).gameObject : blank);
-		Set(owner, fieldName, value);
+		MainMenuScene.Field(owner, fieldName).SetValue(owner, value);
 	}
 }

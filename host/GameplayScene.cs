@@ -10,24 +10,24 @@ public static class GameplayScene
 	public static void Setup()
 	{
 		GameObject root = new GameObject("Gameplay");
-		GameObject prefabs = Child(root, "Prefabs");
+		GameObject prefabs = MainMenuScene.Child(root, "Prefabs");
 		prefabs.SetActive(false);
 		GameplayController controller = root.AddComponent<GameplayController>();
-		Wire(controller, "GameplayUIPrefab", SetupGameplayUI(prefabs));
-		Wire(controller, "CyclistPrefab", SetupCyclist(prefabs));
+		MainMenuScene.Wire(controller, "GameplayUIPrefab", SetupGameplayUI(prefabs));
+		MainMenuScene.Wire(controller, "CyclistPrefab", SetupCyclist(prefabs));
 		TutorialScenes.SetupGameplay(root);
 	}
 
 	static GameObject SetupGameplayUI(GameObject prefabs)
 	{
-		GameObject ui = Child(prefabs, "GameplayUI");
+		GameObject ui = MainMenuScene.Child(prefabs, "GameplayUI");
 		GameplayUI gameplayUI = ui.AddComponent<GameplayUI>();
 		// The action selection sits in the panel that the race hides once the player's riders are done.
-		gameplayUI.ActionSelection.transform.SetParent(Child(ui, "Actions").transform, false);
+		gameplayUI.ActionSelection.transform.SetParent(MainMenuScene.Child(ui, "Actions").transform, false);
 		foreach (string booster in new[] { "booster1Button", "booster2Button", "booster3Button" })
 		{
 			var button = (Component)typeof(IngameActionSelection).GetField(booster, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gameplayUI.ActionSelection);
-			Child(button.gameObject, "Label").AddComponent<UnityEngine.UI.Text>();
+			MainMenuScene.Child(button.gameObject, "Label").AddComponent<UnityEngine.UI.Text>();
 		}
 		((RectTransform)gameplayUI.OverlayUI.MiniMap.transform).sizeDelta = new Vector2(600f, 120f);
 		return ui;
@@ -35,7 +35,7 @@ public static class GameplayScene
 
 	static GameObject SetupCyclist(GameObject prefabs)
 	{
-		GameObject cyclist = Child(prefabs, "Cyclist");
+		GameObject cyclist = MainMenuScene.Child(prefabs, "Cyclist");
 		Add<CyclistAnimationMain>(cyclist, "Container/Animation/Main").gameObject.AddComponent<Renderer>();
 		Add<CyclistAnimationJersey>(cyclist, "Container/Animation/Jersey").gameObject.AddComponent<Renderer>();
 		Add<Animator>(cyclist, "Container/Animation/Outline");
@@ -52,13 +52,6 @@ public static class GameplayScene
 		return cyclist;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	// The object at that path under root, made as needed.
 	static GameObject Path(GameObject root, string path)
 	{
@@ -66,7 +59,7 @@ public static class GameplayScene
 		foreach (string name in path.Split('/'))
 		{
 			Transform child = go.transform.Find(name);
-			go = child != null ? child.gameObject : Child(go, name);
+			go = child != null ? child.gameObject : MainMenuScene.Child(go, name);
 		}
 		return go;
 	}
@@ -74,15 +67,5 @@ public static class GameplayScene
 	static T Add<T>(GameObject root, string path) where T : Component
 	{
 		return Path(root, path).AddComponent<T>();
-	}
-
-	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
-	static void Wire(Component owner, string fieldName, GameObject value)
-	{
-		FieldInfo field = owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		GameObject blank = field.GetValue(owner) as GameObject;
-		if (blank != null && blank != value)
-			Object.DestroyImmediate(blank);
-		field.SetValue(owner, value);
 	}
 }

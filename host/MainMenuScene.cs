@@ -137,7 +137,7 @@ public static partial class MainMenuScene
 		Get<Button>(owner, buttonField).onClick.AddListener(onClick);
 	}
 
-	static FieldInfo Field(Component owner, string fieldName)
+	internal static FieldInfo Field(object owner, string fieldName)
 	{
 		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 	}

@@ -1,4 +1,3 @@
-using System.Reflection;
 using FenvaLin.ResourcesManagement.Loading;
 using UnityEngine;
 
@@ -18,17 +17,17 @@ public static class StartScene
 		BelviniaFileDownloader staticData = AddDownloader<BelviniaSheetDownloader>(root, "StaticDataDownloader", null);
 		BelviniaFileDownloader encogData = AddDownloader<BelviniaEncogDownloader>(root, "EncogDataDownloader", null);
 		BelviniaFileDownloader assetBundles = AddDownloader<BelviniaBundleDownloader>(root, "AssetBundleDownloader", null);
-		Wire(startFiles, "StaticDataDownloader", staticData);
-		Wire(startFiles, "EncogDataDownloader", encogData);
-		Wire(startFiles, "AssetBundleDownloader", assetBundles);
+		MainMenuScene.Wire(startFiles, "StaticDataDownloader", staticData);
+		MainMenuScene.Wire(startFiles, "EncogDataDownloader", encogData);
+		MainMenuScene.Wire(startFiles, "AssetBundleDownloader", assetBundles);
 
 		ResourcesInitializer initializer = root.AddComponent<ResourcesInitializer>();
-		Wire(initializer, "fileVersionCheckDownloader", versionCheck);
-		Wire(initializer, "platformManifestDownloader", platformManifest);
-		Wire(initializer, "startFilesDownloader", startFiles);
-		Wire(initializer, "staticDataDownloader", staticData);
-		Wire(initializer, "encogDataDownloader", encogData);
-		Wire(initializer, "assetBundleDownloader", assetBundles);
+		MainMenuScene.Wire(initializer, "fileVersionCheckDownloader", versionCheck);
+		MainMenuScene.Wire(initializer, "platformManifestDownloader", platformManifest);
+		MainMenuScene.Wire(initializer, "startFilesDownloader", startFiles);
+		MainMenuScene.Wire(initializer, "staticDataDownloader", staticData);
+		MainMenuScene.Wire(initializer, "encogDataDownloader", encogData);
+		MainMenuScene.Wire(initializer, "assetBundleDownloader", assetBundles);
 	}
 
 	static BelviniaFileDownloader AddDownloader<T>(GameObject root, string name, string fileName) where T : BelviniaFileDownloader
@@ -39,15 +38,5 @@ public static class StartScene
 		if (fileName != null)
 			downloader.SetFilesToDownload(new System.Collections.Generic.List<string> { fileName });
 		return downloader;
-	}
-
-	// A serialized reference, set as the scene sets it; the blank the engine made for it goes away.
-	static void Wire(Component owner, string fieldName, Component value)
-	{
-		FieldInfo field = owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		Component blank = field.GetValue(owner) as Component;
-		if (blank != null && blank != value)
-			Object.Destroy(blank.gameObject);
-		field.SetValue(owner, value);
 	}
 }

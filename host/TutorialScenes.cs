@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -18,21 +17,21 @@ public static class TutorialScenes
 		GameplayUI gameplayUI = root.transform.Find("Prefabs/GameplayUI").GetComponent<GameplayUI>();
 		Transform miniMap = gameplayUI.OverlayUI.MiniMap.transform;
 		Glow(gameplayUI, "minimapGlow", miniMap);
-		Glow(gameplayUI, "minimapMarkerGlow", ((Component)Field(gameplayUI.OverlayUI, "miniMapMarker").GetValue(gameplayUI.OverlayUI)).transform);
+		Glow(gameplayUI, "minimapMarkerGlow", ((Component)MainMenuScene.Field(gameplayUI.OverlayUI, "miniMapMarker").GetValue(gameplayUI.OverlayUI)).transform);
 		Glow(gameplayUI, "minimapGatesGlow", miniMap);
 
-		TutorialUI tutorialUI = Child(root, "TutorialUI").AddComponent<TutorialUI>();
+		TutorialUI tutorialUI = MainMenuScene.Child(root, "TutorialUI").AddComponent<TutorialUI>();
 		for (int lesson = 1; lesson <= Lessons.Length; lesson++)
 		{
-			GameObject lessonPanels = Child(tutorialUI.gameObject, "Lesson" + lesson);
-			var steps = (List<IngameTutorialStepUI>)Field(tutorialUI, "TutorialIngame" + lesson).GetValue(tutorialUI);
+			GameObject lessonPanels = MainMenuScene.Child(tutorialUI.gameObject, "Lesson" + lesson);
+			var steps = (List<IngameTutorialStepUI>)MainMenuScene.Field(tutorialUI, "TutorialIngame" + lesson).GetValue(tutorialUI);
 			for (int step = 1; step <= Lessons[lesson - 1].Length; step++)
 			{
-				GameObject panel = Child(lessonPanels, "Step" + step);
+				GameObject panel = MainMenuScene.Child(lessonPanels, "Step" + step);
 				IngameTutorialStepUI stepUI = panel.AddComponent<IngameTutorialStepUI>();
-				Field(stepUI, "textLocalizationId").SetValue(stepUI, "ID_TUTORIAL_INGAME" + lesson + "_" + step);
+				MainMenuScene.Field(stepUI, "textLocalizationId").SetValue(stepUI, "ID_TUTORIAL_INGAME" + lesson + "_" + step);
 				if (Lessons[lesson - 1][step - 1] == 'T')
-					AddButton(panel, "NextButton", tutorialUI.Tapped);
+					MainMenuScene.AddButton(panel, "NextButton", tutorialUI.Tapped);
 				panel.SetActive(false);
 				steps.Add(stepUI);
 			}
@@ -87,30 +86,9 @@ public static class TutorialScenes
 	// A glow of the race UI, shown over that part of the minimap.
 	static void Glow(GameplayUI gameplayUI, string field, Transform over)
 	{
-		GameObject glow = (GameObject)Field(gameplayUI, field).GetValue(gameplayUI);
+		GameObject glow = (GameObject)MainMenuScene.Field(gameplayUI, field).GetValue(gameplayUI);
 		glow.name = field.Substring("minimap".Length);
 		glow.transform.SetParent(over, false);
 		glow.SetActive(false);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static Button AddButton(GameObject parent, string name, UnityAction onClick)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<Image>();
-		Button button = go.AddComponent<Button>();
-		button.onClick.AddListener(onClick);
-		return button;
-	}
-
-	static FieldInfo Field(object owner, string fieldName)
-	{
-		return owner.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 	}
 }
