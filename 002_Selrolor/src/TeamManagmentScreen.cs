@@ -330,7 +330,9 @@ public class TeamManagmentScreen : AbstractScreen
 		}
 		UpgradePopup popup = Manager.UpgradePopup;
 		Manager.OpenInteractiveElement(popup);
-		popup.confirmCallback = setup();
+		Action upgrade = setup();
+		// in the mandatory tutorial the confirmation only closes the popup: the scenario shows the upgrade itself
+		popup.confirmCallback = TutorialController.IsMandatoryTutorialInProgress() ? null : upgrade;
 	}
 
 	/// <summary>Speeding up costs hard currency: asked first, refused when the player lacks it.</summary>

@@ -83,6 +83,7 @@ namespace Selrolor.Tests.Game
 		}
 
 		private const string Second = "Tutorial/SecondOutgameTutorialScenario/Part";
+		private const string Fifth = "Tutorial/FifthOutgameTutorialScenario/Part";
 		private const string Lesson1 = "TutorialUI/Lesson1/Step";
 		private const string Actions = "Actions/ActionSelection/";
 
@@ -190,6 +191,22 @@ namespace Selrolor.Tests.Game
 			Tap("MainMenu", Second + "9/NextButton");
 			Until(() => GameplayController.Instance != null && GameplayController.Instance.Started);
 			Assert.True(Shows("Gameplay", "TutorialUI/Lesson3/Step1"));
+
+			// The fifth scenario: confirming the action's upgrade only shows it; the one started after the claim is paid once.
+			MenuAt(GlobalTutorialStep.OUTGAME_V);
+			Func<int> level = () => Singleton<Selrolor.TdF.ActionsLevelingManager>.Instance.ActionLevelingDataList.Find(a => a.StaticData.ActionType == CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE).Level;
+			int before = level();
+			coins = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount;
+			for (int part = 1; part <= 3; part++)
+				Tap("MainMenu", Fifth + part + "/NextButton");
+			Tap("MainMenu", "TeamScreen/ActionsTab/SPRINTING_SPRINT_BEHIND_SOMEONE");
+			Tap("MainMenu", "UpgradePopup/buttonParent/buttonToTrainWithCostParent/confirmButton");
+			Until(() => Shows("MainMenu", Fifth + "6"));
+			Assert.Equal(coins, Singleton<PlayerInventory>.Instance.SoftCurrencyAmount);
+			Tap("MainMenu", "TeamScreen/ActionsTab/SPRINTING_SPRINT_BEHIND_SOMEONE");
+			Tap("MainMenu", "UpgradePopup/buttonParent/buttonToClaimParent/ClaimButton");
+			Until(() => Shows("MainMenu", Fifth + "9") && level() == before + 1);
+			Assert.True(Singleton<PlayerInventory>.Instance.SoftCurrencyAmount < coins);
 		}
 	
 		[Fact]
