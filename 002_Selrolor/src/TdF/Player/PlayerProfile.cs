@@ -109,6 +109,11 @@ namespace TdF.Player
 			{
 				profile.Properties[TEAM_NAME_KEY] = UniqueTeamName;
 			}
+			// The clans and the clan market read it as the profile's name.
+			if (string.IsNullOrEmpty(profile.Name))
+			{
+				profile.Name = UniqueTeamName;
+			}
 			PlayerProgress = new PlayerProgress();
 		}
 
@@ -186,6 +191,7 @@ namespace TdF.Player
 				var callbacks = new List<KeyValuePair<Action, Action<Exception>>>(pendingUpdates);
 				pendingUpdates.Clear();
 				var request = Registry.ProfileRequestFactory.PrepareUpdateProfileRequest(profile.Id, new Profile {
+					Name = profile.Name,
 					Properties = new Dictionary<string, object>(profile.Properties)
 				});
 				yield return request.Send();
@@ -434,6 +440,7 @@ namespace TdF.Player
 		{
 			SetProperty(TEAM_NAME_KEY, teamName);
 			SetProperty(TEAM_NAME_CHANGED_KEY, 1);
+			profile.Name = teamName;
 			UpdateProfile(onSuccess, onFail);
 		}
 
