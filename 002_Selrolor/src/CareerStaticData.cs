@@ -25,6 +25,8 @@ public class CompetitionStaticData
 	public string LogoImageAssetBundle;
 	public string LogoImageName;
 	public string BoxImageName;
+	/// <summary>The competition's objectives (its stars): a place in one of its rankings, at most TargetValue.</summary>
+	public List<CompetitionObjectivesSingleData> ObjectivesStaticData = new List<CompetitionObjectivesSingleData>();
 
 	public int TypeRawValue
 	{

@@ -147,5 +147,6 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 			rider.IsMountainRankingJerseyWearer = rider == mountain && rider.MountainPoints > 0;
 			rider.JerseyType = rider.IsTimeRankingJerseyWearer ? JerseyType.TIME_RANKING_JERSEY : (rider.IsSprintRankingJerseyWearer ? JerseyType.SPRINT_RANKING_JERSEY : (rider.IsMountainRankingJerseyWearer ? JerseyType.MOUNTAIN_RANKING_JERSEY : JerseyType.NORMAL));
 		}
+		Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().Objectives.SetCompetitionResults(riders);
 	}
 }

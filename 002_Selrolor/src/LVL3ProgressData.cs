@@ -71,6 +71,10 @@ public class LVL3ProgressData
 			}
 			data["StageObjectives"] = stageObjectives;
 		}
+		if (ObjectivesData != null)
+		{
+			data["Objectives"] = new ArrayList(ObjectivesData.Objectives.ConvertAll(o => o.CurrentValue));
+		}
 		return MiniJSON.JsonEncode(data);
 	}
 
@@ -95,6 +99,11 @@ public class LVL3ProgressData
 		foreach (object team in (IList)data["Teams"])
 		{
 			TourTeamsJson.Add(team.ToString());
+		}
+		IList objectives = data["Objectives"] as IList;
+		for (int i = 0; objectives != null && ObjectivesData != null && i < objectives.Count && i < ObjectivesData.Objectives.Count; i++)
+		{
+			ObjectivesData.Objectives[i].CurrentValue = Convert.ToInt32(objectives[i]);
 		}
 		IList stageObjectives = data["StageObjectives"] as IList;
 		for (int i = 0; stageObjectives != null && StageObjectivesData != null && i < stageObjectives.Count && i < StageObjectivesData.Count; i++)

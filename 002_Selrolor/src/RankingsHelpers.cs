@@ -44,6 +44,7 @@ public static class RankingsHelpers
 			finish.CyclistsTime.Add(times[i]);
 			cyclists[i].TotalTime += times[i];
 		}
+		competition.Objectives.SetCompetitionResults(cyclists);
 
 		int bestPlayerRank = finish.Ranking.FindIndex(i => cyclists[i].TeamData.IsPlayerTeam) + 1;
 		EtapeObjectivesData objective = competition.StageObjectives.Find(o => o.EtapeDataReference == stage);

@@ -107,6 +107,9 @@ namespace Selrolor.Tests.Game
 			saved.LoadDynamicData(null);
 			Assert.Equal(100102, saved.CurrentEtapeId);
 			Assert.True(saved.GetStageObjective(1).Claimed);
+			Assert.True(saved.Objectives.Performance >= 1f, "the competition's objectives: its rankings after the stage");
+			Tap(Find<MainScreen>(), "CareerButton");
+			Assert.True(Shown(Find<CareerScreen>(), "Cards/Tour de France/Star1/filled"));
 		}
 
 		[Fact]
