@@ -7,10 +7,11 @@ cd "$(dirname "$0")/.."
 dotnet build -v q -nologo stubs/BelviniaServer/BelviniaServer.csproj >/dev/null
 dotnet build -v q -nologo host/Host.csproj >/dev/null
 port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
-dotnet stubs/BelviniaServer/bin/Debug/net10.0/BelviniaServer.dll --port "$port" --data data </dev/null >/dev/null &
-server=$!
-trap 'kill $server 2>/dev/null' EXIT
-for _ in $(seq 50); do (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.1; done
 save=$(mktemp -d)
-trap 'kill $server 2>/dev/null; rm -rf "$save"' EXIT
+log=$(mktemp)
+dotnet stubs/BelviniaServer/bin/Debug/net10.0/BelviniaServer.dll --port "$port" --data data </dev/null >"$log" &
+server=$!
+trap 'kill $server 2>/dev/null; rm -rf "$save" "$log"' EXIT
+# Waits for the stand-in's "listening" line: a probe connecting while its listener starts can crash .NET's HttpListener.
+for _ in $(seq 50); do grep -q listening "$log" && break; sleep 0.1; done
 BELVINIA_URL="http://127.0.0.1:$port/selrolor" dotnet host/bin/Debug/net10.0/Host.dll --save "$save" "$@"
