@@ -10,7 +10,8 @@ port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); p
 dotnet stubs/BelviniaServer/bin/Debug/net10.0/BelviniaServer.dll --port "$port" --data data </dev/null >/dev/null &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
-for _ in $(seq 50); do (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.1; done
+# waits for the port to listen without connecting to it: a connection during HttpListener.Start crashes the stand-in
+for _ in $(seq 50); do grep -q ":$(printf %04X "$port") 00000000:0000 0A" /proc/net/tcp && break; sleep 0.1; done
 save=$(mktemp -d)
 trap 'kill $server 2>/dev/null; rm -rf "$save"' EXIT
 BELVINIA_URL="http://127.0.0.1:$port/selrolor" dotnet host/bin/Debug/net10.0/Host.dll --save "$save" "$@"

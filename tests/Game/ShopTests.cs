@@ -223,6 +223,7 @@ namespace Selrolor.Tests.Game
 			BootTests.Boot();
 			var packs = Singleton<ItemDatabase>.Instance.GetShopPacksList();
 			ShopPackItem small = packs.Single(p => p.label == "Pack_Small"), big = packs.Single(p => p.label == "Pack_Big");
+			var bigLeagues = new System.Collections.Generic.HashSet<LeagueCategory>();
 			for (int i = 0; i < 300; i++)
 			{
 				Assert.Contains(small.GenerateSoftCurrencyReward(), new uint[] { 200, 400, 800 });
@@ -233,7 +234,10 @@ namespace Selrolor.Tests.Game
 				Assert.True(rider == null || rider.LeagueLevel == LeagueCategory.BRONZE || rider.LeagueLevel == LeagueCategory.SILVER);
 				rider = big.GenerateCyclistReward();
 				Assert.True(rider == null || rider.LeagueLevel != LeagueCategory.BRONZE);
+				if (rider != null)
+					bigLeagues.Add(rider.LeagueLevel);
 			}
+			Assert.Contains(LeagueCategory.GOLD, bigLeagues);
 		}
 
 		[Fact]
