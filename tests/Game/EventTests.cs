@@ -140,7 +140,10 @@ namespace Selrolor.Tests.Game
 			Assert.Equal(rival.Name, Text("LeaguesScreen/headToHeadLeaguesScreenRivals/scrollviewParent/Rival0/nameLabel"));
 			Assert.False(Find("LeaguesScreen/headToHeadLeaguesScreenRivals/scrollviewParent/Rival0/playButton").GetComponent<Button>().interactable, "the rival's turn");
 
-			// Without the stamina a match costs, the modal tells so and no race starts.
+			// Past the one-on-one lesson (TutorialTests goes through it), without the stamina a match costs, the modal tells so and no race starts.
+			TutorialData lesson = Data.TutorialState.GetTutorialOfType(TutorialType.ONE_ON_ONE);
+			while (!lesson.IsFinished())
+				lesson.NextStep();
 			Tap("InfoModal/confirmButton");
 			Data.PlayerStateData.ConsumeTourTicket(Data.PlayerStateData.TourTickets, false);
 			Tap("LeaguesScreen/headToHeadLeaguesScreenPlayButton");

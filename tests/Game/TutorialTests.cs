@@ -30,8 +30,7 @@ namespace Selrolor.Tests.Game
 
 		private static void NewProcess()
 		{
-			Engine.Reset();
-			Program.RegisterScenes();
+			BootTests.NewProcess();
 		}
 
 		private static int Step
@@ -218,7 +217,23 @@ namespace Selrolor.Tests.Game
 			Until(() => Shows("MainMenu", "LeaguesScreen/tutorialTextBox"));
 			Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
 			Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
+			Until(() => Singleton<BelviniaManager>.Instance.AllLeaguesDataInitialized() && Singleton<BelviniaManager>.Instance.AllHeadToHeadDataInitialized());
+			Engine.RunFrames(10);
+			Tap("MainMenu", "LeaguesScreen/headToHeadLeaguesScreenPlay/playButton");
+			Until(() => GameplayController.Instance != null && GameplayController.Instance.Started);
+			GameplayController.Instance.SetFastForwardingSpeed(4f);
+			Tap("GameplayUI", "ResultScreen/continueButton");
+			for (int box = 0; box < 3; box++)
+				Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
+			Tap("MainMenu", "LeaguesScreen/headToHeadLeaguesScreenPlayButton");
+			Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
+			foreach (string tab in new[] { "leaguesScreenLeaguesInfo", "headToHeadLeaguesScreenRivals", "leaguesScreenGlobalsRanking" })
+				Tap("MainMenu", "LeaguesScreen/" + tab + "Button");
+			Tap("MainMenu", "LeaguesScreen/tutorialTextBox");
 			Assert.False(Shows("MainMenu", "LeaguesScreen/tutorialTextBox"));
+			Engine.RunFrames(30);
+			foreach (string tab in new[] { "headToHeadLeaguesScreenPlay", "leaguesScreenLeaguesInfo", "leaguesScreenGroupRanking", "leaguesScreenGlobalsRanking", "headToHeadLeaguesScreenRivals" })
+				Assert.True(Shows("MainMenu", "LeaguesScreen/" + tab + "Button"), tab);
 			Assert.True(Singleton<GameDataManager>.Instance.TutorialState.GetTutorialOfType(TutorialType.ONE_ON_ONE).IsFinished());
 			Engine.RunFrames(30);
 
