@@ -324,6 +324,9 @@ namespace Selrolor.Tests.Clans
 			Transform live = Game.Rows(list, 3)[2];
 			Assert.Equal("Race tonight?", Game.Text(live, "message"));
 			Assert.Equal("Hugo", Game.Text(live, "titleContainer/title"));
+
+			Game.Tap(chat, "clanLeaderboardButton");
+			Game.View<ClanVsClanLeaderboardController>();
 		}
 
 		private class Listener : IChatClientListener
