@@ -136,7 +136,7 @@ public static class ClanScenes
 		MainMenuScene.Get<Component>(message, "title").transform.SetParent(MainMenuScene.Get<Component>(message, "titleContainer").transform, false);
 		MainMenuScene.Get<Component>(message, "timeAgo").transform.SetParent(MainMenuScene.Get<Component>(message, "timeAgoContainer").transform, false);
 		Scroller(chat, "ClanChatList", message);
-		MainMenuScene.OnClick(chat, "clanLeaderboardButton", delegate { ClanSystem.LoadView(ClanView.VsClanLeaderboard); });
+		MainMenuScene.OnClick(chat, "clanLeaderboardButton", (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), chat, "OnClanLeaderboardTabClick"));
 		MainMenuScene.Get<Component>(chat, "abandonClanText").transform.SetParent(MainMenuScene.Get<Component>(chat, "LeaveButton").transform, false);
 		GameObject cannotClose = MainMenuScene.Get<GameObject>(chat, "cannotCloseClanPopup");
 		cannotClose.SetActive(false);
