@@ -42,25 +42,36 @@ namespace Selrolor.Tests
 			get { return PastTheTutorial.Value; }
 		}
 
-		private static readonly Lazy<string> PastTheTutorial = new Lazy<string>(delegate {
-			string source = Path.Combine(RepositoryRoot, "data");
-			string data = Path.Combine(Path.GetTempPath(), "selrolor-data-" + Guid.NewGuid().ToString("N"));
+		private static readonly Lazy<string> PastTheTutorial = new Lazy<string>(() => EditedData("data", delegate(JsonNode item) {
+			if ((string)item["label"] == "default")
+				item["content"]["properties"] = new JsonObject { ["TutorialStep"] = (int)GlobalTutorialStep.FINISHED };
+		}));
+
+		/// Copies a data folder (a stand-in's seed) file by file into another, and returns that one.
+		protected static string CopyData(string source, string target)
+		{
 			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
 			{
-				string copy = Path.Combine(data, Path.GetRelativePath(source, file));
+				string copy = Path.Combine(target, Path.GetRelativePath(source, file));
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
+				File.Copy(file, copy, true);
 			}
+			return target;
+		}
+
+		/// A copy of data/ in a new temporary folder, each row of its resources/items.json (the templates, by label) passed to edit.
+		protected static string EditedData(string name, Action<JsonNode> edit)
+		{
+			string data = CopyData(Path.Combine(RepositoryRoot, "data"), Path.Combine(Path.GetTempPath(), "selrolor-" + name + "-" + Guid.NewGuid().ToString("N")));
 			string itemsFile = Path.Combine(data, "resources", "items.json");
 			JsonArray items = JsonNode.Parse(File.ReadAllText(itemsFile)).AsArray();
 			foreach (JsonNode item in items)
 			{
-				if ((string)item["label"] == "default")
-					item["content"]["properties"] = new JsonObject { ["TutorialStep"] = (int)GlobalTutorialStep.FINISHED };
+				edit(item);
 			}
 			File.WriteAllText(itemsFile, items.ToJsonString());
 			return data;
-		});
+		}
 
 		protected ServerFixture(string dataDirectory)
 		{

@@ -32,25 +32,13 @@ namespace Selrolor.Tests.Clans
 
 		private static string ClubsData()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "selrolor-clubs-" + Guid.NewGuid().ToString("N"));
-			foreach (string file in Directory.GetFiles(Path.Combine(RepositoryRoot, "data"), "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(data, Path.GetRelativePath(Path.Combine(RepositoryRoot, "data"), file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			string itemsFile = Path.Combine(data, "resources", "items.json");
-			JsonArray items = JsonNode.Parse(File.ReadAllText(itemsFile)).AsArray();
-			foreach (JsonNode item in items)
-			{
+			return EditedData("clubs", delegate(JsonNode item) {
 				if ((string)item["label"] == "default")
 					item["content"]["properties"] = new JsonObject { ["TutorialStep"] = 10,
 						["PlayerState"] = "{\"Level\":3,\"Tickets\":10,\"TicketsRefill\":\"0\",\"LastCompetition\":-1,\"IAPSum\":0,\"IAPDay\":-1,\"IAPTotal\":0,\"Teams\":[],\"Promotions\":[]}" };
 				if ((string)item["label"] == "starting_inventory")
 					item["content"]["C_SOFT"] = 12000;
-			}
-			File.WriteAllText(itemsFile, items.ToJsonString());
-			return data;
+			});
 		}
 	}
 

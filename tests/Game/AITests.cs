@@ -13,20 +13,8 @@ namespace Selrolor.Tests.Game
 	{
 		public static readonly string Data = Path.Combine(Path.GetTempPath(), "selrolor-networks-" + Guid.NewGuid().ToString("N"));
 
-		public NetworksServer() : base(CopyOfData())
+		public NetworksServer() : base(CopyData(DataPastTheTutorial, Data))
 		{
-		}
-
-		private static string CopyOfData()
-		{
-			string data = DataPastTheTutorial;
-			foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(Data, Path.GetRelativePath(data, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy, true);
-			}
-			return Data;
 		}
 
 		public static string NetworkFile(CyclistAIObjectiveType type)
