@@ -155,6 +155,15 @@ public class BelviniaTrainingRequests
             onFail(request.Error);
         }
     }
+
+    /// <summary>An upgrade's refusal may come from a clock ahead of the server's: the time is asked again, the upgrades read back (reload) and the error handled.</summary>
+    public static Action<Exception> Failed(Action reload, Action<Exception> onFail) {
+        return delegate(Exception ex) {
+            ServerTime.InvalidateServerTime();
+            reload();
+            Singleton<BelviniaManager>.Instance.HandleErrors(ex, onFail);
+        };
+    }
     #endregion
     #region Settings ---------------------------------------------
     public IEnumerator GetSettingsCoroutine(string settingsName, Action<IList<Setting>> onSuccess, Action<Exception> onFail) {

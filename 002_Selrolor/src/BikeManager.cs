@@ -217,14 +217,9 @@ public class BikeManager : Singleton<BikeManager>
 		};
 	}
 
-	/// <summary>A refusal may come from a clock ahead of the server's: the time is asked again and the upgrades read back.</summary>
 	private Action<Exception> Failed(Action<Exception> errorCallback)
 	{
-		return delegate(Exception ex) {
-			ServerTime.InvalidateServerTime();
-			ReloadBikeUpgrades();
-			Singleton<BelviniaManager>.Instance.HandleErrors(ex, errorCallback);
-		};
+		return BelviniaTrainingRequests.Failed(delegate { ReloadBikeUpgrades(); }, errorCallback);
 	}
 
 	#region Save / load

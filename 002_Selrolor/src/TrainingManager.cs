@@ -188,15 +188,12 @@ public class TrainingManager : Singleton<TrainingManager>
 		};
 	}
 
-	/// <summary>A refusal may come from a clock ahead of the server's: the time is asked again and the trainings read back.</summary>
 	private Action<Exception> Failed(int cyclistId, Action<Exception> errorCallback)
 	{
-		return delegate(Exception ex) {
+		return BelviniaTrainingRequests.Failed(delegate {
 			CyclistIdWithOngoingRequests.Remove(cyclistId);
-			ServerTime.InvalidateServerTime();
 			ReloadTrainings();
-			Singleton<BelviniaManager>.Instance.HandleErrors(ex, errorCallback);
-		};
+		}, errorCallback);
 	}
 
 	#endregion

@@ -177,14 +177,9 @@ namespace Selrolor.TdF
 			};
 		}
 
-		/// <summary>A refusal may come from a clock ahead of the server's: the time is asked again and the upgrades read back.</summary>
 		private Action<Exception> Failed(Action<Exception> errorCallback)
 		{
-			return delegate(Exception ex) {
-				ServerTime.InvalidateServerTime();
-				ReloadUpgrades();
-				Singleton<BelviniaManager>.Instance.HandleErrors(ex, errorCallback);
-			};
+			return BelviniaTrainingRequests.Failed(ReloadUpgrades, errorCallback);
 		}
 	}
 }

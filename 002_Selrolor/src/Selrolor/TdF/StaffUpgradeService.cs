@@ -135,14 +135,9 @@ namespace Selrolor.TdF
 			}, Failed(errorCallback));
 		}
 
-		/// <summary>A refusal may come from a clock ahead of the server's: the time is asked again and the upgrades read back.</summary>
 		private Action<Exception> Failed(Action<Exception> errorCallback)
 		{
-			return delegate(Exception ex) {
-				ServerTime.InvalidateServerTime();
-				ReloadUpgrades();
-				Singleton<BelviniaManager>.Instance.HandleErrors(ex, errorCallback);
-			};
+			return BelviniaTrainingRequests.Failed(ReloadUpgrades, errorCallback);
 		}
 
 		public void FinishUpgrade(StaffLevelingData data, Action callback, Action<Exception> errorCallback, bool forceForTutorial = false)
