@@ -25,14 +25,12 @@ public static class ShopScreens
 			MainMenuScene.OnClick(refill, "buttonComponent", refill.Tapped);
 			MainMenuScene.Get<System.Collections.Generic.List<StaminaShopItem>>(staminaTab, "staminaItems").Add(refill);
 		}
-		CombinedPromotionInShop promotionCard = MainMenuScene.Child(staminaTab.gameObject, "PromotionCard").AddComponent<CombinedPromotionInShop>();
+		CombinedPromotionInShop promotionCard = PromotionCard(staminaTab.gameObject, "PromotionCard");
 		MainMenuScene.Wire(staminaTab, "promotionInShop", promotionCard);
 		promotionCard.gameObject.AddComponent<Button>().onClick.AddListener(promotionCard.TappedGeneric);
-		Under(MainMenuScene.Get<Component>(promotionCard, "timerLabel"), MainMenuScene.Get<GameObject>(promotionCard, "timeDependencyParent"));
-		Under(MainMenuScene.Get<Component>(promotionCard, "additionalTextLabel"), MainMenuScene.Get<GameObject>(promotionCard, "additionalTextParent"));
-		PromotionContents(promotionCard, promotionCard.gameObject);
 
 		CombinedPromotionPopup promotionPopup = MainMenuScene.Child(root, "CombinedPromotionPopup").AddComponent<CombinedPromotionPopup>();
+		MainMenuScene.Wire(promotionPopup, "card", PromotionCard(promotionPopup.gameObject, "card"));
 		MainMenuScene.Wire(screenManager, "CombinedPromotionPopup", promotionPopup);
 		SetupPromotionTile(screenManager.MainScreen.transform.Find("PromotionsTile").gameObject);
 		SetupBoosters(root, screenManager);
@@ -80,6 +78,21 @@ public static class ShopScreens
 		MainMenuScene.Wire(packs, "PackOpenModal", openModal);
 	}
 
+	// The promotion's card, in the shop and in its popup: the timer and the description show through their parents; the
+	// rider comes as his card, the bike parts in a view a kind.
+	static CombinedPromotionInShop PromotionCard(GameObject parent, string name)
+	{
+		CombinedPromotionInShop card = MainMenuScene.Child(parent, name).AddComponent<CombinedPromotionInShop>();
+		Under(MainMenuScene.Get<Component>(card, "timerLabel"), MainMenuScene.Get<GameObject>(card, "timeDependencyParent"));
+		Under(MainMenuScene.Get<Component>(card, "additionalTextLabel"), MainMenuScene.Get<GameObject>(card, "additionalTextParent"));
+		MainMenuScene.Wire(MainMenuScene.Get<CombinedPromotionPopupCyclist>(card, "cyclistContent"), "cyclistCardPrefab", TeamScreens.CyclistCardPrefab().gameObject);
+		CombinedPromotionPopupBike bikeParts = MainMenuScene.Get<CombinedPromotionPopupBike>(card, "bikePartsUpperContent");
+		foreach (BikePartType type in System.Enum.GetValues(typeof(BikePartType)))
+			MainMenuScene.Get<System.Collections.Generic.List<BikePartRewardView>>(bikeParts, "bikePartViews").Add(BikePartView(bikeParts.gameObject, type.ToString()));
+		PromotionContents(card, card.gameObject);
+		return card;
+	}
+
 	// The tile shows its labels and the offer's contents in its container, which hides when no promotion runs.
 	static void SetupPromotionTile(GameObject tile)
 	{
@@ -103,9 +116,19 @@ public static class ShopScreens
 				continue;
 			GameObject parent = field.Name.EndsWith("_Additional") ? lower : field.Name.EndsWith("Content") ? upper : container;
 			part.transform.SetParent(parent.transform, false);
+			if (part is CombinedPromotionPopupBikeSingle)
+				MainMenuScene.Wire(part, "bikePartView", BikePartView(part.gameObject, "bikePartView"));
 		}
 		upper.transform.SetParent(container.transform, false);
 		lower.transform.SetParent(container.transform, false);
+	}
+
+	// A bike part's view, shown and hidden as its own object.
+	static BikePartRewardView BikePartView(GameObject parent, string name)
+	{
+		BikePartRewardView view = MainMenuScene.Child(parent, name).AddComponent<BikePartRewardView>();
+		MainMenuScene.Wire(view, "GameObject", view.gameObject);
+		return view;
 	}
 
 	static void SetupBoosters(GameObject root, TDFScreenManager screenManager)

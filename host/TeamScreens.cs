@@ -208,7 +208,7 @@ public static class TeamScreens
 	// ---- the prefabs (assets: outside the scene until instantiated) ----
 
 	// The whole card is its action button; the "max level" label shows and hides through its own frame.
-	static CyclistCardView CyclistCardPrefab()
+	internal static CyclistCardView CyclistCardPrefab()
 	{
 		CyclistCardView card = Resources.Load<CyclistCardView>("CyclistCard");
 		if (card.ListColorData.Count > 0)

@@ -187,6 +187,7 @@ public class JerseyShop : MonoBehaviour
         if (boughtJerseyIds.Contains(jersey.JerseyDataId))
         {
 	        GameDataManager.Instance.PlayerStateData.PlayerDefinedTeamJersey = jersey;
+            playerProfile.SavePlayerStateData();
             teamController.ToTeamManagment(false);
             teamController.ChangeJerseyButton(GameDataManager.Instance.PlayerStateData.PlayerDefinedTeamJersey);
             updateCards();

@@ -78,6 +78,9 @@ public class PromotionStaticData
 	public string PriceItemType;
 	public bool ShouldGiveCyclist;
 	public bool ShouldGivePack;
+	/// <summary>The rider it gives, and the shop pack it opens.</summary>
+	public int CyclistId;
+	public string PackLabel;
 	public int SoftCurrencyToGive;
 	public int HardCurrencyToGive;
 	public int StaminaToGive;

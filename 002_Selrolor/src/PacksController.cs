@@ -44,7 +44,7 @@ public class PacksController : MonoBehaviour
 			}
 			cards[i].name = pack.label;
 			cards[i].gameObject.SetActive(true);
-			cards[i].GetComponentInChildren<TextMeshProUGUI>().text = Singleton<LocalizationManager>.Instance.GetLocalizedString(pack.NameLocId) + ": " + PriceText(pack);
+			cards[i].GetComponentInChildren<TextMeshProUGUI>(true).text = Singleton<LocalizationManager>.Instance.GetLocalizedString(pack.NameLocId) + ": " + PriceText(pack);
 		}
 		packCardPrefab.gameObject.SetActive(false);
 	}

@@ -9,7 +9,7 @@ public class PromotionData
 {
 	public PromotionStaticData StaticData;
 	public DateTime PromotionEndTime;
-	/// <summary>The bike parts and boosters it gives, drawn for this player; none in the offers of this build.</summary>
+	/// <summary>The bike parts and boosters it gives.</summary>
 	public List<BikePartItemReward> BikePartsSpecialData;
 	public List<BikePartItemReward> AdditionalBikePartsSpecialData;
 	public List<BoosterRewardData> BoostersSpecialData;
@@ -31,6 +31,10 @@ public class PromotionData
 	{
 		StaticData = Singleton<GameDataManager>.Instance.PromotionsStaticDataList.Find(p => p.Id == promotionId);
 		PromotionEndTime = endTime;
+		if (StaticData != null)
+		{
+			SelectSpecialData();
+		}
 	}
 
 	public bool PromotionStillOngoing()
@@ -59,6 +63,7 @@ public class PromotionData
 			UnityEngine.Debug.LogError("PromotionData::StartPromotion - no promotion " + promotionId);
 			return;
 		}
+		SelectSpecialData();
 		PromotionEndTime = ServerTime.Now.AddHours(StaticData.DurationInHours);
 		Singleton<GameDataManager>.Instance.PlayerStateData.CurrentPlayerPromotions.Add(this);
 		Singleton<PlayerProfile>.Instance.PromotionHistory.AddPromotionStarted(promotionId, ServerTime.Now);
@@ -67,6 +72,33 @@ public class PromotionData
 			Singleton<PlayerProfile>.Instance.SavePromotionHistoryData(false);
 			Singleton<PlayerProfile>.Instance.SavePlayerStateData();
 		}
+	}
+
+	/// <summary>The offer's rider, bike parts and boosters, as its card shows them and its purchase gives them.</summary>
+	private void SelectSpecialData()
+	{
+		CyclistIdDataToGive = StaticData.ShouldGiveCyclist ? StaticData.CyclistId : -1;
+		BikePartsSpecialData = SelectBikeParts(StaticData.BikePartsAmountToGive);
+		AdditionalBikePartsSpecialData = SelectBikeParts(StaticData.AdditionalBikePartsAmountToGive);
+		BoostersSpecialData = SelectBoosters(StaticData.BoostersAmountToGive);
+		AdditionalBoostersSpecialData = SelectBoosters(StaticData.AdditionalBoostersAmountToGive);
+	}
+
+	/// <summary>That many bike parts of the first level, a kind after the other.</summary>
+	private static List<BikePartItemReward> SelectBikeParts(int amount)
+	{
+		List<BikePartItemReward> kinds = BikeManager.GetAllPossibleRewards(1);
+		List<BikePartItemReward> parts = kinds.GetRange(0, Math.Min(amount, kinds.Count));
+		for (int i = parts.Count; i < amount; i++)
+		{
+			parts[i % parts.Count].Quantity++;
+		}
+		return parts;
+	}
+
+	private static List<BoosterRewardData> SelectBoosters(int amount)
+	{
+		return amount > 0 ? Singleton<Selrolor.TdF.BoostersManager>.Instance.SelectNeededBoosters(amount) : new List<BoosterRewardData>();
 	}
 
 	/// <summary>

@@ -158,6 +158,43 @@ namespace Selrolor.Tests.Game
 		}
 
 		[Fact]
+		public void M16_APromotionsRiderPackBikePartsBoostersAndSpinTokensShowInItsPopupAndAreGivenWhenBought()
+		{
+			BootTests.Boot();
+			State.AddXP(100);
+			State.LastRewardedLevel = 2;
+			bool saved = false;
+			Singleton<PlayerProfile>.Instance.SavePlayerStateData(() => saved = true);
+			Until(() => saved);
+
+			// from level 2 the champion offer starts at launch; the hub's tile turns to it and opens its popup
+			BootTests.NewProcess();
+			BootTests.Boot();
+			Until(() => Text("MainScreen/PromotionsTile/container/promotionNameLabel") == "Champion offer");
+			Assert.Equal("Emil Sorensen", Text("MainScreen/PromotionsTile/container/upperContentsParent/cyclistContent/nameLabel"));
+			Tap("MainScreen/PromotionsTile/container");
+			const string contents = "CombinedPromotionPopup/card/upperContentsParent/";
+			Assert.Equal("Champion offer", Text("CombinedPromotionPopup/card/titleLabel"));
+			Assert.Equal("Emil Sorensen", Text(contents + "cyclistContent/CyclistCard(Clone)/labelName"));
+			Assert.Equal("A shop pack", Text(contents + "packContent/nameLabel"));
+			Assert.Equal(new[] { "x1", "x1", "x1" }, new[] { "FRAME", "HANDLEBAR", "PEDAL" }.Select(part => Text(contents + "bikePartsUpperContent/" + part + "/Amount")));
+			Assert.False(Find(contents + "bikePartsUpperContent/WHEEL").gameObject.activeSelf);
+			Assert.Equal("x3", Text(contents + "spinTokenUpperContent/amountLabel"));
+			Assert.Equal("x2", Text("CombinedPromotionPopup/card/lowerContentsParent/boosterUpperContent_Additional/amountLabel"));
+			Assert.Equal("20 Cash", Text("CombinedPromotionPopup/priceLabel"));
+
+			Tap("CombinedPromotionPopup/confirmButton");
+			Until(() => Find("PackOpenModal").gameObject.activeSelf);
+			Assert.Equal(0, Inventory.HardCurrencyAmount);
+			Assert.Contains(28, Inventory.BoughtCyclistsIds);
+			Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { "FRAME", "HANDLEBAR", "PEDAL", "WHEEL" }.Select(part => Inventory.GetAmountOfItemsPlayerHas("I_BikePart_" + part + "_1")));
+			Assert.Equal(new[] { 1, 1 }, new[] { "Booster_1", "Booster_2" }.Select(Inventory.GetAmountOfItemsPlayerHas));
+			Assert.Equal(3, PlayerPrefs.GetInt(Selrolor.WheelOfFortune.Examples.PlayerPrefsKeys.SPIN_TOKENS));
+			Assert.Equal("Small pack", Text("PackOpenModal/Title"));
+			Assert.DoesNotContain(State.CurrentPlayerPromotions, p => p.PromotionId == 2);
+		}
+
+		[Fact]
 		public void M17_ABoosterBoughtAndSelectedIsUsedInTheNextRaceAndItsCountFalls()
 		{
 			BootTests.Boot();

@@ -139,11 +139,13 @@ namespace Selrolor.Tests.Game
 			Until(() => Inventory.HardCurrencyAmount == 20);
 			Tap("BuyJerseyModal/confirmButton");
 			Until(() => Inventory.HardCurrencyAmount == 5);
+			oranje.ActionButton.onClick.Invoke();
 			Engine.RunFrames(30);
 
 			NewProcess();
 			Boot();
 			Assert.Contains(3, Singleton<PlayerProfile>.Instance.GetBoughtJerseysIds());
+			Assert.Equal("Oranje", State.PlayerDefinedTeamJersey.Name);
 			Assert.Equal("ITA", State.PlayerDefinedTeamNationality);
 			Assert.Equal("Les Rouleurs", Singleton<PlayerProfile>.Instance.UniqueTeamName);
 			Assert.Equal(3, Inventory.LastUnlockedTeamSlot());

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using GameAnalyticsSDK;
 using Selrolor.Belvinia.Entities;
+using Selrolor.WheelOfFortune.Examples;
 using TdF.Localization;
 using TdF.Player;
+using TdF.ResourcesManagement;
 using TdF.Shop;
 using TMPro;
 using UnityEngine;
@@ -10,18 +13,14 @@ using UnityEngine;
 namespace Selrolor.TdF
 {
 	/// <summary>
-	/// A combined offer in full: what it gives, the time left and its price. Bought with a currency, its coins, cash and
-	/// stamina are given at once; bought with money, the store is asked and the server grants the package's items.
+	/// A combined offer in full: its card (what it gives and the time left) and its price. Bought with a currency, its
+	/// contents are given at once; bought with money, the store is asked and the server grants the package's items. The
+	/// spin tokens (kept on the device) and the pack to open are given once the purchase is confirmed.
 	/// </summary>
 	public class CombinedPromotionPopup : AbstractModalController
 	{
-		[SerializeField] private TextMeshProUGUI titleLabel;
-		[SerializeField] private TextMeshProUGUI descriptionLabel;
-		[SerializeField] private TextMeshProUGUI timerLabel;
+		[SerializeField] private CombinedPromotionInShop card;
 		[SerializeField] private TextMeshProUGUI priceLabel;
-		[SerializeField] private CombinedPromotionPopupSmallItem softContent;
-		[SerializeField] private CombinedPromotionPopupSmallItem hardContent;
-		[SerializeField] private CombinedPromotionPopupSmallItem staminaContent;
 
 		private PromotionData data;
 
@@ -36,32 +35,13 @@ namespace Selrolor.TdF
 			data = _data;
 			PromotionStaticData offer = data.StaticData;
 			LocalizationManager localization = Singleton<LocalizationManager>.Instance;
-			titleLabel.text = localization.GetLocalizedString(offer.TitleLocalizationId);
-			descriptionLabel.text = localization.GetLocalizedString(data.GetPopupDescriptionId());
-			SetupContent(softContent, offer.SoftCurrencyToGive + offer.AdditionalSoftCurrencyToGive);
-			SetupContent(hardContent, offer.HardCurrencyToGive + offer.AdditionalHardCurrencyToGive);
-			SetupContent(staminaContent, offer.StaminaToGive + offer.AdditionalStaminaToGive);
+			card.Setup(data);
 			priceLabel.text = offer.PriceQuantity > 0 ? offer.PriceQuantity + " " + localization.GetLocalizedString(offer.PriceItemType == "C_SOFT" ? "ID_SHOP_SOFT_CURRENCY" : "ID_SHOP_HARD_CURRENCY")
 				: data.GetRealMoneyPrice();
 			Singleton<PlayerProfile>.Instance.PromotionHistory.SetGenericPromotionSeen(offer.Type);
 			Singleton<PlayerProfile>.Instance.SavePromotionHistoryData();
 			GameAnalytics.NewDesignEvent("Promotion:Opened:" + offer.Id + ":" + (fromShop ? "Shop" : fromHub ? "Hub" : "Popup"));
 			Open();
-		}
-
-		private void SetupContent(CombinedPromotionPopupSmallItem content, int amount)
-		{
-			content.gameObject.SetActive(amount > 0);
-			content.Setup(amount, null);
-		}
-
-		protected override void Update()
-		{
-			if (data != null)
-			{
-				TimeSpan left = data.PromotionEndTime.Subtract(ServerTime.Now);
-				timerLabel.text = Helpers.GetTimeLeftString(left > TimeSpan.Zero ? left : TimeSpan.Zero);
-			}
 		}
 
 		public void BuyTapped()
@@ -86,9 +66,12 @@ namespace Selrolor.TdF
 				ScreenManager.Instance.OpenInteractiveElement(ScreenManager.Instance.NotEnoughCashModal);
 				return;
 			}
-			ItemsCollection content = new ItemsCollection();
-			content.Add("C_SOFT", (uint)(offer.SoftCurrencyToGive + offer.AdditionalSoftCurrencyToGive));
+			List<BikePartItemReward> bikeParts = new List<BikePartItemReward>(data.BikePartsSpecialData);
+			bikeParts.AddRange(data.AdditionalBikePartsSpecialData);
+			ItemsCollection content = new ShopPackReward(GameDataManager.Instance.CyclistsStaticDataList.Find(c => c.CyclistId == data.CyclistIdDataToGive), bikeParts,
+				(uint)(offer.SoftCurrencyToGive + offer.AdditionalSoftCurrencyToGive), 0).GenerateItemCollection();
 			content.Add("C_HARD", (uint)(offer.HardCurrencyToGive + offer.AdditionalHardCurrencyToGive));
+			BoostersManager.Instance.GiveBoosters_AddToCollection(data.AdditionalBoostersSpecialData, BoostersManager.Instance.GiveBoosters_AddToCollection(data.BoostersSpecialData, content));
 			Helpers.ShowWaitingPopup(true);
 			bool paidInCoins = offer.PriceItemType == "C_SOFT";
 			inventory.RemoveCurrencies(paidInCoins ? offer.PriceQuantity : 0, paidInCoins ? 0 : offer.PriceQuantity, delegate(bool paid) {
@@ -102,9 +85,15 @@ namespace Selrolor.TdF
 
 		private void RefreshAfterPurchase()
 		{
+			PromotionStaticData offer = data.StaticData;
+			new WoFSpinTokenHandler().AddSpinTokens(offer.SpinTokensAmountToGive + offer.AdditionalSpinTokensAmountToGive);
 			Helpers.ShowWaitingPopup(false);
 			Close();
 			(ScreenManager.Instance as TDFScreenManager).refreshUI();
+			if (offer.ShouldGivePack)
+			{
+				((ScreenManager.Instance as TDFScreenManager).ShopScreen as ShopScreen).packsController.PackPurchaseComplete(Singleton<ItemDatabase>.Instance.GetItem(offer.PackLabel) as ShopPackItem, null);
+			}
 		}
 	}
 }

@@ -281,7 +281,7 @@ namespace TdF.Player
 
 			Level = Convert.ToInt32(data["Level"]);
 			XP = Convert.ToInt32(data["XP"]);
-			LastRewardedLevel = Convert.ToInt32(data["RewardedLevel"]);
+			LastRewardedLevel = data["RewardedLevel"] != null ? Convert.ToInt32(data["RewardedLevel"]) : LastRewardedLevel;
 			GameplaysCount = Convert.ToInt32(data["Gameplays"]);
 			GameplaysWonCount = Convert.ToInt32(data["GameplaysWon"]);
 			SessionNumberFromNotLiked = Convert.ToInt32(data["NotLiked"]);

@@ -5,7 +5,8 @@ using UnityEngine.Purchasing;
 
 namespace Selrolor.WheelOfFortune.Examples
 {
-	// Buys a spin token at the store: the purchase is validated by the game's IAPManager and, once paid, gives the token.
+	// Buys a spin token at the store, as the shop buys an in-app package: a paid purchase waits in the game's IAPManager
+	// until it is validated, then gives the token; a payment the store declines fails.
 	public class WoFPaymentHandler
 	{
 		public const string SPIN_TOKEN_STORE_ID = "tdf_spin_token";
@@ -26,13 +27,15 @@ namespace Selrolor.WheelOfFortune.Examples
 		{
 			IAPManager iapManager = Singleton<IAPManager>.Instance;
 			iapManager.AddIAPToProcessingList(null, delegate {
-				PlayerPrefs.SetInt(PlayerPrefsKeys.SPIN_TOKENS, PlayerPrefs.GetInt(PlayerPrefsKeys.SPIN_TOKENS, 0) + 1);
-				PlayerPrefs.Save();
+				new WoFSpinTokenHandler().AddSpinTokens(1);
 				_onSuccess();
 			}, delegate(Exception _exception) {
 				_onFailure();
 			}, null, spinTokenProduct);
-			iapManager.ValidatePurchase(spinTokenProduct, _onFailure);
+			CodelessIAPStoreListener.Instance.InitiatePurchase(spinTokenProduct, delegate(Product failedProduct, PurchaseFailureReason reason) {
+				Debug.LogWarning("WoFPaymentHandler::BuySingleSpinToken - " + SPIN_TOKEN_STORE_ID + " not bought: " + reason);
+				_onFailure();
+			});
 		}
 	}
 }

@@ -28,6 +28,12 @@ namespace Selrolor.WheelOfFortune.Examples
 			_onSuccess();
 		}
 
+		public void AddSpinTokens(int _tokens)
+		{
+			PlayerPrefs.SetInt(PlayerPrefsKeys.SPIN_TOKENS, GetNumberOfSpinTokens() + _tokens);
+			PlayerPrefs.Save();
+		}
+
 		public void ConsumeSpinTokens(int _tokens, Action _onSuccess, Action _onFailure)
 		{
 			int blueTokens = GetNumberOfBlueSpinTokens();
