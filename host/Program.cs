@@ -42,10 +42,13 @@ public static class Program
 		reader.IsBackground = true;
 		reader.Start();
 
+		// Idle frames keep the wall clock's pace: each is due one step after the one before (wait runs frames at once).
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		double due = 0;
 		while (!commands.IsCompleted)
 		{
 			string command;
-			if (commands.TryTake(out command))
+			if (commands.TryTake(out command, Math.Max(0, (int)((due - clock.Elapsed.TotalSeconds) * 1000))))
 			{
 				if (!Run(command.Trim()))
 					break;
@@ -53,7 +56,7 @@ public static class Program
 			else
 			{
 				Engine.Frame();
-				Thread.Sleep(10);
+				due += Engine.Step;
 			}
 		}
 		return 0;
