@@ -168,6 +168,7 @@ namespace Selrolor.Tests.Game
 		[Fact]
 		public void GatesGivePointsByRankAndTheFinishBonusSeconds()
 		{
+			UnityEngine.Random.InitState(12345);
 			CompetitionStateData competition = StartStage(FirstStage);
 			EtapeStaticData flat = competition.EtapesDataList[0].StaticData;
 			EtapeStaticData mountain = competition.EtapesDataList[2].StaticData;

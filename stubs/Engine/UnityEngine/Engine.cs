@@ -82,8 +82,8 @@ namespace UnityEngine
             return done();
         }
 
-        // For tests: forgets every object, coroutine, Invoke, tween, registered scene and the project context; time, the random seed,
-        // the cached PlayerPrefs and the recorded URLs/reports start over. Settings (Step, file paths, platform, screen) are kept.
+        // For tests: forgets every object, coroutine, Invoke, tween, registered scene and the project context; time, the random generator
+        // (seeded anew), the cached PlayerPrefs and the recorded URLs/reports start over. Settings (Step, file paths, platform, screen) are kept.
         public static void Reset()
         {
             foreach (GameObject go in s_Objects)

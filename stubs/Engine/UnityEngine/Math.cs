@@ -336,11 +336,10 @@ namespace UnityEngine
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }
 
-    // A seeded generator, so that runs repeat; InitState reseeds it.
+    // Seeded anew at each launch (and Engine.Reset), as Unity does; InitState reseeds it, so that draws repeat.
     public static class Random
     {
-        const int DefaultSeed = 12345;
-        static System.Random s_Random = new System.Random(DefaultSeed);
+        static System.Random s_Random = new System.Random();
 
         public static void InitState(int seed)
         {
@@ -349,7 +348,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            InitState(DefaultSeed);
+            s_Random = new System.Random();
         }
 
         // Max exclusive (returns min when max <= min).
