@@ -9,7 +9,7 @@ namespace Selrolor.Belvinia.Services
 	}
 
 	/// <summary>
-	/// An error that the server answered: its status and its problem type, title and detail.
+	/// An error that the server answered: its status and its problem type, title and detail (the message, as callers compare it).
 	/// </summary>
 	public class PlatformException : Exception
 	{
@@ -19,7 +19,7 @@ namespace Selrolor.Belvinia.Services
 		public string Detail { get; private set; }
 
 		public PlatformException(uint statusCode, string type, string title, string detail)
-			: base(string.Format("{0} {1}: {2}", statusCode, title, detail))
+			: base(detail)
 		{
 			StatusCode = statusCode;
 			Type = type;

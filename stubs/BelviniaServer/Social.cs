@@ -196,7 +196,7 @@ namespace Selrolor.Belvinia.ServerStandIn
 			{
 				string profileId = Req(c.Body, "profile_id"), name = Req(c.Body, "name");
 				Must("profiles", profileId);
-				if (All("clans").Any(k => string.Equals(S(k, "name"), name, StringComparison.OrdinalIgnoreCase))) throw Fail.Conflict("The clan name " + name + " is taken");
+				if (All("clans").Any(k => string.Equals(S(k, "name"), name, StringComparison.OrdinalIgnoreCase))) throw Fail.Conflict("name Clan with provided name already exists");
 				if (MembershipOf(profileId) != null) throw Fail.Conflict("Profile " + profileId + " is already in a clan");
 				var clan = Obj("application_id", c.App, "is_open", true, "properties", new Dictionary<string, object>());
 				Merge(clan, c.Body, "profile_id", "members_count", "created");
