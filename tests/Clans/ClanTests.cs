@@ -50,6 +50,8 @@ namespace Selrolor.Tests.Clans
 		public static MainScreen Boot()
 		{
 			Engine.Reset();
+			// The draws repeat from run to run (the engine seeds its generator anew at each launch).
+			UnityEngine.Random.InitState(12345);
 			Application.persistentDataPath = Path.Combine(Path.GetDirectoryName(PlayerPrefs.FilePath), "files");
 			Program.RegisterScenes();
 			SceneManager.LoadScene("StartScene");

@@ -34,6 +34,8 @@ namespace Selrolor.Tests.Game
 		{
 			server.Reset();
 			Engine.Reset();
+			// The draws repeat from run to run (the engine seeds its generator anew at each launch).
+			UnityEngine.Random.InitState(12345);
 			Program.RegisterScenes();
 			Application.persistentDataPath = Path.Combine(Path.GetDirectoryName(PlayerPrefs.FilePath), "files");
 			// A new process: no network loaded yet; the server's network files as data/ has them.

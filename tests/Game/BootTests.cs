@@ -31,6 +31,8 @@ namespace Selrolor.Tests.Game
 		internal static void NewProcess()
 		{
 			Engine.Reset();
+			// The draws repeat from run to run (the engine seeds its generator anew at each launch).
+			UnityEngine.Random.InitState(12345);
 			Program.RegisterScenes();
 			// The hub's once-a-launch checks run again.
 			foreach (System.Reflection.FieldInfo launched in typeof(MainScreen).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))

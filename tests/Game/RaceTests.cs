@@ -25,6 +25,8 @@ namespace Selrolor.Tests.Game
 		internal static void NewProcess()
 		{
 			Engine.Reset();
+			// The draws repeat from run to run (the engine seeds its generator anew at each launch).
+			UnityEngine.Random.InitState(12345);
 			Program.RegisterScenes();
 		}
 
@@ -168,7 +170,6 @@ namespace Selrolor.Tests.Game
 		[Fact]
 		public void GatesGivePointsByRankAndTheFinishBonusSeconds()
 		{
-			UnityEngine.Random.InitState(12345);
 			CompetitionStateData competition = StartStage(FirstStage);
 			EtapeStaticData flat = competition.EtapesDataList[0].StaticData;
 			EtapeStaticData mountain = competition.EtapesDataList[2].StaticData;

@@ -60,7 +60,6 @@ namespace Selrolor.Tests.Game
 		[Fact]
 		public void M4_APackBoughtWithCoinsIsOpenedCardByCardIntoTheInventory()
 		{
-			UnityEngine.Random.InitState(12345);
 			BootTests.Boot();
 			Tap("MainScreen/ShopButton");
 			Assert.Equal("Small pack: 500 Coins", Text("ShopScreen/packsController/Pack_Small/Label"));
