@@ -23,6 +23,7 @@ public class BelviniaManager : Singleton<BelviniaManager>
 	private const int BestLeaguePlayersCount = 50;
 	private const int MaxRivalsAwaitingTheirTurn = 10;
 	private const int HeadToHeadMatchHours = 24;
+	private const string HeadToHeadMessageBody = "HeadToHead";
 	private static readonly string[] RivalProfileFields = { "name", "properties" };
 
 	private LeagueLeaderboard mainLeagueLeaderboard;
@@ -252,11 +253,72 @@ public class BelviniaManager : Singleton<BelviniaManager>
 	#endregion
 
 	#region Head to head
+	/// <summary>
+	/// Loads the player's matches against other players. A match is kept on the server as a message from the player who
+	/// played first to his rival, until the rival plays it back or it expires: those sent to the player are his turn, those he
+	/// sent his rival's. Matches against made-up rivals are kept for the session only.
+	/// </summary>
 	public void SetupHeadToHead()
 	{
-		rivals.RemoveAll(r => r.MatchData.ExpirationDate <= ServerTime.Now);
 		currentHeadToHeadRival = null;
+		StartCoroutine(SetupHeadToHeadCoroutine());
+	}
+
+	private IEnumerator SetupHeadToHeadCoroutine()
+	{
+		string profileId = PlayerProfileId;
+		IRequest<IList<Message>> toPlayer = Registry.MessageRequestFactory.PrepareGetIncomingMessagesRequest(HeadToHeadMatchesCriteria(MessageFields.Destination, profileId));
+		yield return toPlayer.Send();
+		IRequest<IList<Message>> fromPlayer = Registry.MessageRequestFactory.PrepareGetIncomingMessagesRequest(HeadToHeadMatchesCriteria(MessageFields.Sender, profileId));
+		yield return fromPlayer.Send();
+		if (!toPlayer.IsSuccessful || !fromPlayer.IsSuccessful)
+		{
+			HandleErrors(toPlayer.IsSuccessful ? fromPlayer.Error : toPlayer.Error);
+			yield break;
+		}
+		List<Message> matches = toPlayer.Result.Concat(fromPlayer.Result).ToList();
+		List<Profile> profiles = new List<Profile>();
+		if (matches.Count > 0)
+		{
+			ProfileCriteria criteria = new ProfileCriteria();
+			criteria.SetFieldFilter(ProfileFields.Id, matches.Select(m => m.Sender == profileId ? m.Destination : m.Sender).Distinct().ToList());
+			IRequest<IList<Profile>> profilesRequest = Registry.ProfileRequestFactory.PrepareGetProfilesRequest(criteria);
+			yield return profilesRequest.Send();
+			if (!profilesRequest.IsSuccessful)
+			{
+				HandleErrors(profilesRequest.Error);
+				yield break;
+			}
+			profiles.AddRange(profilesRequest.Result);
+		}
+		// The rivals' leagues are named after the leagues' ratings.
+		while (!leaguesDataInitialized)
+		{
+			yield return null;
+		}
+		rivals.RemoveAll(r => r.ProfileId != null || r.MatchData.ExpirationDate <= ServerTime.Now);
+		foreach (Message match in matches)
+		{
+			bool playerPlayed = match.Sender == profileId;
+			Profile profile = profiles.Find(p => p.Id == (playerPlayed ? match.Destination : match.Sender));
+			if (profile != null)
+			{
+				HeadToHeadRivalData rival = RivalFromProfile(profile, IntProperty(profile.Properties ?? new Dictionary<string, object>(), ClanConstants.TROPHY_COUNT_KEY));
+				rival.MatchData.PlayerPlayed = playerPlayed;
+				rival.MatchData.ExpirationDate = match.Expires ?? DateTime.MaxValue;
+				rival.MatchData.MessageId = match.Id;
+				rivals.Add(rival);
+			}
+		}
 		headToHeadDataInitialized = true;
+	}
+
+	private static Criteria HeadToHeadMatchesCriteria(MessageField field, string profileId)
+	{
+		Criteria criteria = new Criteria();
+		criteria.SetFieldFilter(field, profileId);
+		criteria.SetFieldSearch(MessageFields.Body, HeadToHeadMessageBody);
+		return criteria;
 	}
 
 	public bool AllHeadToHeadDataInitialized()
@@ -297,11 +359,29 @@ public class BelviniaManager : Singleton<BelviniaManager>
 	{
 		if (rival == null)
 			return;
-		rival.MatchData.PlayerPlayed = true;
-		rival.MatchData.ExpirationDate = ServerTime.Now.AddHours(HeadToHeadMatchHours);
-		if (!rivals.Contains(rival))
+		if (rival.MatchData.MessageId != null)
 		{
-			rivals.Add(rival);
+			// The rival's match played back: it is over for both players.
+			rivals.Remove(rival);
+			StartCoroutine(SendRequestCoroutine(Registry.MessageRequestFactory.PrepareDeleteMessageRequest(rival.MatchData.MessageId)));
+		}
+		else
+		{
+			rival.MatchData.PlayerPlayed = true;
+			rival.MatchData.ExpirationDate = ServerTime.Now.AddHours(HeadToHeadMatchHours);
+			if (!rivals.Contains(rival))
+			{
+				rivals.Add(rival);
+			}
+			if (rival.ProfileId != null)
+			{
+				MessageCreation match = new MessageCreation();
+				match.SenderProfileId = PlayerProfileId;
+				match.Destination = rival.ProfileId;
+				match.Body = HeadToHeadMessageBody;
+				match.Expires = rival.MatchData.ExpirationDate;
+				StartCoroutine(SendRequestCoroutine(Registry.MessageRequestFactory.PrepareSendMessageRequest(match)));
+			}
 		}
 		// The match is raced on one of the career's road stages, against the rival's team and the game's others.
 		List<EtapeStaticData> stages = Singleton<GameDataManager>.Instance.CareerStaticData.Competitions.SelectMany(c => c.EtapeStaticDataList).Where(e => e.Type == EtapeType.ETAPE_NORMAL).ToList();
@@ -342,8 +422,10 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		yield return request.Send();
 		if (request.IsSuccessful)
 		{
-			// The server keeps the rating in the profile too.
+			// The server keeps the rating in the profile too; it is written back, as a save sent meanwhile carries the old one.
 			Singleton<PlayerProfile>.Instance.SetProperty("LeagueLevel", request.Result.Value ?? 0);
+			Singleton<PlayerProfile>.Instance.UpdateProfile();
+			StartCoroutine(SubmitClanFansCoroutine(request.Result.Value ?? 0));
 		}
 		else
 		{
@@ -351,6 +433,36 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		}
 		leaguesDataInitialized = false;
 		SetupLeagues();
+	}
+
+	/// <summary>
+	/// The player's fans on his clan's own leaderboard (id = the clan's id), where the clan ranks its members and which the
+	/// clans' leaderboard sums, when he is in a clan. The board keeps a better score only, so his old one goes first.
+	/// </summary>
+	private IEnumerator SubmitClanFansCoroutine(int fans)
+	{
+		IRequest<IList<Clan>> clansRequest = Registry.ClanRequestFactory.PrepareGetProfileClansRequest(PlayerProfileId);
+		yield return clansRequest.Send();
+		if (!clansRequest.IsSuccessful)
+		{
+			HandleErrors(clansRequest.Error);
+		}
+		else if (clansRequest.Result.Count > 0)
+		{
+			string clanId = clansRequest.Result[0].Id;
+			yield return Registry.ScoreRequestFactory.PrepareDeleteScoreRequest(clanId, PlayerProfileId).Send();
+			yield return SendRequestCoroutine(Registry.ScoreRequestFactory.PrepareSubmitScoreRequest(clanId, PlayerProfileId, fans));
+		}
+	}
+
+	/// <summary>Sends a request whose answer nothing waits for; a failure is handled as any.</summary>
+	private IEnumerator SendRequestCoroutine(IRequest request)
+	{
+		yield return request.Send();
+		if (!request.IsSuccessful)
+		{
+			HandleErrors(request.Error);
+		}
 	}
 
 	/// <summary>
@@ -401,7 +513,7 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		if (candidates.Count > 0)
 		{
 			Score score = forceEasy ? candidates.OrderBy(s => s.Value ?? 0).First() : candidates[UnityEngine.Random.Range(0, candidates.Count)];
-			rival = RivalFromScore(score);
+			rival = RivalFromProfile(score.Profile, score.Value ?? 0);
 		}
 		else
 		{
@@ -410,20 +522,40 @@ public class BelviniaManager : Singleton<BelviniaManager>
 		onRivalSelected(rival);
 	}
 
-	private HeadToHeadRivalData RivalFromScore(Score score)
+	private HeadToHeadRivalData RivalFromProfile(Profile profile, int fans)
 	{
-		IDictionary<string, object> properties = score.Profile.Properties ?? new Dictionary<string, object>();
+		IDictionary<string, object> properties = profile.Properties ?? new Dictionary<string, object>();
 		HeadToHeadRivalData rival = new HeadToHeadRivalData();
-		rival.ProfileId = score.ProfileId;
-		rival.Name = properties.ContainsKey("UniqueTeamName") ? Convert.ToString(properties["UniqueTeamName"]) : score.Profile.Name;
+		rival.ProfileId = profile.Id;
+		rival.Name = properties.ContainsKey("UniqueTeamName") ? Convert.ToString(properties["UniqueTeamName"]) : profile.Name;
 		rival.FacebookId = properties.ContainsKey("FacebookId") ? Convert.ToString(properties["FacebookId"]) : null;
 		rival.Nationality = properties.ContainsKey("Nationality") ? Convert.ToString(properties["Nationality"]) : string.Empty;
 		rival.Jersey = IntProperty(properties, "Jersey");
-		rival.TeamRating = IntProperty(properties, "TeamRating");
-		rival.BikeLevel = IntProperty(properties, "BikeLevel");
-		rival.FansCount = score.Value ?? 0;
+		rival.TeamRating = IntProperty(properties, PlayerProfile.TEAM_RATING_KEY);
+		rival.BikeLevel = IntProperty(properties, PlayerProfile.BIKE_LEVEL_KEY);
+		rival.FansCount = fans;
 		rival.LeagueInternalName = LeagueNameForRating(rival.FansCount);
+		rival.Team = RivalTeam(properties);
 		return rival;
+	}
+
+	/// <summary>The rival's own riders: the best of the team sets in his saved player state; null when he has none.</summary>
+	private static TeamData RivalTeam(IDictionary<string, object> properties)
+	{
+		object state;
+		Hashtable data = properties.TryGetValue(PlayerProfile.PLAYER_STATE_KEY, out state) && state != null ? MiniJSON.JsonDecode(state.ToString()) as Hashtable : null;
+		IList teams = data != null ? data["Teams"] as IList : null;
+		TeamData best = null;
+		foreach (object teamJson in teams ?? new ArrayList())
+		{
+			TeamData team = new TeamData(null, false);
+			team.LoadFromJson(teamJson.ToString());
+			if (team.Cyclists.Count > 0 && (best == null || team.GetValue() > best.GetValue()))
+			{
+				best = team;
+			}
+		}
+		return best;
 	}
 
 	private static int IntProperty(IDictionary<string, object> properties, string key)

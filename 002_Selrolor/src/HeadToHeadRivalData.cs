@@ -14,6 +14,8 @@ public class HeadToHeadRivalData
 	public int BikeLevel;
 	public string LeagueInternalName;
 	public int FansCount;
+	/// <summary>A player's own riders, from his saved player state; null for a made-up rival, who races the game's team.</summary>
+	public TeamData Team;
 	public HeadToHeadMatchData MatchData = new HeadToHeadMatchData();
 }
 
@@ -27,6 +29,8 @@ public class HeadToHeadMatchData
 	public int FansChange;
 	public int SoftReward;
 	public int XpReward;
+	/// <summary>The match's message on the server, for a match loaded from it.</summary>
+	public string MessageId;
 
 	public bool IsPlayerTurn()
 	{

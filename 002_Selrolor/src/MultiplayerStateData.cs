@@ -323,7 +323,7 @@ public class MultiplayerStateData
 
 	/// <summary>
 	/// The race to come: its stage, and the teams of the game named after players; with a head-to-head rival, the first of them
-	/// is his, in his jersey.
+	/// is his, in his jersey (his own riders when he is a player).
 	/// </summary>
 	public void PrepareRace(long etapeId, HeadToHeadRivalData rival)
 	{
@@ -336,6 +336,12 @@ public class MultiplayerStateData
 		{
 			bool isRival = rival != null && i == 0;
 			TeamData team = new TeamData(data.TeamsStaticDataList[i], false, isRival, null, isRival && rival.Jersey > 0 ? rival.Jersey : -1);
+			if (isRival && rival.Team != null)
+			{
+				// A player races with his own riders, fresh, under his name.
+				team = new TeamData(null, false, true, rival.Team.Cyclists, team.JerseyId);
+				team.Reset();
+			}
 			team.MultiplayerOpponentName = isRival ? rival.Name : data.TournamentsFakePlayerList[i % data.TournamentsFakePlayerList.Count].Name;
 			CurrentMultiplayerOpponents.Add(team);
 		}

@@ -25,20 +25,6 @@ namespace Selrolor.Tests.Clans
 			server.Dispose();
 		}
 
-		/// The game started anew on a device (a new one, or one that played before), at the hub.
-		private static MainScreen BootOn(string device)
-		{
-			if (device == null)
-				Game.Server.Reset();
-			else
-			{
-				PlayerPrefs.FilePath = device;
-				Registry.Configure(Game.Server.Url + "/" + ServerFixture.ApplicationId);
-			}
-			ServerTime.InvalidateServerTime();
-			return Game.Boot();
-		}
-
 		private static ClanMarketController OpenMarket()
 		{
 			Game.Tap(Game.View<MainScreen>(), "ClubsTile");
@@ -62,7 +48,7 @@ namespace Selrolor.Tests.Clans
 		[Fact]
 		public void M12_ARequestIsPaidAnotherMemberDonatesTheRequesterSeesItAndGetsThePartsWhenItEnds()
 		{
-			BootOn(null);
+			Game.BootOn(null);
 			string requesterDevice = PlayerPrefs.FilePath;
 			Profile requester = Singleton<PlayerProfile>.Instance.GetProfile();
 			Clan clan = Game.NewClan(requester, "MARKET", "FRA");
@@ -82,7 +68,7 @@ namespace Selrolor.Tests.Clans
 			Engine.RunFrames(30);
 			Assert.Contains(Frame2, (string)Send(Registry.ProfileRequestFactory.PrepareGetProfileRequest(requester.Id)).Properties[ClanMembersBikePartRequests.PROPERTY_KEY]);
 
-			BootOn(null);
+			Game.BootOn(null);
 			Send(Registry.ClanRequestFactory.PrepareJoinClanRequest(clan.Id, Singleton<PlayerProfile>.Instance.GetProfile().Id));
 			market = OpenMarket();
 			row = Game.Rows(market.transform.Find("listController"))[0];
@@ -93,7 +79,7 @@ namespace Selrolor.Tests.Clans
 			Assert.Equal("1/2", Game.Text(row, "donatedAndRequestedPartsCount"));
 			Engine.RunFrames(30);
 
-			BootOn(requesterDevice);
+			Game.BootOn(requesterDevice);
 			market = OpenMarket();
 			row = Game.Rows(market.transform.Find("listController"))[0];
 			Game.Until(() => Game.Text(row, "donatedAndRequestedPartsCount") == "1/2");
@@ -129,7 +115,7 @@ namespace Selrolor.Tests.Clans
 		[Fact]
 		public void DonationsCountWithinTheRequestsTimeRequestsEndTooFewCoinsRefuseARequestAndLeavingClearsTheMarket()
 		{
-			BootOn(null);
+			Game.BootOn(null);
 			string device = PlayerPrefs.FilePath;
 			Profile me = Singleton<PlayerProfile>.Instance.GetProfile();
 			Clan clan = Game.AsOtherPlayer(() => {
@@ -146,7 +132,7 @@ namespace Selrolor.Tests.Clans
 			Send(Registry.ClanRequestFactory.PrepareJoinClanRequest(clan.Id, me.Id));
 			Send(Registry.InventoryRequestFactory.PrepareModifyInventoryRequest(new ModificationOrder { ProfileId = me.Id, IdempotencyId = Guid.NewGuid().ToString(),
 				ToRemove = new ItemsCollection { { "C_SOFT", 11900 } } }));
-			BootOn(device);
+			Game.BootOn(device);
 
 			// Carl's donation before Bea's request does not count; her 9-hour-old request has ended (480 minutes).
 			ClanMarketController market = OpenMarket();

@@ -59,6 +59,20 @@ namespace Selrolor.Tests.Clans
 			return hub;
 		}
 
+		/// The game started anew on a device (a new one, or one that played before), at the hub.
+		public static MainScreen BootOn(string device)
+		{
+			if (device == null)
+				Server.Reset();
+			else
+			{
+				PlayerPrefs.FilePath = device;
+				Registry.Configure(Server.Url + "/" + ServerFixture.ApplicationId);
+			}
+			ServerTime.InvalidateServerTime();
+			return Boot();
+		}
+
 		public static void Until(Func<bool> done)
 		{
 			Assert.True(Engine.RunUntil(() =>

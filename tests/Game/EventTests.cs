@@ -47,25 +47,25 @@ namespace Selrolor.Tests.Game
 			Singleton<PlayerProfile>.Instance.SetProperty("TutorialStep", (int)GlobalTutorialStep.FINISHED);
 		}
 
-		private static Transform Find(string path)
+		internal static Transform Find(string path)
 		{
 			Transform found = SceneManager.GetActiveScene().name == "Gameplay" ? GameObject.Find("GameplayUI").transform.Find(path) : ScreenManager.Instance.transform.Find(path);
 			Assert.True(found != null, path);
 			return found;
 		}
 
-		private static void Tap(string path)
+		internal static void Tap(string path)
 		{
 			Find(path).GetComponent<Button>().onClick.Invoke();
 			Engine.RunFrames(2);
 		}
 
-		private static string Text(string path)
+		internal static string Text(string path)
 		{
 			return Find(path).GetComponent<TMP_Text>().text;
 		}
 
-		private static void Until(Func<bool> done, int frames = 20000)
+		internal static void Until(Func<bool> done, int frames = 20000)
 		{
 			Assert.True(Engine.RunUntil(() =>
 			{
@@ -79,7 +79,7 @@ namespace Selrolor.Tests.Game
 			Engine.RunFrames(Mathf.CeilToInt(seconds / Engine.Step));
 		}
 
-		private static GameplayController RaceStarted()
+		internal static GameplayController RaceStarted()
 		{
 			Until(() => SceneManager.GetActiveScene().name == "Gameplay" && GameplayController.Instance != null && GameplayController.Instance.Started);
 			return GameplayController.Instance;
@@ -92,7 +92,7 @@ namespace Selrolor.Tests.Game
 		}
 
 		/// The race to its result screen, then back to the menus.
-		private static void FinishRace(GameplayController race)
+		internal static void FinishRace(GameplayController race)
 		{
 			RunToTheResult(race);
 			Tap("ResultScreen/continueButton");

@@ -15,7 +15,9 @@ namespace TdF.Player
 	/// </summary>
 	public class PlayerProfile : Singleton<PlayerProfile>
 	{
-		private const string PLAYER_STATE_KEY = "PlayerState";
+		public const string PLAYER_STATE_KEY = "PlayerState";
+		public const string TEAM_RATING_KEY = "TeamRating";
+		public const string BIKE_LEVEL_KEY = "BikeLevel";
 		private const string MULTIPLAYER_STATE_KEY = "MultiplayerState";
 		private const string TUTORIAL_STATE_KEY = "TutorialState";
 		private const string CLAN_DATA_KEY = "ClanData";
@@ -247,11 +249,18 @@ namespace TdF.Player
 
 		public void SavePlayerStateData(Action callback = null, bool save = true)
 		{
-			PlayerStateData.ShouldBeSaved = false;
-			SaveJSON(PLAYER_STATE_KEY, PlayerStateData.SaveToJSON(), callback, save);
+			SavePlayerStateData(callback, save, delegate(Exception ex) {
+				if (callback != null)
+				{
+					callback();
+				}
+			}, false);
 		}
 
-		/// <summary>Saves the player's data (and the multiplayer state with it); onFail is called if the server refuses.</summary>
+		/// <summary>
+		/// Saves the player's data (and the multiplayer state with it), with the best team's rating and bike level that his
+		/// head-to-head rivals read; onFail is called if the server refuses.
+		/// </summary>
 		public void SavePlayerStateData(Action callback, bool save, Action<Exception> onFail, bool saveMultiplayerStateData)
 		{
 			if (saveMultiplayerStateData)
@@ -260,6 +269,8 @@ namespace TdF.Player
 			}
 			PlayerStateData.ShouldBeSaved = false;
 			profile.Properties[PLAYER_STATE_KEY] = PlayerStateData.SaveToJSON();
+			profile.Properties[TEAM_RATING_KEY] = PlayerStateData.GetBestTeamLevel();
+			profile.Properties[BIKE_LEVEL_KEY] = PlayerStateData.GetBestTeamBikeLevel();
 			if (save)
 			{
 				UpdateProfile(callback, onFail);
