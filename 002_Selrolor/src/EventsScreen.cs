@@ -136,6 +136,8 @@ public class EventsScreen : AbstractScreen
 		bool running = multiEvent != null && !MultiplayerData.IsPlayerEventOutdated(multiEvent.TournamentType);
 		participationsLabels[tab].text = running ? Singleton<LocalizationManager>.Instance.GetLocalizedString("ID_EVENT_RACES") + ": " + multiEvent.StageParticipations + "/" + multiEvent.StaticData.MaxStageParticipations
 			: Singleton<LocalizationManager>.Instance.GetLocalizedString("ID_NO_EVENT");
+		rankings[tab].gameObject.SetActive(running);
+		myRanks[tab].gameObject.SetActive(running);
 		claimParticipationButtons[tab].gameObject.SetActive(running && multiEvent.GetParticipationRewardToClaim() != null);
 		playButtons[tab].interactable = running && multiEvent.CanLaunchStage();
 	}

@@ -185,6 +185,7 @@ namespace Selrolor.Belvinia.ServerStandIn
 			bool modification = call.Method != "GET";
 			if (modification && call.IdempotencyKey != null && usedIdempotencyKeys.Contains(call.IdempotencyKey))
 				throw new Fail(412, "/precondition-failed", "Idempotency key " + call.IdempotencyKey + " was already used; nothing was applied again");
+			RenewScheduledLeaderboards();
 			Reply reply = Route(call);
 			if (modification && reply.Status < 300 && call.IdempotencyKey != null)
 				usedIdempotencyKeys.Add(call.IdempotencyKey);

@@ -1,5 +1,5 @@
-// Stand-in for the Belvinia game server: scores and leaderboards, leagues, clans (membership, clan-vs-clan
-// scores, invitations), messages, push topics and relations.
+// Stand-in for the Belvinia game server: scores and leaderboards (scheduled ones renewed at their expiry), leagues,
+// clans (membership, clan-vs-clan scores, invitations), messages, push topics and relations.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,6 +86,29 @@ namespace Selrolor.Belvinia.ServerStandIn
 				return Ok(Select(ranked, c, true, "relation_id").Select(s => WithProfile(s, c)));
 			}
 			throw Unknown(c);
+		}
+
+		/// <summary>
+		/// A scheduled leaderboard past its expiry keeps its scores under its name with its period's dates (NAME_yyyyMMdd_yyyyMMdd,
+		/// the properties.interval_days up to the expiry) and starts again, empty, for one more period.
+		/// </summary>
+		private void RenewScheduledLeaderboards()
+		{
+			foreach (var board in All("leaderboards").Where(b => S(b, "type") == "scheduled" && S(b, "expires") != null).ToList())
+			{
+				for (DateTime end = Date(board["expires"]); end <= DateTime.UtcNow; end = Date(board["expires"]))
+				{
+					var kept = Copy(board);
+					kept.Remove("id");
+					kept.Remove("expires");
+					kept["type"] = "standard";
+					kept["name"] = S(board, "name") + end.AddDays(-N(board, "properties.interval_days")).ToString("_yyyyMMdd") + end.ToString("_yyyyMMdd");
+					Insert("leaderboards", kept);
+					foreach (var score in All("scores").Where(s => S(s, "leaderboard_id") == S(board, "id")))
+						score["leaderboard_id"] = kept["id"];
+					board["expires"] = Iso(end.AddDays(N(board, "properties.interval_days")));
+				}
+			}
 		}
 
 		private Reply Leaderboards(Call c)

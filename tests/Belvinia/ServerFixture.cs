@@ -63,14 +63,19 @@ namespace Selrolor.Tests
 		protected static string EditedData(string name, Action<JsonNode> edit)
 		{
 			string data = CopyData(Path.Combine(RepositoryRoot, "data"), Path.Combine(Path.GetTempPath(), "selrolor-" + name + "-" + Guid.NewGuid().ToString("N")));
-			string itemsFile = Path.Combine(data, "resources", "items.json");
-			JsonArray items = JsonNode.Parse(File.ReadAllText(itemsFile)).AsArray();
-			foreach (JsonNode item in items)
-			{
-				edit(item);
-			}
-			File.WriteAllText(itemsFile, items.ToJsonString());
+			EditRows(Path.Combine(data, "resources", "items.json"), edit);
 			return data;
+		}
+
+		/// Each row of a JSON array file of a data folder (a sheet, resources, leaderboards) passed to edit, then written back.
+		protected static void EditRows(string file, Action<JsonNode> edit)
+		{
+			JsonArray rows = JsonNode.Parse(File.ReadAllText(file)).AsArray();
+			foreach (JsonNode row in rows)
+			{
+				edit(row);
+			}
+			File.WriteAllText(file, rows.ToJsonString());
 		}
 
 		protected ServerFixture(string dataDirectory)

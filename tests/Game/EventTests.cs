@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Selrolor.Belvinia.Services;
 using Selrolor.Belvinia.Entities;
 using Selrolor.TdF;
@@ -13,6 +14,32 @@ using Xunit;
 
 namespace Selrolor.Tests.Game
 {
+	/// A server stand-in of its own, on a copy of data/ whose weekly event (its sheet's row and its boards' period) ends at the
+	/// given time, a week after its start.
+	public class EndingEventServer : ServerFixture
+	{
+		public EndingEventServer(DateTime end) : base(WeeklyEventEnding(end))
+		{
+		}
+
+		private static string WeeklyEventEnding(DateTime end)
+		{
+			string data = CopyData(DataPastTheTutorial, Path.Combine(Path.GetTempPath(), "selrolor-ending-event-" + Guid.NewGuid().ToString("N")));
+			EditRows(Path.Combine(data, "files", "tdf2016_static_weekly_events.json"), delegate(JsonNode row) {
+				row["StartTime"] = end.AddDays(-7).ToString("s");
+				row["EndTime"] = end.ToString("s");
+			});
+			EditRows(Path.Combine(data, "leaderboards", "leaderboards.json"), delegate(JsonNode board) {
+				if (((string)board["name"]).StartsWith("LB_WEEKLY_EVENT_"))
+				{
+					board["expires"] = end.ToString("s") + "Z";
+					board["properties"]["interval_days"] = 7;
+				}
+			});
+			return data;
+		}
+	}
+
 	/// Jobs M9, M10, M11 and G2: a head-to-head match, a weekly event and the competition and pack events, each raced from the
 	/// hub to its result; then the rules the events rest on: participation limits and rewards, the capping of points no stage
 	/// gives, and the prizes by rank and score.
@@ -184,6 +211,42 @@ namespace Selrolor.Tests.Game
 			Assert.StartsWith(rank + "<", Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelGreen"));
 			Assert.Equal("500", Text("EventsScreen/WeeklyEvent/MyRanks/GreenPrizes/SecondTierRewardLabel"));
 			Assert.Equal("Races: 1/10", Text("EventsScreen/WeeklyEvent/Participations"));
+		}
+
+		[Fact]
+		public void M10_AnEndedWeeklyEventPaysThePrizesOfThePlayersRanks()
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(12);
+			using (var server = new EndingEventServer(end))
+			{
+				// Another player has more sprint points: the player will be 2nd in green, 1st in yellow and polka dot.
+				Clans.Game.Server = server;
+				Clans.Game.AsOtherPlayer(() => ServerFixture.Send(Registry.ScoreRequestFactory.PrepareSubmitScoreRequest("leaderboard-lb-weekly-event-green", Clans.Game.NewPlayer("Rival").Id, 1000)));
+				Boot();
+				Tap("MainScreen/EventsTile");
+				Until(() => Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelGreen").StartsWith("2<"));
+				Engine.RunFrames(60); // the rankings' last answers
+				Tap("EventsScreen/WeeklyEvent/PlayButton");
+
+				// The frames run faster than the wall clock: the game reads the server's time again at each, as on a device its clock
+				// keeps the server's pace.
+				GameplayController race = RaceStarted();
+				race.SetFastForwardingSpeed(4f);
+				Until(() => { ServerTime.InvalidateServerTime(); return race.Finished; }, 30 * 300);
+				FinishRace(race);
+				Until(() => Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelGreen").StartsWith("2<"));
+				Assert.StartsWith("1<", Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelYellow"));
+				int coins = Inventory.SoftCurrencyAmount, cash = Inventory.HardCurrencyAmount;
+
+				// Past its end, the events reopened pay the prizes of his tiers: 10 and 5 cash for 1st in yellow and polka dot, 500 coins for 2nd in green.
+				Until(() => DateTime.UtcNow > end);
+				Tap("BackButton");
+				Tap("MainScreen/EventsTile");
+				Until(() => Inventory.HardCurrencyAmount == cash + 15);
+				Assert.Equal(coins + 500, Inventory.SoftCurrencyAmount);
+				Assert.Equal("No event now", Text("EventsScreen/WeeklyEvent/Participations"));
+				Assert.False(Find("EventsScreen/WeeklyEvent/Rankings").gameObject.activeSelf);
+			}
 		}
 
 		[Fact]
