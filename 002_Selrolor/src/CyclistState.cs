@@ -228,7 +228,13 @@ public class CyclistStateOffensiveGiveAllYouHave : CyclistState
 /// <summary>Chases the group ahead (which his chase slows down) until he rides in it.</summary>
 public class CyclistStateOffensiveSlowDownGroupAhead : CyclistState
 {
-	public CyclistStateOffensiveSlowDownGroupAhead(Cyclist cyclist) : base(cyclist, 40f) { }
+	private Cyclist chased;
+
+	public CyclistStateOffensiveSlowDownGroupAhead(Cyclist cyclist) : base(cyclist, 0f)
+	{
+		Group ahead = GetGroupAhead();
+		chased = ahead != null ? ahead.Cyclists[ahead.Cyclists.Count - 1] : null;
+	}
 
 	public override CyclistActionType GetActionType() { return CyclistActionType.OFFENSIVE_SLOW_DOWN_GROUP_AHEAD; }
 
@@ -238,7 +244,7 @@ public class CyclistStateOffensiveSlowDownGroupAhead : CyclistState
 		return (ahead != null ? Mathf.Max(ahead.Velocity, PaceOnRoad()) : cyclist.Group.Velocity) * 1.25f;
 	}
 
-	public override bool Update(float deltaTime) { return base.Update(deltaTime) || GetGroupAhead() == null; }
+	public override bool Update(float deltaTime) { return chased == null || chased.Group == cyclist.Group || cyclist.Finished; }
 }
 
 /// <summary>Attacks out of his group at three quarters of his force, helped by his teammates when they go with him.</summary>

@@ -112,8 +112,8 @@ public class GameplayController : MonoBehaviour
 		IsTimeTrial = etape.StaticData.Type == EtapeType.ETAPE_TIME_TRIAL || etape.StaticData.Type == EtapeType.ETAPE_TEAM_TIME_TRIAL;
 		IsTeamTimeTrial = etape.StaticData.Type == EtapeType.ETAPE_TEAM_TIME_TRIAL;
 		SetActionUpgrades();
-		IsTutorial = !IsMultiplayer && TutorialController.IsIngameTutorialInProgress();
-		Adaptee = IsMultiplayer ? new GameplayControllerHandlerMultiplayerWeekly(this) : (IsTutorial ? new GameplayControllerHandlerTutorial(this) : new GameplayControllerHandlerNormal(this));
+		IsTutorial = TutorialController.IsIngameTutorialInProgress();
+		Adaptee = IsTutorial ? new GameplayControllerHandlerTutorial(this) : (IsMultiplayer ? new GameplayControllerHandlerMultiplayerWeekly(this) : new GameplayControllerHandlerNormal(this));
 		Adaptee.Start();
 		GameCamera.CameraFollowedCyclist = PlayerLeader;
 		loaded = true;

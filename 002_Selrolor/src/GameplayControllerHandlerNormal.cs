@@ -87,7 +87,7 @@ public class GameplayControllerHandlerNormal : GameplayControllerHandlerGeneric
 		{
 			if (!cyclist.Finished)
 			{
-				float gap = cyclist.Group == head ? 0f : Mathf.Max(0f, now - head.GetIntermediateTime(cyclist.GetCurrentTile()));
+				float gap = cyclist.Group == head || !head.HasPassed(cyclist.GetCurrentTile()) ? 0f : Mathf.Max(0f, now - head.GetIntermediateTime(cyclist.GetCurrentTile()));
 				cyclist.VirtualTotalTime = cyclist.Data.TotalTime + now + gap;
 			}
 		}

@@ -35,7 +35,7 @@ public class GameplayUI : MonoBehaviour
 			winAnimationTimer -= Time.deltaTime;
 			winLabel.gameObject.SetActive(winAnimationTimer > 0f);
 		}
-		if (GameplayController.Instance.Finished && !ResultScreen.gameObject.activeSelf)
+		if (GameplayController.Instance.Finished && GameplayController.Instance.Map != null && !ResultScreen.gameObject.activeSelf)
 		{
 			ResultScreen.Show();
 		}

@@ -352,6 +352,11 @@ public class Group
 		return 0.0f;
 	}
 
+	public bool HasPassed(int tile)
+	{
+		return this.IntermediateTimes[Mathf.Clamp(tile / 5, 0, this.IntermediateTimes.Length - 1)] > 0.0f;
+	}
+
 	public void AssignIntermediateTimes(float[] times, int _currentTile)
 	{
 		for (int i = 0; i < times.Length && i < this.IntermediateTimes.Length; ++i)

@@ -59,6 +59,10 @@ public class IngameOverlay : MonoBehaviour
 	void Update()
 	{
 		GameplayController controller = GameplayController.Instance;
+		if (controller.Map == null)
+		{
+			return;
+		}
 		raceTime += Time.deltaTime;
 		if (controller.GetFastForwardingSpeed() > 1f)
 		{
@@ -78,7 +82,7 @@ public class IngameOverlay : MonoBehaviour
 		for (int i = 0; i < raceGroups.Count && i < 4; i++)
 		{
 			Group group = raceGroups[i];
-			float gap = i == 0 ? 0f : now - raceGroups[0].GetIntermediateTime(group.Cyclists[0].GetCurrentTile());
+			float gap = i == 0 || !raceGroups[0].HasPassed(group.Cyclists[0].GetCurrentTile()) ? 0f : now - raceGroups[0].GetIntermediateTime(group.Cyclists[0].GetCurrentTile());
 			groups.Append((i == 0 ? string.Empty : " | +" + GameplayUI.FormatTime(Mathf.Max(0f, gap)) + " ") + group.CyclistsCount + (group.Type == GroupType.PELOTON ? " (peloton)" : string.Empty));
 			if (group.Cyclists.Exists(c => c.IsPlayerCyclist))
 			{

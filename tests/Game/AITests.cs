@@ -123,7 +123,7 @@ namespace Selrolor.Tests.Game
 			GameplayController.Instance.SetFastForwardingSpeed(4f);
 			RaceTests.RunToTheResult();
 
-			Assert.Equal(new[] { "[T#2][Marc Lefort] WIN_BY_FINAL_SPRINT: no network tdf2016_static_cyclist_strategy_final_sprint, the riders follow" }, Log(AITeams[1]));
+			Assert.Equal(new[] { "[T#2][Paolo Ferrante] WIN_BY_FINAL_SPRINT: no network tdf2016_static_cyclist_strategy_final_sprint, the riders follow" }, Log(AITeams[1]));
 			// Only the last 20 decisions stay, the first (the objective) gone.
 			string[] log = Log(AITeams[0]);
 			Assert.Equal(AIDebugManager.MAX_MSGS, log.Length);

@@ -31,7 +31,7 @@ namespace Selrolor.Tests.Game
 			return Object.FindObjectOfType<T>();
 		}
 
-		private static void Tap(Component root, string path)
+		internal static void Tap(Component root, string path)
 		{
 			root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
 			Engine.RunFrames(90);
@@ -42,7 +42,7 @@ namespace Selrolor.Tests.Game
 			return root.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
 		}
 
-		private static bool Shown(Component root, string path)
+		internal static bool Shown(Component root, string path)
 		{
 			return root.transform.Find(path).gameObject.activeInHierarchy;
 		}
@@ -58,7 +58,7 @@ namespace Selrolor.Tests.Game
 		}
 
 		[Fact]
-		public void M2_RaceTheFirstStageFromTheCareerToTheSavedResult()
+		public void M2_TheCareerCardsAndTheStageScreenStartTheFirstStagePayingStamina()
 		{
 			RaceTests.Boot();
 			Tap(Find<MainScreen>(), "CareerButton");
@@ -79,37 +79,13 @@ namespace Selrolor.Tests.Game
 			Assert.True(Shown(buttons[0], "Current"));
 			Assert.True(Shown(buttons[1], "Locked"));
 
+			// The race, its result on the stage screen, what is saved and the card's first star: RaceTests.G1.
 			int tickets = Data.PlayerStateData.TourTickets;
 			Tap(stages, Card + "startButton");
 			Assert.Equal(tickets - 1, Data.PlayerStateData.TourTickets);
 			Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
-			// The player's leader escapes and gives all he has: he wins the stage, and its objective (top 5) is met.
 			Assert.True(Engine.RunUntil(() => GameplayController.Instance != null && GameplayController.Instance.Started, 600));
-			Engine.RunFrames(450);
-			Tap(GameObject.Find("GameplayUI").GetComponent<Transform>(), "Actions/ActionSelection/escapeButton");
-			Engine.RunFrames(600);
-			Tap(GameObject.Find("GameplayUI").GetComponent<Transform>(), "Actions/ActionSelection/giveAllButton");
-			RaceTests.RunToTheResult();
-			GameObject.Find("GameplayUI").transform.Find("ResultScreen/continueButton").GetComponent<Button>().onClick.Invoke();
-			Assert.True(Engine.RunUntil(() => Find<CareerResultsPopup>() != null, 600));
-			stages = Find<StagesScreen>();
-			Assert.Equal("Tours", Text(stages, Card + "startCity"));
-			Assert.True(Shown(stages.controllersContainer.GetComponentsInChildren<StageButtonController>()[1], "Current"));
-			Assert.Equal(25, Find<CareerResultsPopup>().GetComponentsInChildren<TextMeshProUGUI>().Count(t => t.name == "ResultRow(Clone)"));
-			int softCurrency = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount;
-			Tap(stages.controllersContainer.GetComponentsInChildren<StageButtonController>()[0], "button");
-			Tap(stages, Card + "ClaimButton");
-			Assert.True(Engine.RunUntil(() => Singleton<PlayerInventory>.Instance.SoftCurrencyAmount == softCurrency + 200, 300), "the stage's coins were not claimed");
-
-			RaceTests.NewProcess();
-			RaceTests.Boot();
-			CompetitionStateData saved = Data.CareerStateData.Competitions[0];
-			saved.LoadDynamicData(null);
-			Assert.Equal(100102, saved.CurrentEtapeId);
-			Assert.True(saved.GetStageObjective(1).Claimed);
-			Assert.True(saved.Objectives.Performance >= 1f, "the competition's objectives: its rankings after the stage");
-			Tap(Find<MainScreen>(), "CareerButton");
-			Assert.True(Shown(Find<CareerScreen>(), "Cards/Tour de France/Star1/filled"));
+			Assert.Equal(RaceTests.FirstStage, GameplayController.Instance.Map.EtapeData.StaticData.EtapeId);
 		}
 
 		[Fact]

@@ -131,6 +131,13 @@ namespace Selrolor.Tests.Game
 			Tap("ResultScreen/continueButton");
 			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && Object.FindObjectOfType<StagesScreen>() != null, 600));
 			Engine.RunFrames(60);
+			// Back on the stage screen: the stage's results, and its objective's coins claimed on its card.
+			StagesScreen stages = Object.FindObjectOfType<StagesScreen>();
+			Assert.Equal(25, Object.FindObjectOfType<CareerResultsPopup>().GetComponentsInChildren<TMPro.TextMeshProUGUI>().Count(t => t.name == "ResultRow(Clone)"));
+			int coins = Singleton<PlayerInventory>.Instance.SoftCurrencyAmount;
+			CareerTests.Tap(stages.controllersContainer.GetComponentsInChildren<StageButtonController>()[0], "button");
+			CareerTests.Tap(stages, "Pages/content/StageContent(Clone)/ClaimButton");
+			Assert.True(Engine.RunUntil(() => Singleton<PlayerInventory>.Instance.SoftCurrencyAmount == coins + 200, 300), "the stage's coins were not claimed");
 
 			Assert.Equal(SecondStage, competition.CurrentEtapeId);
 			Assert.Equal(20, Data.PlayerStateData.XP);
@@ -149,6 +156,10 @@ namespace Selrolor.Tests.Game
 			var savedTeam = new TeamData(null, true);
 			savedTeam.LoadFromJson(progress.TourTeamsJson[0]);
 			Assert.Equal(5000f, savedTeam.Cyclists.Find(c => c.StaticData.CyclistId == leader.Data.StaticData.CyclistId).Energy);
+			Assert.True(progress.StageObjectivesData[0].Claimed);
+			Assert.True(progress.ObjectivesData.Performance >= 1f, "the competition's objectives: its rankings after the stage");
+			CareerTests.Tap(Object.FindObjectOfType<MainScreen>(), "CareerButton");
+			Assert.True(CareerTests.Shown(Object.FindObjectOfType<CareerScreen>(), "Cards/Tour de France/Star1/filled"));
 		}
 
 		[Fact]

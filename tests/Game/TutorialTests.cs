@@ -182,6 +182,7 @@ namespace Selrolor.Tests.Game
 			Assert.True(screens.TeamWidget.InReplace);
 			CyclistData sprinter = Find<ReplacementController>().GetComponentsInChildren<CyclistCardView>().Select(c => c.cyclistModel).Single(c => c != null && c.StaticData.LeagueLevel == LeagueCategory.SILVER);
 			Assert.Equal(CyclistType.SPRINTER, sprinter.StaticData.Type);
+			Assert.DoesNotContain(Singleton<GameDataManager>.Instance.TeamsStaticDataList, t => t.Cyclists.Contains(sprinter.StaticData));
 			Find<ReplacementController>().GetComponentsInChildren<CyclistCardView>().First(c => c.cyclistModel == sprinter).actionButton.onClick.Invoke();
 			Tap("MainMenu", Second + "8/ConfirmReplacementButton");
 			Assert.Contains(Singleton<GameDataManager>.Instance.PlayerStateData.TeamDataList[0].Cyclists, c => c.StaticData == sprinter.StaticData);

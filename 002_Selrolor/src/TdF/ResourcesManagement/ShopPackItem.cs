@@ -72,7 +72,7 @@ namespace TdF.ResourcesManagement
 			LeagueCategory league = (LeagueCategory)Draw(new float[] { 0f, BronzeCardProbability, SilverCardProbability, GoldCardProbability }, 100f);
 			CyclistType type = new CyclistType[] { CyclistType.SPRINTER, CyclistType.CLIMBER, CyclistType.ROULEUR, CyclistType.BAROUDEUR }
 				[Draw(new float[] { SprinterCardProbability, ClimberCardProbability, RoulerCardProbability, BarouderCardProbability }, 0f)];
-			List<CyclistStaticData> ofLeague = Singleton<GameDataManager>.Instance.CyclistsStaticDataList.FindAll(c => league != LeagueCategory.ANY && c.LeagueLevel == league);
+			List<CyclistStaticData> ofLeague = PackRiders().FindAll(c => league != LeagueCategory.ANY && c.LeagueLevel == league);
 			List<CyclistStaticData> ofType = ofLeague.FindAll(c => c.Type == type);
 			List<CyclistStaticData> candidates = ofType.Count > 0 ? ofType : ofLeague;
 			return candidates.Count > 0 ? candidates[UnityEngine.Random.Range(0, candidates.Count)] : null;
@@ -81,8 +81,15 @@ namespace TdF.ResourcesManagement
 		/// <summary>The pack's rider when the tutorial gives it: a silver sprinter.</summary>
 		public CyclistStaticData ForceSilverSprinter()
 		{
-			List<CyclistStaticData> candidates = Singleton<GameDataManager>.Instance.CyclistsStaticDataList.FindAll(c => c.LeagueLevel == LeagueCategory.SILVER && c.Type == CyclistType.SPRINTER);
+			List<CyclistStaticData> candidates = PackRiders().FindAll(c => c.LeagueLevel == LeagueCategory.SILVER && c.Type == CyclistType.SPRINTER);
 			return candidates[UnityEngine.Random.Range(0, candidates.Count)];
+		}
+
+		/// <summary>The riders a pack may give: none of the AI teams' riders.</summary>
+		private static List<CyclistStaticData> PackRiders()
+		{
+			GameDataManager data = Singleton<GameDataManager>.Instance;
+			return data.CyclistsStaticDataList.FindAll(c => !data.TeamsStaticDataList.Exists(t => t.Cyclists.Contains(c)));
 		}
 
 		/// <summary>From one to MaxNumberOfBikeParts bike parts, each of a random type.</summary>
