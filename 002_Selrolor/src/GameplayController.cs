@@ -88,6 +88,12 @@ public class GameplayController : MonoBehaviour
 	{
 		Instance = this;
 		IsMultiplayer = Singleton<GameDataManager>.Instance.MultiplayerStateData.MultiplayerGameStarted;
+		if (IsMultiplayer && TutorialController.IsIngameTutorialInProgress())
+		{
+			// A lesson raced on a multiplayer race's stage leaves no multiplayer race pending behind it.
+			Singleton<GameDataManager>.Instance.MultiplayerStateData.MultiplayerGameStarted = false;
+			Singleton<GameDataManager>.Instance.MultiplayerStateData.Save(true);
+		}
 		ShouldOptimizePerformance = Singleton<Controller>.Instance.ShouldOptimizePerformance;
 	}
 

@@ -572,6 +572,11 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 			GameplayController.Instance.SetFastForwardingSpeed(1);
 			Time.timeScale = 1;
 
+			if (adapter.PlayerLeader.State.GetActionType() != CyclistActionType.OFFENSIVE_SLOW_DOWN_GROUP_AHEAD)
+			{
+				CyclistState.MakeAction(adapter.PlayerLeader, CyclistActionType.OFFENSIVE_SLOW_DOWN_GROUP_AHEAD, false);
+			}
+
 			for (int a = 0; a < adapter.PlayerCyclists.Count; ++a)
 			{
 				if (adapter.PlayerCyclists[a].State.GetActionType() == CyclistActionType.OFFENSIVE_SLOW_DOWN_GROUP_AHEAD)

@@ -154,17 +154,34 @@ public class MultiplayerStateData
 		return !MultiEventsData.TryGetValue(type, out multiEvent) || multiEvent.StaticData == null || multiEvent.StaticData.EndTime <= ServerTime.Now;
 	}
 
-	/// <summary>An event of the player's that is over: his final ranks give their rewards, then the running event (if any) follows.</summary>
+	/// <summary>
+	/// An event of the player's that is over: his final ranks give their rewards, then the running event (if any) follows. An end
+	/// that can't be settled yet (its boards not archived on the server, the prizes not given) leaves the event, to be paid later.
+	/// </summary>
 	public void FinishMultiEvent(TournamentType type, Action callback)
 	{
 		MultiEventData multiEvent = MultiEventsData[type];
-		multiEvent.FetchLeaderboardsFromStaticData(() => multiEvent.FetchCurrentLeaderboardsRanks(() => multiEvent.ClaimRewardsAndFinish(success =>
+		bool failed = false;
+		multiEvent.FetchLeaderboardsFromStaticData(() =>
 		{
-			MultiEventsData.Remove(type);
-			UpdateEventsData();
-			Save(true);
-			callback();
-		})), null);
+			if (failed)
+			{
+				callback();
+				return;
+			}
+			multiEvent.FetchCurrentLeaderboardsRanks(() => multiEvent.ClaimRewardsAndFinish(success =>
+			{
+				if (!success && multiEvent.GetJerseyRewards(multiEvent.YellowRank, multiEvent.GreenRank, multiEvent.PolkaRank).Count > 0)
+				{
+					callback();
+					return;
+				}
+				MultiEventsData.Remove(type);
+				UpdateEventsData();
+				Save(true);
+				callback();
+			}));
+		}, ex => failed = true);
 	}
 
 	/// <summary>The most points of that jersey the player's five riders can take on the event's stage.</summary>

@@ -80,10 +80,20 @@ public class PrizeReward
 		return rank > 0 ? Array.Find(prizes, p => p.HighThreshold <= rank && rank <= p.LowThreshold) : null;
 	}
 
+	/// <summary>The tier's reward for the rank as My ranks shows it: each of its items at rewardMultiplierByXPLevel times the player's level.</summary>
 	public static ItemsCollection RewardForRank(PrizeReward[] prizes, int rank)
 	{
 		PrizeReward prize = ForRank(prizes, rank);
-		return prize != null ? prize.reward : null;
+		if (prize == null)
+		{
+			return null;
+		}
+		ItemsCollection reward = new ItemsCollection();
+		foreach (var item in prize.reward)
+		{
+			reward.Add(item.Key, (uint)(prize.rewardMultiplierByXPLevel * GameDataManager.Instance.PlayerStateData.Level));
+		}
+		return reward;
 	}
 }
 

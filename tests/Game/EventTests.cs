@@ -216,15 +216,21 @@ namespace Selrolor.Tests.Game
 		[Fact]
 		public void M10_AnEndedWeeklyEventPaysThePrizesOfThePlayersRanks()
 		{
-			DateTime end = DateTime.UtcNow.AddSeconds(12);
+			DateTime end = DateTime.UtcNow.AddSeconds(20);
 			using (var server = new EndingEventServer(end))
 			{
 				// Another player has more sprint points: the player will be 2nd in green, 1st in yellow and polka dot.
 				Clans.Game.Server = server;
 				Clans.Game.AsOtherPlayer(() => ServerFixture.Send(Registry.ScoreRequestFactory.PrepareSubmitScoreRequest("leaderboard-lb-weekly-event-green", Clans.Game.NewPlayer("Rival").Id, 1000)));
 				Boot();
+				// At level 3 My ranks shows each prize at its multiplier times the level: 500 x 3 coins for 2nd to 10th in green.
+				Data.PlayerStateData.Level = Data.PlayerStateData.LastRewardedLevel = 3;
+				bool saved = false;
+				Singleton<PlayerProfile>.Instance.SavePlayerStateData(() => saved = true);
+				Until(() => saved);
 				Tap("MainScreen/EventsTile");
 				Until(() => Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelGreen").StartsWith("2<"));
+				Assert.Equal("1500", Text("EventsScreen/WeeklyEvent/MyRanks/GreenPrizes/SecondTierRewardLabel"));
 				Engine.RunFrames(60); // the rankings' last answers
 				Tap("EventsScreen/WeeklyEvent/PlayButton");
 
@@ -238,13 +244,30 @@ namespace Selrolor.Tests.Game
 				Assert.StartsWith("1<", Text("EventsScreen/WeeklyEvent/MyRanks/RankLabelYellow"));
 				int coins = Inventory.SoftCurrencyAmount, cash = Inventory.HardCurrencyAmount;
 
-				// Past its end, the events reopened pay the prizes of his tiers: 10 and 5 cash for 1st in yellow and polka dot, 500 coins for 2nd in green.
+				// Started again, the game's clock passes the end before the server's: the boards are not archived yet, so the events
+				// show it over, pay nothing and keep it.
+				BootTests.NewProcess();
+				Boot();
+				Until(() => ServerTime.Now > end);
+				Assert.True(DateTime.UtcNow < end);
+				Tap("MainScreen/EventsTile");
+				Engine.RunFrames(60);
+				Assert.Equal("No event now", Text("EventsScreen/WeeklyEvent/Participations"));
+				Assert.Equal(cash, Inventory.HardCurrencyAmount);
+				Assert.True(Multiplayer.MultiEventsData.ContainsKey(TournamentType.STANDARD));
+
+				// Past the server's end, the events reopened pay the prizes of his tiers at level 3, once: 30 and 15 cash for 1st in
+				// yellow and polka dot, 1500 coins for 2nd in green.
 				Until(() => DateTime.UtcNow > end);
+				ServerTime.InvalidateServerTime();
 				Tap("BackButton");
 				Tap("MainScreen/EventsTile");
-				Until(() => Inventory.HardCurrencyAmount == cash + 15);
-				Assert.Equal(coins + 500, Inventory.SoftCurrencyAmount);
-				Assert.Equal("No event now", Text("EventsScreen/WeeklyEvent/Participations"));
+				Until(() => Inventory.HardCurrencyAmount == cash + 45);
+				Assert.Equal(coins + 1500, Inventory.SoftCurrencyAmount);
+				Tap("BackButton");
+				Tap("MainScreen/EventsTile");
+				Engine.RunFrames(60);
+				Assert.Equal(cash + 45, Inventory.HardCurrencyAmount);
 				Assert.False(Find("EventsScreen/WeeklyEvent/Rankings").gameObject.activeSelf);
 			}
 		}

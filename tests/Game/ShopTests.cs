@@ -147,6 +147,8 @@ namespace Selrolor.Tests.Game
 			Assert.Equal("15 Cash", Text("CombinedPromotionPopup/priceLabel"));
 			Tap("CombinedPromotionPopup/confirmButton");
 			Until(() => State.CurrentPlayerPromotions.Count == 0 && !Find("CombinedPromotionPopup").gameObject.activeSelf);
+			// the shop's card leaves at once: no other offer runs, so it can't be bought twice
+			Assert.False(Find("ShopScreen/specialTab/PromotionCard").gameObject.activeSelf);
 			Assert.Equal(1000 + 4000, Inventory.SoftCurrencyAmount);
 			Assert.Equal(20 - 15, Inventory.HardCurrencyAmount);
 			Assert.Equal(10 + 10, State.TourTickets);

@@ -246,5 +246,36 @@ namespace Selrolor.Tests.Game
 			Assert.False(Shows("MainMenu", "LeaguesScreen/tutorialTextBox"));
 			Assert.False(Singleton<GameDataManager>.Instance.TutorialState.GetTutorialOfType(TutorialType.INDIVIDUAL_SPRINT_DRAG_AND_DROP).IsFinished());
 		}
+
+		[Fact]
+		public void G3_LessonVQuitInItsDailyChallengeRaceStartsAgainInLessonVAndEnds()
+		{
+			Start();
+			// the fourth scenario's last part starts the daily challenge's race, which is lesson V
+			MenuAt(GlobalTutorialStep.OUTGAME_IV);
+			Find<FourthOutgameTutorialScenario>().GoToStep(8);
+			Until(() => GameplayController.Instance != null && GameplayController.Instance.Started && GameplayController.Instance.IsMultiplayer);
+			Assert.Equal((int)GlobalTutorialStep.INGAME_V, Step);
+			Until(() => Shows("Gameplay", "TutorialUI/Lesson5/Step1"));
+			Engine.RunFrames(30);
+
+			// Quit and started again: lesson V again, on the tutorial stage, with no multiplayer race pending.
+			NewProcess();
+			SceneManager.LoadScene("StartScene");
+			Until(() => GameplayController.Instance != null && GameplayController.Instance.Started);
+			Assert.False(GameplayController.Instance.IsMultiplayer);
+			Assert.False(Singleton<GameDataManager>.Instance.MultiplayerStateData.MultiplayerGameStarted);
+			Assert.Equal(EtapeType.ETAPE_TUTORIAL, GameplayController.Instance.Map.EtapeData.StaticData.Type);
+			Until(() => Shows("Gameplay", "TutorialUI/Lesson5/Step1"));
+			Until(() =>
+			{
+				GameObject gameplay = GameObject.Find("Gameplay");
+				Button next = gameplay != null ? gameplay.transform.Find("TutorialUI/Lesson5").GetComponentInChildren<Button>() : null;
+				if (next != null)
+					next.onClick.Invoke();
+				return Step == (int)GlobalTutorialStep.OUTGAME_V;
+			});
+			Until(() => Shows("MainMenu", Fifth + "1"));
+		}
 	}
 }

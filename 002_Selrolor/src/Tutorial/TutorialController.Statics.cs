@@ -96,6 +96,8 @@ public partial class TutorialController
 		CompetitionStateData competition = career.Competitions.Find(c => c.EtapesDataList.Exists(e => e.StaticData.Type == EtapeType.ETAPE_TUTORIAL));
 		career.SetSelectedCompetition(competition.StaticData.CompetitionId);
 		competition.SelectedEtapeId = competition.EtapesDataList.Find(e => e.StaticData.Type == EtapeType.ETAPE_TUTORIAL).StaticData.EtapeId;
+		// The lesson races that stage, not a multiplayer race left pending (lesson V's daily challenge, quit).
+		Singleton<GameDataManager>.Instance.MultiplayerStateData.MultiplayerGameStarted = false;
 		SceneRedirector.LoadScene("Gameplay", "gameplay-scene");
 		return true;
 	}

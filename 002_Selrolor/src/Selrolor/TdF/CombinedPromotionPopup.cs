@@ -75,6 +75,12 @@ namespace Selrolor.TdF
 			Helpers.ShowWaitingPopup(true);
 			bool paidInCoins = offer.PriceItemType == "C_SOFT";
 			inventory.RemoveCurrencies(paidInCoins ? offer.PriceQuantity : 0, paidInCoins ? 0 : offer.PriceQuantity, delegate(bool paid) {
+				if (!paid)
+				{
+					Helpers.ShowWaitingPopup(false);
+					Close();
+					return;
+				}
 				inventory.AddItems(content, delegate(bool added) {
 					Singleton<GameDataManager>.Instance.PlayerStateData.RefillTourTickets(offer.StaminaToGive + offer.AdditionalStaminaToGive, true, delegate {
 						data.PurchaseConfirmed(RefreshAfterPurchase, true, false, false);
@@ -90,6 +96,12 @@ namespace Selrolor.TdF
 			Helpers.ShowWaitingPopup(false);
 			Close();
 			(ScreenManager.Instance as TDFScreenManager).refreshUI();
+			// The shop's card, when it is on screen, turns to the next offer at once.
+			MoraleItemsShop shop = FindObjectOfType<MoraleItemsShop>();
+			if (shop != null)
+			{
+				shop.ShopRefreshed();
+			}
 			if (offer.ShouldGivePack)
 			{
 				((ScreenManager.Instance as TDFScreenManager).ShopScreen as ShopScreen).packsController.PackPurchaseComplete(Singleton<ItemDatabase>.Instance.GetItem(offer.PackLabel) as ShopPackItem, null);
