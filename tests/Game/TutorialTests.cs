@@ -277,5 +277,24 @@ namespace Selrolor.Tests.Game
 			});
 			Until(() => Shows("MainMenu", Fifth + "1"));
 		}
+
+		[Fact]
+		public void LessonIIsChaseGoesOnUntilItsStepEndsEvenWhenTheBreakawayIsCaughtAtOnce()
+		{
+			Start();
+			MenuAt(GlobalTutorialStep.INGAME_II);
+			Until(() => GameplayController.Instance != null && GameplayController.Instance.Started && GameplayController.Instance.Map != null && Shows("Gameplay", "TutorialUI/Lesson2/Step1"));
+			GameplayControllerHandlerTutorial lesson = (GameplayControllerHandlerTutorial)GameplayController.Instance.Adaptee;
+			Tap("Gameplay", "TutorialUI/Lesson2/Step1/NextButton");
+			Until(() => lesson.TutorialStep == 3);
+			// the breakaway right at the peloton's front: the Catch joins it at once
+			Team breakaway = GameplayController.Instance.Teams.Find(t => !t.Data.IsPlayerTeam && t.Cyclists.Exists(c => c.Group != GameplayController.Instance.Peloton));
+			foreach (Cyclist rider in breakaway.Cyclists)
+				rider.Position = new Vector2(GameplayController.Instance.Peloton.GroupBegining, rider.Position.y);
+			Engine.RunFrames(10);
+			GameObject.Find("GameplayUI").transform.Find("Actions/ActionSelection").GetComponentInChildren<Button>().onClick.Invoke();
+			Until(() => lesson.TutorialStep == 5);
+			Assert.Same(lesson, GameplayController.Instance.Adaptee);
+		}
 	}
 }
