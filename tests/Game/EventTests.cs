@@ -216,7 +216,7 @@ namespace Selrolor.Tests.Game
 		[Fact]
 		public void M10_AnEndedWeeklyEventPaysThePrizesOfThePlayersRanks()
 		{
-			DateTime end = DateTime.UtcNow.AddSeconds(20);
+			DateTime end = DateTime.UtcNow.AddSeconds(30);
 			using (var server = new EndingEventServer(end))
 			{
 				// Another player has more sprint points: the player will be 2nd in green, 1st in yellow and polka dot.
