@@ -258,7 +258,7 @@ namespace Selrolor.Tests.Game
 
 				// Past the server's end, the events reopened pay the prizes of his tiers at level 3, once: 30 and 15 cash for 1st in
 				// yellow and polka dot, 1500 coins for 2nd in green.
-				Until(() => DateTime.UtcNow > end);
+				Until(() => DateTime.UtcNow > end, 60000);
 				ServerTime.InvalidateServerTime();
 				Tap("BackButton");
 				Tap("MainScreen/EventsTile");
