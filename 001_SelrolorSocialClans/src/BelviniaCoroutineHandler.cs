@@ -95,7 +95,7 @@ namespace Selrolor.Social.Clans
 			        //prepare filter from members list
 			        List<string> memberProfiles = new List<string>();
 
-			        for (int i = 0; i < memberProfileList.Count && i < limitCalls; i++)
+			        for (int i = 0; i < memberProfileList.Count; i++)
 			        {
 			        	memberProfiles.Add(memberProfileList[i].ProfileId);
 			        }
@@ -139,7 +139,7 @@ namespace Selrolor.Social.Clans
 					}
 
 					//If we get less than limit calls proceed to get out
-					if (getAllProfilesInfo.Result.Count < limitCalls)
+					if (!getAllProfilesInfo.IsSuccessful || getAllProfilesInfo.Result.Count < limitCalls)
 					{
 						break;
 					}
@@ -315,6 +315,14 @@ namespace Selrolor.Social.Clans
 			if (getClan.IsSuccessful) 
 			{
 				//basic info
+				if (getClan.Result.Count == 0)
+				{
+					if (_onClanInfoReceived != null)
+					{
+						_onClanInfoReceived(null, false);
+					}
+					yield break;
+				}
 				var tempClan = getClan.Result[0] ;
 		
 				var clanBasicInfo = new ClanBasicInfo(tempClan.Name, Convert.ToInt32(tempClan.Properties["logo_id"]), tempClan.Description, 
@@ -404,6 +412,14 @@ namespace Selrolor.Social.Clans
 			if (getClan.IsSuccessful) 
 			{
 				//basic info
+				if (getClan.Result.Count == 0)
+				{
+					if (_onClanInfoReceived != null)
+					{
+						_onClanInfoReceived(null, false);
+					}
+					yield break;
+				}
 				var tempClan = getClan.Result[0] ;
 		
 				var clanBasicInfo = new ClanBasicInfo(tempClan.Name, Convert.ToInt32(tempClan.Properties["logo_id"]), tempClan.Description, 

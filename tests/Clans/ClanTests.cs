@@ -254,6 +254,22 @@ namespace Selrolor.Tests.Clans
 		}
 
 		[Fact]
+		public void AClansDetailCountsTheMembersWithoutTrophiesPastTheFirstTwenty()
+		{
+			Game.AsOtherPlayer(() => {
+				var clan = Game.NewClan(Game.NewPlayer("Nina"), "NOVEMBER", "FRA");
+				for (int i = 1; i < 25; i++)
+					Send(Registry.ClanRequestFactory.PrepareJoinClanRequest(clan.Id, Game.NewPlayer("Rookie" + i).Id));
+				return clan;
+			});
+			ClanListController list = OpenClubs();
+			Game.Tap(Game.Rows(list.transform.Find("ClanBriefList"))[0], "ClanInfo");
+			var detail = Game.View<ClanDetailController>();
+			Game.Until(() => Game.Text(detail, "ClanMembersCount") != "");
+			Assert.Equal("25", Game.Text(detail, "ClanMembersCount"));
+		}
+
+		[Fact]
 		public void TheListFallsBackOnOtherLocationsOnlyWhenFewerThanTwentyLocalClans()
 		{
 			Game.AsOtherPlayer(() => {
