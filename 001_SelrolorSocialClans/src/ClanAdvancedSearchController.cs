@@ -66,6 +66,7 @@ namespace Selrolor.Social.Clans
                 {
                     clanLeaderboardButton.gameObject.SetActive(_clanID != String.Empty);
                     playerClanID = _clanID;
+                    clanLeaderboardButton.onClick.RemoveListener(OnClanLeaderboardTabClick);
                     clanLeaderboardButton.onClick.AddListener(OnClanLeaderboardTabClick);
                 }
                 else
