@@ -43,6 +43,7 @@ namespace Selrolor.Social.Clans
                 if (_clanInfo == null)
                 {
                     Debug.LogError("Clan info couldn't be retrieved!");
+                    ClanInfo.onClick.AddListener(OnClanListElementClick);
                     return;
                 }
                 ClanSystem.LoadClanView(ClanView.Detail, true, clanData.ClanID);
