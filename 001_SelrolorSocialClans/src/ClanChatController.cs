@@ -189,7 +189,9 @@ namespace Selrolor.Social.Clans
                 Debug.LogError("Left scene and trying to set text mesh pro: " + e.Message);
             }
 
+            LeaveButton.onClick.RemoveListener(OnLeaveClick);
             LeaveButton.onClick.AddListener(OnLeaveClick);
+            ClanEfficiencyButton.onClick.RemoveListener(OpenClanEfficencyScreen);
             ClanEfficiencyButton.onClick.AddListener(OpenClanEfficencyScreen);
 
             ClanChatProvider.InitChatService(OnChatServiceInitialized);
@@ -215,6 +217,7 @@ namespace Selrolor.Social.Clans
 
         public void AddPostMessageListener()
         {
+            PostMessage.onEndEdit.RemoveListener(OnPostMessage);
             PostMessage.onEndEdit.AddListener(OnPostMessage);
         }
 
@@ -233,6 +236,7 @@ namespace Selrolor.Social.Clans
         {
             if (!_isSuccessful)
             {
+                PostMessage.interactable = true;
                 _Popup.ShowAndLogError(LocalizationService.GetTranslationByKey(LKeys.chatErrorGeneral));
                 return;
             }
