@@ -157,6 +157,7 @@ namespace Selrolor.Social.Clans
 
         void OnPlayerProfileLoaded()
         {          
+            JoinButton.onClick.RemoveListener(OnJoinClick);
             JoinButton.onClick.AddListener(OnJoinClick);
             ClanInfoGetter.GetClanMembers(clanInfo.ClanID, OnReceivedClanMembers);
         }
