@@ -14,6 +14,7 @@ namespace Selrolor.Social.Clans
 		private System.Action<ClanInfo> onClanInfoReceived;
 		private ClanInfo clanInfo;
 		private  bool isClanInfoBeingRetrieved;
+		private string retrievingClanID;
 
 		public void GetClanInfo (string _clanID, System.Action<ClanInfo> _onClanInfoReceived)
 		{
@@ -22,11 +23,23 @@ namespace Selrolor.Social.Clans
 				return;
 			}
 			DebugClans.Log(DebugTopic.CACHING, "The clan info is being LOADED AGAIN!");
+			if (isClanInfoBeingRetrieved && retrievingClanID != _clanID) {
+				MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance.StartCoroutine (
+					MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance.GetClanInfo_NoMembers (_clanID, (_info, _ok) => {
+						if (!_ok) {
+							this.Popup.ShowAndLogError (this.LocalizationService.GetTranslationByKey (ClanServicesErrorCodes.ERROR_CONNECTION));
+						}
+						_onClanInfoReceived.Invoke (_info);
+					}, null)
+				);
+				return;
+			}
 			if (!isClanInfoBeingRetrieved) {
 				MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance.StartCoroutine (
 					MonobehaviourSingleton<BelviniaCoroutineHandler>.Instance.GetClanInfo_NoMembers (_clanID, OnClanInfoReceivedFromBelvinia, null)
 				);	
 				isClanInfoBeingRetrieved = true;
+				retrievingClanID = _clanID;
 			}
 			onClanInfoReceived += _onClanInfoReceived;
 		}
