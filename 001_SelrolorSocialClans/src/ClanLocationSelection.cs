@@ -17,6 +17,10 @@ namespace Selrolor.Social.Clans
 		#region Methods
 		private void OnEnable()
 		{
+			foreach(ClanLocationButton oldButton in GetComponentsInChildren<ClanLocationButton>(true))
+			{
+				Destroy(oldButton.gameObject);
+			}
 			Location[] locations = LocationGetter.GetLocations();
 			foreach(Location location in locations)
 			{
