@@ -17,6 +17,7 @@ namespace Selrolor.Social.Clans{
 		private bool isClanMembersInfoBeingRetrieved;
 		private Action<string, bool> onClanIDReceived;
 		private Action<ClanMemberInfo> onMemberInfoReceived;
+		private string loadedProfileID = string.Empty;
 
 
 		private void LoadMemberInfoFromBelvinia (string _profileID){
@@ -34,18 +35,20 @@ namespace Selrolor.Social.Clans{
 			}
 			this.clanMembers = _clanInfo;
 			ClanMemberInfo _memberInfo = GetInfo ( _profileID);
-			if (_memberInfo != null) {
-				this.currentClanID = _memberInfo.ClanID;
-			}
-			if (this.onClanIDReceived != null) {
-				this.onClanIDReceived.Invoke (this.currentClanID, _isSuccessful);
-			}
-			if (this.onMemberInfoReceived != null) {
-				this.onMemberInfoReceived.Invoke (_memberInfo);
-			}
+			this.currentClanID = _memberInfo != null ? _memberInfo.ClanID : string.Empty;
+			string _clanID = this.currentClanID;
+			Action<string, bool> _onClanIDReceived = this.onClanIDReceived;
+			Action<ClanMemberInfo> _onMemberInfoReceived = this.onMemberInfoReceived;
 			this.onClanIDReceived = null;
 			this.onMemberInfoReceived = null;
 			this.isClanMembersInfoBeingRetrieved = false;
+			this.loadedProfileID = _profileID;
+			if (_onClanIDReceived != null) {
+				_onClanIDReceived.Invoke (_clanID, _isSuccessful);
+			}
+			if (_onMemberInfoReceived != null) {
+				_onMemberInfoReceived.Invoke (_memberInfo);
+			}
 		}
 
 
@@ -58,7 +61,13 @@ namespace Selrolor.Social.Clans{
 				}
 			} else {
 				LoadMemberInfoFromBelvinia (_profileID);
-				this.onClanIDReceived += _onClanIDReceived;
+				this.onClanIDReceived += (_clanID, _isSuccessful) => {
+					if (this.loadedProfileID != _profileID) {
+						GetClanID (_profileID, _onClanIDReceived);
+					} else if (_onClanIDReceived != null) {
+						_onClanIDReceived.Invoke (_clanID, _isSuccessful);
+					}
+				};
 			}
 		}
 
@@ -70,7 +79,13 @@ namespace Selrolor.Social.Clans{
 				}
 			} else {
 				LoadMemberInfoFromBelvinia (_profileID);
-				this.onMemberInfoReceived += _onMemberInfoReceived;
+				this.onMemberInfoReceived += (_memberInfo) => {
+					if (this.loadedProfileID != _profileID) {
+						GetMemberInfo (_profileID, _onMemberInfoReceived);
+					} else if (_onMemberInfoReceived != null) {
+						_onMemberInfoReceived.Invoke (_memberInfo);
+					}
+				};
 			}
 		}
 
