@@ -35,6 +35,7 @@ namespace Selrolor.Social.Clans
         {
             clanID = _clanID;
             bool canKickOut = CanKickOutMembers();
+            memberListElementPrefab.gameObject.SetActive(true);
 
             for (int i = 0; i < _memberList.Count; ++i)
             {
