@@ -54,6 +54,15 @@ namespace Selrolor.Social.Clans
             }
         }
 
+        void OnEnable()
+        {
+            if (memberDetailButton != null)
+            {
+                memberDetailButton.onClick.RemoveListener(OnClanMebmerClick);
+                memberDetailButton.onClick.AddListener(OnClanMebmerClick);
+            }
+        }
+
         void OnDisable()
         {
             memberDetailButton.onClick.RemoveListener(OnClanMebmerClick);
@@ -71,6 +80,7 @@ namespace Selrolor.Social.Clans
 
             if (memberDetailButton != null)
             {                
+                memberDetailButton.onClick.RemoveListener(OnClanMebmerClick);
                 memberDetailButton.onClick.AddListener(OnClanMebmerClick);
             }
             if (_clanMemberListElement.MemberRank == 0)
