@@ -7,7 +7,7 @@ namespace Selrolor.Social.Clans
     {
         public static string GetRemainingTime(DateTime time, ILocalizationService LocalizationService)
         {
-            TimeSpan ts = time.Subtract(DateTime.Now);
+            TimeSpan ts = time.Subtract(DateTime.Now).Duration();
 
             if (ts.TotalHours < 1)
             {
