@@ -42,7 +42,7 @@ public class BelviniaTrainingRequests
                 yield return LoadStaticDataCoroutine(dataType, onSuccess, onFail, false);
             } else {
                 if (onSuccess != null) {
-                    onSuccess(resourcesTempList);
+                    onSuccess(new List<Item>(resourcesTempList));
                 }
             }
         } else {
