@@ -69,11 +69,18 @@ public class BikeData
 				if (cyclistLabel != null)
 				{
                     BikeUpgradeData upgrades = BikeManager.Instance.GetCyclistBikeUpgradeData (cyclistLabel);
-					arr[0] = upgrades.FrameLevel;
-					arr[1] = upgrades.HandlebarLevel;
-					arr[2] = upgrades.PedalLevel;
-					arr[3] = upgrades.ShifterLevel;
-					arr[4] = upgrades.WheelLevel;
+					if (upgrades == null)
+					{
+						arr = new int[]{ 1, 1, 1, 1, 1 };
+					}
+					else
+					{
+						arr[0] = upgrades.FrameLevel;
+						arr[1] = upgrades.HandlebarLevel;
+						arr[2] = upgrades.PedalLevel;
+						arr[3] = upgrades.ShifterLevel;
+						arr[4] = upgrades.WheelLevel;
+					}
 				}
 			}
 
