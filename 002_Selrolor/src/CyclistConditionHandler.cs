@@ -258,10 +258,13 @@ public class CyclistConditionHandler
         int sum = returnData.Sum();
         int maxAvailable = competition.EnergyPointsAvailable;
         int index = 0;
-        while (maxAvailable < sum)
+        while (maxAvailable < sum && sum > 0)
         {
-            returnData[index]--;
-            sum--;
+            if (returnData[index] > 0)
+            {
+                returnData[index]--;
+                sum--;
+            }
             index++;
             index = index >= teamData.Cyclists.Count ? 0 : index;
         }
