@@ -368,7 +368,7 @@ public class CyclistPhysicsHandler
             if (this.cyclist.ShouldBeHarderToRide && harderToRideInHowSmallGroups > 0 && this.cyclist.Group.CyclistsCount < harderToRideInHowSmallGroups)
             {
                 float harderToRideMultiplierPercentage = 1f - ((float)this.cyclist.Group.CyclistsCount / (float)harderToRideInHowSmallGroups);
-                testForwardVelocity = testForwardVelocity * 1.8f * harderToRideMultiplierPercentage;
+                testForwardVelocity = testForwardVelocity * Mathf.Lerp(1f, 1.8f, harderToRideMultiplierPercentage);
             }
 
             float minimumResistanceAgainstTheWind = testForwardVelocity * testForwardVelocity * 0.05f * airResistanceModifier * (((2f - skillSetSpeedModificator) - 0.5f) * 0.5f + 0.75f);
