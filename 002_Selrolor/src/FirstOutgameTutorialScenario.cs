@@ -8,6 +8,7 @@ public class FirstOutgameTutorialScenario : AbstractOutgameTutorialScenario
     [SerializeField]
     private List<GameObject> objectsToDisable;
     private bool teamAnimated = false;
+    private bool competitionLoading = false;
 
     public override GlobalTutorialStep tutorialStep
     {
@@ -64,8 +65,9 @@ public class FirstOutgameTutorialScenario : AbstractOutgameTutorialScenario
                 ((TDFScreenManager)ScreenManager.Instance).TeamWidget.CloseClicked();
             }
 
-            if(((TDFScreenManager)ScreenManager.Instance).currentScreen != ((TDFScreenManager)ScreenManager.Instance).StageScreen)
+            if(!competitionLoading && ((TDFScreenManager)ScreenManager.Instance).currentScreen != ((TDFScreenManager)ScreenManager.Instance).StageScreen)
             {
+                competitionLoading = true;
                 Helpers.ShowWaitingPopup(true);
                 // ne pas attendre la reception de la réponse avant de continuer le didacticiel
                 Singleton<GameDataManager>.Instance.CareerStateData.InitInside ();
@@ -73,6 +75,7 @@ public class FirstOutgameTutorialScenario : AbstractOutgameTutorialScenario
                 //on load la bonne compet
                 Singleton<GameDataManager>.Instance.CareerStateData.SetSelectedCompetition (1001);
                 Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().LoadDynamicData(() => {
+                    competitionLoading = false;
                     Helpers.ShowWaitingPopup(false);
 
                     CompetitionStateData competitionStateData = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition();
