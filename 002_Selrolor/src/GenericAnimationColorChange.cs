@@ -112,10 +112,10 @@ public class GenericAnimationColorChange : MonoBehaviour
     private void SetNeededColor(float percent)
     {
         SetColor(new Color(
-                ColorA.r - (ColorA.r - ColorB.r) * percent,
-                ColorA.g - (ColorA.g - ColorB.g) * percent,
-                ColorA.b - (ColorA.b - ColorB.b) * percent,
-                ColorA.a - (ColorA.a - ColorB.a) * percent),
+                ColorA.r - (ColorA.r - ColorB.r) * (1.0f - percent),
+                ColorA.g - (ColorA.g - ColorB.g) * (1.0f - percent),
+                ColorA.b - (ColorA.b - ColorB.b) * (1.0f - percent),
+                ColorA.a - (ColorA.a - ColorB.a) * (1.0f - percent)),
                 ColorA.a - (ColorA.a - ColorB.a) * (1.0f - percent));
     }
 
