@@ -120,7 +120,7 @@ public class MiniMap : MonoBehaviour {
 
 		//adjust y minimum to be equal value
 		//to parametrized equalValue so the major part of a minimap doesn't cramped at the bottom screen.
-		float coreMinY = _minY - min * ratio;
+		float coreMinY = _minY - min * _ratioHeight * ratio;
 
 		//adjust points
 		float[] heights = new float[data.Length];
