@@ -681,8 +681,11 @@ public class MultiEventData
         {
             Singleton<PlayerInventory>.Instance.AddItems(reward, (bool success) =>
             {
-                ParticipationRewardsClaimed = indexOfReward;
-                Singleton<PlayerProfile>.Instance.SaveMultiplayerStateData(callback, true);
+                if (success)
+                {
+                    ParticipationRewardsClaimed = indexOfReward;
+                    Singleton<PlayerProfile>.Instance.SaveMultiplayerStateData(callback, true);
+                }
 
                 if (callback != null)
                     callback();

@@ -186,8 +186,11 @@ namespace Selrolor.TdF
 			if (claimed == DailyGoalRewardsClaimed)
 				return;
 			Singleton<PlayerInventory>.Instance.AddItems(reward, success => {
-				DailyGoalRewardsClaimed = claimed;
-				Singleton<PlayerProfile>.Instance.SaveMultiplayerStateData(null, true);
+				if (success)
+				{
+					DailyGoalRewardsClaimed = claimed;
+					Singleton<PlayerProfile>.Instance.SaveMultiplayerStateData(null, true);
+				}
 				if (callback != null)
 					callback();
 			});
