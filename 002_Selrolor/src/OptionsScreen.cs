@@ -182,7 +182,7 @@ public class OptionsScreen : AbstractScreen
     {
         ScreenManager.Instance.InfoModal.Setup(LocalizationManager.Instance.GetLocalizedString("ID_CONTACT_US"), LocalizationManager.Instance.GetLocalizedString("ID_CONTACT_US_DESCRIPTION").Replace("{1}", "\n<color=#FF9900FF>" + PlayerProfile.Instance.UniqueTeamName + "</color>"), LocalizationManager.Instance.GetLocalizedString("ID_LOGIN_OK_BTN"), delegate ()
         {
-            string subject = LocalizationManager.Instance.GetLocalizedString("ID_CONTACT_US") + " - " + PlayerProfile.Instance.UniqueTeamName;
+            string subject = Uri.EscapeDataString(LocalizationManager.Instance.GetLocalizedString("ID_CONTACT_US") + " - " + PlayerProfile.Instance.UniqueTeamName);
             Application.OpenURL(string.Concat(new string[]
 			{
 				"mailto:",
