@@ -136,6 +136,10 @@ namespace Selrolor.TdF
                             }
                             else
                             {
+                                if (success)
+                                {
+                                    PlayerInventory.Instance.RemoveItems(itemsCollection, null, null);
+                                }
                                 Debug.LogError ("BuyBoostersError - with payment");
                                 ((TDFScreenManager)ScreenManager.Instance).topUI.refresh();
 								((TeamManagmentScreen)((TDFScreenManager)ScreenManager.Instance).TeamManagment).Refresh();
@@ -152,7 +156,11 @@ namespace Selrolor.TdF
                             BoostersManager.Instance.OnBoosterChanged();
                         };
 
-                        if (hardCurrencyPriceToPay > 0)
+                        if (!success)
+                        {
+                            pricePayed(false);
+                        }
+                        else if (hardCurrencyPriceToPay > 0)
                         {
                             PlayerInventory.Instance.RemoveCurrencies(0, hardCurrencyPriceToPay, (bool success2) => {
                                 pricePayed(success2);
