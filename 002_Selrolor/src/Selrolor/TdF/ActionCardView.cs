@@ -168,6 +168,7 @@ namespace Selrolor.TdF
 
                     // if an action is currently upgraded
                     if (Data.Level != Data.TargetLevel) {       // if levels are different - it is in progress
+                        upgradeParent.SetActive(false);
                         if (Data.UpgradeEndTime > ServerTime.Now) {     // if upgrading period hasn't ended yet
 
                             DateTime end = Data.UpgradeEndTime;
