@@ -114,7 +114,7 @@ namespace Selrolor.TdF
                 }
             }
 
-            bikePartName.text = referencedBikePart.Level.ToString() + " lvl";
+            bikePartName.text = referencedBikePart != null ? referencedBikePart.Level.ToString() + " lvl" : string.Empty;
 
             bool fullfilled = (data.AmmountOfRequestedParts - (data.AmmountOfReceivedParts + donationClicks)) > 0 ? false : true;
 
@@ -266,7 +266,7 @@ namespace Selrolor.TdF
 
         private bool PlayerHasNeededBikePart()
         {
-            int currentPartCount = PlayerInventory.Instance.GetAmountOfBikeParts(referencedBikePart.Type, referencedBikePart.Level);
+            int currentPartCount = referencedBikePart != null ? PlayerInventory.Instance.GetAmountOfBikeParts(referencedBikePart.Type, referencedBikePart.Level) : 0;
 
             if (currentPartCount > 0)
             {
