@@ -237,7 +237,8 @@ public class MultiplayerStateData
 	/// <summary>The pack the player's score won is opened into his inventory, and the pack event is over for him.</summary>
 	public void ClaimPackEventsRewardsAndFinish(Action<bool> callback, PackOpenModalController packOpenModal)
 	{
-		ShopPackItem pack = CurrentPackEventData.GetWonPack();
+		PackEventData packEvent = CurrentPackEventData;
+		ShopPackItem pack = packEvent.GetWonPack();
 		CurrentPackEventData = null;
 		if (pack == null)
 		{
@@ -252,7 +253,10 @@ public class MultiplayerStateData
 			packOpenModal.Open();
 			PacksController.SendPackRewardAnalytics(pack, reward);
 			callback(added);
-		}, delegate(Exception ex) { callback(false); });
+		}, delegate(Exception ex) {
+			CurrentPackEventData = packEvent;
+			callback(false);
+		});
 	}
 
 	public DateTime CompetitionEventEndDate()

@@ -66,7 +66,9 @@ namespace Selrolor.TdF {
 						}
 					} else {
 						//Error processing claim
-						//Nothing to do
+						//Allow the player to retry
+						claimingRewardsInProgress = false;
+						claimButton.gameObject.SetActive( true );
 					}
 				}, packOpenModal );
 			}
