@@ -316,7 +316,7 @@ public class MultiplayerStateData
 		}
 		else
 		{
-			callback(false);
+			callback(true);
 		}
 	}
 

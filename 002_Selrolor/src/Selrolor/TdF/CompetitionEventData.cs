@@ -225,10 +225,13 @@ namespace Selrolor.TdF
 			WholeCompetitionRewardsClaimed = true;
 			if (reward.Count == 0)
 			{
-				callback(false);
+				callback(true);
 				return;
 			}
-			Singleton<PlayerInventory>.Instance.AddItems(reward, callback, ex => callback(false));
+			Singleton<PlayerInventory>.Instance.AddItems(reward, callback, ex => {
+				WholeCompetitionRewardsClaimed = false;
+				callback(false);
+			});
 		}
 
 		private static ItemsCollection CurrencyReward(int soft, int hard)

@@ -198,6 +198,10 @@ namespace Selrolor.TdF {
 			Helpers.ShowWaitingPopup(true);
 			MultiplayerStateData multiplayerData = GameDataManager.Instance.MultiplayerStateData;
 			multiplayerData.ClaimCompetitionEventRewardsAndFinish((success) => {
+				if (!success) {
+					Helpers.ShowWaitingPopup(false);
+					return;
+				}
 				SoundManager.Instance.PlaySound("CLAIM_REWARD", false);
 				multiplayerData.UpdateCompetitionEventData();
 				Action afterFetchAction = () => {
