@@ -325,8 +325,8 @@ public class StageContainerController : MonoBehaviour
 			UnityEngine.Object.DestroyImmediate(bikePartsRewardsImagesList[num].gameObject);
 		}
 		bikePartsRewardsImagesList.Clear();
-		List<BikePartItemReward> list = (!flag2 && !flag) ? BikeManager.GetAllPossibleRewards(objectivesStaticData.RewardBikeCount) : etapeObjective.SelectedBikeRewards;
-		for (int num2 = 0; num2 < list.Count; num2++)
+		List<BikePartItemReward> list = (!flag2 && !flag) ? BikeManager.GetAllPossibleRewards(objectivesStaticData.RewardBikeCount) : ((etapeObjective != null) ? etapeObjective.SelectedBikeRewards : null);
+		for (int num2 = 0; list != null && num2 < list.Count; num2++)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(bikePartsRewardPrefab, bikePartsRewardsIconsParent.transform, worldPositionStays: false);
 			BikePartRewardUI component = gameObject.GetComponent<BikePartRewardUI>();
