@@ -621,7 +621,7 @@ public class StagesScreen : AbstractScreen {
                 if (currentTeamController.cardList[i].cyclistModel.IsBusyWithTour()) {
                     currentTeamController.cardList[i].ShowBusy();
                     currentTeamController.isBusyMode = true;
-                } else {
+                } else if (accepted.Contains(cyclists[i].StaticData.LeagueLevel)) {
                     currentTeamController.cardList[i].removeNotAllowedState();
                 }
             }
