@@ -190,9 +190,12 @@ namespace TdF.Player
 			
 			// log analytics event
 			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("TeamSets:Teamset_"+(index+1)+"_Bought");
-			GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, (conditions.Keys.Count > 0 ? conditions.Keys.First().Replace("_", string.Empty) : "UNDEFINED" ), (int)(conditions.Values.Count > 0 ? conditions.Values.First() : 0), "TeamSlot", "TeamSlotUnlock");
-			if(IAPManager.Instance.LastIAPMade30MinsAgoIngame())
-				GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, (conditions.Keys.Count > 0 ? conditions.Keys.First().Replace("_", string.Empty) : "UNDEFINED" ), (int)(conditions.Values.Count > 0 ? conditions.Values.First() : 0), "AfterIAP", "TeamSlot");
+			if (conditions != null)
+			{
+				GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, (conditions.Keys.Count > 0 ? conditions.Keys.First().Replace("_", string.Empty) : "UNDEFINED" ), (int)(conditions.Values.Count > 0 ? conditions.Values.First() : 0), "TeamSlot", "TeamSlotUnlock");
+				if(IAPManager.Instance.LastIAPMade30MinsAgoIngame())
+					GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, (conditions.Keys.Count > 0 ? conditions.Keys.First().Replace("_", string.Empty) : "UNDEFINED" ), (int)(conditions.Values.Count > 0 ? conditions.Values.First() : 0), "AfterIAP", "TeamSlot");
+			}
 		}
 
 		#endregion
