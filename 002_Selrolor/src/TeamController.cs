@@ -204,7 +204,8 @@ public class TeamController : MonoBehaviour
             this.buttonList = this.buttonListPanel.GetComponentsInChildren<TeamsetButton>();
             foreach (CyclistCardView button in this.cardList)
             {
-                Destroy(button);
+                button.transform.SetParent(null, false);
+                Destroy(button.gameObject);
             }
         }
         for (int i = 0; i < 5; i++)
