@@ -186,8 +186,11 @@ namespace Selrolor.TdF
 			if (claimed == DailyGoalRewardsClaimed)
 				return;
 			Singleton<PlayerInventory>.Instance.AddItems(reward, success => {
-				DailyGoalRewardsClaimed = claimed;
-				Singleton<PlayerProfile>.Instance.SaveMultiplayerStateData(null, true);
+				if (success)
+				{
+					DailyGoalRewardsClaimed = claimed;
+					Singleton<PlayerProfile>.Instance.SaveMultiplayerStateData(null, true);
+				}
 				if (callback != null)
 					callback();
 			});
@@ -222,10 +225,13 @@ namespace Selrolor.TdF
 			WholeCompetitionRewardsClaimed = true;
 			if (reward.Count == 0)
 			{
-				callback(false);
+				callback(true);
 				return;
 			}
-			Singleton<PlayerInventory>.Instance.AddItems(reward, callback, ex => callback(false));
+			Singleton<PlayerInventory>.Instance.AddItems(reward, callback, ex => {
+				WholeCompetitionRewardsClaimed = false;
+				callback(false);
+			});
 		}
 
 		private static ItemsCollection CurrencyReward(int soft, int hard)
