@@ -27,24 +27,24 @@ namespace Selrolor.Social.Clans
 		{
 			//We need to get the clan score list to know each one scores
 			//We need to know the clan name and its ID, it can send the belvinia clan ID as a field, but extra bytes
-			ScoreFilteringParameters ads = new ScoreFilteringParameters();
-			ads.LeaderboardId = _clanID;
-			ads.Limit = Convert.ToUInt32(ClanCreationInfo.Default.MaxMemberCount);
-			ads.Offset = 0;
+			ScoreFilteringParameters scoreParameters = new ScoreFilteringParameters();
+			scoreParameters.LeaderboardId = _clanID;
+			scoreParameters.Limit = Convert.ToUInt32(ClanCreationInfo.Default.MaxMemberCount);
+			scoreParameters.Offset = 0;
 
 			if (additionalProfileFields != null)
 			{
 				additionalProfileFields.Add(ProfileFields.Name.Value);
 				additionalProfileFields.Add(ProfileFields.Id.Value);
-				ads.WithProfileData = additionalProfileFields.ToArray();
+				scoreParameters.WithProfileData = additionalProfileFields.ToArray();
 			}
 			else
 			{
-				ads.WithProfileData = new string[] { ProfileFields.Name.Value, ProfileFields.Id.Value };
+				scoreParameters.WithProfileData = new string[] { ProfileFields.Name.Value, ProfileFields.Id.Value };
 			}
 
 			
-			var getMembersScores = Registry.ScoreRequestFactory.PrepareGetScoresRequest(ads) ;
+			var getMembersScores = Registry.ScoreRequestFactory.PrepareGetScoresRequest(scoreParameters) ;
 			yield return getMembersScores.Send();
 
 			var getAllMembers = Registry.ClanRequestFactory.PrepareGetClanMembersRequest(_clanID);

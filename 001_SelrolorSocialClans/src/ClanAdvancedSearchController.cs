@@ -192,8 +192,8 @@ namespace Selrolor.Social.Clans
             string nameToExtract = nameExtractInput.text.Trim();
             if (nameToExtract.Length > 0)
             {
-                string upperCaseHexColor = nameToExtract.ToUpper();
-                filters.Add(new ClanFilter(FilterParameter.Name, FilterComparer.Contains, upperCaseHexColor));
+                string upperCaseName = nameToExtract.ToUpper();
+                filters.Add(new ClanFilter(FilterParameter.Name, FilterComparer.Contains, upperCaseName));
             }
 
             // Location

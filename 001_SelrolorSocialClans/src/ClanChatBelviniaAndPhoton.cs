@@ -211,7 +211,7 @@ namespace Selrolor.Social.Clans
     {
       if (onMessagesReady != null)
       {
-        List<ClanChatMessageData> receivedClanInfo = new List<ClanChatMessageData>();
+        List<ClanChatMessageData> receivedMessages = new List<ClanChatMessageData>();
 
         foreach (var message in messages)
         {
@@ -219,10 +219,10 @@ namespace Selrolor.Social.Clans
 
           receivedMessage.SetMine(receivedMessage.MemberID == playerInfo.MemberID);
 
-          receivedClanInfo.Add(receivedMessage);
+          receivedMessages.Add(receivedMessage);
         }
 
-        onMessagesReady(receivedClanInfo);
+        onMessagesReady(receivedMessages);
       }
     }
 

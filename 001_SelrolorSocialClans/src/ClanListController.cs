@@ -88,16 +88,16 @@ namespace Selrolor.Social.Clans
         {
             if (count == 0)
             {
-                var englishSpeakingCountriesCount = LocationGetter.GetEnglishSpeakerLocations();
-                if (englishSpeakingCountriersIndex < englishSpeakingCountriesCount.Count)
+                var englishSpeakingCountries = LocationGetter.GetEnglishSpeakerLocations();
+                if (englishSpeakingCountriersIndex < englishSpeakingCountries.Count)
                 {
                     List<ClanFilter> currentFilters = new List<ClanFilter>();
-                    for (int i = 0; i < englishSpeakingCountriesCount.Count; i++)
+                    for (int i = 0; i < englishSpeakingCountries.Count; i++)
                     {
-                        var clanFilter = new ClanFilter(FilterParameter.Location, FilterComparer.Equal, englishSpeakingCountriesCount[i]);
+                        var clanFilter = new ClanFilter(FilterParameter.Location, FilterComparer.Equal, englishSpeakingCountries[i]);
                         currentFilters.Add(clanFilter);
                     }
-                    englishSpeakingCountriersIndex = englishSpeakingCountriesCount.Count;
+                    englishSpeakingCountriersIndex = englishSpeakingCountries.Count;
 
                     ClanBriefFilter newfilter = new ClanBriefFilter(currentFilters);
                     ClanServiceProvider.SetFilter(newfilter, OnFilterSetCallback);

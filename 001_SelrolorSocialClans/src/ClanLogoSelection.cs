@@ -45,9 +45,9 @@ namespace Selrolor.Social.Clans
 				}
 				foreach (var logo in _logos)
 				{
-					ClanLogoButton locationButton = Instantiate(clanLogoButtonPrefab);
-					locationButton.transform.SetParent(transform, false);
-					locationButton.Init(logo, OnLogoSelected);
+					ClanLogoButton logoButton = Instantiate(clanLogoButtonPrefab);
+					logoButton.transform.SetParent(transform, false);
+					logoButton.Init(logo, OnLogoSelected);
 				}
 				loadingImage.gameObject.SetActive(false);
 			});

@@ -29,11 +29,11 @@ namespace Selrolor.Social.Clans{
 			}	
 		}
 
-		private void OnPlayerInfoFromBelvinia (string _profileID, List<ClanMemberInfo> _clanInfo, bool _isSuccessful){
+		private void OnPlayerInfoFromBelvinia (string _profileID, List<ClanMemberInfo> _clanMembers, bool _isSuccessful){
 			if (!_isSuccessful) {
 				this.Popup.ShowAndLogError (this.LocalizationService.GetTranslationByKey (ClanServicesErrorCodes.ERROR_CLAN_ID));
 			}
-			this.clanMembers = _clanInfo;
+			this.clanMembers = _clanMembers;
 			ClanMemberInfo _memberInfo = GetInfo ( _profileID);
 			this.currentClanID = _memberInfo != null ? _memberInfo.ClanID : string.Empty;
 			string _clanID = this.currentClanID;
