@@ -261,9 +261,9 @@ public class StageContainerController : MonoBehaviour
 		{
 			etapeObjective = selectedCompetition.GetStageObjective(Id);
 		}
-		bool flag = Id < selectedCompetition.CurrentEtapeNumber;
-		bool flag2 = etapeObjective != null && etapeObjective.IsThereAnythingToClaim();
-		stageObjectiveClaimButton.SetActive(flag && flag2);
+		bool stagePlayed = Id < selectedCompetition.CurrentEtapeNumber;
+		bool anythingToClaim = etapeObjective != null && etapeObjective.IsThereAnythingToClaim();
+		stageObjectiveClaimButton.SetActive(stagePlayed && anythingToClaim);
 		stageNumberObjectivesLabel.text = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_STAGE_OBJECTIVE").Replace("{1}", etapeModel.StaticData.EtapeNumber.ToString());
 		if (TutorialController.IsMandatoryTutorialInProgress())
 		{
@@ -273,7 +273,7 @@ public class StageContainerController : MonoBehaviour
 		int beTopX = objectivesStaticData.BeTopX;
 		int sprintPointsToGather = objectivesStaticData.SprintPointsToGather;
 		int mountainPointsToGather = objectivesStaticData.MountainPointsToGather;
-		bool flag3 = TutorialController.OUTGAME_TUTORIAL_I || TutorialController.OUTGAME_TUTORIAL_II || TutorialController.OUTGAME_TUTORIAL_V;
+		bool tutorialSetsObjectives = TutorialController.OUTGAME_TUTORIAL_I || TutorialController.OUTGAME_TUTORIAL_II || TutorialController.OUTGAME_TUTORIAL_V;
 		if (TutorialController.IsMandatoryTutorialInProgress())
 		{
 			Setting currentGameStep = TutorialResultsPopup.GetCorrectRewardSettings(Singleton<TdF.Player.PlayerProfile>.Instance.GetTutorialStep());
@@ -281,7 +281,7 @@ public class StageContainerController : MonoBehaviour
 			objectivesStaticData.RewardSoftCurrencyDefault = 500;
 			objectivesStaticData.RewardPlayerExperienceDefault = 5;
 			objectivesStaticData.RewardBikeCount = 2;
-			if (flag3)
+			if (tutorialSetsObjectives)
 			{
 				if (TutorialController.OUTGAME_TUTORIAL_V)
 				{
@@ -306,51 +306,51 @@ public class StageContainerController : MonoBehaviour
 			{
 				try
 				{
-					Dictionary<string, object> obj = currentGameStep.Content.Data as Dictionary<string, object>;
-					objectivesStaticData.RewardSoftCurrencyDefault = Convert.ToInt32(obj["soft_c"]);
-					objectivesStaticData.RewardPlayerExperienceDefault = Convert.ToInt32(obj["XP"]);
-					objectivesStaticData.RewardBikeCount = Convert.ToInt32(obj["bike_parts"]);
+					Dictionary<string, object> rewardValues = currentGameStep.Content.Data as Dictionary<string, object>;
+					objectivesStaticData.RewardSoftCurrencyDefault = Convert.ToInt32(rewardValues["soft_c"]);
+					objectivesStaticData.RewardPlayerExperienceDefault = Convert.ToInt32(rewardValues["XP"]);
+					objectivesStaticData.RewardBikeCount = Convert.ToInt32(rewardValues["bike_parts"]);
 				}
 				catch (Exception)
 				{
 				}
 			}
 		}
-		stageObjective.drawStageObjective(objectivesStaticData, etapeObjective, competitionType, flag);
+		stageObjective.drawStageObjective(objectivesStaticData, etapeObjective, competitionType, stagePlayed);
 		stageRewardXp.text = objectivesStaticData.RewardPlayerExperience.ToString();
 		stageRewardXp.transform.parent.gameObject.SetActive(objectivesStaticData.RewardPlayerExperience > 0);
 		stageRewardSoftCurrency.text = objectivesStaticData.RewardSoftCurrency.ToString();
-		for (int num = 0; num < bikePartsRewardsImagesList.Count; num++)
+		for (int i = 0; i < bikePartsRewardsImagesList.Count; i++)
 		{
-			UnityEngine.Object.DestroyImmediate(bikePartsRewardsImagesList[num].gameObject);
+			UnityEngine.Object.DestroyImmediate(bikePartsRewardsImagesList[i].gameObject);
 		}
 		bikePartsRewardsImagesList.Clear();
-		List<BikePartItemReward> list = (!flag2 && !flag) ? BikeManager.GetAllPossibleRewards(objectivesStaticData.RewardBikeCount) : ((etapeObjective != null) ? etapeObjective.SelectedBikeRewards : null);
-		for (int num2 = 0; list != null && num2 < list.Count; num2++)
+		List<BikePartItemReward> bikeRewards = (!anythingToClaim && !stagePlayed) ? BikeManager.GetAllPossibleRewards(objectivesStaticData.RewardBikeCount) : ((etapeObjective != null) ? etapeObjective.SelectedBikeRewards : null);
+		for (int i = 0; bikeRewards != null && i < bikeRewards.Count; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(bikePartsRewardPrefab, bikePartsRewardsIconsParent.transform, worldPositionStays: false);
-			BikePartRewardUI component = gameObject.GetComponent<BikePartRewardUI>();
-			component.Setup(list[num2]);
-			bikePartsRewardsImagesList.Add(component);
+			GameObject rewardObject = UnityEngine.Object.Instantiate(bikePartsRewardPrefab, bikePartsRewardsIconsParent.transform, worldPositionStays: false);
+			BikePartRewardUI rewardUI = rewardObject.GetComponent<BikePartRewardUI>();
+			rewardUI.Setup(bikeRewards[i]);
+			bikePartsRewardsImagesList.Add(rewardUI);
 		}
-		bikePartsRewardsIconsParent.gameObject.SetActive(list != null && list.Count > 0);
-		bool flag4 = etapeObjective != null && etapeObjective.IsAchieved();
-		bool flag5 = flag && flag4;
-		bool flag6 = flag && !flag4;
-		stageObjectiveAchievedIcon.SetActive(flag5 && !flag2);
-		stageObjectiveFailedIcon.SetActive(flag6);
+		bikePartsRewardsIconsParent.gameObject.SetActive(bikeRewards != null && bikeRewards.Count > 0);
+		bool objectiveAchieved = etapeObjective != null && etapeObjective.IsAchieved();
+		bool playedAndAchieved = stagePlayed && objectiveAchieved;
+		bool playedAndFailed = stagePlayed && !objectiveAchieved;
+		stageObjectiveAchievedIcon.SetActive(playedAndAchieved && !anythingToClaim);
+		stageObjectiveFailedIcon.SetActive(playedAndFailed);
 		if (stageObjectiveAchievedParents != null)
 		{
-			for (int num3 = 0; num3 < stageObjectiveAchievedParents.Count; num3++)
+			for (int i = 0; i < stageObjectiveAchievedParents.Count; i++)
 			{
-				stageObjectiveAchievedParents[num3].SetActive(flag5);
+				stageObjectiveAchievedParents[i].SetActive(playedAndAchieved);
 			}
 		}
 		if (stageObjectiveFailedParents != null)
 		{
-			for (int num4 = 0; num4 < stageObjectiveFailedParents.Count; num4++)
+			for (int i = 0; i < stageObjectiveFailedParents.Count; i++)
 			{
-				stageObjectiveFailedParents[num4].SetActive(flag6);
+				stageObjectiveFailedParents[i].SetActive(playedAndFailed);
 			}
 		}
 		facebookButton.SetActive(value: false);
@@ -382,11 +382,11 @@ public class StageContainerController : MonoBehaviour
 	{
 		if (gateType != EtapeGateType.GATE_TYPE_RESTOCK)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(detailPrefab, default(Vector2), Quaternion.identity);
-			DetailsLineGOList.Add(gameObject);
-			gameObject.transform.SetParent(detailList.transform, worldPositionStays: false);
-			StageDetailController component = gameObject.GetComponent<StageDetailController>();
-			component.Build(id, gateName, gateDistanceText, gatePercentText, gateLengthText, gateType, competitionType);
+			GameObject detailLine = UnityEngine.Object.Instantiate(detailPrefab, default(Vector2), Quaternion.identity);
+			DetailsLineGOList.Add(detailLine);
+			detailLine.transform.SetParent(detailList.transform, worldPositionStays: false);
+			StageDetailController detailController = detailLine.GetComponent<StageDetailController>();
+			detailController.Build(id, gateName, gateDistanceText, gatePercentText, gateLengthText, gateType, competitionType);
 		}
 	}
 
@@ -428,10 +428,10 @@ public class StageContainerController : MonoBehaviour
 		}
 		DetailsLineGOList.Clear();
 		EtapeStaticData staticData = etapeModel.StaticData;
-		int num = 0;
-		int num2 = 0;
+		int sprintPointsTotal = 0;
+		int mountainPointsTotal = 0;
 		EtapeGateTypeStaticData etapeGateTypeStaticData = (!Singleton<GameDataManager>.Instance.EtapeGateTypeStaticDataDictionary.ContainsKey(competitionRawType)) ? null : Singleton<GameDataManager>.Instance.EtapeGateTypeStaticDataDictionary[competitionRawType];
-		float num3 = staticData.LastGateStaticData.TilePosition;
+		float lastGateTilePosition = staticData.LastGateStaticData.TilePosition;
 		for (int m = 0; m < staticData.EtapeGatesStaticData.Length; m++)
 		{
 			EtapeGateStaticData etapeGateStaticData = staticData.EtapeGatesStaticData[m];
@@ -439,28 +439,28 @@ public class StageContainerController : MonoBehaviour
 			{
 				continue;
 			}
-			num2 += StatisticsHelper.MountainPointForGate(staticData, etapeGateStaticData, -1, competitionRawType);
-			num += StatisticsHelper.SprintPointForGate(staticData, etapeGateStaticData, -1, competitionRawType);
+			mountainPointsTotal += StatisticsHelper.MountainPointForGate(staticData, etapeGateStaticData, -1, competitionRawType);
+			sprintPointsTotal += StatisticsHelper.SprintPointForGate(staticData, etapeGateStaticData, -1, competitionRawType);
 			string name = etapeGateStaticData.Name;
-			string gateDistanceText = Helpers.KilometersInMilesIfNecessary(etapeGateStaticData.TilePosition / num3 * staticData.DistanceKM).ToString("0.") + " " + Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_DISTANCE_SUFFIX");
+			string gateDistanceText = Helpers.KilometersInMilesIfNecessary(etapeGateStaticData.TilePosition / lastGateTilePosition * staticData.DistanceKM).ToString("0.") + " " + Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_DISTANCE_SUFFIX");
 			string gatePercentText = ((etapeGateStaticData.SummitPercentage != 0f) ? (etapeGateStaticData.SummitPercentage + "%") : "-");
 			string gateLengthText = ((etapeGateStaticData.SummitLength != 0f) ? ("" + etapeGateStaticData.SummitLength) : "-");
 			if (etapeGateStaticData.Type != EtapeGateType.GATE_TYPE_START_LINE && etapeGateStaticData.Type != EtapeGateType.GATE_TYPE_FINISH_LINE && !TutorialController.OUTGAME_TUTORIAL_I && !TutorialController.OUTGAME_TUTORIAL_II)
 			{
-				float anchorOffset = etapeGateStaticData.TilePosition / num3;
+				float anchorOffset = etapeGateStaticData.TilePosition / lastGateTilePosition;
 				GameObject item = UnityEngine.Object.Instantiate(topologyPin, default(Vector3), Quaternion.identity);
 				TopologyPinsGOList.Add(item);
-				TopologyPinController component = item.GetComponent<TopologyPinController>();
-				component.setIcon(etapeGateStaticData.Type, competitionType);
+				TopologyPinController pinController = item.GetComponent<TopologyPinController>();
+				pinController.setIcon(etapeGateStaticData.Type, competitionType);
 				item.transform.SetParent(pinsContainer.transform, worldPositionStays: false);
-				RectTransform component2 = item.GetComponent<RectTransform>();
-				Vector2 anchoredPosition3 = new Vector2
+				RectTransform pinRect = item.GetComponent<RectTransform>();
+				Vector2 pinAnchor = new Vector2
 				{
 					x = anchorOffset
 				};
-				component2.anchorMax = anchoredPosition3;
-				component2.anchorMin = anchoredPosition3;
-				component2.anchoredPosition = default(Vector2);
+				pinRect.anchorMax = pinAnchor;
+				pinRect.anchorMin = pinAnchor;
+				pinRect.anchoredPosition = default(Vector2);
 			}
 			AddDetailLine(m, name, gateDistanceText, gatePercentText, gateLengthText, etapeGateStaticData.Type, competitionType);
 		}
@@ -496,18 +496,18 @@ public class StageContainerController : MonoBehaviour
 			icon = null;
 			text = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_ETAPE_DETAILS_FLAT");
 		}
-		string text2 = num.ToString();
-		string text3 = num2.ToString();
-		string text4 = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString((staticData.Type == EtapeType.ETAPE_TUTORIAL) ? "ID_ETAPE_DETAILS_TUTORIAL" : "ID_ETAPE_DETAILS_STAGE") + " " + staticData.EtapeNumber;
-		string text5 = Mathf.CeilToInt(Helpers.KilometersInMilesIfNecessary(staticData.DistanceKM)).ToString("0.") + " " + Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_DISTANCE_SUFFIX");
-		labelStages.text = text4;
+		string sprintPointsText = sprintPointsTotal.ToString();
+		string mountainPointsText = mountainPointsTotal.ToString();
+		string stageLabelText = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString((staticData.Type == EtapeType.ETAPE_TUTORIAL) ? "ID_ETAPE_DETAILS_TUTORIAL" : "ID_ETAPE_DETAILS_STAGE") + " " + staticData.EtapeNumber;
+		string distanceText = Mathf.CeilToInt(Helpers.KilometersInMilesIfNecessary(staticData.DistanceKM)).ToString("0.") + " " + Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_DISTANCE_SUFFIX");
+		labelStages.text = stageLabelText;
 		if (TutorialController.IsMandatoryTutorialInProgress())
 		{
 			labelStages.gameObject.SetActive(value: false);
 		}
-		distance.text = text5;
-		mountainPoints.text = text3;
-		sprintPoints.text = text2;
+		distance.text = distanceText;
+		mountainPoints.text = mountainPointsText;
+		sprintPoints.text = sprintPointsText;
 		Coroutiner.CallMethodWithDelayUnscaled(CreateTopologyLine, 0.05f);
 		if (TutorialController.IsMandatoryTutorialInProgress() && (TutorialController.OUTGAME_TUTORIAL_I || TutorialController.OUTGAME_TUTORIAL_II))
 		{
@@ -537,25 +537,25 @@ public class StageContainerController : MonoBehaviour
 	{
 		if (topologyRawData != null && TopologyLineCanvas != null)
 		{
-			RectTransform component = ((Component)TopologyLineCanvas).GetComponent<RectTransform>();
-			component.offsetMin = Vector2.zero;
-			component.offsetMax = Vector2.zero;
-			component.anchorMin = Vector2.zero;
-			component.anchorMax = Vector2.one;
-			component.anchoredPosition = Vector2.zero;
-			float width = component.rect.width;
+			RectTransform canvasRect = ((Component)TopologyLineCanvas).GetComponent<RectTransform>();
+			canvasRect.offsetMin = Vector2.zero;
+			canvasRect.offsetMax = Vector2.zero;
+			canvasRect.anchorMin = Vector2.zero;
+			canvasRect.anchorMax = Vector2.one;
+			canvasRect.anchoredPosition = Vector2.zero;
+			float width = canvasRect.rect.width;
 			float xDistanceBtwPoints = width / (float)topologyRawData.Length;
-			Vector2[] array = MiniMap.GeneratePoints(MiniMap.NormalizeData(topologyRawData, 30f, 0.9f), 5, xDistanceBtwPoints);
+			Vector2[] points = MiniMap.GeneratePoints(MiniMap.NormalizeData(topologyRawData, 30f, 0.9f), 5, xDistanceBtwPoints);
 			bool flag = false;
 			flag = true;
-			int num = (!flag) ? 200 : 20;
-			int num2 = (!flag) ? (-100) : 0;
-			float num3 = 1000f;
-			for (int i = 0; i < array.Length; i++)
+			int lineWidth = (!flag) ? 200 : 20;
+			int lineOffsetY = (!flag) ? (-100) : 0;
+			float lowestY = 1000f;
+			for (int i = 0; i < points.Length; i++)
 			{
-				if (array[i].y < num3)
+				if (points[i].y < lowestY)
 				{
-					num3 = array[i].y;
+					lowestY = points[i].y;
 				}
 			}
 			if (vectorLine != null)
@@ -563,7 +563,7 @@ public class StageContainerController : MonoBehaviour
 				UnityEngine.Object.DestroyImmediate(((Component)vectorLine.rectTransform).gameObject);
 			}
 			vectorLine = null;
-			vectorLine = new VectorLine("TopologyLine", array.ToList(), topologyLineStaticTexture, num, LineType.Continuous, Joins.Weld);
+			vectorLine = new VectorLine("TopologyLine", points.ToList(), topologyLineStaticTexture, lineWidth, LineType.Continuous, Joins.Weld);
 			vectorLine.Draw();
 			vectorLine.SetColor(Color.yellow);
 			vectorLine.rectTransform.SetParent(TopologyLineCanvas.transform);
@@ -571,7 +571,7 @@ public class StageContainerController : MonoBehaviour
 			vectorLine.rectTransform.localPosition = Vector3.zero;
 			vectorLine.rectTransform.anchorMin = Vector2.zero;
 			vectorLine.rectTransform.anchorMax = Vector2.zero;
-			vectorLine.rectTransform.anchoredPosition = new Vector3(0f, num2, 0f);
+			vectorLine.rectTransform.anchoredPosition = new Vector3(0f, lineOffsetY, 0f);
 			if (flag)
 			{
 				UnityEngine.Object.Destroy(vectorLine.rectTransform.parent.gameObject.GetComponent<Mask>());
@@ -645,48 +645,48 @@ public class StageContainerController : MonoBehaviour
 
 	public Vector3 GetObjectivePosition(out float widthOfRectangle)
 	{
-		Vector3[] array = new Vector3[4];
-		stageObjectiveRectTrans.GetWorldCorners(array);
-		Vector3 zero = Vector3.zero;
-		float num = float.MaxValue;
-		float num2 = float.MinValue;
-		for (int i = 0; i < array.Length; i++)
+		Vector3[] corners = new Vector3[4];
+		stageObjectiveRectTrans.GetWorldCorners(corners);
+		Vector3 result = Vector3.zero;
+		float minX = float.MaxValue;
+		float maxX = float.MinValue;
+		for (int i = 0; i < corners.Length; i++)
 		{
-			zero += array[i];
-			if (array[i].x < num)
+			result += corners[i];
+			if (corners[i].x < minX)
 			{
-				num = array[i].x;
+				minX = corners[i].x;
 			}
-			if (array[i].x > num2)
+			if (corners[i].x > maxX)
 			{
-				num2 = array[i].x;
+				maxX = corners[i].x;
 			}
 		}
-		widthOfRectangle = (num2 - num) / (float)Screen.width;
-		return zero / (float)array.Length;
+		widthOfRectangle = (maxX - minX) / (float)Screen.width;
+		return result / (float)corners.Length;
 	}
 
 	public Vector3 GetRewardsPosition(out float widthOfRectangle)
 	{
-		Vector3[] array = new Vector3[4];
-		stageRewardsRectTrans.GetWorldCorners(array);
-		Vector3 zero = Vector3.zero;
-		float num = float.MaxValue;
-		float num2 = float.MinValue;
-		for (int i = 0; i < array.Length; i++)
+		Vector3[] corners = new Vector3[4];
+		stageRewardsRectTrans.GetWorldCorners(corners);
+		Vector3 result = Vector3.zero;
+		float minX = float.MaxValue;
+		float maxX = float.MinValue;
+		for (int i = 0; i < corners.Length; i++)
 		{
-			zero += array[i];
-			if (array[i].x < num)
+			result += corners[i];
+			if (corners[i].x < minX)
 			{
-				num = array[i].x;
+				minX = corners[i].x;
 			}
-			if (array[i].x > num2)
+			if (corners[i].x > maxX)
 			{
-				num2 = array[i].x;
+				maxX = corners[i].x;
 			}
 		}
-		widthOfRectangle = (num2 - num) / (float)Screen.width;
-		return zero / (float)array.Length;
+		widthOfRectangle = (maxX - minX) / (float)Screen.width;
+		return result / (float)corners.Length;
 	}
 
 	public void OnFacebookLogin()
@@ -701,13 +701,13 @@ public class StageContainerController : MonoBehaviour
 		}, delegate(Exception ex)
 		{
 			ScreenManager.Instance.LoadingScreen.SetActive(value: false);
-			string localizedString = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_HEADER");
-			string text = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_DESCRIPTION") + "\n" + Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_YOUR_ID") + " <color=#FF9900FF>" + Singleton<TdF.Player.PlayerProfile>.Instance.UniqueTeamName + "</color>";
-			string localizedString2 = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_BACK");
+			string title = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_HEADER");
+			string description = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_DESCRIPTION") + "\n" + Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_YOUR_ID") + " <color=#FF9900FF>" + Singleton<TdF.Player.PlayerProfile>.Instance.UniqueTeamName + "</color>";
+			string buttonText = Singleton<TdF.Localization.LocalizationManager>.Instance.GetLocalizedString("ID_BACK");
 			GenericInformationPopup modal = ModalManager.Instance.GetModal<GenericInformationPopup>("ServerError");
 			if (modal != null)
 			{
-				modal.Setup(localizedString, text, localizedString2);
+				modal.Setup(title, description, buttonText);
 				modal.confirmCallback = null;
 				modal.TransitionIn();
 			}
