@@ -62,29 +62,29 @@ public class BikeData
 
 		if (ItemDatabase.Instance != null && ItemDatabase.Instance.I_Frames != null)
 		{
-			int[] arr = overridenBikeUpgradeLevels;
-			if (arr == null)
+			int[] partLevels = overridenBikeUpgradeLevels;
+			if (partLevels == null)
 			{
-				arr = new int[5];
+				partLevels = new int[5];
 				if (cyclistLabel != null)
 				{
                     BikeUpgradeData upgrades = BikeManager.Instance.GetCyclistBikeUpgradeData (cyclistLabel);
 					if (upgrades == null)
 					{
-						arr = new int[]{ 1, 1, 1, 1, 1 };
+						partLevels = new int[]{ 1, 1, 1, 1, 1 };
 					}
 					else
 					{
-						arr[0] = upgrades.FrameLevel;
-						arr[1] = upgrades.HandlebarLevel;
-						arr[2] = upgrades.PedalLevel;
-						arr[3] = upgrades.ShifterLevel;
-						arr[4] = upgrades.WheelLevel;
+						partLevels[0] = upgrades.FrameLevel;
+						partLevels[1] = upgrades.HandlebarLevel;
+						partLevels[2] = upgrades.PedalLevel;
+						partLevels[3] = upgrades.ShifterLevel;
+						partLevels[4] = upgrades.WheelLevel;
 					}
 				}
 			}
 
-			for (int i = 0; i < arr[0] && i < ItemDatabase.Instance.I_Frames.Count; ++ i)
+			for (int i = 0; i < partLevels[0] && i < ItemDatabase.Instance.I_Frames.Count; ++ i)
 			{
 				FlatEffect += ItemDatabase.Instance.I_Frames_UpgradesDone[i].FlatEffectInfluence;
 				MountainEffect += ItemDatabase.Instance.I_Frames_UpgradesDone[i].MountainEffectInfluence;
@@ -92,7 +92,7 @@ public class BikeData
 				AerodynamicsEffect += ItemDatabase.Instance.I_Frames_UpgradesDone[i].AerodynamicsEffectInfluence;
 			}
 
-			for (int i = 0; i < arr[1] && i < ItemDatabase.Instance.I_Handlebars.Count; ++ i)
+			for (int i = 0; i < partLevels[1] && i < ItemDatabase.Instance.I_Handlebars.Count; ++ i)
 			{
 				FlatEffect += ItemDatabase.Instance.I_Handlebars_UpgradesDone[i].FlatEffectInfluence;
 				MountainEffect += ItemDatabase.Instance.I_Handlebars_UpgradesDone[i].MountainEffectInfluence;
@@ -100,7 +100,7 @@ public class BikeData
 				AerodynamicsEffect += ItemDatabase.Instance.I_Handlebars_UpgradesDone[i].AerodynamicsEffectInfluence;
 			}
 
-			for (int i = 0; i < arr[2] && i < ItemDatabase.Instance.I_Pedals.Count; ++ i)
+			for (int i = 0; i < partLevels[2] && i < ItemDatabase.Instance.I_Pedals.Count; ++ i)
 			{
 				FlatEffect += ItemDatabase.Instance.I_Pedals_UpgradesDone[i].FlatEffectInfluence;
 				MountainEffect += ItemDatabase.Instance.I_Pedals_UpgradesDone[i].MountainEffectInfluence;
@@ -108,7 +108,7 @@ public class BikeData
 				AerodynamicsEffect += ItemDatabase.Instance.I_Pedals_UpgradesDone[i].AerodynamicsEffectInfluence;
 			}
 
-			for (int i = 0; i < arr[3] && i < ItemDatabase.Instance.I_Shifters.Count; ++ i)
+			for (int i = 0; i < partLevels[3] && i < ItemDatabase.Instance.I_Shifters.Count; ++ i)
 			{
 				FlatEffect += ItemDatabase.Instance.I_Shifters_UpgradesDone[i].FlatEffectInfluence;
 				MountainEffect += ItemDatabase.Instance.I_Shifters_UpgradesDone[i].MountainEffectInfluence;
@@ -116,7 +116,7 @@ public class BikeData
 				AerodynamicsEffect += ItemDatabase.Instance.I_Shifters_UpgradesDone[i].AerodynamicsEffectInfluence;
 			}
 
-			for (int i = 0; i < arr[4] && i < ItemDatabase.Instance.I_Wheels.Count; ++ i)
+			for (int i = 0; i < partLevels[4] && i < ItemDatabase.Instance.I_Wheels.Count; ++ i)
 			{
 				FlatEffect += ItemDatabase.Instance.I_Wheels_UpgradesDone[i].FlatEffectInfluence;
 				MountainEffect += ItemDatabase.Instance.I_Wheels_UpgradesDone[i].MountainEffectInfluence;

@@ -8,7 +8,7 @@ public class CanvasParticleAnimationController : MonoBehaviour
 	[SerializeField]
 	private CanvasParticleEmitter bottom;
 
-	private bool enabled;
+	private bool emitting;
 	private float timer;
 
 	private void Update()
@@ -26,18 +26,18 @@ public class CanvasParticleAnimationController : MonoBehaviour
 		timer = time;
 		if (enable && !Singleton<Controller>.Instance.ShouldOptimizePerformance)
 		{
-			if (!enabled)
+			if (!emitting)
 			{
-				enabled = true;
+				emitting = true;
 				top.RestartEmitter();
 				bottom.RestartEmitter();
 			}
 		}
 		else
 		{
-			if (enabled)
+			if (emitting)
 			{
-				enabled = false;
+				emitting = false;
 				top.PauseEmitter();
 				bottom.PauseEmitter();
 			}

@@ -90,9 +90,9 @@ public class CyclistAnimationHandler {
 
 		if (cyclist.IsPlayerCyclist) {
 			playerCyclistGlowList = new List<SpriteRenderer>();
-			Transform tempT = container.Find("PlayerCyclistGlow");
-			for (int i = 0; i < tempT.childCount; i++) {
-				playerCyclistGlowList.Add(tempT.GetChild(i).GetComponent<SpriteRenderer>());
+			Transform glowParent = container.Find("PlayerCyclistGlow");
+			for (int i = 0; i < glowParent.childCount; i++) {
+				playerCyclistGlowList.Add(glowParent.GetChild(i).GetComponent<SpriteRenderer>());
                 playerCyclistGlowList[i].gameObject.SetActive(cyclist.IsPlayerCyclist);
 			}
 		}

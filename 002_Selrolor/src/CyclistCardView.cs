@@ -807,18 +807,18 @@ public partial class CyclistCardView: MonoBehaviour
     {
         float aspectRatio = (float) Screen.width / (float) Screen.height;
 
-        Vector3[] vector3s = new Vector3[4];
-        cardRect.GetWorldCorners(vector3s);
+        Vector3[] corners = new Vector3[4];
+        cardRect.GetWorldCorners(corners);
 
         Vector3 middlePosition = Vector3.zero;
         float minX = float.MaxValue;
         float maxX = float.MinValue;
-        for (int i = 0; i < vector3s.Length; ++i)
+        for (int i = 0; i < corners.Length; ++i)
         {
             const float dynamicAspectRatio = 1.95f;
 
-            float x = ((vector3s[i].x - Screen.width / 2) * (aspectRatio > dynamicAspectRatio ? aspectRatio / dynamicAspectRatio : 1)) + Screen.width / 2;
-            middlePosition += new Vector3(x, vector3s[i].y, vector3s[i].z);
+            float x = ((corners[i].x - Screen.width / 2) * (aspectRatio > dynamicAspectRatio ? aspectRatio / dynamicAspectRatio : 1)) + Screen.width / 2;
+            middlePosition += new Vector3(x, corners[i].y, corners[i].z);
 
             if (x < minX)
             {
@@ -833,7 +833,7 @@ public partial class CyclistCardView: MonoBehaviour
 
         widthOfRectangle = (maxX - minX) / Screen.width;
 
-        return middlePosition / vector3s.Length;
+        return middlePosition / corners.Length;
     }
 
 

@@ -288,10 +288,10 @@ public class CyclistConditionHandler
     private static CyclistData GetTeammateWithLowestAndNotFullEnergy(TeamData teamData, EtapeData etapeData)
     {
 
-        var task = AIManager.SelectStrategyExecutor(AIManager.SelectObjectiveForTeam(teamData, etapeData), teamData.Cyclists);
-        if (task != null && task.Energy < 10000)
+        var strategyExecutor = AIManager.SelectStrategyExecutor(AIManager.SelectObjectiveForTeam(teamData, etapeData), teamData.Cyclists);
+        if (strategyExecutor != null && strategyExecutor.Energy < 10000)
         {
-            return task;
+            return strategyExecutor;
         }
         
         var notFullEnergyRiders = teamData.Cyclists.FindAll(c => c.Energy < 10000).ToList();

@@ -86,9 +86,9 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 		}
 		else if (CurrentStep == 3)
 		{
-			float angle;
-			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController as ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE,out angle);
-			ListTutorialSteps[CurrentStep].SetRectangleAndFades(pos, angle);
+			float width;
+			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController as ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE,out width);
+			ListTutorialSteps[CurrentStep].SetRectangleAndFades(pos, width);
 
 			if (!step4SetupDone)
 			{
@@ -119,9 +119,9 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 		}
 		else if (CurrentStep == 5)
 		{
-			float angle;
-			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController as ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE, out angle);
-			ListTutorialSteps[CurrentStep].SetRectangleAndFades(pos, angle);
+			float width;
+			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController as ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE, out width);
+			ListTutorialSteps[CurrentStep].SetRectangleAndFades(pos, width);
 
 			if (screenManager.UpgradePopup.gameObject.activeInHierarchy)
 			{

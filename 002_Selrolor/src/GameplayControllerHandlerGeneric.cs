@@ -116,15 +116,15 @@ public class GameplayControllerHandlerGeneric
 			this.UpdateTeams();
 			this.UpdateCyclists();
 			this.UpdateSounds();
-			float num = Time.deltaTime * this.adapter.GetFastForwardingSpeed();
-			this.adapter.EndTime += num;
+			float fastForwardedDeltaTime = Time.deltaTime * this.adapter.GetFastForwardingSpeed();
+			this.adapter.EndTime += fastForwardedDeltaTime;
 			if (!this.adapter.Cyclists[0].Finished)
 			{
-				this.adapter.TimeOfFirstRiderFinished += num;
+				this.adapter.TimeOfFirstRiderFinished += fastForwardedDeltaTime;
 			}
-			this.selectedBoosterTimer1 -= num;
-			this.selectedBoosterTimer2 -= num;
-			this.selectedBoosterTimer3 -= num;
+			this.selectedBoosterTimer1 -= fastForwardedDeltaTime;
+			this.selectedBoosterTimer2 -= fastForwardedDeltaTime;
+			this.selectedBoosterTimer3 -= fastForwardedDeltaTime;
 		}
 		if (this.adapter.Finished)
 		{
@@ -138,11 +138,11 @@ public class GameplayControllerHandlerGeneric
 		}
 		else
 		{
-			bool flag = Singleton<GameDataManager>.Instance.MultiplayerStateData.IsPlayingHeadToHeadMode && this.adapter.IsMultiplayer && Singleton<TutorialController>.Instance.CurrentTutorialData != null;
-			if (!this.adapter.IsTutorial && !flag)
+			bool isHeadToHeadTutorial = Singleton<GameDataManager>.Instance.MultiplayerStateData.IsPlayingHeadToHeadMode && this.adapter.IsMultiplayer && Singleton<TutorialController>.Instance.CurrentTutorialData != null;
+			if (!this.adapter.IsTutorial && !isHeadToHeadTutorial)
 			{
-				int num2 = Mathf.Min(Mathf.Max(0, (int)((float)this.adapter.Cyclists.Count * GameplayControllerHandlerGeneric.gameplaySpeedUpAfterALotCyclistsFinished)), this.adapter.Cyclists.Count - 1);
-				if ((this.adapter.PlayerCyclists[0].Finished && this.adapter.Cyclists[num2].Finished) || (this.adapter.PlayerLeader.Finished && !GameplayUI.Instance.IsWinAnimationPlaying()))
+				int speedUpRiderIndex = Mathf.Min(Mathf.Max(0, (int)((float)this.adapter.Cyclists.Count * GameplayControllerHandlerGeneric.gameplaySpeedUpAfterALotCyclistsFinished)), this.adapter.Cyclists.Count - 1);
+				if ((this.adapter.PlayerCyclists[0].Finished && this.adapter.Cyclists[speedUpRiderIndex].Finished) || (this.adapter.PlayerLeader.Finished && !GameplayUI.Instance.IsWinAnimationPlaying()))
 				{
 					this.adapter.SetFastForwardingSpeed(16f);
 					GameplayUI.Instance.ActionSelection.transform.parent.gameObject.SetActive(false);
@@ -235,11 +235,11 @@ public class GameplayControllerHandlerGeneric
 
 	public virtual float GetCurrentRaceTime()
 	{
-		float num = 0f;
-		num += (this.adapter.TimeOfFirstRiderFinished - this.adapter.StartTime) * this.timeMultiplicatorCache;
-		num += (this.adapter.EndTime - this.adapter.TimeOfFirstRiderFinished) * this.timeMultiplicatorCache * 0.2f;
-		this.adapter.MoraleUsageBlocked = (num < 420f);
-		return num;
+		float raceTime = 0f;
+		raceTime += (this.adapter.TimeOfFirstRiderFinished - this.adapter.StartTime) * this.timeMultiplicatorCache;
+		raceTime += (this.adapter.EndTime - this.adapter.TimeOfFirstRiderFinished) * this.timeMultiplicatorCache * 0.2f;
+		this.adapter.MoraleUsageBlocked = (raceTime < 420f);
+		return raceTime;
 	}
 
 	public virtual bool IsPaused()
@@ -311,13 +311,13 @@ public class GameplayControllerHandlerGeneric
 
 	protected Cyclist CreateCyclistObject(CyclistData cyclistData, GameObject cyclistsParent, int assignedId, bool playerCyclist)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.adapter.CyclistPrefab);
-		gameObject.name = ((!playerCyclist) ? string.Empty : "(P) ") + "Cyclist - (" + cyclistData.TeamData.Name + ") - " + cyclistData.StaticData.Name;
-		gameObject.transform.parent = cyclistsParent.transform;
+		GameObject cyclistObject = UnityEngine.Object.Instantiate<GameObject>(this.adapter.CyclistPrefab);
+		cyclistObject.name = ((!playerCyclist) ? string.Empty : "(P) ") + "Cyclist - (" + cyclistData.TeamData.Name + ") - " + cyclistData.StaticData.Name;
+		cyclistObject.transform.parent = cyclistsParent.transform;
 		Cyclist cyclist = null;
 		if (playerCyclist)
 		{
-			cyclist = gameObject.AddComponent<CyclistPlayer>();
+			cyclist = cyclistObject.AddComponent<CyclistPlayer>();
 			this.adapter.PlayerCyclists.Add(cyclist);
 			if (this.adapter.IsTutorial)
 			{
@@ -337,7 +337,7 @@ public class GameplayControllerHandlerGeneric
 		}
 		else
 		{
-			cyclist = gameObject.AddComponent<CyclistNPC>();
+			cyclist = cyclistObject.AddComponent<CyclistNPC>();
 		}
 		cyclist.Data = cyclistData;
 		cyclist.SetAssignedId(assignedId);
@@ -407,13 +407,13 @@ public class GameplayControllerHandlerGeneric
 	{
 		if (!this.adapter.Finished)
 		{
-			bool flag = true;
+			bool allFinished = true;
 			for (int i = 0; i < this.adapter.Cyclists.Count; i++)
 			{
 				this.adapter.Cyclists[i].UpdateCyclist();
-				flag = (flag && this.adapter.Cyclists[i].Finished);
+				allFinished = (allFinished && this.adapter.Cyclists[i].Finished);
 			}
-			if (flag)
+			if (allFinished)
 			{
 				this.adapter.Finished = true;
 			}
@@ -479,12 +479,12 @@ public class GameplayControllerHandlerGeneric
 		}
 		if (!GameplayController.Instance.IsMultiplayer && !GameplayController.Instance.IsTutorial)
 		{
-			CompetitionStateData selectedCompetition2 = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition();
+			CompetitionStateData selectedCompetition = Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition();
 			if (progressInCareer)
 			{
-				selectedCompetition2.UnlockNextEtapeIfNeeded(this.adapter.Map.EtapeData.StaticData.EtapeId, this.adapter.Map.EtapeData.StaticData.EtapeNumber);
+				selectedCompetition.UnlockNextEtapeIfNeeded(this.adapter.Map.EtapeData.StaticData.EtapeId, this.adapter.Map.EtapeData.StaticData.EtapeNumber);
 			}
-			selectedCompetition2.LastPlayedGameplayStage = this.adapter.Map.EtapeData.StaticData.EtapeId;
+			selectedCompetition.LastPlayedGameplayStage = this.adapter.Map.EtapeData.StaticData.EtapeId;
 		}
 		if (!GameplayController.Instance.IsMultiplayer && !GameplayController.Instance.IsTutorial && progressInCareer && GameplayController.Instance.ShouldOptimizePerformance)
 		{

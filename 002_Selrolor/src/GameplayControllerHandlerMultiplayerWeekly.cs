@@ -16,7 +16,7 @@ public class GameplayControllerHandlerMultiplayerWeekly : GameplayControllerHand
 		currentMultiplayerOpponents.Add(Singleton<GameDataManager>.Instance.MultiplayerStateData.SelectedTeam);
 		Helpers.AssertError(currentMultiplayerOpponents != null && currentMultiplayerOpponents.Count > 1, "GameplayControllerHandlerMultiplayerWeekly::InstantiateCyclistsAndTeams - teams list is empty or less than 2 teams!");
 
-		GameObject gameObject = new GameObject("Cyclists");
+		GameObject cyclistsParent = new GameObject("Cyclists");
 		this.cyclistsOrderedById = new Cyclist[currentMultiplayerOpponents.Count * 5];
 		this.cyclistsOrderedByIdInactives = new Cyclist[currentMultiplayerOpponents.Count * 5];
 		List<TeamData> orderedTeams = currentMultiplayerOpponents.FindAll(t => !t.IsPlayerTeam).OrderByDescending(t => t.GetValue()).ToList();
@@ -29,7 +29,7 @@ public class GameplayControllerHandlerMultiplayerWeekly : GameplayControllerHand
 				int activeCyclists = (currentTeam.IsPlayerTeam || currentTeam.IsHeadToHeadRival) ? 5 : 3;
 				for (int cId = 0; cId < cyclists.Count; cId++) {
 					if (cId < activeCyclists) {
-						Cyclist cyclist = CreateCyclistObject(cyclists[cId], gameObject, assignedId++, currentTeam.IsPlayerTeam);
+						Cyclist cyclist = CreateCyclistObject(cyclists[cId], cyclistsParent, assignedId++, currentTeam.IsPlayerTeam);
 						team.AddCyclist(cyclist);
 					}
 					else {
@@ -41,7 +41,7 @@ public class GameplayControllerHandlerMultiplayerWeekly : GameplayControllerHand
 			else {
 				List<CyclistData> cyclists = currentTeam.Cyclists.OrderByDescending(c => c.IsLeader()).ToList();
 				foreach (CyclistData currentCyclist in cyclists) {
-					Cyclist cyclist = CreateCyclistObject(currentCyclist, gameObject, assignedId++, currentTeam.IsPlayerTeam);
+					Cyclist cyclist = CreateCyclistObject(currentCyclist, cyclistsParent, assignedId++, currentTeam.IsPlayerTeam);
 					team.AddCyclist(cyclist);
 				}
 			}
@@ -49,7 +49,7 @@ public class GameplayControllerHandlerMultiplayerWeekly : GameplayControllerHand
 			team.Init(orderedTeams.IndexOf(team.Data));
 			adapter.Teams.Add(team);
 		}
-		gameObject.transform.localPosition = new Vector3(10000, 10000, 10000);
+		cyclistsParent.transform.localPosition = new Vector3(10000, 10000, 10000);
 	}
 
 	protected override void SetSceneToLoadAfterStageFinished() {

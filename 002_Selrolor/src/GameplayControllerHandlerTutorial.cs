@@ -25,24 +25,24 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 
 	protected override void InstantiateCyclistsAndTeams()
 	{
-		List<TeamData> list = new List<TeamData>();
+		List<TeamData> raceTeams = new List<TeamData>();
 
 		for (int i = 0; i < GameDataManager.Instance.TeamsStaticDataList.Count && i < 8; ++i)
 		{
-			list.Add(new TeamData(GameDataManager.Instance.TeamsStaticDataList[i], false, false, null, -1, -1.0F));
+			raceTeams.Add(new TeamData(GameDataManager.Instance.TeamsStaticDataList[i], false, false, null, -1, -1.0F));
 		}
 
-		list.Add(GameDataManager.Instance.PlayerStateData.TeamDataList[0]);
+		raceTeams.Add(GameDataManager.Instance.PlayerStateData.TeamDataList[0]);
 
-		Helpers.AssertError(list != null && list.Count > 1, "GameplayControllerHandlerTutorial::InstantiateCyclistsAndTeams - teams list is empty or less than 2 teams!");
+		Helpers.AssertError(raceTeams != null && raceTeams.Count > 1, "GameplayControllerHandlerTutorial::InstantiateCyclistsAndTeams - teams list is empty or less than 2 teams!");
 
 		GameObject rootObject = new GameObject("Cyclists");
-		this.cyclistsOrderedById = new Cyclist[list.Count * 5];
-		this.cyclistsOrderedByIdInactives = new Cyclist[list.Count * 5];
+		this.cyclistsOrderedById = new Cyclist[raceTeams.Count * 5];
+		this.cyclistsOrderedByIdInactives = new Cyclist[raceTeams.Count * 5];
 
-		int a = 0;
+		int assignedId = 0;
 
-		foreach (TeamData teamData in list)
+		foreach (TeamData teamData in raceTeams)
 		{
 			Team team = new Team(teamData);
 
@@ -56,12 +56,12 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 				{
 					if (b < count)
 					{
-						Cyclist cyclist = CreateCyclistObject(cyclistDatas[b], rootObject, a++, teamData.IsPlayerTeam);
+						Cyclist cyclist = CreateCyclistObject(cyclistDatas[b], rootObject, assignedId++, teamData.IsPlayerTeam);
 						team.AddCyclist(cyclist);
 					}
 					else
 					{
-						Cyclist inactiveCyclist = CreateInactiveCyclistObject(cyclistDatas[b], a++, teamData.IsPlayerTeam);
+						Cyclist inactiveCyclist = CreateInactiveCyclistObject(cyclistDatas[b], assignedId++, teamData.IsPlayerTeam);
 						team.InactiveCyclists.Add(inactiveCyclist);
 					}
 				}
@@ -72,7 +72,7 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 
 				foreach (CyclistData cyclistData in cyclistDatas)
 				{
-					Cyclist cyclist = CreateCyclistObject(cyclistData, rootObject, a++, teamData.IsPlayerTeam);
+					Cyclist cyclist = CreateCyclistObject(cyclistData, rootObject, assignedId++, teamData.IsPlayerTeam);
 					team.AddCyclist(cyclist);
 				}
 			}

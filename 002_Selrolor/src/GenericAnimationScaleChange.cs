@@ -22,12 +22,12 @@ public class GenericAnimationScaleChange : MonoBehaviour
 
     private float timer;
     private bool goingBack;
-    private bool enabled;
+    private bool playing;
 
     void OnEnable()
     {
         transformReference.localScale = new Vector3(scaleA, scaleA, scaleA);
-        enabled = false;
+        playing = false;
 
         if (playOnEnable)
         {
@@ -37,7 +37,7 @@ public class GenericAnimationScaleChange : MonoBehaviour
 
     void Update()
     {
-        if (!enabled || transformReference == null)
+        if (!playing || transformReference == null)
             return;
 
         timer -= Time.deltaTime;
@@ -65,9 +65,9 @@ public class GenericAnimationScaleChange : MonoBehaviour
             }
 
             
-            float val = scaleA - (scaleA - scaleB) * percent;
+            float scale = scaleA - (scaleA - scaleB) * percent;
 
-            transformReference.localScale = new Vector3(val, val, val);
+            transformReference.localScale = new Vector3(scale, scale, scale);
         }
         else
         {
@@ -86,7 +86,7 @@ public class GenericAnimationScaleChange : MonoBehaviour
 
             timer = animationTime;
             goingBack = false;
-            enabled = true;
+            playing = true;
         }
     }
 }

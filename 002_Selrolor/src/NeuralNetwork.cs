@@ -25,8 +25,8 @@ public class NeuralNetwork
         // First way of computing a network
         network.Compute(input, output);
         // Second way of computing a network
-        IMLData i2 = new BasicMLData(input, true);
-        network.Compute(i2);
+        IMLData inputData = new BasicMLData(input, true);
+        network.Compute(inputData);
     }
 
     public static IMLMethod createNetwork()

@@ -97,7 +97,7 @@ public class OptionsScreen : AbstractScreen
                 this.ReloadGame();
             }, delegate (Exception ex)
             {
-                string localizedString = LocalizationManager.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_HEADER");
+                string title = LocalizationManager.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_HEADER");
                 string description = string.Concat(new string[]
                 {
                     LocalizationManager.Instance.GetLocalizedString("ID_SERVER_ERROR_POPUP_DESCRIPTION"),
@@ -107,11 +107,11 @@ public class OptionsScreen : AbstractScreen
                     PlayerProfile.Instance.UniqueTeamName,
                     "</color>"
                 });
-                string localizedString2 = LocalizationManager.Instance.GetLocalizedString("ID_BACK");
+                string buttonText = LocalizationManager.Instance.GetLocalizedString("ID_BACK");
                 GenericInformationPopup modal = ModalManager.Instance.GetModal<GenericInformationPopup>("ServerError");
                 if (modal != null)
                 {
-                    modal.Setup(localizedString, description, localizedString2, null);
+                    modal.Setup(title, description, buttonText, null);
                     modal.confirmCallback = null;
                     modal.TransitionIn();
                 }
@@ -152,8 +152,8 @@ public class OptionsScreen : AbstractScreen
 
     private void ToggleSFX()
     {
-        bool flag = !SoundManager.Instance.SoundOn;
-        if (flag)
+        bool soundOn = !SoundManager.Instance.SoundOn;
+        if (soundOn)
         {
             this.ButtonSFX.Enable();
         }
@@ -161,7 +161,7 @@ public class OptionsScreen : AbstractScreen
         {
             this.ButtonSFX.Disable();
         }
-        SoundManager.Instance.SoundOn = flag;
+        SoundManager.Instance.SoundOn = soundOn;
         SoundManager.Instance.PlaySound("MENU_SELECT", false);
     }
 
@@ -195,8 +195,8 @@ public class OptionsScreen : AbstractScreen
 
     private void ToggleNotifications()
     {
-        bool flag = !GameDataManager.Instance.PlayerStateData.PushNotificationsOn;
-        if (flag)
+        bool notificationsOn = !GameDataManager.Instance.PlayerStateData.PushNotificationsOn;
+        if (notificationsOn)
         {
             this.ButtonNotifications.Enable();
         }
@@ -204,15 +204,15 @@ public class OptionsScreen : AbstractScreen
         {
             this.ButtonNotifications.Disable();
         }
-        GameDataManager.Instance.PlayerStateData.PushNotificationsOn = flag;
+        GameDataManager.Instance.PlayerStateData.PushNotificationsOn = notificationsOn;
         SoundManager.Instance.PlaySound("MENU_SELECT", false);
     }
 
     private void ToggleMusic()
     {
         SoundManager.Instance.PlaySound("MENU_SELECT", false);
-        bool flag = !SoundManager.Instance.MusicOn;
-        if (flag)
+        bool musicOn = !SoundManager.Instance.MusicOn;
+        if (musicOn)
         {
             this.ButtonMusic.Enable();
         }
@@ -220,7 +220,7 @@ public class OptionsScreen : AbstractScreen
         {
             this.ButtonMusic.Disable();
         }
-        SoundManager.Instance.MusicOn = flag;
+        SoundManager.Instance.MusicOn = musicOn;
     }
 
     public override void TransitionIn()
@@ -236,10 +236,10 @@ public class OptionsScreen : AbstractScreen
         {
             this.FBLoggedContainer.SetActive(true);
             this.FBLogInContainer.SetActive(false);
-            Texture2D texture2D = FacebookManager.Instance.GetProfilePicture() as Texture2D;
-            if (texture2D != null)
+            Texture2D profilePicture = FacebookManager.Instance.GetProfilePicture() as Texture2D;
+            if (profilePicture != null)
             {
-                this.AvatarImage.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2((float)texture2D.width, (float)texture2D.height));
+                this.AvatarImage.sprite = Sprite.Create(profilePicture, new Rect(0f, 0f, (float)profilePicture.width, (float)profilePicture.height), new Vector2((float)profilePicture.width, (float)profilePicture.height));
             }
             this.LabelName.text = FacebookManager.Instance.GetUserName();
         }

@@ -178,7 +178,7 @@ public class ShopScreen : FadeScreen
         });
     }
 
-	private System.Collections.IEnumerator doSomething()
+	private System.Collections.IEnumerator CallEndLoadCallbackAfterDelay()
 	{
 		yield return new WaitForSeconds(1.0f);
 		

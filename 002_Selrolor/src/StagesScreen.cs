@@ -511,12 +511,12 @@ public class StagesScreen : AbstractScreen {
     }
 
     void addRestDay(bool active, int id, EtapeStaticData etapeData) {
-        StageButtonController stageController = addButton(1);
+        StageButtonController stageButton = addButton(1);
 
-        stageController.SetBackType(0, 1, false);
-        stageController.RestDayEtapeNumber = etapeData.EtapeNumber;
-        stageController.RestDayId = competitionStateData.GetRestDays().IndexOf(etapeData.EtapeNumber) + 1;
-        stageController.SetRestDay();
+        stageButton.SetBackType(0, 1, false);
+        stageButton.RestDayEtapeNumber = etapeData.EtapeNumber;
+        stageButton.RestDayId = competitionStateData.GetRestDays().IndexOf(etapeData.EtapeNumber) + 1;
+        stageButton.SetRestDay();
 
         GameObject restDayContent = draggedPanel.addDynamicContent(PrefabRestDays);
         restDayContent.transform.localScale = new Vector3(1, 1, 1);
@@ -573,25 +573,25 @@ public class StagesScreen : AbstractScreen {
         GameObject newStageButton = Instantiate(stageButtonsPrefab, new Vector3(), Quaternion.identity);
         newStageButton.transform.SetParent(controllersContainer.transform, false);
 
-        StageButtonController stageController = newStageButton.GetComponent<StageButtonController>();
+        StageButtonController stageButton = newStageButton.GetComponent<StageButtonController>();
 
-        stageController.Build(type);
+        stageButton.Build(type);
 
-        int catched = bottomButtonsList.Count;
-        stageController.button.onClick.AddListener(() => {
+        int buttonIndex = bottomButtonsList.Count;
+        stageButton.button.onClick.AddListener(() => {
             SoundManager.Instance.PlaySound("MENU_SELECT", false);
 
-            SwitchStageContent(bottomButtonsList[catched].EtapeId, draggedPanel.GetCurrentID() != stageDetailsScreenIndexOnDraggedPanel);
+            SwitchStageContent(bottomButtonsList[buttonIndex].EtapeId, draggedPanel.GetCurrentID() != stageDetailsScreenIndexOnDraggedPanel);
 
             RefreshStageContent();
 
-            bottomButtonsList[catched].Active();
-            draggedPanel.GoTo(stageDetailsScreenIndexOnDraggedPanel + bottomButtonsList[catched].RestDayId, 0f, true, true);
+            bottomButtonsList[buttonIndex].Active();
+            draggedPanel.GoTo(stageDetailsScreenIndexOnDraggedPanel + bottomButtonsList[buttonIndex].RestDayId, 0f, true, true);
         });
 
-        bottomButtonsList.Add(stageController);
+        bottomButtonsList.Add(stageButton);
 
-        return stageController;
+        return stageButton;
     }
 
     void confirmTeam() {

@@ -328,15 +328,15 @@ public class TeamController : MonoBehaviour
         }
     }
 
-    public void swapCards(CyclistData cyclistData, CyclistData cyclistData2)
+    public void swapCards(CyclistData selectedCyclist, CyclistData otherCyclist)
     {
         if (isRestDay)
         {
-            GameDataManager.Instance.CareerStateData.GetSelectedCompetition().ReplaceCyclist(currentSelectedID, cyclistData2);
+            GameDataManager.Instance.CareerStateData.GetSelectedCompetition().ReplaceCyclist(currentSelectedID, otherCyclist);
         }
         else
         {
-            GameDataManager.Instance.PlayerStateData.ReplaceCyclist(currentTeamID, currentSelectedID, cyclistData2);
+            GameDataManager.Instance.PlayerStateData.ReplaceCyclist(currentTeamID, currentSelectedID, otherCyclist);
         }
         this.updateCardList();
     }
@@ -596,17 +596,17 @@ public class TeamController : MonoBehaviour
         }
         buttonList[currentTeamID].toHighlight();
 
-        RectTransform r = buttonList[currentTeamID].GetComponent<RectTransform>();
-        Vector2 r2 = r.localPosition;
-        r2.y += 15;
-        r2.x += 10;
+        RectTransform buttonRect = buttonList[currentTeamID].GetComponent<RectTransform>();
+        Vector2 bounceFrom = buttonRect.localPosition;
+        bounceFrom.y += 15;
+        bounceFrom.x += 10;
         if (firstButtonUpdate)
         {
             firstButtonUpdate = false;
         }
         else
         {
-            r.DOLocalMove(r2, 0.4f).From().SetEase(Ease.OutBack).SetEase(Ease.OutBack);
+            buttonRect.DOLocalMove(bounceFrom, 0.4f).From().SetEase(Ease.OutBack).SetEase(Ease.OutBack);
         }
 
         if (teamsetsShouldBeHidden)
@@ -648,10 +648,10 @@ public class TeamController : MonoBehaviour
             this.teamRatingPanel.gameObject.SetActive(false);
             this.teamListPanel.gameObject.SetActive(false);
             unlockPanel.SetActive(true);
-            RectTransform r = unlockPanel.GetComponent<RectTransform>();
-            Vector2 r2 = r.localPosition;
-            r2.y += 15;
-            r.DOLocalMove(r2, 0.4f).From().SetEase(Ease.OutBack).SetEase(Ease.OutBack);
+            RectTransform panelRect = unlockPanel.GetComponent<RectTransform>();
+            Vector2 bounceFrom = panelRect.localPosition;
+            bounceFrom.y += 15;
+            panelRect.DOLocalMove(bounceFrom, 0.4f).From().SetEase(Ease.OutBack).SetEase(Ease.OutBack);
         }
         else
         {

@@ -69,7 +69,7 @@ public class WeeklyEventMultiplayerRanking : MonoBehaviour
 	{
 		for (int i = 0; i < teamButtonList.Count; i++)
 		{
-			var value = i;
+			var jerseyTab = i;
 			teamButtonList[i].button.onClick.RemoveAllListeners();
 			teamButtonList[i].button.onClick.AddListener(() =>
 			{
@@ -78,12 +78,12 @@ public class WeeklyEventMultiplayerRanking : MonoBehaviour
 				{
 					tab.Disable();
 				}
-				teamButtonList[value].Enable();
-				if (value == (int)EJersyType.YELLOW)
+				teamButtonList[jerseyTab].Enable();
+				if (jerseyTab == (int)EJersyType.YELLOW)
 				{
 					currentShowRanking = ShowYellowRanking;
 				}
-				else if (value == (int)EJersyType.GREEN)
+				else if (jerseyTab == (int)EJersyType.GREEN)
 				{
 					currentShowRanking = ShowGreenRanking;
 				}
