@@ -8,8 +8,8 @@ namespace Belvinia.Services
 	/// </summary>
 	public interface IStateMachineService
 	{
-		void Get(Criteria c, Action<State[]> callback, Action<Exception> errorCallback = null);
-        void Count(Criteria c, Action<int> callback, Action<Exception> errorCallback = null);
-        void Create(State s, Action<State> callback, Action<Exception> errorCallback = null);
+		void Get(Criteria criteria, Action<State[]> callback, Action<Exception> errorCallback = null);
+        void Count(Criteria criteria, Action<int> callback, Action<Exception> errorCallback = null);
+        void Create(State state, Action<State> callback, Action<Exception> errorCallback = null);
 	}
 }

@@ -102,12 +102,12 @@ namespace Selrolor.TdF
             totalAmount.text = "x" + totalQuantity.ToString();
         }
         
-        private int SetupBikePartLabel(BikePartItemReward b, TextMeshProUGUI label)
+        private int SetupBikePartLabel(BikePartItemReward reward, TextMeshProUGUI label)
         {
-            if (b != null)
+            if (reward != null)
             {
-                label.text = "x" + b.Quantity.ToString();
-                return b.Quantity;
+                label.text = "x" + reward.Quantity.ToString();
+                return reward.Quantity;
             }
             label.text = "x0";
             label.color = new Color(0.620f, 0.620f, 0.620f, 1);

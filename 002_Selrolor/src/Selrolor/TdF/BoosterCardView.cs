@@ -69,8 +69,8 @@ namespace Selrolor.TdF
         {
             Data = data;
 
-            BoosterItem boosterAmount = PlayerInventory.Instance.OwnedBoosters.Find(b => b.BoosterType == data.BoosterType);
-            quantity = (boosterAmount != null) ? PlayerInventory.Instance.GetAmountOfItemsPlayerHas(boosterAmount.Item) : 0;
+            BoosterItem ownedBooster = PlayerInventory.Instance.OwnedBoosters.Find(b => b.BoosterType == data.BoosterType);
+            quantity = (ownedBooster != null) ? PlayerInventory.Instance.GetAmountOfItemsPlayerHas(ownedBooster.Item) : 0;
             bool isSelected = (PlayerProfile.Instance.GetSelectedBooster(1) == data.BoosterType || PlayerProfile.Instance.GetSelectedBooster(2) == data.BoosterType || PlayerProfile.Instance.GetSelectedBooster(3) == data.BoosterType);
             bool canBeSelected = (PlayerProfile.Instance.GetSelectedBooster(1) == BoosterType.NONE || PlayerProfile.Instance.GetSelectedBooster(2) == BoosterType.NONE || PlayerProfile.Instance.GetSelectedBooster(3) == BoosterType.NONE);
 

@@ -119,10 +119,10 @@ namespace Selrolor.TdF
             return donationsCount;
         }
 
-        private bool DonationHappenedAfterRequestAndBeforeRequestEnds(BikePartDonation donations, BikePartRequest bikePartRequest)
+        private bool DonationHappenedAfterRequestAndBeforeRequestEnds(BikePartDonation donation, BikePartRequest bikePartRequest)
         {
-            if (donations.timeDonated_ticks > bikePartRequest.timeRequested_ticks &&
-                donations.timeDonated_ticks < (bikePartRequest.timeRequested_ticks + (marketController.TimeLimitations.minutesAfterRequestIsNotActive * 600_000_000L /*one minute in ticks*/)))
+            if (donation.timeDonated_ticks > bikePartRequest.timeRequested_ticks &&
+                donation.timeDonated_ticks < (bikePartRequest.timeRequested_ticks + (marketController.TimeLimitations.minutesAfterRequestIsNotActive * 600_000_000L /*one minute in ticks*/)))
             {
                 return true;
             }

@@ -149,112 +149,112 @@ namespace Selrolor.TdF {
             }
         }
         private void SetPromotionContent() {
-            bool disableCyclist = data.StaticData.ShouldGiveCyclist;
-            bool disablePack = data.StaticData.ShouldGivePack;
-            bool disableBikePartsUpper = data.StaticData.BikePartsAmountToGive > 0 && data.BikePartsSpecialData != null;
-            bool disableBoostersUpper = data.StaticData.BoostersAmountToGive > 0 && data.BoostersSpecialData != null;
-            bool disableSoftUpper = data.StaticData.SoftCurrencyToGive > 0;
-            bool disableHardUpper = data.StaticData.HardCurrencyToGive > 0;
-            bool disableStaminaUpper = data.StaticData.StaminaToGive > 0;
-            bool disableSpinTokenUpper = data.StaticData.SpinTokensAmountToGive > 0;
+            bool showCyclist = data.StaticData.ShouldGiveCyclist;
+            bool showPack = data.StaticData.ShouldGivePack;
+            bool showBikePartsUpper = data.StaticData.BikePartsAmountToGive > 0 && data.BikePartsSpecialData != null;
+            bool showBoostersUpper = data.StaticData.BoostersAmountToGive > 0 && data.BoostersSpecialData != null;
+            bool showSoftUpper = data.StaticData.SoftCurrencyToGive > 0;
+            bool showHardUpper = data.StaticData.HardCurrencyToGive > 0;
+            bool showStaminaUpper = data.StaticData.StaminaToGive > 0;
+            bool showSpinTokenUpper = data.StaticData.SpinTokensAmountToGive > 0;
 
-            bool disableBikePartsLower = data.StaticData.AdditionalBikePartsAmountToGive > 0 && data.AdditionalBikePartsSpecialData != null;
-            bool disableBoostersLower = data.StaticData.AdditionalBoostersAmountToGive > 0;
-            bool disableSoftLower = data.StaticData.AdditionalSoftCurrencyToGive > 0;
-            bool disableHardLower = data.StaticData.AdditionalHardCurrencyToGive > 0;
-            bool disableStaminaLower = data.StaticData.AdditionalStaminaToGive > 0;
-            bool disableSpinTokenLower = data.StaticData.AdditionalSpinTokensAmountToGive > 0;
+            bool showBikePartsLower = data.StaticData.AdditionalBikePartsAmountToGive > 0 && data.AdditionalBikePartsSpecialData != null;
+            bool showBoostersLower = data.StaticData.AdditionalBoostersAmountToGive > 0;
+            bool showSoftLower = data.StaticData.AdditionalSoftCurrencyToGive > 0;
+            bool showHardLower = data.StaticData.AdditionalHardCurrencyToGive > 0;
+            bool showStaminaLower = data.StaticData.AdditionalStaminaToGive > 0;
+            bool showSpinTokenLower = data.StaticData.AdditionalSpinTokensAmountToGive > 0;
 
-            if(disableCyclist) {
+            if(showCyclist) {
                 cyclistContent.Setup(data, FillDescriptionParam, true);
             }
-            if(disablePack) {
+            if(showPack) {
                 packContent.Setup(data, FillDescriptionParam);
             }
-            if(disableBikePartsUpper) {
+            if(showBikePartsUpper) {
                 bikePartsUpperContent.Setup(data, FillDescriptionParam, false);
             }
-            if(disableBoostersUpper) {
+            if(showBoostersUpper) {
                 boosterUpperContent.Setup(data.BoostersSpecialData, FillDescriptionParam);
             }
-            if(disableSoftUpper) {
+            if(showSoftUpper) {
                 softUpperContent.Setup(data.StaticData.SoftCurrencyToGive, FillDescriptionParam);
             }
-            if(disableHardUpper) {
+            if(showHardUpper) {
                 hardUpperContent.Setup(data.StaticData.HardCurrencyToGive, FillDescriptionParam);
             }
-            if(disableStaminaUpper) {
+            if(showStaminaUpper) {
                 staminaUpperContent.Setup(data.StaticData.StaminaToGive, FillDescriptionParam);
             }
-            if(disableSpinTokenUpper) {
+            if(showSpinTokenUpper) {
                 spinTokenUpperContent.Setup(data.StaticData.SpinTokensAmountToGive, FillDescriptionParam);
             }
 
-            if(disableBikePartsLower) {
+            if(showBikePartsLower) {
                 bikePartsUpperContent_Additional.Setup(data, null, true);
             }
-            if(disableBoostersLower) {
+            if(showBoostersLower) {
                 boosterUpperContent_Additional.Setup(data.AdditionalBoostersSpecialData, null);
             }
-            if(disableSoftLower) {
+            if(showSoftLower) {
                 softUpperContent_Additional.Setup(data.StaticData.AdditionalSoftCurrencyToGive, null);
             }
-            if(disableHardLower) {
+            if(showHardLower) {
                 hardUpperContent_Additional.Setup(data.StaticData.AdditionalHardCurrencyToGive, null);
             }
-            if(disableStaminaLower) {
+            if(showStaminaLower) {
                 staminaUpperContent_Additional.Setup(data.StaticData.AdditionalStaminaToGive, null);
             }
-            if(disableSpinTokenLower) {
+            if(showSpinTokenLower) {
                 spinTokenUpperContent_Additional.Setup(data.StaticData.AdditionalSpinTokensAmountToGive, null);
             }
-            upperContentsParent.gameObject.SetActive(disableCyclist || disablePack || disableBikePartsUpper || disableBoostersUpper || disableSoftUpper || disableHardUpper || disableStaminaUpper || disableSpinTokenUpper);
+            upperContentsParent.gameObject.SetActive(showCyclist || showPack || showBikePartsUpper || showBoostersUpper || showSoftUpper || showHardUpper || showStaminaUpper || showSpinTokenUpper);
 
-            cyclistContent.gameObject.SetActive(disableCyclist);
-            packContent.gameObject.SetActive(disablePack);
-            bikePartsUpperContent.gameObject.SetActive(disableBikePartsUpper);
-            boosterUpperContent.gameObject.SetActive(disableBoostersUpper);
-            softUpperContent.gameObject.SetActive(disableSoftUpper);
-            hardUpperContent.gameObject.SetActive(disableHardUpper);
-            staminaUpperContent.gameObject.SetActive(disableStaminaUpper);
-            spinTokenUpperContent.gameObject.SetActive(disableSpinTokenUpper);
+            cyclistContent.gameObject.SetActive(showCyclist);
+            packContent.gameObject.SetActive(showPack);
+            bikePartsUpperContent.gameObject.SetActive(showBikePartsUpper);
+            boosterUpperContent.gameObject.SetActive(showBoostersUpper);
+            softUpperContent.gameObject.SetActive(showSoftUpper);
+            hardUpperContent.gameObject.SetActive(showHardUpper);
+            staminaUpperContent.gameObject.SetActive(showStaminaUpper);
+            spinTokenUpperContent.gameObject.SetActive(showSpinTokenUpper);
 
-            bikePartsUpperContent_Additional.gameObject.SetActive(disableBikePartsLower);
-            boosterUpperContent_Additional.gameObject.SetActive(disableBoostersLower);
-            softUpperContent_Additional.gameObject.SetActive(disableSoftLower);
-            hardUpperContent_Additional.gameObject.SetActive(disableHardLower);
-            staminaUpperContent_Additional.gameObject.SetActive(disableStaminaLower);
-            spinTokenUpperContent_Additional.gameObject.SetActive(disableSpinTokenLower);
+            bikePartsUpperContent_Additional.gameObject.SetActive(showBikePartsLower);
+            boosterUpperContent_Additional.gameObject.SetActive(showBoostersLower);
+            softUpperContent_Additional.gameObject.SetActive(showSoftLower);
+            hardUpperContent_Additional.gameObject.SetActive(showHardLower);
+            staminaUpperContent_Additional.gameObject.SetActive(showStaminaLower);
+            spinTokenUpperContent_Additional.gameObject.SetActive(showSpinTokenLower);
 
             int priorityOfMainContent = 0;
-            if(disableCyclist)
+            if(showCyclist)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, cyclistContent.transform);
 
-            if(disablePack)
+            if(showPack)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, packContent.transform);
 
-            if(disableBikePartsUpper)
+            if(showBikePartsUpper)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, bikePartsUpperContent.transform);
 
-            if(disableHardUpper)
+            if(showHardUpper)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, hardUpperContent.transform);
 
-            if(disableSoftUpper)
+            if(showSoftUpper)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, softUpperContent.transform);
 
-            if(disableSpinTokenUpper)
+            if(showSpinTokenUpper)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, spinTokenUpperContent.transform);
 
-            if(disableBoostersUpper)
+            if(showBoostersUpper)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, boosterUpperContent.transform);
 
-            if(disableStaminaUpper)
+            if(showStaminaUpper)
                 priorityOfMainContent = CombinedPromotionMainHub.SetCorrectPosition(priorityOfMainContent, staminaUpperContent.transform);
 
             additionalTextParent.SetActive(priorityOfMainContent <= 1);
 
             layoutGroup.spacing = additionalTextParent.activeSelf ? -150f : 0f;
-            lowerContentsParent.gameObject.SetActive(disableBikePartsLower || disableBoostersLower || disableSoftLower || disableHardLower || disableStaminaLower || disableSpinTokenLower);
+            lowerContentsParent.gameObject.SetActive(showBikePartsLower || showBoostersLower || showSoftLower || showHardLower || showStaminaLower || showSpinTokenLower);
             additionalTextLabel.rectTransform.anchorMin = new Vector2(0.03f, lowerContentsParent.activeSelf ? 0.33f : 0.03f);
         }
         public static CyclistCardView SetupCyclistCardWithSpecificTrainingLevel(GameObject cyclistCardPrefab, GameObject cyclistPromotionParent, CyclistData cyclistPromotionData, int trainingLevel) {

@@ -165,107 +165,107 @@ namespace Selrolor.TdF {
             }
         }
         private void SetPromotionContent() {
-            bool disableCyclist = promotionData.StaticData.ShouldGiveCyclist;
-            bool disablePack = promotionData.StaticData.ShouldGivePack;
-            bool disableBikePartsUpper = promotionData.StaticData.BikePartsAmountToGive > 0 && promotionData.BikePartsSpecialData != null;
-            bool disableBoostersUpper = promotionData.StaticData.BoostersAmountToGive > 0 && promotionData.BoostersSpecialData != null;
-            bool disableSoftUpper = promotionData.StaticData.SoftCurrencyToGive > 0;
-            bool disableHardUpper = promotionData.StaticData.HardCurrencyToGive > 0;
-            bool disableStaminaUpper = promotionData.StaticData.StaminaToGive > 0;
-            bool disableSpinTokenUpper = promotionData.StaticData.SpinTokensAmountToGive > 0;
+            bool showCyclist = promotionData.StaticData.ShouldGiveCyclist;
+            bool showPack = promotionData.StaticData.ShouldGivePack;
+            bool showBikePartsUpper = promotionData.StaticData.BikePartsAmountToGive > 0 && promotionData.BikePartsSpecialData != null;
+            bool showBoostersUpper = promotionData.StaticData.BoostersAmountToGive > 0 && promotionData.BoostersSpecialData != null;
+            bool showSoftUpper = promotionData.StaticData.SoftCurrencyToGive > 0;
+            bool showHardUpper = promotionData.StaticData.HardCurrencyToGive > 0;
+            bool showStaminaUpper = promotionData.StaticData.StaminaToGive > 0;
+            bool showSpinTokenUpper = promotionData.StaticData.SpinTokensAmountToGive > 0;
 
-            bool disableBikePartsLower = promotionData.StaticData.AdditionalBikePartsAmountToGive > 0 && promotionData.AdditionalBikePartsSpecialData != null;
-            bool disableBoostersLower = promotionData.StaticData.AdditionalBoostersAmountToGive > 0 && promotionData.AdditionalBoostersSpecialData != null;
-            bool disableSoftLower = promotionData.StaticData.AdditionalSoftCurrencyToGive > 0;
-            bool disableHardLower = promotionData.StaticData.AdditionalHardCurrencyToGive > 0;
-            bool disableStaminaLower = promotionData.StaticData.AdditionalStaminaToGive > 0;
-            bool disableSpinTokenLower = promotionData.StaticData.AdditionalSpinTokensAmountToGive > 0;
+            bool showBikePartsLower = promotionData.StaticData.AdditionalBikePartsAmountToGive > 0 && promotionData.AdditionalBikePartsSpecialData != null;
+            bool showBoostersLower = promotionData.StaticData.AdditionalBoostersAmountToGive > 0 && promotionData.AdditionalBoostersSpecialData != null;
+            bool showSoftLower = promotionData.StaticData.AdditionalSoftCurrencyToGive > 0;
+            bool showHardLower = promotionData.StaticData.AdditionalHardCurrencyToGive > 0;
+            bool showStaminaLower = promotionData.StaticData.AdditionalStaminaToGive > 0;
+            bool showSpinTokenLower = promotionData.StaticData.AdditionalSpinTokensAmountToGive > 0;
 
-            if(disableCyclist) {
+            if(showCyclist) {
                 cyclistContent.Setup(promotionData, null);
             }
-            if(disablePack) {
+            if(showPack) {
                 packContent.Setup(promotionData, null);
             }
-            if(disableBikePartsUpper) {
+            if(showBikePartsUpper) {
                 bikePartsUpperContent.Setup(promotionData, null, false);
             }
-            if(disableBoostersUpper) {
+            if(showBoostersUpper) {
                 boosterUpperContent.Setup(promotionData.BoostersSpecialData, null);
             }
-            if(disableSoftUpper) {
+            if(showSoftUpper) {
                 softUpperContent.Setup(promotionData.StaticData.SoftCurrencyToGive, null);
             }
-            if(disableHardUpper) {
+            if(showHardUpper) {
                 hardUpperContent.Setup(promotionData.StaticData.HardCurrencyToGive, null);
             }
-            if(disableStaminaUpper) {
+            if(showStaminaUpper) {
                 staminaUpperContent.Setup(promotionData.StaticData.StaminaToGive, null);
             }
-            if(disableSpinTokenUpper) {
+            if(showSpinTokenUpper) {
                 spinTokenUpperContent.Setup(promotionData.StaticData.SpinTokensAmountToGive, null);
             }
 
-            if(disableBikePartsLower) {
+            if(showBikePartsLower) {
                 bikePartsUpperContent_Additional.Setup(promotionData, null, true);
             }
-            if(disableBoostersLower) {
+            if(showBoostersLower) {
                 boosterUpperContent_Additional.Setup(promotionData.AdditionalBoostersSpecialData, null);
             }
-            if(disableSoftLower) {
+            if(showSoftLower) {
                 softUpperContent_Additional.Setup(promotionData.StaticData.AdditionalSoftCurrencyToGive, null);
             }
-            if(disableHardLower) {
+            if(showHardLower) {
                 hardUpperContent_Additional.Setup(promotionData.StaticData.AdditionalHardCurrencyToGive, null);
             }
-            if(disableStaminaLower) {
+            if(showStaminaLower) {
                 staminaUpperContent_Additional.Setup(promotionData.StaticData.AdditionalStaminaToGive, null);
             }
-            if(disableSpinTokenLower) {
+            if(showSpinTokenLower) {
                 spinTokenUpperContent_Additional.Setup(promotionData.StaticData.AdditionalSpinTokensAmountToGive, null);
             }
-            upperContentsParent.gameObject.SetActive(disableCyclist || disablePack || disableBikePartsUpper || disableBoostersUpper || disableSoftUpper || disableHardUpper || disableStaminaUpper || disableSpinTokenUpper);
-            lowerContentsParent.gameObject.SetActive(disableBikePartsLower || disableBoostersLower || disableSoftLower || disableHardLower || disableStaminaLower || disableSpinTokenLower);
+            upperContentsParent.gameObject.SetActive(showCyclist || showPack || showBikePartsUpper || showBoostersUpper || showSoftUpper || showHardUpper || showStaminaUpper || showSpinTokenUpper);
+            lowerContentsParent.gameObject.SetActive(showBikePartsLower || showBoostersLower || showSoftLower || showHardLower || showStaminaLower || showSpinTokenLower);
 
-            cyclistContent.gameObject.SetActive(disableCyclist);
-            packContent.gameObject.SetActive(disablePack);
-            bikePartsUpperContent.gameObject.SetActive(disableBikePartsUpper);
-            boosterUpperContent.gameObject.SetActive(disableBoostersUpper);
-            softUpperContent.gameObject.SetActive(disableSoftUpper);
-            hardUpperContent.gameObject.SetActive(disableHardUpper);
-            staminaUpperContent.gameObject.SetActive(disableStaminaUpper);
-            spinTokenUpperContent.gameObject.SetActive(disableSpinTokenUpper);
+            cyclistContent.gameObject.SetActive(showCyclist);
+            packContent.gameObject.SetActive(showPack);
+            bikePartsUpperContent.gameObject.SetActive(showBikePartsUpper);
+            boosterUpperContent.gameObject.SetActive(showBoostersUpper);
+            softUpperContent.gameObject.SetActive(showSoftUpper);
+            hardUpperContent.gameObject.SetActive(showHardUpper);
+            staminaUpperContent.gameObject.SetActive(showStaminaUpper);
+            spinTokenUpperContent.gameObject.SetActive(showSpinTokenUpper);
 
-            bikePartsUpperContent_Additional.gameObject.SetActive(disableBikePartsLower);
-            boosterUpperContent_Additional.gameObject.SetActive(disableBoostersLower);
-            softUpperContent_Additional.gameObject.SetActive(disableSoftLower);
-            hardUpperContent_Additional.gameObject.SetActive(disableHardLower);
-            staminaUpperContent_Additional.gameObject.SetActive(disableStaminaLower);
-            spinTokenUpperContent_Additional.gameObject.SetActive(disableSpinTokenLower);
+            bikePartsUpperContent_Additional.gameObject.SetActive(showBikePartsLower);
+            boosterUpperContent_Additional.gameObject.SetActive(showBoostersLower);
+            softUpperContent_Additional.gameObject.SetActive(showSoftLower);
+            hardUpperContent_Additional.gameObject.SetActive(showHardLower);
+            staminaUpperContent_Additional.gameObject.SetActive(showStaminaLower);
+            spinTokenUpperContent_Additional.gameObject.SetActive(showSpinTokenLower);
 
             int priorityOfMainContent = 0;
-            if(disableCyclist)
+            if(showCyclist)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, cyclistContent.transform);
 
-            if(disablePack)
+            if(showPack)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, packContent.transform);
 
-            if(disableBikePartsUpper)
+            if(showBikePartsUpper)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, bikePartsUpperContent.transform);
 
-            if(disableHardUpper)
+            if(showHardUpper)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, hardUpperContent.transform);
 
-            if(disableSoftUpper)
+            if(showSoftUpper)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, softUpperContent.transform);
 
-            if(disableSpinTokenUpper)
+            if(showSpinTokenUpper)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, spinTokenUpperContent.transform);
 
-            if(disableBoostersUpper)
+            if(showBoostersUpper)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, boosterUpperContent.transform);
 
-            if(disableStaminaUpper)
+            if(showStaminaUpper)
                 priorityOfMainContent = SetCorrectPosition(priorityOfMainContent, staminaUpperContent.transform);
         }
         public static int SetCorrectPosition(int priorityOfMainContent, Transform tr) {

@@ -240,9 +240,9 @@ namespace Selrolor.TdF
 					.Replace("{2}", cyclistData != null && cyclistData.BikeData != null ? cyclistData.BikeData.GetOverallUpgradesLevel().ToString() : "1");
 			}
 
-			bool haveEnoughSoftCurrency = bike == null;
+			bool bikeIsNull = bike == null;
 
-			if(!haveEnoughSoftCurrency)
+			if(!bikeIsNull)
 			{
 				int benefitRowIndex = 0;
 
@@ -275,7 +275,7 @@ namespace Selrolor.TdF
 
 				SetRequirements(currentData != null ? currentData.RequirementsList : null);
 			}
-			SetCorrectPopupState(false, haveEnoughSoftCurrency, forClaiming , forMaxed);
+			SetCorrectPopupState(false, bikeIsNull, forClaiming , forMaxed);
 
 			if(forClaiming)
 			{
@@ -308,9 +308,9 @@ namespace Selrolor.TdF
 			}
 		}
 
-		private void ChangedBikPartType(BikePartType type, bool nothing)
+		private void ChangedBikPartType(BikePartType type, bool unselected)
 		{
-			SetSpecificBikePartUpgradeData(type, false, nothing);
+			SetSpecificBikePartUpgradeData(type, false, unselected);
 		}
 
 		private void SetSpecificBikePartUpgradeData(BikePartType type,bool showForPreviousLevel = false,bool unselected = false)
@@ -542,13 +542,13 @@ namespace Selrolor.TdF
 				softLabel.text = currentStaffLevelStaticData.PriceSoft + string.Empty;
 				haveEnoughSoftCurrency = currentStaffLevelStaticData.PriceSoft <= PlayerInventory.Instance.SoftCurrencyAmount;
 
-				int t = currentStaffLevelStaticData.UpgradeTimeInSeconds;
+				int duration = currentStaffLevelStaticData.UpgradeTimeInSeconds;
 				//TUTORIAL_V2_COMPATIBILITY
 				if (TutorialController.IsMandatoryTutorialInProgress())
 				{
-					t = 30;
+					duration = 30;
 				}
-				TimeSpan tsp = TimeSpan.FromSeconds(t);
+				TimeSpan tsp = TimeSpan.FromSeconds(duration);
 				timerLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (tsp.Days * 24 + tsp.Hours), tsp.Minutes, tsp.Seconds);
 
 				int currentValue = forClaiming ? staffData.GetEffect(levelIndex - 1) : staffData.GetCurrentEffect();
@@ -628,13 +628,13 @@ namespace Selrolor.TdF
 				softLabel.text = currentActionLevelStaticData.PriceSoft + string.Empty;
 				haveEnoughSoftCurrency = currentActionLevelStaticData.PriceSoft <= PlayerInventory.Instance.SoftCurrencyAmount;
 
-				int t = currentActionLevelStaticData.UpgradeTimeInSeconds;
+				int duration = currentActionLevelStaticData.UpgradeTimeInSeconds;
 				//TUTORIAL_V2_COMPATIBILITY
 				if (TutorialController.IsMandatoryTutorialInProgress())
 				{
-					t = 30;
+					duration = 30;
 				}
-				TimeSpan tsp = TimeSpan.FromSeconds(t);
+				TimeSpan tsp = TimeSpan.FromSeconds(duration);
 				timerLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (tsp.Days * 24 + tsp.Hours), tsp.Minutes, tsp.Seconds);
 
 				int benefitRowIndex = 0;

@@ -21,11 +21,11 @@ namespace FenvaLin.ResourcesManagement.Loading
 		protected void Awake()
 		{
 			this.platformManifest = Utility.GetPlatformName();
-			string[] array = new string[]
+			string[] variants = new string[]
 			{
 				(!Singleton<Controller>.Instance.QualityHD) ? "sd" : "hd"
 			};
-			Singleton<AssetBundleManager>.Instance.ActiveVariants = array;
+			Singleton<AssetBundleManager>.Instance.ActiveVariants = variants;
 		}
 
 		public override void RunDownloadingProcess(Action onSuccess, Action<System.Exception> onFail, Action<BelviniaFileDownloader> onStart = null)
