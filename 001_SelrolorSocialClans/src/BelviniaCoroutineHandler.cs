@@ -144,7 +144,7 @@ namespace Selrolor.Social.Clans
 						break;
 					}
 
-				} while (profileElementsGathered < 50);
+				} while (profileElementsGathered < ClanConstants.MAX_MEMBER_COUNT);
 			}
 			else
 			{
@@ -166,7 +166,7 @@ namespace Selrolor.Social.Clans
 			Criteria msgCriteria = new Criteria();
             msgCriteria.SetFieldFilter(MessageFields.Destination, _clanID);
 			msgCriteria.OrderBy = new OrderBy(MessageFields.Created, SortOrders.Ascending);
-            msgCriteria.Limit = Convert.ToUInt32(100);
+            msgCriteria.Limit = Convert.ToUInt32(ClanConstants.CLAN_MESSAGE_COUNT_PER_SERVICE_REQUEST);
 			msgCriteria.Offset = Convert.ToUInt32(_firstElement);
 
 			var getChatHistory =  Registry.MessageRequestFactory.PrepareGetIncomingMessagesRequest(msgCriteria);

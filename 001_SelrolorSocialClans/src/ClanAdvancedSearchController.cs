@@ -87,7 +87,7 @@ namespace Selrolor.Social.Clans
             membersFromCarousel.onElementChange += OnMemberFromFilterChanged;
 
             membersToCarousel.SetLimits(0, clanCreationInfo.MaxMemberCount, 1);
-            membersToCarousel.CurrentElement = 50;
+            membersToCarousel.CurrentElement = ClanConstants.MAX_MEMBER_COUNT;
             membersToCarousel.onElementChange += OnMemberToFilterChanged;
             
             // Trophies

@@ -131,7 +131,7 @@ namespace Selrolor.Social.Clans
                                                         _messages[i].Sender,
                       Convert.ToString(_messages[i].Properties["message_name"]),
                                                         _messages[i].Body,
-                                                        _messages[i].Body.Length < 64,
+                                                        _messages[i].Body.Length < ClanConstants.CHAT_SHORT_MESSAGE_LENGTH,
                                                         _messages[i].Sender == playerInfo.MemberID,
                                                         _messages[i].Created.Value.ToLocalTime(),
                                                         i));
@@ -157,7 +157,7 @@ namespace Selrolor.Social.Clans
         ClanChatMessageData newChatMessageData = new ClanChatMessageData(playerInfo.MemberID,
                                                                          playerInfo.MemberName,
                                                                          _message,
-                                                                         _message.Length < 64,
+                                                                         _message.Length < ClanConstants.CHAT_SHORT_MESSAGE_LENGTH,
                                                                          System.DateTime.Now);
         chatClient.PublishMessage(playerInfo.ClanID,
                                   JsonUtility.ToJson(newChatMessageData),

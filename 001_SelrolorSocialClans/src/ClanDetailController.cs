@@ -234,12 +234,12 @@ namespace Selrolor.Social.Clans
         {
             if (clanInfo.Members == null)
             {
-                Popup.Show(LocalizationService.GetTranslationByKey(43));
+                Popup.Show(LocalizationService.GetTranslationByKey((int)LocKey.CLANS_JOIN_MEMBERS_MISSING));
                 return;
             }
             if (clanInfo.Members.Count >= clanCreationInfo.MaxMemberCount)
             {
-                Popup.Show(LocalizationService.GetTranslationByKey(42));
+                Popup.Show(LocalizationService.GetTranslationByKey((int)LocKey.CLANS_JOIN_CLAN_FULL));
                 return;
             }
 
@@ -247,7 +247,7 @@ namespace Selrolor.Social.Clans
             {
                 if (clanInfo.Info.RequiredTrophies > _trophyCount)
                 {
-                    Popup.Show(LocalizationService.GetTranslationByKey(41));
+                    Popup.Show(LocalizationService.GetTranslationByKey((int)LocKey.CLANS_JOIN_NOT_ENOUGH_TROPHIES));
                     return;
                 }
                 PlayerInfoSetter.SetCurrentPlayerClanID(clanInfo.ClanID, OnSetPlayerOnClan);

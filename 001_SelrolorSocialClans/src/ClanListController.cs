@@ -94,13 +94,11 @@ namespace Selrolor.Social.Clans
                     List<ClanFilter> currentFilters = new List<ClanFilter>();
                     for (int i = 0; i < englishSpeakingCountries.Count; i++)
                     {
-                        var clanFilter = new ClanFilter(FilterParameter.Location, FilterComparer.Equal, englishSpeakingCountries[i]);
-                        currentFilters.Add(clanFilter);
+                        currentFilters.Add(new ClanFilter(FilterParameter.Location, FilterComparer.Equal, englishSpeakingCountries[i]));
                     }
                     englishSpeakingCountriersIndex = englishSpeakingCountries.Count;
 
-                    ClanBriefFilter newfilter = new ClanBriefFilter(currentFilters);
-                    ClanServiceProvider.SetFilter(newfilter, OnFilterSetCallback);
+                    ClanServiceProvider.SetFilter(new ClanBriefFilter(currentFilters), OnFilterSetCallback);
                 }
             }
             else if (count < LOOK_IN_DIFFERENT_REGIONS_IF_BELOW)//then id like to search for more clans
@@ -119,13 +117,11 @@ namespace Selrolor.Social.Clans
                         List<ClanFilter> currentFilters = new List<ClanFilter>();
                         for (int i = 0; i < englishSpeakingCountries.Count; i++)
                         {
-                            var clanFilter = new ClanFilter(FilterParameter.Location, FilterComparer.Equal, englishSpeakingCountries[i]);
-                            currentFilters.Add(clanFilter);
+                            currentFilters.Add(new ClanFilter(FilterParameter.Location, FilterComparer.Equal, englishSpeakingCountries[i]));
                         }
                         englishSpeakingCountriersIndex = englishSpeakingCountries.Count;
 
-                        ClanBriefFilter newfilter = new ClanBriefFilter(currentFilters);
-                        ClanServiceProvider.SetFilter(newfilter, OnEnglishFilterSetCallback);
+                        ClanServiceProvider.SetFilter(new ClanBriefFilter(currentFilters), OnEnglishFilterSetCallback);
                     }
                 }
                 else
@@ -137,8 +133,7 @@ namespace Selrolor.Social.Clans
                         new ClanFilter(FilterParameter.MemberCount, FilterComparer.Between, "1", "50")
                     };
 
-                    ClanBriefFilter newfilter = new ClanBriefFilter(currentFilters);
-                    ClanServiceProvider.SetFilter(newfilter, OnLookForClansEverwhere);
+                    ClanServiceProvider.SetFilter(new ClanBriefFilter(currentFilters), OnLookForClansEverwhere);
                 }
             }
         }
@@ -173,8 +168,7 @@ namespace Selrolor.Social.Clans
             }
             else
             {
-                string searchingFor = SearchBox.text.ToUpper();
-                filter = new ClanBriefFilter(FilterParameter.Name, searchingFor, true, FilterComparer.Equal);
+                filter = new ClanBriefFilter(FilterParameter.Name, SearchBox.text.ToUpper(), true, FilterComparer.Equal);
             }
             ClanServiceProvider.SetFilter(filter, OnFilterSetCallback);
         }

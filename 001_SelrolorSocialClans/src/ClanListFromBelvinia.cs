@@ -31,7 +31,7 @@ namespace Selrolor.Social.Clans {
 					foreach (ClanFilter filter in _clanBriefFilter.filters) {
 						switch (filter.parameter) {
 							case FilterParameter.Name:
-								clanCriteria.SetFieldSearch(Selrolor.Belvinia.Entities.ClanFields.Name, (string)filter.value);
+								clanCriteria.SetFieldSearch(Selrolor.Belvinia.Entities.ClanFields.Name, filter.value);
 								break;
 							case FilterParameter.Location:
 								clanCriteria.SetPropertyFilter(ClanConstants.LOCATION_ID, filter.value);
@@ -67,7 +67,7 @@ namespace Selrolor.Social.Clans {
 				foreach (ClanFilter filter in _clanBriefFilter.filters) {
 					switch (filter.parameter) {
 						case FilterParameter.Name:
-							clanCriteria.SetFieldSearch(Selrolor.Belvinia.Entities.ClanFields.Name, (string)filter.value);
+							clanCriteria.SetFieldSearch(Selrolor.Belvinia.Entities.ClanFields.Name, filter.value);
 							break;
 						case FilterParameter.Location:
 							clanCriteria.SetPropertyFilter(ClanConstants.LOCATION_ID, filter.value);

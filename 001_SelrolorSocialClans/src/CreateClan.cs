@@ -211,7 +211,7 @@ namespace Selrolor.Social.Clans
 
         void OnTryToCreateWithoutEnoughCurrency()
         {
-            Popup.Show(LocalizationService.GetTranslationByKey(3));
+            Popup.Show(LocalizationService.GetTranslationByKey((int)LocKey.CLANS_CREATE_NOT_ENOUGH_COINS));
         }
 
         void OnCreateClanClick()
@@ -221,7 +221,7 @@ namespace Selrolor.Social.Clans
 
             if (string.IsNullOrEmpty(clanName))
             {
-                Popup.Show(LocalizationService.GetTranslationByKey(0));
+                Popup.Show(LocalizationService.GetTranslationByKey((int)LocKey.CLANS_CREATE_NAME_MISSING));
                 return;
             }
 
@@ -229,7 +229,7 @@ namespace Selrolor.Social.Clans
 
             if(string.IsNullOrEmpty(clanDescription))
             {
-                Popup.Show(LocalizationService.GetTranslationByKey(1));
+                Popup.Show(LocalizationService.GetTranslationByKey((int)LocKey.CLANS_CREATE_DESCRIPTION_MISSING));
                 return;
             }
 

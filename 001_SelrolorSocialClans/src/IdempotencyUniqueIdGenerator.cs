@@ -10,8 +10,7 @@ namespace Selrolor.Social.Clans
 				long original, now;
 				do {
 					original = lastTimeStamp;
-					long utcNow = DateTime.UtcNow.Ticks;
-					now = Math.Max(utcNow, original + 1);
+					now = Math.Max(DateTime.UtcNow.Ticks, original + 1);
 				} while (Interlocked.CompareExchange (ref lastTimeStamp, now, original) != original);
 				return now.ToString();
 			}

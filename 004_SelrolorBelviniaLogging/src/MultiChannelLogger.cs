@@ -31,8 +31,7 @@ namespace Selrolor.Belvinia.Logging
 
         public void Log(string channel, LogSeverity severity, string message, params object[] formatArgs)
         {
-            var text = string.Format(message, formatArgs);
-            Log(channel, severity, text);
+            Log(channel, severity, string.Format(message, formatArgs));
         }
 
         public void MuteChannel(string channel)

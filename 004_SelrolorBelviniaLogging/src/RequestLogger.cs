@@ -66,8 +66,7 @@ namespace Selrolor.Belvinia.Logging
 
         private string GetCurrentTime()
         {
-            DateTime utcNow = DateTime.UtcNow;
-            return Utils.Utils.ToISODateTimeFormat(utcNow);
+            return Utils.Utils.ToISODateTimeFormat(DateTime.UtcNow);
         }
     }
 }

@@ -18,8 +18,7 @@ namespace Selrolor.Social.Clans.Mocks
         {
             get
             {
-                ClanMemberData clanMemberData = new ClanMemberData(id, memberName);
-                return clanMemberData;
+                return new ClanMemberData(id, memberName);
             }
         }
     }

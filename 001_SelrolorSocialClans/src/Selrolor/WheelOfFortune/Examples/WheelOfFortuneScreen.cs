@@ -77,8 +77,7 @@ namespace Selrolor.WheelOfFortune.Examples
         {
             if (wheelController == null)
                 wheelController = GetComponent<WheelOfFortune>();
-            var configs = configsProvider.GetWheelOfFortuneConfigs();
-            wheelController.Init(configs, tokenHandler, dateProvider, rewardKeeper, this);
+            wheelController.Init(configsProvider.GetWheelOfFortuneConfigs(), tokenHandler, dateProvider, rewardKeeper, this);
 
             paymentHandler.LoadSpinTokenIAP();
 
