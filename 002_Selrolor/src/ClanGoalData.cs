@@ -27,7 +27,7 @@ public class ClanGoalData
             GoalFansToReachWholeClan += allClanMembersSingleMatchFansStake[i] * selectedReward.PlayerFansGoalMultiplier;
         }
 
-        GoalFansToReachWholeClan = (int)(Mathf.RoundToInt(GoalFansToReachWholeClan * 0.7f ) / 100) * 100;
+        GoalFansToReachWholeClan = (Mathf.RoundToInt(GoalFansToReachWholeClan * 0.7f ) / 100) * 100;
 
         if (GoalFansToReachWholeClan <= 0)
         {
@@ -106,8 +106,7 @@ public class ClanGoalData
     {
         if (json != null && json is Dictionary<string, object>)
         {
-            Dictionary<string, object> dict = json as Dictionary<string, object>;
-            LoadFromJSONInternal(new Hashtable(dict));
+            LoadFromJSONInternal(new Hashtable(json as Dictionary<string, object>));
         }
     }
 
@@ -197,10 +196,6 @@ public class ClanGoalData
 
     public static TimeSpan GetLengthAsTimeSpan(int lengthInMinutes)
     {
-        TimeSpan retVal = new TimeSpan();
-
-        retVal = new TimeSpan(lengthInMinutes / 24 / 60, (int)(lengthInMinutes / 60) % 24, lengthInMinutes % 60, 0);
-
-        return retVal;
+        return new TimeSpan(lengthInMinutes / 24 / 60, (lengthInMinutes / 60) % 24, lengthInMinutes % 60, 0);
     }
 }

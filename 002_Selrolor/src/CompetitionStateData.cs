@@ -608,7 +608,7 @@ public class CompetitionStateData
     {
         for(int i=0;i<PlayerTeam.Cyclists.Count;i++)
         {
-            if(PlayerTeam.Cyclists[i].Energy < 10000f)
+            if(PlayerTeam.Cyclists[i].Energy < CyclistData.FULL_ENERGY)
             {
                 return true;
             }

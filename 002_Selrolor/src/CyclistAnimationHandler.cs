@@ -498,8 +498,7 @@ public class CyclistAnimationHandler {
 	private Color GetEffortColor() {
 
 
-		float value = cyclist.ForceCurrentlyBeingApplied / 800.0f;
-		return Helpers.GetColorForPercentage(value, false);
+		return Helpers.GetColorForPercentage(cyclist.ForceCurrentlyBeingApplied / 800.0f, false);
 	}
 	
 	public void ShowSpecialityIcon(bool show = true) {

@@ -228,12 +228,10 @@ public partial class CyclistCardView: MonoBehaviour
 
                     TimeSpan t = TimeSpan.FromSeconds(this.currentTrainingState.RemainingTimeInSeconds);
 
-                    string value = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                    this.timerLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}",
                                                 t.Days * 24 + t.Hours,
                                                 t.Minutes,
                                                 t.Seconds);
-
-                    this.timerLabel.text = value;
 
                     int speedUpPrice = this.currentTrainingState.CurrentSpeedUpPrice;
                     this.trainingSpeedUpCostLabel.text = speedUpPrice.ToString();
@@ -290,12 +288,10 @@ public partial class CyclistCardView: MonoBehaviour
 
                     TimeSpan t = TimeSpan.FromSeconds(this.currentBikeUpgradeState.RemainingTimeInSeconds);
 
-                    string value = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                    this.timerLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}",
                                                 t.Days * 24 + t.Hours,
                                                 t.Minutes,
                                                 t.Seconds);
-
-                    this.timerLabel.text = value;
 
                     int speedUpPrice = this.currentBikeUpgradeState.SpeedUpPrice;
                     this.trainingSpeedUpCostLabel.text = speedUpPrice.ToString();

@@ -71,7 +71,7 @@ public class CyclistConditionHandler
     {
         if (data != null)
         {
-            VirtualEnergy = (GameplayController.Instance.IsTutorial) ? 10000 : data.Energy;
+            VirtualEnergy = (GameplayController.Instance.IsTutorial) ? CyclistData.FULL_ENERGY : data.Energy;
 
             /// Hack that quickly becomes messy
             /// Randomize energy moderately
@@ -96,7 +96,7 @@ public class CyclistConditionHandler
                         isTutorial = td != null && td.StaticData.TutorialType == TutorialType.ONE_ON_ONE && td.CurrentStep <= 15;
                     }
 
-                    VirtualEnergy = 10000 * UnityEngine.Random.Range(isTutorial ? .25f : isMountain ? .3f : .12f , .35f);
+                    VirtualEnergy = CyclistData.FULL_ENERGY * UnityEngine.Random.Range(isTutorial ? .25f : isMountain ? .3f : .12f , .35f);
                 }
             }
             
@@ -113,12 +113,12 @@ public class CyclistConditionHandler
     {
         if (!cyclist.IsPlayerCyclist && !RefilledEnergyAlready)
         {
-            if (VirtualEnergy < 10000 * 0.65f && cyclist != null && cyclist.Team != null && cyclist.Team.StrategyExecutor != null &&
+            if (VirtualEnergy < CyclistData.FULL_ENERGY * 0.65f && cyclist != null && cyclist.Team != null && cyclist.Team.StrategyExecutor != null &&
                 cyclist.Team.StrategyExecutor.ExecutorStrategy != null && cyclist.Team.StrategyExecutor.ExecutorStrategy.Objective != null &&
                 cyclist.Team.StrategyExecutor.ExecutorStrategy.Objective.Type == GoalType.LowerTimeDifferenceAfterToday)
             {
                 RefilledEnergyAlready = true;
-                VirtualEnergy = Mathf.Min(VirtualEnergy + (10000 * 0.35f), 10000f);
+                VirtualEnergy = Mathf.Min(VirtualEnergy + (CyclistData.FULL_ENERGY * 0.35f), CyclistData.FULL_ENERGY);
             }
         }
     }
@@ -232,13 +232,13 @@ public class CyclistConditionHandler
 
             }
 
-            VirtualEnergy = Mathf.Max(0, Mathf.Min(10000, VirtualEnergy - currentEnergyForce));
+            VirtualEnergy = Mathf.Max(0, Mathf.Min(CyclistData.FULL_ENERGY, VirtualEnergy - currentEnergyForce));
         }
     }
 
     public void GiveSupplies()
     {
-        VirtualEnergy = Mathf.Min(VirtualEnergy + 3500*suppliesModifier, 10000);
+        VirtualEnergy = Mathf.Min(VirtualEnergy + 3500*suppliesModifier, CyclistData.FULL_ENERGY);
     }
 
     public void OnPassedRestockZone()
@@ -252,7 +252,7 @@ public class CyclistConditionHandler
         List<int> returnData = new List<int>();
         for (int i = 0; i < teamData.Cyclists.Count; i++)
         {
-            returnData.Add(Mathf.CeilToInt((10000 - Mathf.Max(teamData.Cyclists[i].Energy,0)) / 1000));
+            returnData.Add(Mathf.CeilToInt((CyclistData.FULL_ENERGY - Mathf.Max(teamData.Cyclists[i].Energy,0)) / 1000));
         }
 
         int sum = returnData.Sum();
@@ -289,12 +289,12 @@ public class CyclistConditionHandler
     {
 
         var strategyExecutor = AIManager.SelectStrategyExecutor(AIManager.SelectObjectiveForTeam(teamData, etapeData), teamData.Cyclists);
-        if (strategyExecutor != null && strategyExecutor.Energy < 10000)
+        if (strategyExecutor != null && strategyExecutor.Energy < CyclistData.FULL_ENERGY)
         {
             return strategyExecutor;
         }
         
-        var notFullEnergyRiders = teamData.Cyclists.FindAll(c => c.Energy < 10000).ToList();
+        var notFullEnergyRiders = teamData.Cyclists.FindAll(c => c.Energy < CyclistData.FULL_ENERGY).ToList();
 
         if (notFullEnergyRiders != null && notFullEnergyRiders.Count > 0)
         {
@@ -319,9 +319,9 @@ public class CyclistConditionHandler
 
     public static bool AddEnergyForCyclist(CyclistData cyclistData, CompetitionStateData competition)
     {
-        if (competition.EnergyPointsAvailable > 0 && cyclistData != null && cyclistData.Energy != 10000)
+        if (competition.EnergyPointsAvailable > 0 && cyclistData != null && cyclistData.Energy != CyclistData.FULL_ENERGY)
         {
-            cyclistData.Energy = Mathf.Max(Mathf.Min(cyclistData.Energy + 1000, 10000), 0);
+            cyclistData.Energy = Mathf.Max(Mathf.Min(cyclistData.Energy + 1000, CyclistData.FULL_ENERGY), 0);
             competition.EnergyPointsAvailable--;
             return true;
         }
@@ -330,9 +330,9 @@ public class CyclistConditionHandler
 
     public static int AddEnergyForCyclist(CyclistData cyclistData, int energyPoints)
     {
-        if (energyPoints > 0 && cyclistData != null && cyclistData.Energy != 10000)
+        if (energyPoints > 0 && cyclistData != null && cyclistData.Energy != CyclistData.FULL_ENERGY)
         {
-            cyclistData.Energy = Mathf.Max(Mathf.Min(cyclistData.Energy + 1000, 10000), 0);
+            cyclistData.Energy = Mathf.Max(Mathf.Min(cyclistData.Energy + 1000, CyclistData.FULL_ENERGY), 0);
             energyPoints--;
         }
         return energyPoints;

@@ -245,7 +245,7 @@ public class CyclistRankingDataHandler
 
         if (gateData.StaticData.IsFinishLine || gateData.StaticData.Type == EtapeGateType.GATE_TYPE_FINISH_LINE)
         {
-            if (cyclist.IsPlayerCyclist && (object)cyclist.Data == (object)GameplayController.Instance.Cyclists[0].Data)
+            if (cyclist.IsPlayerCyclist && cyclist.Data == GameplayController.Instance.Cyclists[0].Data)
             {
                 Singleton<SoundManager>.Instance.PlaySound("STAGE_VICTORY", false);
             }

@@ -81,7 +81,7 @@ public static class EgReader
 
         string[] data = readLine.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
         List<bool> contextsList = new List<bool>();
-        for (int index = 0; index < 16; ++index)
+        for (int index = 0; index < CyclistNPC.NETWORK_INPUTS; ++index)
         {
             contextsList.Add(!data[index].Equals("-1"));
         }

@@ -37,8 +37,7 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 
 			if (!step1SetupDone && screenManager.currentScreen != screenManager.DailyChallengeScreen)
 			{
-				var res = (screenManager.EventsScreen as EventsScreen).GoToDailyChallengeLVL2();
-				if(res)
+				if((screenManager.EventsScreen as EventsScreen).GoToDailyChallengeLVL2())
 				{
 					step1SetupDone = true;
 				}
@@ -87,7 +86,7 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 		else if (CurrentStep == 3)
 		{
 			float width;
-			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController as ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE,out width);
+			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE,out width);
 			ListTutorialSteps[CurrentStep].SetRectangleAndFades(pos, width);
 
 			if (!step4SetupDone)
@@ -120,7 +119,7 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 		else if (CurrentStep == 5)
 		{
 			float width;
-			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController as ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE, out width);
+			var pos = (((ScreenManager.Instance as TDFScreenManager).TeamManagment as TeamManagmentScreen).ActionsLevelingController).GetPositionOfAction(CyclistActionType.SPRINTING_SPRINT_BEHIND_SOMEONE, out width);
 			ListTutorialSteps[CurrentStep].SetRectangleAndFades(pos, width);
 
 			if (screenManager.UpgradePopup.gameObject.activeInHierarchy)
@@ -161,7 +160,7 @@ public class FifthOutgameTutorialScenario : AbstractOutgameTutorialScenario
 		else if (CurrentStep == 8)
 		{
 			screenManager.topUI.ShowTutorialGlow(false, false);
-			(screenManager.MainScreen as MainScreen).SetupStateForTutorial();
+			screenManager.MainScreen.SetupStateForTutorial();
 			
 			if (screenManager.currentScreen != screenManager.CareerScreen &&
 				screenManager.currentScreen != screenManager.MainScreen)

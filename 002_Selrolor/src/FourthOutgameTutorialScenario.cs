@@ -142,7 +142,7 @@ public class FourthOutgameTutorialScenario : AbstractOutgameTutorialScenario {
         else if (CurrentStep == 4)
         {//Go to event
 
-            ((MainScreen)screenManager.MainScreen).SetupStateForTutorial();
+            screenManager.MainScreen.SetupStateForTutorial();
             if(screenManager.currentScreen != screenManager.EventsScreen && screenManager.currentScreen != screenManager.MainScreen)
             {
                 screenManager.Change(screenManager.MainScreen);

@@ -533,7 +533,7 @@ public class GameplayControllerHandlerGeneric
 		{
 			Singleton<PlayerProfile>.Instance.SavePlayerStateData(null, false, null, true);
 		}
-		Screen.sleepTimeout = -2;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		this.adapter.SendAnalytics("Finish", true, progressInCareer, true, playerWon);
 		if (playerWon)
 		{
@@ -632,8 +632,7 @@ public class GameplayControllerHandlerGeneric
 	public List<Cyclist> FindPlayerVisibleCyclists()
 	{
 		float onScreenHalfPosition = MapHelpers.GetCameraViewInSceneValue() * 0.5f;
-		List<Cyclist> list = this.adapter.PlayerCyclists.FindAll((Cyclist c) => c.Position.x > this.adapter.GameCamera.CameraFollowedCyclist.Position.x - onScreenHalfPosition && c.Position.x < this.adapter.GameCamera.CameraFollowedCyclist.Position.x + onScreenHalfPosition);
-		return list;
+		return this.adapter.PlayerCyclists.FindAll((Cyclist c) => c.Position.x > this.adapter.GameCamera.CameraFollowedCyclist.Position.x - onScreenHalfPosition && c.Position.x < this.adapter.GameCamera.CameraFollowedCyclist.Position.x + onScreenHalfPosition);
 	}
 
 	public virtual void TutorialActionDone()

@@ -344,7 +344,7 @@ public class GameplayControllerHandlerTutorial : GameplayControllerHandlerNormal
 		{
 			for (int a = 0; a < adapter.Cyclists.Count; ++a)
 			{
-				adapter.Cyclists[a].VirtualEnergy = 10000;
+				adapter.Cyclists[a].VirtualEnergy = CyclistData.FULL_ENERGY;
 			}
 		}
 

@@ -121,8 +121,7 @@ public class GenericAnimationColorChange : MonoBehaviour
 
     private void SetNeededScale(float percent)
     {
-        float val = scaleB - (scaleB - scaleA) * percent;
-        SetScale(val);
+        SetScale(scaleB - (scaleB - scaleA) * percent);
     }
 
     private void SetColor(Color colorImage, float alphaCanvas)

@@ -65,7 +65,7 @@ public class InfinityScroller : MonoBehaviour, IBeginDragHandler, IEndDragHandle
             for (int i = 0; i < cols; i++)
             {
                 //build cards
-                GameObject newCard = Instantiate(cardPrefab, Vector2.zero, Quaternion.identity) as GameObject;
+                GameObject newCard = Instantiate(cardPrefab, Vector2.zero, Quaternion.identity);
                 cardPrefabList.Add(newCard);
                 newCard.transform.SetParent(parentPanel.transform, false);
                 Vector2 position = newCard.transform.position;

@@ -57,7 +57,7 @@ public class InfoModalController : MonoBehaviour
 			if(textsList[i].Contains("TEXT"))
 				prefab = PrefabTitleLine;
 
-			GameObject newObj = (GameObject)Instantiate(prefab);
+			GameObject newObj = Instantiate(prefab);
 			newObj.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Singleton<LocalizationManager>.Instance.GetLocalizedString(textsList[i]);
 			newObj.transform.SetParent(ListContainer, false);
 		}

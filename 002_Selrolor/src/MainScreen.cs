@@ -275,7 +275,7 @@ public class MainScreen : AbstractScreen
 			if (TDFScreenManager.ArePopupsAllowed() && !Singleton<global::TdF.Player.PlayerProfile>.Instance.ShouldTutorialGlowingBeShown())
 			{
 				long tutorialFinishTicks = Singleton<global::TdF.Player.PlayerProfile>.Instance.GetTutorialFinishTicks();
-				if (tutorialFinishTicks + 864000000000L < global::ServerTime.Now.Ticks)
+				if (tutorialFinishTicks + TimeSpan.TicksPerDay < global::ServerTime.Now.Ticks)
 				{
 					Singleton<GameDataManager>.Instance.MultiplayerStateData.CheckForNewAvailableEvents();
 				}

@@ -17,8 +17,7 @@ public class NeuralNetwork
 
     public NeuralNetwork()
     {
-        IMLMethod iMLMeth = createNetwork();
-        BasicNetwork network = (BasicNetwork)iMLMeth;
+        BasicNetwork network = (BasicNetwork)createNetwork();
         double[] input = new double[] { 0.5d, 1d, 0.5d, 0.5d };
         double[] output = new double[1];
 

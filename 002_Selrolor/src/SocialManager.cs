@@ -218,8 +218,7 @@ public class SocialManager : Singleton<SocialManager>
 
 	#region Button click event
 	public void OnGameCenterButtonClick(JerseyType type = JerseyType.UNKNOWN_JERSEY, int stageId = -1) {
-		bool isLoggedIn = IsLoggedIn();
-		if (!isLoggedIn) {
+		if (!IsLoggedIn()) {
 			Auth(false);
 		} else {
 			if (type == JerseyType.UNKNOWN_JERSEY && stageId == -1) {
@@ -233,8 +232,7 @@ public class SocialManager : Singleton<SocialManager>
 
 	#region Helper methods ---------------------------------------------
 	public static bool IsLoggedIn() {
-		bool isLoggedIn = (SocialManager.Instance.User != null);
-		return isLoggedIn;
+		return SocialManager.Instance.User != null;
 	}
 	#endregion
 }

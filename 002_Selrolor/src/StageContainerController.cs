@@ -537,7 +537,7 @@ public class StageContainerController : MonoBehaviour
 	{
 		if (topologyRawData != null && TopologyLineCanvas != null)
 		{
-			RectTransform canvasRect = ((Component)TopologyLineCanvas).GetComponent<RectTransform>();
+			RectTransform canvasRect = TopologyLineCanvas.GetComponent<RectTransform>();
 			canvasRect.offsetMin = Vector2.zero;
 			canvasRect.offsetMax = Vector2.zero;
 			canvasRect.anchorMin = Vector2.zero;
@@ -560,7 +560,7 @@ public class StageContainerController : MonoBehaviour
 			}
 			if (vectorLine != null)
 			{
-				UnityEngine.Object.DestroyImmediate(((Component)vectorLine.rectTransform).gameObject);
+				UnityEngine.Object.DestroyImmediate(vectorLine.rectTransform.gameObject);
 			}
 			vectorLine = null;
 			vectorLine = new VectorLine("TopologyLine", points.ToList(), topologyLineStaticTexture, lineWidth, LineType.Continuous, Joins.Weld);

@@ -210,7 +210,7 @@ public class TeamController : MonoBehaviour
         }
         for (int i = 0; i < 5; i++)
         {
-            GameObject card = Instantiate(PrefabCard) as GameObject;
+            GameObject card = Instantiate(PrefabCard);
             card.transform.SetParent(this.teamListPanel.transform, false);
         }
         if (teamListPanel != null)
@@ -417,7 +417,7 @@ public class TeamController : MonoBehaviour
     {
         if (replacmentController == null)
         {
-            screenManager.ToTeam(0);
+            screenManager.ToTeam(TeamManagmentScreen.TEAM_TAB);
             return;
         }
         HideFlagSelectionScreen();
@@ -462,8 +462,7 @@ public class TeamController : MonoBehaviour
     {
         if (this.replacePanel != null && this.replacePanel.gameObject.activeInHierarchy)
         {
-            Tweener tw = replacePanel.transform.DOMoveY(-Screen.height, force ? 0 : 0.5F);
-            tw.OnComplete(() =>
+            replacePanel.transform.DOMoveY(-Screen.height, force ? 0 : 0.5F).OnComplete(() =>
             {
                 this.replacePanel.gameObject.SetActive(false);
             });
