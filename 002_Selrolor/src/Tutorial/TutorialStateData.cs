@@ -61,8 +61,7 @@ namespace TdF.Tutorial
 			{
 				if (json is Dictionary<string, object>)
 				{
-					Dictionary<string, object> dictionary = (json as Dictionary<string, object>);
-					this.LoadFromJSONInternal(new Hashtable(dictionary));
+					this.LoadFromJSONInternal(new Hashtable(json as Dictionary<string, object>));
 				}
 			}
 		}

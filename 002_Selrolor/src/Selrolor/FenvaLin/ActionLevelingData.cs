@@ -64,7 +64,7 @@ namespace Selrolor.TdF
                     }
                     else
                     {
-                        return Mathf.FloorToInt(Mathf.FloorToInt(((float)BikeUpgradeData.SpeedUpFactorA) * Mathf.Pow((float)timeDifference.TotalSeconds, (float)BikeUpgradeData.SpeedUpFactorB) + BikeUpgradeData.SpeedUpFactorC) * staticLevelData.PriceSpeedUpMultiplier);
+                        return Mathf.FloorToInt(Mathf.FloorToInt(BikeUpgradeData.SpeedUpFactorA * Mathf.Pow((float)timeDifference.TotalSeconds, BikeUpgradeData.SpeedUpFactorB) + BikeUpgradeData.SpeedUpFactorC) * staticLevelData.PriceSpeedUpMultiplier);
                     }
                 }
             }

@@ -213,7 +213,7 @@ namespace Selrolor.TdF
             inProgressCostFreeLabel.gameObject.SetActive(speedUpCost <= 0);
 
             TimeSpan remainingTime = endTime - ServerTime.Now;
-            inProgressTimeLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)remainingTime.Days * 24 + remainingTime.Hours, (int)remainingTime.Minutes, (int)remainingTime.Seconds);
+            inProgressTimeLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remainingTime.Days * 24 + remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
         }
 
         /// <summary>

@@ -126,8 +126,7 @@ namespace Selrolor.TdF
 			{
 				if (clanMembersList[i].Properties != null && ((IDictionary<string, object>)clanMembersList[i].Properties).ContainsKey("ClansKickedOutList"))
 				{
-					string tmp = ((IDictionary<string, object>)clanMembersList[i].Properties)["ClansKickedOutList"].ToString();
-					kickedOutsRaw += tmp;
+					kickedOutsRaw += ((IDictionary<string, object>)clanMembersList[i].Properties)["ClansKickedOutList"].ToString();
 					if (i + 1 < clanMembersList.Count)
 					{
 						kickedOutsRaw += ",";
@@ -183,9 +182,7 @@ namespace Selrolor.TdF
 
 		public string SaveToJSON()
 		{
-			Dictionary<string, object> datatoSave = SaveToJSONInternal(false);
-			var hashTable = new Hashtable(datatoSave);
-			return MiniJSON.JsonEncode(hashTable);
+			return MiniJSON.JsonEncode(new Hashtable(SaveToJSONInternal(false)));
 		}
 
 		public Dictionary<string, object> SaveToJSONObject()
@@ -234,8 +231,7 @@ namespace Selrolor.TdF
 		{
 			if (json != null && json is Dictionary<string, object>)
 			{
-				Dictionary<string, object> dict = json as Dictionary<string, object>;
-				LoadFromJSONInternal(new Hashtable(dict), membersProfiles, readingOtherPlayerData, savePlayerProfileIfNeeded);
+				LoadFromJSONInternal(new Hashtable(json as Dictionary<string, object>), membersProfiles, readingOtherPlayerData, savePlayerProfileIfNeeded);
 			}
 		}
 

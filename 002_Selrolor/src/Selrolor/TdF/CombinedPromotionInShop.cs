@@ -258,8 +258,7 @@ namespace Selrolor.TdF {
             additionalTextLabel.rectTransform.anchorMin = new Vector2(0.03f, lowerContentsParent.activeSelf ? 0.33f : 0.03f);
         }
         public static CyclistCardView SetupCyclistCardWithSpecificTrainingLevel(GameObject cyclistCardPrefab, GameObject cyclistPromotionParent, CyclistData cyclistPromotionData, int trainingLevel) {
-            GameObject obj = Instantiate(cyclistCardPrefab, cyclistPromotionParent.transform);
-            CyclistCardView view = obj.GetComponent<CyclistCardView>();
+            CyclistCardView view = Instantiate(cyclistCardPrefab, cyclistPromotionParent.transform).GetComponent<CyclistCardView>();
             view.transform.SetAsFirstSibling();
             RectTransform obj_transform = view.GetComponent<RectTransform>();
             if(obj_transform != null) {

@@ -65,7 +65,7 @@ namespace Selrolor.TdF
             {
                 emmitTimer = frequency;
 
-                var element = Instantiate(elementToDuplicate, transform) as GenericParticleObject;
+                var element = Instantiate(elementToDuplicate, transform);
 
                 float rangeX = UnityEngine.Random.Range(-40f, 40f);
                 element.transform.localPosition = element.transform.localPosition + new Vector3(rangeX, rangeX, rangeX);

@@ -32,8 +32,7 @@ namespace Selrolor.TdF
             int actionsLeveling = Singleton<ActionsLevelingManager>.Instance.GetOngoingUpgradesCount();
             int training = Singleton<TrainingManager>.Instance.HowManyRidersUpgrading();
             int bikes = Singleton<BikeManager>.Instance.HowManyPlayerRidersBikesUpgrading();
-            int result = staff + hr + actionsLeveling + training + bikes;
-            return result;
+            return staff + hr + actionsLeveling + training + bikes;
         }
 
         public UpgradeSlotStaticData GetUpgradeSlotStaticData(int number)

@@ -45,8 +45,7 @@ namespace Selrolor.TdF {
 			packView.Setup( wonPack?.NameLocId, wonPack?.NameLocId, "iap-packs-gfx", 0, true, false, 100f, 100f );
 
 			if( _staticData != null ) {
-				string eventNameRed = _staticData.EventNameLocalized;
-				textLabel.text = Singleton<LocalizationManager>.Instance.GetLocalizedString( "ID_CONGRATULATIONS_PACK_EVENT" ).Replace( "{1}", "<color=#314A5CFF>" + eventNameRed + "</color>" );
+				textLabel.text = Singleton<LocalizationManager>.Instance.GetLocalizedString( "ID_CONGRATULATIONS_PACK_EVENT" ).Replace( "{1}", "<color=#314A5CFF>" + _staticData.EventNameLocalized + "</color>" );
 			} else {
 				textLabel.text = String.Empty;
 			}

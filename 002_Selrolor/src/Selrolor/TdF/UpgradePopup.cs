@@ -770,9 +770,7 @@ namespace Selrolor.TdF
 
 		void BikeUpgradeSelected (BikePartItem part)
 		{
-			bool check = CheckConfirmButton ();
-
-			if (check) {
+			if (CheckConfirmButton ()) {
 				if (upgradeSelectedCallback != null) {
 					upgradeSelectedCallback (cyclistData, part, null);
 				}

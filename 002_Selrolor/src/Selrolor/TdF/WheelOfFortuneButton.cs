@@ -67,7 +67,7 @@ namespace Selrolor.TdF
 			}
 			
 			long tutorialFinishTicks = Singleton<global::TdF.Player.PlayerProfile>.Instance.GetTutorialFinishTicks();
-			if (tutorialFinishTicks < 0 || tutorialFinishTicks + 864000000000L >= global::ServerTime.Now.Ticks){
+			if (tutorialFinishTicks < 0 || tutorialFinishTicks + System.TimeSpan.TicksPerDay >= global::ServerTime.Now.Ticks){
 				if(this.OpenButton != null){
 					this.OpenButton.parent.gameObject.SetActive(false);
 				}

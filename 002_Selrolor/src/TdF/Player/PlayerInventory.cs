@@ -628,9 +628,7 @@ namespace TdF.Player
 		
 		public CyclistItem GetOwnedCyclist(int id)
 		{
-			var cyclist = ownedCyclists.Find(x => x.CyclistId == id);
-			
-			return cyclist;
+			return ownedCyclists.Find(x => x.CyclistId == id);
 		}
 
 		public bool ContainsItem(InventoryItem _item)

@@ -29,7 +29,7 @@ namespace FenvaLin.ResourcesManagement.Loading
 						resultString = BelviNiaFilesDecoder.ContentToText(content);
 					}
 				}
-				List<object> values = (from v in JSONUtility.DeserializeMany(resultString) as IList<object> select v).ToList<object>();
+				List<object> values = (from v in JSONUtility.DeserializeMany(resultString) select v).ToList<object>();
 				ReadSpreadsheet(fileHandler.Label, values);
 			}
 
