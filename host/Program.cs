@@ -48,7 +48,7 @@ public static class Program
 		while (!commands.IsCompleted)
 		{
 			string command;
-			if (commands.TryTake(out command, Math.Max(0, (int)((due - clock.Elapsed.TotalSeconds) * 1000))))
+			if (commands.TryTake(out command, Math.Max(0, (int)((due - clock.Elapsed.TotalSeconds) * TimeSpan.MillisecondsPerSecond))))
 			{
 				if (!Run(command.Trim()))
 					break;

@@ -170,7 +170,6 @@ namespace Selrolor.Belvinia.ServerStandIn
 			throw Unknown(c);
 		}
 
-		/// <summary>join.inventory embeds the profile's inventory as "inventory".</summary>
 		/// <summary>
 		/// A new profile starts with its template's properties and the items of its template's inventory template (the
 		/// "default" profile template when the request names none).
@@ -187,6 +186,7 @@ namespace Selrolor.Belvinia.ServerStandIn
 				items[pair.Key] = pair.Value;
 		}
 
+		/// <summary>join.inventory embeds the profile's inventory as "inventory".</summary>
 		private Dictionary<string, object> WithInventory(Dictionary<string, object> profile, Call c)
 		{
 			if (c.Param("join.inventory") == null) return profile;

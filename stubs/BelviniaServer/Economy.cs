@@ -282,8 +282,8 @@ namespace Selrolor.Belvinia.ServerStandIn
 			var content = D(Resource(label, null, "PeriodicRewardSettings"), "content");
 			if (content == null) throw Fail.NotFound("No PeriodicRewardSettings " + label);
 			long minutes = N(content, "minutes_between_reset") > 0 ? N(content, "minutes_between_reset")
-				: N(content, "hours_between_resets") > 0 ? N(content, "hours_between_resets") * 60 : 24 * 60;
-			DateTime anchor = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddHours(N(content, "reset_hour"));
+				: N(content, "hours_between_resets") > 0 ? N(content, "hours_between_resets") * TimeSpan.MinutesPerHour : TimeSpan.MinutesPerDay;
+			DateTime anchor = DateTime.UnixEpoch.AddHours(N(content, "reset_hour"));
 			Func<DateTime, long> period = t => (long)Math.Floor((t - anchor).TotalMinutes / minutes);
 			var status = All("transactions").FirstOrDefault(t => S(t, "type") == "PeriodicRewardStatus" && S(t, "profile_id") == profileId);
 			object raw = null;

@@ -123,9 +123,8 @@ namespace ExitGames.Client.Photon.Chat
             string sender = m_UserId;
             foreach (ChatClient client in subscribers)
             {
-                ChatClient receiver = client;
-                receiver.m_Pending.Enqueue(delegate {
-                    receiver.m_Listener.OnGetMessages(channelName, new[] { sender }, new[] { message });
+                client.m_Pending.Enqueue(delegate {
+                    client.m_Listener.OnGetMessages(channelName, new[] { sender }, new[] { message });
                 });
             }
             return true;

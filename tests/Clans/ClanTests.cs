@@ -34,7 +34,7 @@ namespace Selrolor.Tests.Clans
 		{
 			return EditedData("clubs", delegate(JsonNode item) {
 				if ((string)item["label"] == "default")
-					item["content"]["properties"] = new JsonObject { ["TutorialStep"] = 10,
+					item["content"]["properties"] = new JsonObject { ["TutorialStep"] = (int)GlobalTutorialStep.FINISHED,
 						["PlayerState"] = "{\"Level\":3,\"RewardedLevel\":3,\"Tickets\":10,\"TicketsRefill\":\"0\",\"LastCompetition\":-1,\"IAPSum\":0,\"IAPDay\":-1,\"IAPTotal\":0,\"Teams\":[],\"Promotions\":[]}" };
 				if ((string)item["label"] == "starting_inventory")
 					item["content"]["C_SOFT"] = 12000;

@@ -146,7 +146,7 @@ namespace Selrolor.Tests.Game
 			BasicNetworkContainer container = EgReader.LoadNeuralNetwork(string.Join("\n", lines));
 
 			Assert.Equal("7", container.Version);
-			Assert.Equal(new[] { 1, 15 }, Enumerable.Range(0, 16).Where(i => container.InputsList[i]).ToArray());
+			Assert.Equal(new[] { 1, 15 }, Enumerable.Range(0, CyclistNPC.NETWORK_INPUTS).Where(i => container.InputsList[i]).ToArray());
 			double[] output = new double[2];
 			container.BasicNetwork.Compute(new[] { 1d, 0.5d }, output);
 			Assert.Equal(0.5, output[0], 6);

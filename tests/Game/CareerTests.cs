@@ -104,7 +104,7 @@ namespace Selrolor.Tests.Game
 			Assert.Equal("Not enough stamina", Text(ScreenManager.Instance.NotEnoughStaminaModal, "titleLabel"));
 			Engine.RunFrames(30);
 			Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-			Assert.Equal(100101, Data.CareerStateData.GetSelectedCompetition().CurrentEtapeId);
+			Assert.Equal(RaceTests.FirstStage, Data.CareerStateData.GetSelectedCompetition().CurrentEtapeId);
 		}
 
 		[Fact]

@@ -155,7 +155,7 @@ namespace Selrolor.Tests.Game
 			TDFScreenManager screens = (TDFScreenManager)ScreenManager.Instance;
 			Tap("MainMenu", Second + "1/NextButton");
 			Assert.Same(screens.StageScreen, screens.currentScreen);
-			Assert.Equal(100101, Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().CurrentEtapeId);
+			Assert.Equal(RaceTests.FirstStage, Singleton<GameDataManager>.Instance.CareerStateData.GetSelectedCompetition().CurrentEtapeId);
 			Tap("MainMenu", Second + "2/GoToStoreButton");
 			Until(() => Shows("MainMenu", Second + "3"));
 			Assert.Same(screens.ShopScreen, screens.currentScreen);
