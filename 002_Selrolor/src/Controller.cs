@@ -4,9 +4,6 @@ public class Controller : Singleton<Controller>
 {
 	private const int HDMinScreenSize = 1280;
 
-	/// <summary>
-	/// High-definition assets ("hd" bundle variants) for large screens, "sd" otherwise.
-	/// </summary>
 	/// <summary>Makes sure the game's data is loaded, for a scene opened before the boot loaded it.</summary>
 	public void InitCheck()
 	{
@@ -14,6 +11,9 @@ public class Controller : Singleton<Controller>
 		Singleton<GameDataManager>.Instance.LoadDynamicData();
 	}
 
+	/// <summary>
+	/// High-definition assets ("hd" bundle variants) for large screens, "sd" otherwise.
+	/// </summary>
 	public bool QualityHD
 	{
 		get { return Mathf.Max(Screen.width, Screen.height) >= HDMinScreenSize; }

@@ -26,9 +26,9 @@ public class GameplayControllerHandlerGeneric
 		this.selectedBooster1 = Singleton<PlayerProfile>.Instance.GetSelectedBooster(1);
 		this.selectedBooster2 = Singleton<PlayerProfile>.Instance.GetSelectedBooster(2);
 		this.selectedBooster3 = Singleton<PlayerProfile>.Instance.GetSelectedBooster(3);
-		this.selectedBoosterUsed1 = (false || this.selectedBooster1 == BoosterType.NONE);
-		this.selectedBoosterUsed2 = (false || this.selectedBooster2 == BoosterType.NONE);
-		this.selectedBoosterUsed3 = (false || this.selectedBooster3 == BoosterType.NONE);
+		this.selectedBoosterUsed1 = this.selectedBooster1 == BoosterType.NONE;
+		this.selectedBoosterUsed2 = this.selectedBooster2 == BoosterType.NONE;
+		this.selectedBoosterUsed3 = this.selectedBooster3 == BoosterType.NONE;
 	}
 
 	public bool AutoplayOn

@@ -97,12 +97,12 @@ namespace TdF.ResourcesManagement
 			return GetItem(CyclistItem.LABEL_PREFIX + cyclistId) as CyclistItem;
 		}
 
-		/// <summary>The team slot items ("TeamSlot_N"), by the number of slots they give.</summary>
 		public List<BoosterItem> GetBoosterItemsList()
 		{
 			return items.Values.OfType<BoosterItem>().ToList();
 		}
 
+		/// <summary>The team slot items ("TeamSlot_N"), by the number of slots they give.</summary>
 		public List<InventoryItem> GetTeamSlotsList()
 		{
 			return GetSlotsList("TeamSlot_");
