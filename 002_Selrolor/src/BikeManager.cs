@@ -185,7 +185,9 @@ public class BikeManager : Singleton<BikeManager>
 	{
 		foreach (BikeUpgradeData bike in GetOngoingUpgrades())
 		{
-			SpeedUpUpgrade(bike, null, null);
+			// the tutorial's upgrade of the device only has nothing to speed up
+			if (bike.Upgrade.Id != null)
+				SpeedUpUpgrade(bike, null, null);
 		}
 	}
 

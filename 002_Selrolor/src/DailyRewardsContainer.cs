@@ -64,12 +64,18 @@ public class DailyRewardsContainer : MonoBehaviour
 		IRequest<PeriodicRewardTransaction> request = Registry.PeriodicRewardRequestFactory.PrepareClaimDailyRewardRequest(Singleton<PlayerProfile>.Instance.GetProfile().Id);
 		yield return request.Send();
 		IDailyRewardService dailyReward = Singleton<ServiceLocator>.Instance.DailyReward;
-		dailyReward.SetExtraRewardForDay(day, 0);
+		PlatformException refusal = request.Error as PlatformException;
+		if (request.IsSuccessful || (refusal != null && refusal.StatusCode == 409))
+		{
+			dailyReward.SetExtraRewardForDay(day, 0);
+		}
 		if (!request.IsSuccessful)
 		{
-			// claimed already today (on another device)
+			// claimed already today (on another device); else not claimed, and it may be tried again
 			Singleton<BelviniaManager>.Instance.HandleErrors(request.Error);
-			rewardLabel.text = Singleton<LocalizationManager>.Instance.GetLocalizedString("ID_DAILY_REWARD_CLAIMED");
+			claimButton.interactable = AnythingToClaim();
+			if (!claimButton.interactable)
+				rewardLabel.text = Singleton<LocalizationManager>.Instance.GetLocalizedString("ID_DAILY_REWARD_CLAIMED");
 			yield break;
 		}
 		DailyExtraRewardData extra = dailyReward.GetExtraRewardDataForDay(day);

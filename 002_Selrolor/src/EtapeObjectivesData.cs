@@ -108,6 +108,10 @@ public class EtapeObjectivesData
 	/// <summary>Met when every objective is: a rank at most the target, points at least the target.</summary>
 	public bool IsAchieved()
 	{
+		if (EtapeDataReference.StaticData.ObjectivesStaticData == null)
+		{
+			return false;
+		}
 		for (int i = 0; i < Objectives.Count; i++)
 		{
 			CompetitionObjectivesSingleData objective = Objectives[i];

@@ -18,7 +18,15 @@ public static class Helpers
 				return;
 			waitingPopup = new GameObject("WaitingPopup");
 			UnityEngine.Object.DontDestroyOnLoad(waitingPopup);
-			waitingPopup.AddComponent<Text>().text = "Please wait...";
+			// a canvas of its own, over the others, whose dimmed background takes the taps
+			waitingPopup.AddComponent<Canvas>().sortingOrder = short.MaxValue;
+			waitingPopup.AddComponent<GraphicRaycaster>();
+			waitingPopup.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+			GameObject label = new GameObject("Text");
+			label.transform.SetParent(waitingPopup.transform, false);
+			Text text = label.AddComponent<Text>();
+			text.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
+			text.text = "Please wait...";
 		}
 		waitingPopup.SetActive(show);
 	}

@@ -257,9 +257,9 @@ public class TeamManagmentScreen : AbstractScreen
 			CyclistData cyclist = OwnedCyclist(bikeUpgradeData.GetCyclistId());
 			BikePartType part = bikeUpgradeData.UpgradedPart;
 			Action claimed = delegate { Claimed(delegate { popup.SetDataForBike(cyclist, true, false, null, part); }); };
-			waitingForServer = true;
 			if (bikeUpgradeData.RemainingTimeInSeconds <= 0)
 			{
+				waitingForServer = true;
 				bikes.FinishUpgrade(bikeUpgradeData, claimed, Failed);
 			}
 			else

@@ -5,6 +5,7 @@ using Selrolor.Belvinia;
 using Selrolor.Belvinia.Entities;
 using Selrolor.Belvinia.EntityFactories;
 using Selrolor.Belvinia.Protocol.JSON;
+using Selrolor.Belvinia.Services;
 using Xunit;
 
 namespace Selrolor.Tests.Belvinia
@@ -26,6 +27,14 @@ namespace Selrolor.Tests.Belvinia
 			var sent = json.DeserializeSingle(serverJson);
 			foreach (var pair in sent)
 				Assert.True(JsonNode.DeepEquals(JsonNode.Parse(json.Serialize(pair.Value)), JsonNode.Parse(json.Serialize(writtenBack[pair.Key]))), pair.Key);
+		}
+
+		[Fact]
+		public void MaintenanceInfoKeepsACodeThatWasNotSent()
+		{
+			var info = MaintenanceInfo.FromDictionary(json.DeserializeSingle("{\"start\":\"2026-01-02T03:00:00.000Z\",\"end\":\"2026-01-02T04:00:00.000Z\",\"code\":null}"));
+			Assert.Null(info.Code);
+			Assert.True(info.IsMaintenanceInProgress(new DateTime(2026, 1, 2, 3, 30, 0, DateTimeKind.Utc)));
 		}
 
 		[Fact]

@@ -42,6 +42,13 @@ namespace Selrolor.Tests.Belvinia
 			Assert.Equal(server.Url + "/clans/selrolor/a%20b?filter.id=a,b&filter.properties.trophies.ge.integer=5"
 				+ "&filter.members_count.ge=2&filter.members_count.le=9&search.name=tour%20de&join.profiles=name,properties"
 				+ "&limit=20&offset=40&order.created=desc", url);
+
+			// values are encoded whole: an ampersand, an equals or a plus (a date's offset) stays in its value
+			var since = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Local);
+			var encoded = new Criteria();
+			encoded.SetFieldSearch(ClanFields.Name, "rock & roll=1+");
+			encoded.SetFieldFilter(MessageFields.Created, since);
+			Assert.Equal("filter.created=" + Uri.EscapeDataString(since.ToString("o")) + "&search.name=rock%20%26%20roll%3D1%2B", new QueryStringFactory().FromCriteria(encoded));
 		}
 
 		[Fact]

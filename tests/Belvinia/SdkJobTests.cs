@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Selrolor.Belvinia;
@@ -55,6 +56,54 @@ namespace Selrolor.Tests.Belvinia
 			var stranger = new LocalToOtherPogressMerger(Registry.SessionProvider, new PlayerPrefsCredentialSource(), Registry.OAuthRequestFactory);
 			Run(stranger.Merge(new MobileOAuthLoginData(OAuthProviders.Facebook, "fb-unknown", "token") { AutoCreateAccount = false }));
 			Assert.IsType<UndefinedObjectException>(stranger.MergeError);
+		}
+
+		/// A merge whose progress can't be read stops there: the other account keeps its Facebook link and nothing is applied.
+		[Fact]
+		public void S1_AMergeStopsWhenTheProgressCannotBeRead()
+		{
+			Run(Registry.SessionProvider.CreateSession());
+			Run(Registry.AccountPersistenceManager.PersistAccount(new MobileOAuthLoginData(OAuthProviders.Facebook, "fb-300", "token")));
+			server.Reset();
+			Run(Registry.SessionProvider.CreateSession());
+			EmailPasswordLoginData guest;
+			Assert.True(new PlayerPrefsCredentialSource().Load(out guest));
+
+			var otherToLocal = new UnreadableOtherToLocal();
+			Run(otherToLocal.Merge(new MobileOAuthLoginData(OAuthProviders.Facebook, "fb-300", "token")));
+			var userManaged = new UnreadableUserManaged();
+			Run(userManaged.ResumeMerging(new MobileOAuthLoginData(OAuthProviders.Facebook, "fb-300", "token"), guest));
+			var localToOther = new UnreadableLocalToOther();
+			Run(localToOther.Merge(new MobileOAuthLoginData(OAuthProviders.Facebook, "fb-300", "token") { AutoCreateAccount = false }));
+
+			Assert.All(new IProgressMerger[] { otherToLocal, userManaged, localToOther }, m => Assert.Equal("unreadable", m.MergeError.Message));
+			Assert.False(otherToLocal.Applied || userManaged.Applied || localToOther.Applied);
+			Run(Registry.SessionProvider.CreateSession());
+			Assert.Equal(OAuthProviders.Facebook, Send(Registry.OAuthRequestFactory.PrepareGetAuthenticationsRequest(new Criteria())).Single().Provider);
+		}
+
+		private class UnreadableOtherToLocal : OtherToLocalProgressMerger
+		{
+			public bool Applied;
+			public UnreadableOtherToLocal() : base(Registry.SessionProvider, new PlayerPrefsCredentialSource(), Registry.OAuthRequestFactory, OAuthProviders.Facebook) { }
+			public override IEnumerator FetchAccountProgress() { MergeError = new Exception("unreadable"); yield break; }
+			public override IEnumerator ApplyProgress() { Applied = true; yield break; }
+		}
+
+		private class UnreadableUserManaged : UserManagedProgressMerger
+		{
+			public bool Applied;
+			public UnreadableUserManaged() : base(Registry.SessionProvider, new PlayerPrefsCredentialSource(), Registry.OAuthRequestFactory, OAuthProviders.Facebook) { }
+			public override IEnumerator FetchAccountProgress() { MergeError = new Exception("unreadable"); yield break; }
+			public override IEnumerator ApplyProgress() { Applied = true; yield break; }
+		}
+
+		private class UnreadableLocalToOther : LocalToOtherPogressMerger
+		{
+			public bool Applied;
+			public UnreadableLocalToOther() : base(Registry.SessionProvider, new PlayerPrefsCredentialSource(), Registry.OAuthRequestFactory) { }
+			public override IEnumerator FetchAccountProgress() { MergeError = new Exception("unreadable"); yield break; }
+			public override IEnumerator ApplyProgress() { Applied = true; yield break; }
 		}
 
 		[Fact]
@@ -168,9 +217,12 @@ namespace Selrolor.Tests.Belvinia
 			var inventory = Send(Registry.InventoryRequestFactory.PrepareGetInventoryRequest(player.Id));
 			Assert.Equal(740u, inventory.Items["C_SOFT"]);
 			Assert.Equal(2u, inventory.Items["C_TrainConfig_Sprint"]);
-			var types = Send(Registry.TransactionRequestFactory.PrepareGetPlayersTransactionsRequest(player.Id)).Select(t => t.Type).ToList();
-			Assert.Contains("Buy", types);
-			Assert.Contains("Sell", types);
+			var transactions = Send(Registry.TransactionRequestFactory.PrepareGetPlayersTransactionsRequest(player.Id));
+			Assert.Contains("Buy", transactions.Select(t => t.Type));
+			Assert.Contains("Sell", transactions.Select(t => t.Type));
+			var byId = new Criteria();
+			byId.SetFieldFilter(TransactionFields.Id, transactions[1].Id);
+			Assert.Equal(transactions[1].Id, Send(Registry.TransactionRequestFactory.PrepareGetTransactionsRequest(byId)).Single().Id);
 		}
 
 		[Fact]

@@ -329,6 +329,7 @@ namespace Selrolor.Tests.Clans
 			var list = chat.transform.Find("ClanChatList");
 			Assert.Equal("Welcome aboard", Game.Text(Game.Rows(list)[0], "message"));
 			Assert.Equal("Hugo", Game.Text(Game.Rows(list)[0], "titleContainer/title"));
+			Assert.Equal(0f, list.GetComponent<ScrollRect>().verticalNormalizedPosition);
 
 			chat.PostMessage.text = "Hi all";
 			chat.PostMessage.onEndEdit.Invoke(chat.PostMessage.text);

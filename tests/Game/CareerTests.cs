@@ -108,6 +108,13 @@ namespace Selrolor.Tests.Game
 		}
 
 		[Fact]
+		public void AStageWithoutObjectivesHasNothingToClaim()
+		{
+			EtapeObjectivesData objective = new EtapeObjectivesData(new EtapeData(new EtapeStaticData { ObjectivesStaticData = null }));
+			Assert.False(objective.IsThereAnythingToClaim());
+		}
+
+		[Fact]
 		public void TheTimeTrialIsSimulatedAndItsRankingShown()
 		{
 			StagesScreen stages = OpenFirstCompetition();

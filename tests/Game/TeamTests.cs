@@ -190,6 +190,15 @@ namespace Selrolor.Tests.Game
 			Assert.Equal(1000, Inventory.SoftCurrencyAmount);
 			Find("UpgradePopup").GetComponent<UpgradePopup>().Close();
 
+			// the tutorial's upgrade of the device only has nothing to speed up
+			BikeManager bikes = Singleton<BikeManager>.Instance;
+			bikes.AddFakeUpgrade();
+			bikes.SpeedUpAllExistingUpgrades();
+			Assert.Null(bikes.GetOngoingUpgrades().Single().Upgrade.Id);
+			bool reloaded = false;
+			bikes.ReloadBikeUpgrades(delegate { reloaded = true; });
+			Until(() => reloaded);
+
 			// a bike part's upgrade takes its coins and its parts; one without the parts starts nothing
 			Exception refused = null;
 			Singleton<BikeManager>.Instance.UpgradeBikeForCyclist(21, Singleton<GameDataManager>.Instance.BikeStaticData.GetPart(BikePartType.WHEEL, 2), null, e => refused = e);
@@ -197,6 +206,13 @@ namespace Selrolor.Tests.Game
 			Singleton<BikeManager>.Instance.UpgradeBikeForCyclist(21, Singleton<GameDataManager>.Instance.BikeStaticData.GetPart(BikePartType.FRAME, 2), null, null);
 			Until(() => Inventory.SoftCurrencyAmount == 900);
 			Assert.Equal(0, Inventory.GetAmountOfBikeParts(BikePartType.FRAME, 2));
+
+			// its speed-up, without the cash for it, sends nothing: the screen waits for no answer
+			Inventory.RemoveCurrencies(0, Inventory.HardCurrencyAmount, null);
+			Until(() => Inventory.HardCurrencyAmount == 0);
+			TeamManagmentScreen.TryToUpgradeBike(bikes.GetOngoingUpgrades().Single(), null);
+			Assert.True(Find("NotEnoughCashModal").gameObject.activeSelf);
+			Assert.False(((TeamManagmentScreen)((TDFScreenManager)ScreenManager.Instance).TeamManagment).IsWaitingForServer());
 
 			// with too little coins a training's popup starts nothing either
 			Inventory.RemoveCurrencies(850, 0, null);
@@ -257,6 +273,11 @@ namespace Selrolor.Tests.Game
 			Until(() => slipstream.Level == 2);
 			Until(() => Inventory.HardCurrencyAmount == 19);
 			Assert.Equal(2, Inventory.GetAmountOfItemsPlayerHas("Action_GROUP_SLIPSTREAM"));
+
+			// the tutorial's upgrade of the device only has nothing to speed up
+			actions.AddFakeUpgrade();
+			actions.SpeedUpAllExistingUpgrades();
+			Assert.Equal(1, actions.GetOngoingUpgradesCount());
 		}
 
 		[Fact]
@@ -306,6 +327,12 @@ namespace Selrolor.Tests.Game
 			Boot();
 			Tap("MainScreen/DailyRewardsButton");
 			Assert.True(Find("MainScreen/dailyRewardsContainerInPopup").gameObject.activeSelf);
+			// a claim that gets no answer leaves the day to claim
+			var redirects = ((HttpRequestHandlerFactory)Registry.BelviniaRequestHandlerFactory).Redirects;
+			redirects[Registry.ServerUrl] = "http://127.0.0.1:1";
+			Tap("MainScreen/dailyRewardsContainerInPopup/claimButton");
+			Until(() => Find("MainScreen/dailyRewardsContainerInPopup/claimButton").GetComponent<Button>().interactable);
+			redirects.Clear();
 			Tap("MainScreen/dailyRewardsContainerInPopup/claimButton");
 			Until(() => Inventory.SoftCurrencyAmount > 1000);
 			Assert.True(Inventory.SoftCurrencyAmount >= 1150 || (Inventory.SoftCurrencyAmount == 1050 && Inventory.HardCurrencyAmount == 21));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's assets: Resources.Load (blank placeholders), Texture/Texture2D (size read from PNG/JPEG bytes, pixels kept), Sprite, Material, Shader, AudioClip, TextAsset, ScriptableObject, AnimationCurve.
+// Stand-in for Unity's assets: Resources.Load and GetBuiltinResource (blank placeholders), Font, Texture/Texture2D (size read from PNG/JPEG bytes, pixels kept), Sprite, Material, Shader, AudioClip, TextAsset, ScriptableObject, AnimationCurve.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -41,6 +41,15 @@ namespace UnityEngine
             s_Loaded[key] = asset;
             return asset;
         }
+
+        public static T GetBuiltinResource<T>(string path) where T : Object
+        {
+            return Load<T>(path);
+        }
+    }
+
+    public class Font : Object
+    {
     }
 
     public enum TextureFormat

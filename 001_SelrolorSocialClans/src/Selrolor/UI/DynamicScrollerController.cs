@@ -38,7 +38,14 @@ namespace Selrolor.UI
                 {
                     return;
                 }
-                AddAtTheEnd(_list);
+                if (_scrollAtTheEnd)
+                {
+                    AddAndScrollAtTheEnd(_list);
+                }
+                else
+                {
+                    AddAtTheEnd(_list);
+                }
                 if (_onInitialized != null)
                 {
                     _onInitialized(_list != null ? _list.Count : 0);

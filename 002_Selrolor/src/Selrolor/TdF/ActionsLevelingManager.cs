@@ -157,7 +157,9 @@ namespace Selrolor.TdF
 		{
 			foreach (ActionLevelingData data in upgrades.Keys.ToList())
 			{
-				SpeedUpUpgrade(data, null, null);
+				// the tutorial's upgrade of the device only has nothing to speed up
+				if (upgrades[data].Id != null)
+					SpeedUpUpgrade(data, null, null);
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's graphics: Graphic, MaskableGraphic, Image, Text, Mask. Their values are kept for the scripts and the host; nothing is drawn.
+// Stand-in for UnityEngine.UI's graphics: Graphic, MaskableGraphic, Image, Text, Mask, GraphicRaycaster. Their values are kept for the scripts and the host; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -52,6 +52,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public int fontSize = 14;
+        public Font font;
 
         public virtual string text
         {
@@ -63,5 +64,9 @@ namespace UnityEngine.UI
     public class Mask : UIBehaviour
     {
         public bool showMaskGraphic = true;
+    }
+
+    public class GraphicRaycaster : UIBehaviour
+    {
     }
 }
